@@ -1,0 +1,7 @@
+namespace VALTEBEX.VELROVEX.Analyzer.Document
+{
+	public enum BuiltTermCategory
+	{
+		UNKNOWN, A, B, C, D, E, F
+    }
+}

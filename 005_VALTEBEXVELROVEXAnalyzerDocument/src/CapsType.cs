@@ -1,0 +1,8 @@
+namespace VALTEBEX.VELROVEX.Analyzer.Document
+{
+	public enum CapsType
+	{
+		Regular,
+		Legend
+	}
+}

@@ -1,0 +1,7 @@
+namespace VALTEBEX.VELROVEX.Analyzer.Document
+{
+	public enum DanglingPunctuation
+	{
+		QUOTES, PAREN, BRACKET
+	}
+}

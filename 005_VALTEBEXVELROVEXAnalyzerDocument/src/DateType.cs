@@ -1,0 +1,11 @@
+namespace VALTEBEX.VELROVEX.Analyzer.Document
+{
+	public enum DateType
+	{
+		PastDate,
+		FutureDate,
+		PeriodicDate,
+		AmbiguousDate,
+		Unknown
+    }	
+}

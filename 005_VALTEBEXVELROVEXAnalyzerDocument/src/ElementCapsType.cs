@@ -1,0 +1,17 @@
+namespace VALTEBEX.VELROVEX.Analyzer.Document
+{
+	/// <summary>
+	/// Enum for the 'Caps' attribute on the element
+	/// </summary>
+	public enum ElementCapsType
+	{
+		AllCaps,
+		NoCaps,
+		InitialCaps,
+		SomeCaps,
+		YearCaps,
+		StopCaps,
+		InitStopCaps,
+		UnknownCaps
+    }
+}

@@ -1,0 +1,10 @@
+namespace VALTEBEX.VELROVEX.Analyzer.Document
+{
+	/// <summary>
+	/// Enumerations for ElementJustification
+	/// </summary>
+	public enum ElementJustification
+	{
+		Left, Center, Right, All, Self, UnknownJustify
+	}
+}

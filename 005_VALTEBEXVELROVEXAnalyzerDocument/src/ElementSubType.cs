@@ -1,0 +1,9 @@
+namespace VALTEBEX.VELROVEX.Analyzer.Document
+{
+	public enum ElementSubType
+	{
+		EmbeddedSubTitle,
+		HeaderSubTitle,
+		UnknownElement
+	}
+}

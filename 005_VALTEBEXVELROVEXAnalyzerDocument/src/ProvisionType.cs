@@ -1,0 +1,26 @@
+using VALTEBEX.VELROVEX.Analyzer.Common;
+
+namespace VALTEBEX.VELROVEX.Analyzer.Document
+{
+    /// <summary>
+    /// Order matters only if values are stored or compared as numbers, and NORMAL is the default.
+    /// </summary>
+    public enum ProvisionType
+    {
+        NORMAL,         // an ordinary provision
+        SIGNATURE,      // a signature block
+        NOTICE,         // an envelope/address block
+        RECITAL,
+        FINAL_RECITAL,  // last entry in the numbered recitals list
+        TOC,
+        CP,
+        INTRODUCTION,
+        DEFINITION_SEC,
+        TABLE,
+        RESOLUTION,
+        ORDER,
+        HEADER,
+        SUB_DOCUMENT,
+        CAPTION
+    }
+}

@@ -1,0 +1,17 @@
+using VALTEBEX.VELROVEX.Analyzer.Common;
+
+namespace VALTEBEX.VELROVEX.Analyzer.Document
+{
+    /// <summary>
+    /// Left and Right name the side of the number the mark sits on, and Double means marks on both
+    /// sides; None is the default.
+    /// </summary>
+    public enum SectionNumberPunctuation
+    {
+        None, LeftParen, RightParen, DoubleParen, LeftBracket, RightBracket,
+        DoubleBracket, LeftDot, RightDot, LeftDash, RightDash, RightColon,
+        LeftSlash, RightSlash, LeftBackslash, RightBackslash, LeftQuote, RightQuote,
+        LeftDblQuote, RightDblQuote, LeftComma, RightComma,
+        DoubleQuote, DoubleDblQuote,
+    }
+}

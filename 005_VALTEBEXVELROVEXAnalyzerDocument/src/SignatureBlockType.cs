@@ -1,0 +1,6 @@
+using VALTEBEX.VELROVEX.Analyzer.Common;
+
+namespace VALTEBEX.VELROVEX.Analyzer.Document
+{
+    public enum SignatureBlockType { A, B, C, D }
+}

@@ -1,0 +1,16 @@
+namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof.Domain
+{
+    /// <summary>
+    /// Same fields as AttachTemplatesDTO and IncludeTemplatesDTO; offsets are held as strings.
+    /// </summary>
+    public class DocumentReferenceDTO : BaseDealProofDTO
+    {
+        public string Analyzed { get; set; }
+        public string Bookmark1 { get; set; }
+        public string Bookmark1OffsetEnd { get; set; }
+        public string Bookmark1OffsetStart { get; set; }
+        public string Bookmark2 { get; set; }
+        public string Location { get; set; }
+        public string RefId { get; set; }
+    }
+}

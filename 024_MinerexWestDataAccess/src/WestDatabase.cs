@@ -1,0 +1,110 @@
+using System;
+using System.Data;
+using System.Linq;
+using Minerex.West.DraftingAssistant.Utilities;
+namespace Minerex.West.DataAccess
+{
+    internal abstract class WestDatabase : IWestDatabaseObject
+    {
+        #region Constructors
+        protected string _connectionString = string.Empty;
+        internal WestDatabase(string connectionString)
+        {
+            if (string.IsNullOrEmpty(connectionString))
+            {
+                DraftingLog.Instance.LogError("Connection string empty in WestDatabase Constructor:");
+                // Throw new exception
+                throw new ArgumentNullException("connectionString", "Connection string is null or empty");
+            }
+            _connectionString = connectionString;
+        }
+
+        public abstract bool DatabaseExists { get; }
+
+        #endregion
+
+        #region Methods
+        public abstract bool CreateDatabase();
+
+        public abstract bool DeleteDatabase();
+
+        public abstract bool CreateSchema(string script);
+
+        public abstract bool DeleteTable(string tableName);
+
+        public abstract bool TableExists(string tableName);
+
+        public abstract bool BackUpDatabase(string backupLocation);
+
+        public abstract bool RestoreDatabase(string backupLocation);
+
+        public abstract bool CompactDatabase();
+
+        public abstract bool ShrinkDatabase();
+
+        public abstract bool RepairDatabase();
+
+        protected string[] ParseScriptToCommands(string strScript)
+        {
+            // Splits on every case-sensitive "GO" substring, not only on separator lines, and
+            // drops empty pieces. For example, "A GO B GO" gives "A " and " B ".
+            return strScript.Split(new string[] { "GO" }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        #endregion
+
+        protected enum TableAction
+        {
+            None,
+            Create,
+            Update,
+            Delete
+        }
+
+        /// <summary>
+        /// The checks ignore case and the first match wins, so a batch holding both CREATE TABLE
+        /// and DROP TABLE counts as Create.
+        /// </summary>
+        protected TableAction GetTableAction(string sqlStatement)
+        {
+            if (sqlStatement.ToUpper().Contains("CREATE TABLE"))
+                return TableAction.Create;
+            else if (sqlStatement.ToUpper().Contains("UPDATE TABLE"))
+                return TableAction.Update;
+            else if (sqlStatement.ToUpper().Contains("DROP TABLE"))
+                return TableAction.Delete;
+            else return TableAction.None;
+        }
+
+        /// <summary>
+        /// Only the first five tokens, split on spaces and '(', are searched for "TABLE". The next
+        /// token is taken as the name and matched exactly against every value of each row. For
+        /// example, "CREATE TABLE Docs(Id int" gives CREATE, TABLE, Docs, so the name is Docs.
+        /// </summary>
+        protected bool TableExists(string sqlStatement, DataTable dt)
+        {
+            string[] parts = sqlStatement.Split(new char[] { ' ', '(' });
+            bool exists = false;
+            for (int i = 0; i < 5; i++)
+            {
+                if (parts[i].Trim().ToUpper() == "TABLE")
+                {
+                    // Two spaces after TABLE leave an empty token here, and the table is then
+                    // reported as not existing.
+                    if (parts[i + 1] == string.Empty)
+                        break;
+                    for (int j = 0; j < dt.Rows.Count; j++)
+                    {
+                        if (dt.Rows[j].ItemArray.Contains(parts[i + 1]))
+                        {
+                            exists = true;
+                            break;
+                        }
+                    }
+                    break;
+                }
+            }
+            return exists;
+        }
+    }
+}

@@ -1,0 +1,41 @@
+namespace Minerex.West.Ffc.FfcUtilities
+{
+    /// <summary>
+    /// Shared enumerations; their numeric values follow declaration order, so new members go at the
+    /// end.
+    /// </summary>
+    public enum OutputFormatType
+    {
+        eLegacySGML,
+        eSGMLv2
+    }
+
+    public enum ENfc
+    {
+        eArabic,
+        eRomanUpper,
+        eRomanLower,
+        eLetterUpper,
+        eLetterLower,
+        eLetterUpperCompactHtml,
+        eLetterLowerCompactHtml,
+        eBulletDisk,
+        eBulletCircle,
+        eBulletSquare,
+        eNone
+    }
+
+    public enum ETextTransform
+    {
+        eNone,
+        eCapitalize,
+        eUppercase,
+        eLowercase
+    }
+
+    public enum ESgmUnitType
+    {
+        eChar,
+        eTag
+    }
+}

@@ -1,0 +1,14 @@
+using Minerex.West.FileConverter.DpFont;
+
+namespace Minerex.West.FileConverter.WordPerfectConverter
+{
+    /// <summary>
+    /// This class has no members beyond an empty constructor.
+    /// </summary>
+    public class DocMerger
+    {
+        public DocMerger()
+        {
+        }
+    }
+}
