@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using VALTEBEX.SGM.Markup;
 using VALTEBEX.VELROVEX.Analyzer.Common;
 using VALTEBEX.VELROVEX.Analyzer.Configuration;
 using VALTEBEX.VELROVEX.Analyzer.Jargon;

@@ -1,3 +1,4 @@
+using VALTEBEX.VELROVEX.Analyzer.Jargon;
 namespace VALTEBEX.VELROVEX.Analyzer.Document
 {
     /// <summary>
@@ -153,10 +154,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     if (Logger.Logger.IsStageLogged(Shared.LogStage.LOG_STAGE_17))
                         Logger.Logger.LogStageFormat(Shared.LogStage.LOG_STAGE_17, @"B OR C CAT: {0}", aBuiltTerm.GetElementText());
 
-                    Jargon.Jargon aBTCatJargon = aBuiltTerm.FindBTCategory();
+                    Jargon aBTCatJargon = aBuiltTerm.FindBTCategory();
 
                     // FindBTCategory may return null, which counts as not a human name.
-                    if (aBTCatJargon != null && aBTCatJargon.HasAnyOfTypes(Jargon.JargonType.HumanNameJargon))
+                    if (aBTCatJargon != null && aBTCatJargon.HasAnyOfTypes(JargonType.HumanNameJargon))
                         bFound = true;
                 }
             }

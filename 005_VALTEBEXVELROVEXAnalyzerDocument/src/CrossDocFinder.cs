@@ -35,7 +35,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             // pointers alone.
             if (jargonList.IsEmpty || capitalizedTerms.IsEmpty)
             {
-                if (!m_provision.JargonList.Any(x => ((Jargon.Jargon)x).HasType(JargonTypes.SECREF_POINTERS)))
+                if (!m_provision.JargonList.Any(x => ((Jargon)x).HasType(JargonTypes.SECREF_POINTERS)))
                 {
                     return;
                 }
@@ -51,7 +51,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             {
                 int position;
 
-                Jargon.Jargon openingJargon = jargonList.FindJargonTypeWithinLocation(candidate.Location,
+                Jargon openingJargon = jargonList.FindJargonTypeWithinLocation(candidate.Location,
                     JargonTypes.CODEREF_OPENINGS, out position);
 
                 if (openingJargon == null)
@@ -116,7 +116,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
                 #region split (on times, ends with)
                 int splitpos6;
-                Jargon.Jargon endingJargon6 = jargonList.FindJargonTypeWithinLocation(foundElement.Location,
+                Jargon endingJargon6 = jargonList.FindJargonTypeWithinLocation(foundElement.Location,
                     JargonTypes.GEOGRAPHICS, out splitpos6);
                 if (endingJargon6 != null)
                 {
@@ -124,7 +124,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     // marks the element as a law reference, so it is left unsplit.
                     if (jargonList.ContainsJargonTypeAt(JargonTypes.SYMBOL, endingJargon6.Location.End))
                     {
-                        Jargon.Jargon timesJargon = jargonList.FindJargonTypeAt(JargonTypes.SYMBOL, endingJargon6.Location.End);
+                        Jargon timesJargon = jargonList.FindJargonTypeAt(JargonTypes.SYMBOL, endingJargon6.Location.End);
                         if (jargonList.ContainsJargonTypeAt(JargonTypes.RETURNREF_OPENINGS, timesJargon.Location.End))
                         {
                             continue;
@@ -134,7 +134,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 #endregion
                 // weak refs with geo
                 int splitpos7, splitpos8;
-                Jargon.Jargon endingJargon7 = endingJargon6;
+                Jargon endingJargon7 = endingJargon6;
                 if (endingJargon7 == null)
                 {
                     endingJargon7 = jargonList.FindJargonTypeWithinLocation(foundElement.Location,
@@ -221,7 +221,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             {
                 MainElement foundElement = foundElements[i];
                 int splitpos;
-                Jargon.Jargon jargon = null;
+                Jargon jargon = null;
 
                 #region *** ***
                 jargon = jargonList.FindJargonTypeWithinLocation(foundElement.Location, JargonTypes.CODEREF_OPENINGS,
@@ -294,7 +294,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             {
                 if (m_provision.SectionNumbers.Count > 0)
                 {
-                    if (m_provision.JargonList.Any(x => ((Jargon.Jargon)x).HasType(JargonTypes.SECREF_POINTERS)))
+                    if (m_provision.JargonList.Any(x => ((Jargon)x).HasType(JargonTypes.SECREF_POINTERS)))
                     {
                         MainElementList referencesForLaw = new MainElementList();
                         // The same element object is expanded and added for every matching
@@ -304,10 +304,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
                         #region Process Elements
                         var workingJargonList = (m_provision.JargonList
-                                                            .FindAll(x => ((Jargon.Jargon)x).HasType(JargonTypes.SECREF_POINTERS))).ToList();
-                        foreach (Jargon.Jargon jarg in workingJargonList)
+                                                            .FindAll(x => ((Jargon)x).HasType(JargonTypes.SECREF_POINTERS))).ToList();
+                        foreach (Jargon jarg in workingJargonList)
                         {
-                            Jargon.Jargon? secJargon =
+                            Jargon? secJargon =
                                 m_provision.JargonList.FindJargonTypeAt(JargonTypes.SECTION_JARGON, jarg.Location.End);
 
 

@@ -4,8 +4,6 @@ using System.Linq;
 using System.Text;
 using VALTEBEX.VELROVEX.Analyzer.Common;
 using VALTEBEX.VELROVEX.Analyzer.Configuration;
-using VALTEBEX.VELROVEX.Analyzer.CrossReference.Date;
-using VALTEBEX.VELROVEX.Analyzer.Document.Exception;
 using VALTEBEX.VELROVEX.Analyzer.Jargon;
 using VALTEBEX.VELROVEX.Analyzer.Logger;
 using VALTEBEX.VELROVEX.Analyzer.Shared;

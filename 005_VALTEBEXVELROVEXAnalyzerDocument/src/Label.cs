@@ -11,7 +11,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
     public class Label : MainElement
     {
         private SectionNumberText m_sectionNumber;
-        private VALTEBEX.VELROVEX.Analyzer.Jargon.Jargon m_jargon;
+        private Jargon m_jargon;
         private Definition m_definition;
         private StorageSourceElement m_storsel;
         public SectionNumberText SectionNumber
@@ -19,7 +19,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             get { return m_sectionNumber; }
             set { m_sectionNumber = value; }
         }
-        public VALTEBEX.VELROVEX.Analyzer.Jargon.Jargon Jargon
+        public Jargon Jargon
         {
             get { return m_jargon; }
             set { m_jargon = value; }
@@ -124,7 +124,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 newLocation.Type = LocationType.LABEL;
 
                 // Find jargon at the section number        
-                VALTEBEX.VELROVEX.Analyzer.Jargon.Jargon jargon = provision.JargonList.FindAtWordDistance(sectionText, -1);
+                Jargon jargon = provision.JargonList.FindAtWordDistance(sectionText, -1);
                 if (jargon != null)
                     jargon.SetAttribute(DocumentRoot.Document);
                 
@@ -204,7 +204,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 provision.InitLocation(ref newLocation, docStartOffset, start, docEndOffset, end);
 
                 int numberFound;
-                VALTEBEX.VELROVEX.Analyzer.Jargon.Jargon jargon = provision.JargonList.FindLocationWithin(newLocation, out numberFound);
+                Jargon jargon = provision.JargonList.FindLocationWithin(newLocation, out numberFound);
                 if (jargon != null)
                 {
                     if (jargon.HasType(VALTEBEX.VELROVEX.Analyzer.Jargon.JargonTypes.JARGON_DEFINITION)

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using VALTEBEX.VELROVEX.Analyzer.Shared;
 using VALTEBEX.VELROVEX.Analyzer.Jargon;
-using VALTEBEX.VELROVEX.Analyzer.Phrase;
 using VALTEBEX.VELROVEX.Analyzer.Configuration;
 using VALTEBEX.VELROVEX.Analyzer.Common;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Shared = VALTEBEX.VELROVEX.Analyzer.Shared;
-using Jargon = VALTEBEX.VELROVEX.Analyzer.Jargon;
+using VALTEBEX.VELROVEX.Analyzer.Jargon;
 using Point = VALTEBEX.VELROVEX.Analyzer.Document.Point;
 using VALTEBEX.VELROVEX.Analyzer.Common;
 using VALTEBEX.VELROVEX.Analyzer.Logger;
@@ -20,17 +20,17 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             case ElementCapsType.InitialCaps:
             case ElementCapsType.StopCaps:
                if (JargonList.IsEmpty) return false;
-               Jargon.Jargon jargon = JargonList.Head;
+               Jargon jargon = JargonList.Head;
                if (!jargon.Location.IsAtStartOfParagraph) return false;
-               if (!jargon.HasType(Jargon.JargonTypes.NULL)) return false;
+               if (!jargon.HasType(JargonTypes.NULL)) return false;
                if (GetContentBearingWordCount() > m_dearMemoLineLength) return false;
                if (IsNumbered) return false;
-               foreach (Jargon.Jargon jg in JargonList)
+               foreach (Jargon jg in JargonList)
                {
-                  if (jg.HasType(Jargon.JargonTypes.ALL_UPPER_LOCAL_JARGON) || 
-                     jg.HasType(Jargon.JargonTypes.INITIAL_UPPER_LOCAL_JARGON)
-                     || jg.HasType(Jargon.JargonTypes.LOWER_LOCAL_JARGON)
-                     || jg.HasType(Jargon.JargonTypes.LOCAL_JARGON))
+                  if (jg.HasType(JargonTypes.ALL_UPPER_LOCAL_JARGON) || 
+                     jg.HasType(JargonTypes.INITIAL_UPPER_LOCAL_JARGON)
+                     || jg.HasType(JargonTypes.LOWER_LOCAL_JARGON)
+                     || jg.HasType(JargonTypes.LOCAL_JARGON))
                         return false;
                }
                return true;
@@ -41,8 +41,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
       public bool CanHaveDefinitions()
       {
          if (QuotedTerms.IsEmpty) return false;
-         Jargon.Jargon bothQuotesJargon = JargonList.FindJargonType(Jargon.JargonTypes.QUOTE_BOTH);
-         Jargon.Jargon endQuoteJargon = JargonList.FindJargonType(Jargon.JargonTypes.QUOTE_END);
+         Jargon bothQuotesJargon = JargonList.FindJargonType(JargonTypes.QUOTE_BOTH);
+         Jargon endQuoteJargon = JargonList.FindJargonType(JargonTypes.QUOTE_END);
          if (bothQuotesJargon != null || endQuoteJargon != null)
             return true;
          else
@@ -52,7 +52,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
       public MainElement FindInstrumentTitleWithinProvision()
       {
          int occurs = 0;
-         Jargon.UIntArray captlzedTermStemCodes;
+         UIntArray captlzedTermStemCodes;
 
          foreach (MainElement capsElement in CapitalizedTerms)
          {
@@ -63,7 +63,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
             bool edgar = false;
 
-            Jargon.Jargon jargon = JargonList.FindAnyJargonWithinLocation(location, Jargon.JargonType.InstrumentJargon, out occurs);
+            Jargon jargon = JargonList.FindAnyJargonWithinLocation(location, JargonType.InstrumentJargon, out occurs);
 
             // A capitalized term with no instrument jargon inside it ends the search instead of
             // moving to the next term.
@@ -71,11 +71,11 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             ElementCapsType jargonCaps = jargon.GetCaps();
             string jargonText = jargon.GetElementText();
 
-            if (jargon.HasAnyOfTypes(Jargon.JargonType.EdgarInstrumentJargon))
+            if (jargon.HasAnyOfTypes(JargonType.EdgarInstrumentJargon))
             {
                // EDGAR jargon right after the end of a signatory-party preposition is treated as a
                // party reference, not a title.
-               if (JargonList.FindJargonTypeBefore(Jargon.JargonTypes.SIGNATORY_PARTY_PREP_END,
+               if (JargonList.FindJargonTypeBefore(JargonTypes.SIGNATORY_PARTY_PREP_END,
                   jargon.Location.Start, 1) != null)
                   return null;
                edgar = true;
@@ -104,7 +104,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                // paragraph, with a margin of two words.
                if (jargon.Location.Start.OffsetWord <= m_maxJargonDistanceFromParaStart - 2)
                {
-                  Jargon.WordEncoder encr = Jargon.Jargons.Instance.WordEncoder;
+                  WordEncoder encr = Jargons.Instance.WordEncoder;
                   MainElement titElement = new MainElement();
                   titElement.Location.CopyFrom(jargon.Location);
                   titElement.Provision = this;
@@ -129,7 +129,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                      ExtendWordsOfLocationLeft(trimmLoc);
                      ols--;
                      txt = titElement.GetElementText();
-                     Jargon.UIntArray wordCodes;
+                     UIntArray wordCodes;
                      titElement.GetStemmedWordCodes(out wordCodes);
                      uint sCode1 = wordCodes[0];
                      // The first stemmed code is the word just added on the left. A hyphen does
@@ -137,7 +137,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                      // capitalized titles are kept whole.
                      if ((StrCase.FullCaps != StringUtil.GetCase(txt)) || encr.IsPunctuation((int)sCode1))
                      {
-                        if (sCode1 != Jargon.JargonConstants.HyphenCode)
+                        if (sCode1 != JargonConstants.HyphenCode)
                         {
                            // Undo the last step so the title ends on the last all-caps,
                            // non-punctuation word.
@@ -156,14 +156,14 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                      ExtendWordsOfLocationRight(trimmLoc);
                      ole++;
                      txt = titElement.GetElementText();
-                     Jargon.UIntArray wordCodes;
+                     UIntArray wordCodes;
                      titElement.GetStemmedWordCodes(out wordCodes);
                      // After extending right, the newly added word is the last code, at the upper
                      // bound.
                      uint lCode = wordCodes[wordCodes.GetUpperBound()];
                      if ((StrCase.FullCaps != StringUtil.GetCase(txt)) || encr.IsPunctuation((int)lCode))
                      {
-                        if (lCode != Jargon.JargonConstants.HyphenCode)
+                        if (lCode != JargonConstants.HyphenCode)
                         {
                            ReduceWordsOfLocationRight(trimmLoc);
                            break;
@@ -185,7 +185,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                         // For EDGAR instrument jargon, a following hyphen is allowed. Any other
                         // avoided punctuation makes this capitalized term fail, and the search
                         // moves on to the next term.
-                        if (!edgar || (int)word != Jargon.JargonConstants.HyphenCode)
+                        if (!edgar || (int)word != JargonConstants.HyphenCode)
                         {
                            titElement = null;
                            continue;
@@ -216,7 +216,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                      // and not just stop words or punctuation.
                      if ((titleWordCount - instrumWordCount) > 1)
                      {
-                        Jargon.UIntArray titleStemCodes;
+                        UIntArray titleStemCodes;
                         titElement.GetStemmedWordCodes(out titleStemCodes);
 
                         int idx = 0;
@@ -272,9 +272,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
       public MainElement FindRegularReportLineWithinProvision()
       {
-         foreach (Jargon.Jargon jargon in JargonList)
+         foreach (Jargon jargon in JargonList)
          {
-            if (jargon.HasType(Jargon.JargonTypes.GRAM_REGULAR_REPORT_MONTH) || jargon.HasType(Jargon.JargonTypes.GRAM_REGULAR_REPORT_QUARTER))
+            if (jargon.HasType(JargonTypes.GRAM_REGULAR_REPORT_MONTH) || jargon.HasType(JargonTypes.GRAM_REGULAR_REPORT_QUARTER))
             {
                int prCnt = jargon.Location.Start.OffsetSentence;
                Sentence thisPr = Sentences[prCnt];
@@ -309,13 +309,13 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
       public void ExtractTitleJargons(ref JargonList instrumTitleJargonList, ref JargonList preposJargonList)
       {
-         JargonList.FindAllJargonsWithinLocation(Location, Jargon.JargonType.InstrumentCategorizationJargon, ref instrumTitleJargonList);
-         JargonList.FindAllJargonsOfTypeWithinLocation(Location, Jargon.JargonTypes.PREPOSITION_START, ref preposJargonList);
+         JargonList.FindAllJargonsWithinLocation(Location, JargonType.InstrumentCategorizationJargon, ref instrumTitleJargonList);
+         JargonList.FindAllJargonsOfTypeWithinLocation(Location, JargonTypes.PREPOSITION_START, ref preposJargonList);
       }
 
       public bool IsSignatureStart(ProvisionList thisProvList)
       {
-         Jargon.Jargon signatureJargon = JargonList.FindJargonType(Jargon.JargonTypes.SIGNATURE_JARGON);
+         Jargon signatureJargon = JargonList.FindJargonType(JargonTypes.SIGNATURE_JARGON);
 
          Point provTextStart = Location.Start;
 
@@ -323,7 +323,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
          {
             // In regular-report mode, plain signature jargon counts only if it is a pattern match
             // or the provision lies near the end of the list.
-            bool isInSignaturePage = !IsRegularReportMode || signatureJargon.HasType(Jargon.JargonTypes.SIGNATURE_JARGON_PATTERN) // not regular report
+            bool isInSignaturePage = !IsRegularReportMode || signatureJargon.HasType(JargonTypes.SIGNATURE_JARGON_PATTERN) // not regular report
                || IsAtDistanceFromBottom(thisProvList);
 
             // Jargon is located at beginning of the provision:
@@ -340,7 +340,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
          // line.
          if (GetWordCount() <= 2)
          {
-            Jargon.Jargon underlineJargon = JargonList.FindJargonType(Jargon.JargonTypes.UNDERLINE_2_MIN);
+            Jargon underlineJargon = JargonList.FindJargonType(JargonTypes.UNDERLINE_2_MIN);
             if (underlineJargon != null && CapitalizedTerms.ContainsElement(underlineJargon))
                return true;
          }
@@ -354,7 +354,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             case ElementCapsType.AllCaps:
             case ElementCapsType.InitialCaps:
             case ElementCapsType.StopCaps:
-               Jargon.Jargon signatSectionJargon = JargonList.FindAnyJargonTypeAt(Jargon.JargonType.SignatureSectionJargon, provTextStart);
+               Jargon signatSectionJargon = JargonList.FindAnyJargonTypeAt(JargonType.SignatureSectionJargon, provTextStart);
                if (signatSectionJargon == null) return false;
 
                if (!CapitalizedTerms.ContainsLocationWithin(signatSectionJargon.Location))
@@ -384,13 +384,13 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
       public bool IsSignatureBlockStart(ProvisionList thisProvList, Provision prevStart, ref bool isPreSignatureBlock, ref int provPos)
       {
-         Jargon.Jargon signatureJargon = JargonList.FindJargonType(Jargon.JargonTypes.SIGNATURE_JARGON);
-         Jargon.Jargon instrTitleJargon = JargonList.FindJargonType(Jargon.JargonTypes.TITLE_INSTR_GLOBAL);
-         Jargon.Jargon executionDateJargon = JargonList.FindJargonType(Jargon.JargonTypes.TXT_INSTRUMENT_EXECUTION_DATE);
-         Jargon.Jargon effectiveDateJargon = JargonList.FindJargonType(Jargon.JargonTypes.TITLE_EFFECTIVE_DATE);
-         Jargon.Jargon borrowerJargon = JargonList.FindJargonTypeFrom(Jargon.JargonTypes.TXT_GRAM_BORROWER, Location.Start, 3);
-         Jargon.Jargon repSigJargon = JargonList.FindJargonType(Jargon.JargonTypes.TXT_SIGNATURE_REPRESENTATIVE);
-         Jargon.Jargon partyJargon = JargonList.FindJargonType(Jargon.JargonTypes.SIGNATURE_PARTY_TAB_DELM);
+         Jargon signatureJargon = JargonList.FindJargonType(JargonTypes.SIGNATURE_JARGON);
+         Jargon instrTitleJargon = JargonList.FindJargonType(JargonTypes.TITLE_INSTR_GLOBAL);
+         Jargon executionDateJargon = JargonList.FindJargonType(JargonTypes.TXT_INSTRUMENT_EXECUTION_DATE);
+         Jargon effectiveDateJargon = JargonList.FindJargonType(JargonTypes.TITLE_EFFECTIVE_DATE);
+         Jargon borrowerJargon = JargonList.FindJargonTypeFrom(JargonTypes.TXT_GRAM_BORROWER, Location.Start, 3);
+         Jargon repSigJargon = JargonList.FindJargonType(JargonTypes.TXT_SIGNATURE_REPRESENTATIVE);
+         Jargon partyJargon = JargonList.FindJargonType(JargonTypes.SIGNATURE_PARTY_TAB_DELM);
          Point provTextStart = Location.Start;
 
          // On the first page the only match is a title instrument that is followed by a
@@ -407,7 +407,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                   if (currInstr != instr && instr != null)
                   {
                      Instrument nextInstr = (Instrument)instr.Next;
-                     if (nextInstr != null && ((Instrument)nextInstr).Title.ContainsJargon(Jargon.JargonTypes.TXT_GENERIC_TITLE))
+                     if (nextInstr != null && ((Instrument)nextInstr).Title.ContainsJargon(JargonTypes.TXT_GENERIC_TITLE))
                      {
                         if (instr.Page == currInstr.Page + 1)
                         {
@@ -429,7 +429,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
          if (signatureJargon != null)
          {
-            bool isInSignaturePage = !IsRegularReportMode || signatureJargon.HasType(Jargon.JargonTypes.SIGNATURE_JARGON_PATTERN) // not regular report
+            bool isInSignaturePage = !IsRegularReportMode || signatureJargon.HasType(JargonTypes.SIGNATURE_JARGON_PATTERN) // not regular report
                || IsAtDistanceFromBottom(thisProvList);
 
             // Jargon is located at beginning of the provision:
@@ -441,7 +441,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                   isPreSignatureBlock = false;
                   // A second start on the same signature page that has a representative jargon
                   // within the first two words is not treated as a new block.
-                  if (PageFromDocStart == signaturePage && prevStart != null && JargonList.FindJargonTypeFrom(Jargon.JargonTypes.TXT_SIGNATURE_REPRESENTATIVE, provTextStart, 2) != null)
+                  if (PageFromDocStart == signaturePage && prevStart != null && JargonList.FindJargonTypeFrom(JargonTypes.TXT_SIGNATURE_REPRESENTATIVE, provTextStart, 2) != null)
                   {
                      return false;
                   }
@@ -484,8 +484,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             }
          }
 
-         Jargon.Jargon signatSectionJargon = JargonList.FindAnyJargonTypeAt(Jargon.JargonType.SignatureSectionJargon, provTextStart);
-         Jargon.Jargon signatureStartJargon = JargonList.FindAnyJargonTypeAt(Jargon.JargonType.SignatureStartJargon, provTextStart);
+         Jargon signatSectionJargon = JargonList.FindAnyJargonTypeAt(JargonType.SignatureSectionJargon, provTextStart);
+         Jargon signatureStartJargon = JargonList.FindAnyJargonTypeAt(JargonType.SignatureStartJargon, provTextStart);
          if (!Provision.IsTableProvision)
          {
             if (signatSectionJargon == null) return false;
@@ -493,11 +493,11 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             if (signatSectionJargon != null && !CapitalizedTerms.ContainsLocationWithin(signatSectionJargon.Location))
                return false;
 
-            if (JargonList.ContainsAnyJargonWithinLocation(Location, Jargon.JargonType.HumanNameJargon))
+            if (JargonList.ContainsAnyJargonWithinLocation(Location, JargonType.HumanNameJargon))
                return false;
          }
 
-         if (signatureJargon != null && JargonList.FindJargonType(Jargon.JargonTypes.TXT_SIGNATURE_REPRESENTATIVE) != null)
+         if (signatureJargon != null && JargonList.FindJargonType(JargonTypes.TXT_SIGNATURE_REPRESENTATIVE) != null)
             return false;
 
          int index = thisProvList.IndexOf(this);
@@ -521,7 +521,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             // holds, this is not a new block.
             if (instrTitleJargon != null && provsCnt > 1)
             {
-               if ((prevStart == null) || (prevStart.JargonList.FindJargonType(Jargon.JargonTypes.SIGNATURE_JARGON) == null) || (provsCnt >= 15) || (prevStart.PageFromDocStart != po.PageFromDocStart))  // fix signature not got end tagged in this
+               if ((prevStart == null) || (prevStart.JargonList.FindJargonType(JargonTypes.SIGNATURE_JARGON) == null) || (provsCnt >= 15) || (prevStart.PageFromDocStart != po.PageFromDocStart))  // fix signature not got end tagged in this
                {
                   break;
                }
@@ -547,7 +547,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             return false;
 
          uint wordCode = lastPr.WordCodes[index - 1];
-         if (wordCode != Jargon.JargonConstants.ColonCode)
+         if (wordCode != JargonConstants.ColonCode)
             return false;
 
          wordCode = lastPr.WordCodes[index - 2];
@@ -566,7 +566,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
       //BEGINNING COLONS FIX-TFS-838-PARTIES
       public bool IsPartiesBeginColonProvision()
       {
-         Jargon.Jargon jargon = JargonList.FindJargonTypeAt(Jargon.JargonTypes.SIGNATORY_PARTY_PREP_BEGIN, Location.Start);
+         Jargon jargon = JargonList.FindJargonTypeAt(JargonTypes.SIGNATORY_PARTY_PREP_BEGIN, Location.Start);
          if (jargon == null)
             return false;
 
@@ -577,12 +577,12 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             return false;
 
          Sentence lastPr = Sentences[Sentences.Count - 1];
-         if (lastPr.WordCodes[lastPr.WordCodes.UpperBound] != Jargon.JargonConstants.ColonCode)
+         if (lastPr.WordCodes[lastPr.WordCodes.UpperBound] != JargonConstants.ColonCode)
             return false;
          return true;
       }
 
-      public bool IsBIUDSelfReference(Element element, Jargon.Jargon instrumentJargon)
+      public bool IsBIUDSelfReference(Element element, Jargon instrumentJargon)
       {
          if (!BiudList.ContainsElement(element))
             return false;
@@ -590,7 +590,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
          if (instrumentJargon == null || element.Location.End != instrumentJargon.Location.End)
             return false;
 
-         Jargon.Jargon def = JargonList.FindJargonTypeBeforeWithin(Jargon.JargonTypes.QUOTE_START, element.Location.End, element.Location);
+         Jargon def = JargonList.FindJargonTypeBeforeWithin(JargonTypes.QUOTE_START, element.Location.End, element.Location);
          // This is a self-reference when an opening quote sits at the very start of the provision
          // and ends where the instrument jargon begins, and the element ends with that jargon.
          if (def != null && def.Location.Start == Location.Start && def.Location.End == instrumentJargon.Location.Start)
@@ -722,14 +722,14 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                if (term.GetContentBearingWordCount() > m_maxSecRefWords)
                   return false;
 
-               foreach (Jargon.Jargon jargon in JargonList)
+               foreach (Jargon jargon in JargonList)
                {
                   Point lp = new Point();
                   if (jargon.Location.End.OffsetSentence != term.Location.Start.OffsetSentence)
                   {
                      continue;
                   }
-                  if (jargon.HasType(Jargon.JargonTypes.SECTION_REF) || jargon.HasType(Jargon.JargonTypes.TXT_SUBSEC_SECTION_REF))
+                  if (jargon.HasType(JargonTypes.SECTION_REF) || jargon.HasType(JargonTypes.TXT_SUBSEC_SECTION_REF))
                   {
                      // A negative distance is ignored. Section-reference jargon counts only within
                      // m_distanceToSecRefJargon + 1 content words of the term.
@@ -749,16 +749,16 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
          foreach (MainElement capsElement in CapitalizedTerms)
          {
-            Jargon.Jargon jargonRule = JargonList.FindJargonTypeAt(Jargon.JargonTypes.DEFINITION_CONTEXT_END, capsElement.Location.Start);
+            Jargon jargonRule = JargonList.FindJargonTypeAt(JargonTypes.DEFINITION_CONTEXT_END, capsElement.Location.Start);
             if (jargonRule == null)
             {
-               jargonRule = JargonList.FindJargonTypeAt(Jargon.JargonTypes.DEFINED_TERM_QUOTE_END, capsElement.Location.Start);
+               jargonRule = JargonList.FindJargonTypeAt(JargonTypes.DEFINED_TERM_QUOTE_END, capsElement.Location.Start);
             }
             if (jargonRule != null)
             {
                int line = jargonRule.Location.Start.OffsetSentence;
                int word = jargonRule.Location.Start.OffsetWord;
-               Jargon.UIntArray stmWordCodes = Provision.Sentences[line].OriginalWordCodes;
+               UIntArray stmWordCodes = Provision.Sentences[line].OriginalWordCodes;
 
                int line2;
                int word2;
@@ -772,7 +772,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
                   bool capAdj = false;
                   string[] cappedTerms = capsElement.ToString().Split(' ');
-                  bool annualReportTerms = Jargon.Jargons.Instance.FindJargon(Jargon.JargonTypes.CAP_RULE_ANNUAL_REPORT_OF, cappedTerms[0]);
+                  bool annualReportTerms = Jargons.Instance.FindJargon(JargonTypes.CAP_RULE_ANNUAL_REPORT_OF, cappedTerms[0]);
 
                   if (word > 0 && annualReportTerms)
                   {
@@ -802,7 +802,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                      }
                      else
                      {
-                        Jargon.UIntArray stemCodes;
+                        UIntArray stemCodes;
                         capsElement.GetStemmedWordCodes(out stemCodes);
                         int checkIndex = -1;
                         Location checkLocation = new Location(LocationType.UNKNOWN_ELEMENT, true);

@@ -173,7 +173,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             // compared by value below.
             decimal arabicNum = new decimal(-1, -1, -1, true, 0);
             string numberString = string.Empty;
-            Jargon.Jargon dollarJargon = null;
+            Jargon dollarJargon = null;
 
             // Check for parenthesized text directly after section number text
             MainElement parenthesis = this.ParentheticalTerms.FindElementOfTypeFromInSameSent(
@@ -532,7 +532,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         {
             bool instrTitleText = false;
             ElementCapsType capsType = this.Attributes.Caps;
-            Jargon.Jargon jargon = this.JargonList.FindJargonType(jargType);
+            Jargon jargon = this.JargonList.FindJargonType(jargType);
 
             if (JargonList.ContainsJargonType(jargType))
             {
@@ -609,7 +609,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             int firstIndex = 0;
             instrumType = CapitalizedTerms[firstIndex];
 
-            Jargon.Jargon foundJargon = null;
+            Jargon foundJargon = null;
             bool instrumTypeFound = false;
 
             for (int jargonType = 146; jargonType <= 156; ++jargonType)

@@ -39,7 +39,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document {
         double m_rationalValue = 0;
         bool m_isFollowedByPercent = false;
 
-        Jargon.Jargon m_precedingJargon = null;
+        Jargon m_precedingJargon = null;
         int m_partSpaces = 1;
         bool m_closeParenStartsEmbeddedProv = false;
         bool m_recognizeBrackets = false;
@@ -93,7 +93,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document {
             get { return m_unitCategory; }
             set { m_unitCategory = value; }
         }
-        public Jargon.Jargon PrecedingJargon
+        public Jargon PrecedingJargon
         {
             get { return m_precedingJargon; }
             set { m_precedingJargon = value; }

@@ -14,7 +14,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 	{
 		#region Attributes
 		private CrossReferenceList m_references;
-	    private Jargon.Jargon m_jargon;
+	    private Jargon m_jargon;
 	    private SourceElementList m_duplicatesList;
         private ExternSourceInfo m_externSourceInfo;
 	    /// <summary>
@@ -25,7 +25,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         #endregion Attributes
 
         #region Properties
-        public Jargon.Jargon Jargon
+        public Jargon Jargon
         {
             get { return m_jargon; }
             set { m_jargon = value; }
@@ -115,7 +115,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         /// <param name="sourceInfo">External source information</param>
         /// <param name="duplicatesList">SourceElement of duplicates</param>
         /// <param name="isSource">value to determine IsSource</param>
-        public SourceElement(Jargon.Jargon jargon,
+        public SourceElement(Jargon jargon,
             ExternSourceInfo sourceInfo,
             SourceElementList duplicatesList,
             Boolean isSource)

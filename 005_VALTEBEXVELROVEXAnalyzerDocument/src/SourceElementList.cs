@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using VALTEBEX.VELROVEX.Analyzer.Logger;
 using VALTEBEX.VELROVEX.Analyzer.Common;
 using VALTEBEX.VELROVEX.Analyzer.Shared;
-using VALTEBEX.VELROVEX.Analyzer.Language;
 using VALTEBEX.VELROVEX.Analyzer.Jargon;
-using VALTEBEX.VELROVEX.Analyzer.Date;
 using VALTEBEX.VELROVEX.Analyzer.Configuration;
 
 namespace VALTEBEX.VELROVEX.Analyzer.Document
@@ -158,7 +156,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 Label label = instrument.Label;
                 if (label != null)
                 {
-                    Jargon.Jargon jargon = label.Jargon;
+                    Jargon jargon = label.Jargon;
                     if (jargon != null && jargon.HasType(JargonTypes.ATTACHMENT))
                     {
                         // labelList and this list grow in step, so the label at index i belongs to

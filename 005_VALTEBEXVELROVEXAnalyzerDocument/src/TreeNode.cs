@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using VALTEBEX.VELROVEX.Analyzer.Shared;
-using Utility;
 
 namespace VALTEBEX.VELROVEX.Analyzer.Document
 {
