@@ -133,7 +133,7 @@ namespace AnalyzerServiceInstallCustomAction
             string citrixPattern = "<add key=\"isCitrixEnvironment\" value=\"n\"/>";
 
             //Getting DealProof Installation Dir from RegKey
-            dealProofInstallLoc = (string)Microsoft.Win32.Registry.GetValue(@"hkey_local_machine\software\minerex west\licensing\dealproof", "install location", null);
+            dealProofInstallLoc = (string)Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\software\minerex west\licensing\dealproof", "install location", null);
             if (dealProofInstallLoc == null)
             {
                 l.WriteEntry("In ReplacePlaceHolderInDealProof:RegKey not found..", EventLogEntryType.Error);

@@ -70,6 +70,21 @@ namespace VALTEBEX.VELROVEX.Analyzer.Shared
     /// treats AgreementsFound as a failure. Add new members at the end to keep stored codes stable.
     /// </summary>
     FileAccessDenied,
-    AESystemFileNotFound
+    AESystemFileNotFound,
+    /// <summary>Not run yet (AnalyzerWorker's first state).</summary>
+    None,
+    // Other names the callers use for the members above.
+    Timeout = DocumentTimedOut,
+    InvalidDocument = InvalidFile,
+    NoAccess = FileAccessDenied,
+    Exception = UnspecifiedError,
+    AnalysisFailure = UnspecifiedError,
+    AnalysisFailureMissingInputs = FileNotFound,
+    AnalysisFailureModuleNotFound = AESystemFileNotFound,
+    AnalysisFailureOutputAccess = FileAccessDenied,
+    ConversionFailureInvalidDocument = InvalidFile,
+    InputLanguageReading = SGMFormatterError,
+    ANALYZER_FILE_NOT_FOUND = AESystemFileNotFound,
+    ANALYZER_INIT_JARGON_ERROR = JargonInitializationError
   }
 }

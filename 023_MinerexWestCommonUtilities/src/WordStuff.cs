@@ -42,7 +42,20 @@ namespace Minerex.West.Common.Utilities
         TextualSecRef,
         BuiltTerm,
         CaseRef,
-        FlexElement
+        FlexElement,
+        DEFINITION = Definition,
+        DEFTERM = DefinedTerm,
+        NONCONFORMINGPHRASE = NonConformingPhrase,
+        NUMERATION = NumerationTextError,
+        OPENISSUE = Incompletion,
+        PHRASE = ConformingPhrase,
+        PUNCTUATION = PunctuationFlag,
+        REFCASE = CaseRef,
+        REFDOC = XdocRef,
+        REFLAW = LawRef,
+        REFSECONDARY = Citation,
+        REFSECTION = ProvRef,
+        SECTION = Label
     };
 
     public static class WordStuff

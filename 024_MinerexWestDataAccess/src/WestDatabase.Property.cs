@@ -6,7 +6,9 @@ namespace Minerex.West.DataAccess
     {
         SQLServerCompact,
         SQLServerExpress,
-        SQLServer
+        SQLServer,
+        JRFilesystem,
+        SQLCompact = SQLServerCompact
     }
 
     /// <summary>

@@ -8,6 +8,21 @@ namespace Minerex.West.Ffc.FfcUtilities
         Always,
         Verbose,
         Debug,
-        Unsecure
+        Unsecure,
+        None,
+        ERROR = Always,
+        Error = Always,
+        Warning = Always,
+        Info = Verbose,
+        CONVERTER_INFO = Verbose,
+        VERBOSE = Verbose,
+        Middle = Debug,
+        Long = Debug,
+        Debug1 = Debug,
+        Debug2 = Debug,
+        eDebug = Debug,
+        OwnDocumentStructureWriter = Unsecure,
+        TooVerbose = Unsecure,
+        eExtremeDebug = Unsecure
     }
 }

@@ -7,7 +7,12 @@ namespace Minerex.West.Ffc.FfcUtilities
     public enum OutputFormatType
     {
         eLegacySGML,
-        eSGMLv2
+        eSGMLv2,
+        SGML,
+        SgmlFile,
+        GdfCompliance,
+        GenericTagged,
+        XML
     }
 
     public enum ENfc
@@ -36,6 +41,7 @@ namespace Minerex.West.Ffc.FfcUtilities
     public enum ESgmUnitType
     {
         eChar,
-        eTag
+        eTag,
+        PlainChar = eChar
     }
 }

@@ -262,11 +262,11 @@ namespace Minerex.West.DraftingAssistant.ConfigurationManager.Configuration
         }
 
         /// <summary>
-        /// A path without a placeholder yields an empty string rather than the original text.
+        /// A path without a placeholder is used as it is.
         /// </summary>
         private string getPath(string pathFromAttribute)
         {
-            string path = string.Empty;
+            string path = pathFromAttribute;
 
             string placeholder = extractPlaceholder(pathFromAttribute);
 

@@ -5,7 +5,6 @@ using System.Linq;
 using VALTEBEX.VELROVEX.Analyzer.Document;
 using VALTEBEX.VELROVEX.Analyzer.Shared;
 using VALTEBEX.VELROVEX.Analyzer.Configuration;
-using VALTEBEX.VELROVEX.Analyzer.Jargon.Data;
 using VALTEBEX.VELROVEX.Analyzer.Logger;
 using XsdDealProof = VALTEBEX.VELROVEX.Analyzer.Writers.Xsd.DealProof;
 

@@ -9,14 +9,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
     using VALTEBEX.VELROVEX.Analyzer.Common;
     using VALTEBEX.VELROVEX.Analyzer.Configuration;
     using VALTEBEX.VELROVEX.Analyzer.Document;
-    using VALTEBEX.VELROVEX.Analyzer.Document.Finance.Analysis;
-    using VALTEBEX.VELROVEX.Analyzer.HTML;
     using VALTEBEX.VELROVEX.Analyzer.Jargon;
     using VALTEBEX.VELROVEX.Analyzer.Shared;
-    using VALTEBEX.VELROVEX.Analyzer.Writers.Finance;
-    using VALTEBEX.VELROVEX.Analyzer.Writers.Finance.Analysis;
     using VALTEBEX.VELROVEX.Analyzer.Writers.Xsd.DealProof;
-    using ProvisionNodeHtmlLink = VALTEBEX.VELROVEX.Analyzer.HTML.HTMLTypes.ProvisionNodeHtmlLink;  
 
     public partial class DealProofWriter : IAnalysisFileWriter
     {

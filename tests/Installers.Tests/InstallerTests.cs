@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using System.Reflection;
+using AnalyzerServiceInstallCustomAction;
+using DealproofUninstallCustomActions;
+using Microsoft.Win32;
+using Xunit;
+
+namespace Installers.Tests
+{
+    // Runs the custom actions through the example host on a copy of the shipped install tree.
+    public class InstallerTests
+    {
+        const string LicensingKey = @"HKEY_LOCAL_MACHINE\software\minerex west\licensing\dealproof";
+        readonly string root, temp;
+
+        public InstallerTests()
+        {
+            string work = Path.Combine(Path.GetTempPath(), "Installers.Tests", Guid.NewGuid().ToString("N"));
+            root = Path.Combine(work, "tree") + "/";
+            temp = Path.Combine(work, "temp");
+            Directory.CreateDirectory(temp);
+            Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tree"), root);
+            Environment.SetEnvironmentVariable("TEMP", temp);
+        }
+
+        static void Copy(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
+            foreach (string d in Directory.GetDirectories(from)) Copy(d, Path.Combine(to, Path.GetFileName(d)));
+        }
+
+        static void Run(Type installer, string step, params string[] parameters) =>
+            InstallHost.Program.Run(installer.Assembly, step, parameters);
+
+        string Read(string relative) => File.ReadAllText(Path.Combine(root, relative));
+
+        [Fact]
+        public void Commit_AppConfigUpdate_FillsTargetDirAndPort_ThenServiceStartFailsHere()
+        {
+            // There is no service manager under Mono: the code's own ServiceController.Start throws after the rewrite.
+            Assert.ThrowsAny<Exception>(() => Run(typeof(InstallCustomAction), "commit", "/appConfigUpdate=" + root + "|AnalyzerService|*.config|8123"));
+            string config = Read("AnalyzerService/AnalyzerService.exe.config");
+            Assert.Contains("value=\"" + root + "jargon\"", config);
+            Assert.Contains("port=\"8123\"", config);
+        }
+
+        [Fact]
+        public void Commit_UpdDPPortNumber_SetsAnalyzerPortAndCitrixFlag()
+        {
+            Registry.SetValue(LicensingKey, "install location", root + "Dealproof");
+            Run(typeof(InstallCustomAction), "commit", "/updDPPortNumber=8124");
+            string config = Read("Dealproof/bin/dealproof.config");
+            Assert.Contains("tcp://localhost:8124/AnalyzerFactory", config);
+            Assert.Contains("<add key=\"isCitrixEnvironment\" value=\"y\"/>", config);
+        }
+
+        [Fact]
+        public void Uninstall_BacksUpConfigAndListsAndRemovesServiceEntry()
+        {
+            Registry.SetValue(LicensingKey, "serviceLocation", "Y");
+            Run(typeof(UninstallCustomActions), "uninstall", "/backupConfigXml=" + root, "/deleteSvcRegEntry=1");
+            Assert.Equal(Read("Dealproof/bin/dealproof.config"), File.ReadAllText(Path.Combine(temp, "dq233466.mlr")));
+            Assert.True(File.Exists(Path.Combine(temp, "dnfl233466.mlr")));
+            Assert.True(File.Exists(Path.Combine(temp, "sfg233466.mlr")));
+            Assert.Null(Registry.GetValue(LicensingKey, "serviceLocation", null));
+        }
+
+        [Fact]
+        public void AbsentParameterOrEmptyLocation_SkipsTheStep()
+        {
+            string before = Read("Dealproof/bin/dealproof.config");
+            Registry.SetValue(LicensingKey, "install location", root + "Dealproof");
+            Run(typeof(InstallCustomAction), "commit");
+            Run(typeof(InstallCustomAction), "commit", "/updDPPortNumber=");
+            Run(typeof(UninstallCustomActions), "uninstall");
+            Assert.Equal(before, Read("Dealproof/bin/dealproof.config"));
+            Assert.Empty(Directory.GetFiles(temp));
+        }
+    }
+}
