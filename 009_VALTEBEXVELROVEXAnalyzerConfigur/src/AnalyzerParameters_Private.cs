@@ -5,7 +5,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Configuration
     using System.Linq;
 
     using Common;
-    using Logger;
     using Shared;
 
     /// <summary>

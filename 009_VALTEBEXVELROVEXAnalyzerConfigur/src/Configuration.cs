@@ -6,7 +6,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Configuration
 {
     using System.IO;
     using System.Reflection;
-    using Logger;
     using Shared;
 
     /// <summary>

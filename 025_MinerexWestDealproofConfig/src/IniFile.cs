@@ -6,14 +6,10 @@ using Minerex.West.Dealproof.Utilities;
 namespace Minerex.West.Dealproof.Config
 {
 	/// <summary>
-	/// Thin wrapper over the kernel32 private-profile API for a single INI file path.
+	/// Thin wrapper over the private-profile functions (managed, IniFileProfile.cs) for a single INI file path.
 	/// </summary>
-	public class IniFile
+	public partial class IniFile
 	{
-		[DllImport( "kernel32" )]
-		private static extern int GetPrivateProfileString( string section, string key, string def, StringBuilder retVal, int size, string filePath );
-		[DllImport( "kernel32" )]
-		private static extern int WritePrivateProfileString( string section, string key, string value, string filePath );
 
 		public IniFile( string sFullPath )
 		{
