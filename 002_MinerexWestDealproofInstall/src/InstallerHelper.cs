@@ -441,6 +441,7 @@ namespace Minerex.West.Dealproof.Install
         #endregion
 
         #region (7) mergeConfigwithUpdatedSettings - mergePersistConfigFile(target|temp|filepath)
+#if CONFIG_FILE_MANAGER // dead: nothing calls it, and its ConfigFileManager is in no file (README)
         public void MergeUserSettingsWithInstallXml(string targetdir, string srcFilename, string destFilename)
         {
             string dir = @"c:\program files\Minerex\West\";
@@ -484,6 +485,8 @@ namespace Minerex.West.Dealproof.Install
                 eventlog.WriteEntry(e.StackTrace.ToString(), EventLogEntryType.Information);
             }
         }
+
+#endif
 
         public void mergeDoNotFlagListXML(string targetdir, string srcFilename, string destFilename) {
             string dir = @"c:\program files\Minerex\West\";

@@ -102,7 +102,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     {
                         // Walks the sub-instrument's children to find the first one whose first
                         // part has the swapped style and the same order.
-                        ancestor = ancestor.GetChild(0);
+                        ancestor = (StorageSourceElement)ancestor.GetChild(0);
                         while (ancestor != null)
                         {
                             // in this case we are trying to resolve an article reference to a schedule where the article is attached at the provision level of the file. example LCs where articles are embedded in the form section......
@@ -156,7 +156,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                                 break;
                             else
                             {
-                                ancestor = ancestor.GetNextContinuation();
+                                ancestor = (StorageSourceElement)ancestor.GetNextContinuation();
                             }
                         }
                     }
@@ -217,7 +217,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 // section numbering if the Source element is too
                 // large (wraps multiple pages)
 
-                for (StorageSourceElement? child = parent.GetChild(i);
+                for (StorageSourceElement? child = (StorageSourceElement)parent.GetChild(i);
                      child != null;
                      child = child.Next)
                 {
@@ -288,7 +288,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             // call, not in recursive ones.
             if (prefixMatched)
             {
-                StorageSourceElement? next = parent.GetNextContinuation();
+                StorageSourceElement? next = (StorageSourceElement)parent.GetNextContinuation();
                 if (next != null)
                 {
                     temp = FindMatch(next, prefixMatched, ref visitedProvs, scopeParentOnly);
@@ -314,7 +314,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
             if (scopeParentOnly)
             {
-                StorageSourceElement? next = parent.GetNextContinuation();
+                StorageSourceElement? next = (StorageSourceElement)parent.GetNextContinuation();
                 temp = next != null ? FindMatch(next, prefixMatched, ref visitedProvs, true) : null;
                 return temp;
             }

@@ -229,7 +229,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 int offset = 0;
                 while (offset >= 0 && offset < lawAttList.Count)
                 {
-                    InstrumentAttribute instAtt = lawAttList.MoveToNext(ref offset);
+                    InstrumentAttribute instAtt = (InstrumentAttribute)lawAttList.MoveToNext(ref offset);
                     if (instAtt != null)
                     {
                         if (instAtt.Type == AttributeType.AuthoringLawFirm)
@@ -2215,8 +2215,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 {
                     break;
                 }
-                BuiltTerm term = this.BuiltTerms.FindExactLocation(attribute.Location, out index);
-                if (term != null && term.Type == BuiltTermType.HumanName)
+                BuiltTerm nameTerm = this.BuiltTerms.FindExactLocation(attribute.Location, out index);
+                if (nameTerm != null && nameTerm.Type == BuiltTermType.HumanName)
                 {
                     break;
                 }
@@ -2762,7 +2762,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             if ((this.Provision.SubTitle != null) && this.JargonList.ContainsJargonTypeWithinLocation(this.Provision.SubTitle.Location, JargonTypes.Preferred))
             {
                 found = true;
-                ProvisionPart ancestor = this.Provision.GetAncestor(SourceElementType.INSTRUMENT);
+                StorageSourceElement ancestor = this.Provision.GetAncestor(SourceElementType.INSTRUMENT);
                 if (ancestor != null)
                 {
                     Instrument instr = (Instrument)ancestor;

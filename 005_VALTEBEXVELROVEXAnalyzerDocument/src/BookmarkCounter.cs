@@ -26,7 +26,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 		
 		public bool IsMsWord
 		{
-			get { return (Configuration.Instance.Mode == AnalyzerMode.MsWord); }
+			get { return (Configuration.Configuration.Instance.Mode == AnalyzerMode.MsWord); }
 		}
 
 		/// <summary>

@@ -2,6 +2,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 {
 	public enum BuiltTermCategory
 	{
-		UNKNOWN, A, B, C, D, E, F
+		UNKNOWN, A, B, C, D, E, F,
+		CATEGORY_A = A
     }
 }

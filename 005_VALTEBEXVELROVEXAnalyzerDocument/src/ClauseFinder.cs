@@ -1026,9 +1026,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         private void InitializeConfigurableVariables()
         {
             //Minimum number of words for a two word title in BritishStyle
-            m_britishStyleTitle = AnalyzerParameter.GetValue<int>("Data Access:BritishStyleTitle", 8);
+            m_britishStyleTitle = AnalyzerParameter.GetValue("Data Access:BritishStyleTitle", 8);
             // The line width to use in parallel formatting of an html clause text
-            m_lineWidth = AnalyzerParameter.GetValue<int>(@"Body Formatting:LineWidth", 80);
+            m_lineWidth = AnalyzerParameter.GetValue(@"Body Formatting:LineWidth", 80);
 
         }
         //html methods

@@ -12,6 +12,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 		YearCaps,
 		StopCaps,
 		InitStopCaps,
-		UnknownCaps
+		UnknownCaps,
+		None = NoCaps, LowerCaps = NoCaps, Undetermined = UnknownCaps, Upper = AllCaps
     }
 }

@@ -11,6 +11,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 		SECREF,
 		DANGLING,
 		NONCONFORMING,
-		ALL_OTHERS
+		ALL_OTHERS,
+		FLAG_OFF = NONE
 	}
 }

@@ -149,7 +149,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     mainElem.Attributes.Caps = mainElem.GetCaps();
                     // A term is an open issue when it appears lowercased here while being listed
                     // as a capitalized term, or when it is on the BIUD list.
-                    if (((MainElement.CapsType.LOWERCASE) == mainElem.Attributes.Caps &&
+                    if (((ElementCapsType.LowerCaps) == mainElem.Attributes.Caps &&
                         (CapitalizedTerms.ContainsElement(mainElem))) || (BiudList.ContainsElement(mainElem)))
                     {
                         mainElem.Location.Type = LocationType.INCOMPLETION;

@@ -3571,7 +3571,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 if (!currProv.IsEmbedded)
                 {
                     if (currProv.HasSectionJargonText || 
-                        currProv.SubTitle != null && currProv.SubTitle.HasSectionJargonText)
+                        currProv.SubTitle is NumerationNode subTitleNode && subTitleNode.HasSectionJargonText)
                     {
                         return true;
                     }

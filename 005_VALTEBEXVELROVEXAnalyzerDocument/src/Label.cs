@@ -190,7 +190,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 docEndOffset = provision.Location.End.OffsetSentence;
 
                 start = provision.Location.Start.OffsetWord;
-                if (provision.IsHeaderSubTitle || provision.SubInstrumentType == DocumentSubInstrumentType.NotSet)
+                if (provision.IsHeaderSubTitle || provision.SubInstrumentType == SubInstrumentType.NONE)
                 {
                     end = provision.Location.End.OffsetWord;    // Include the full paragraph
                 }

@@ -52,7 +52,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         NUMBER,
         PRODUCT_NAME,
         DOCUMENT,
-        ATTACHMENT
+        ATTACHMENT,
+        USELESS_DUPE_PARENTHETICAL,
+        None = NULL, UNKNOWN = UNKNOWN_ELEMENT
     }
 
 }

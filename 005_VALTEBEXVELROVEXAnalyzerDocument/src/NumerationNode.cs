@@ -1574,7 +1574,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                             foreach (SectionNumberText secTxt in aKnownSecNums)
                             {
                                 if (checkText.IsSamePrefix(secTxt, partCount, 
-                                    SectionNumberPart.SecondItemStyles))
+                                    SectionNumberTextPart.SecondItemStyles))
                                 {
                                     isPerfect = true;
                                     // In this case the whole tail of the list moves, not only this

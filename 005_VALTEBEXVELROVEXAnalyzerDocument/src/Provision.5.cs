@@ -974,7 +974,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
                         if (IsOnlyInThisProvision(loc, true))
                         {
-                            DuplicatesList dupList = source.DuplicatesList;
+                            SourceElementList dupList = source.DuplicatesList;
 
                             if (!Definitions.ContainsLocationWithin(loc) &&
                                 !DefinedTerms.ContainsLocation(loc) && DefinedTerms.CanAddNewDefTerm(loc))

@@ -59,7 +59,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             }
             if (unnumberedAsEmpty)
             {
-                return HasNumeration == Numeration.NONE ? null : this;
+                return HasNumeration == NumerationType.None ? null : this;
             }
             if (IsNumbered || (SubInstrumentType == SubInstrumentType.INTRODUCTION))
             {

@@ -444,7 +444,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 Provision prov = base[i];
                 if (prov.IsFinalRecital() || prov.IsFinalRecitalBeforeArticle(this))
                 {
-                    prov.ProvisionType = ProvisionType.FINAL_RECITAL;
+                    prov.SetProvisionType(ProvisionType.FINAL_RECITAL);
                     break;
                 }
             }

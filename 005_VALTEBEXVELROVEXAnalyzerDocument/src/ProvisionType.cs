@@ -21,6 +21,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         ORDER,
         HEADER,
         SUB_DOCUMENT,
-        CAPTION
+        CAPTION,
+        INVALID = NORMAL, UNKNOWN = NORMAL
     }
 }

@@ -13,5 +13,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         LeftSlash, RightSlash, LeftBackslash, RightBackslash, LeftQuote, RightQuote,
         LeftDblQuote, RightDblQuote, LeftComma, RightComma,
         DoubleQuote, DoubleDblQuote,
+        NONE = None, NoPunctuation = None,
     }
 }

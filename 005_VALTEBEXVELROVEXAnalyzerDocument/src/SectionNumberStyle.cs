@@ -8,6 +8,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
     public enum SectionNumberStyle
     {
         None, Unknown, ArabicCardinal, ArabicOrdinal, TextCardinal, TextOrdinal,
-        Alpha, DoubleAlpha, Roman, DigitAlpha, AlphaDigit, AlphaW, AlphaX, AlphaY, General
+        Alpha, DoubleAlpha, Roman, DigitAlpha, AlphaDigit, AlphaW, AlphaX, AlphaY, General,
+        Page, Paragraph, Pra, Para, Subpara
     }
 }

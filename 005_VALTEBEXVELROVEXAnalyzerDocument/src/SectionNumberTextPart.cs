@@ -22,6 +22,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
     public const int SecNumNoCase = 2;
     public const int SecNumNoStyle = 4;
     public const int SecNumNoPrefix = 8;
+    // Second-level items of a list are compared without punctuation and style.
+    public const int SecondItemStyles = SecNumNoPunct | SecNumNoStyle;
 
     private String m_text;                             
     private SectionNumberPunctuation m_punct;          

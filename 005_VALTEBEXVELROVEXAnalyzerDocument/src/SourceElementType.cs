@@ -12,6 +12,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         INSTRUMENT,
         SUBINSTRUMENT,
         PROVISION,
-        SUBPROVISION
+        SUBPROVISION,
+        TABLE = SUBINSTRUMENT
     }
 }

@@ -1302,7 +1302,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Configuration
         private void GetConfiguration()
         {
             // Get the current execution directory
-            string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
             if (path.StartsWith(@"file:\"))
             {

@@ -9,6 +9,12 @@ namespace VALTEBEX.VELROVEX.Analyzer.Shared
         NZ = 2,
         UK = 3,
         US = 4,
+        EU = 5,
+        AU = AUS,
+        AUSTRALIA = AUS,
+        CAN = CA,
+        NZL = NZ,
+        GBR = UK
     };
 }
 

@@ -21,7 +21,61 @@ namespace VALTEBEX.VELROVEX.Analyzer.Shared
     GSI,
     CrossReference,
     CriticalItems,
-    ParserDiagnostics
+    ParserDiagnostics,
+    // Other names the callers use for the modes above.
+    DEAL_PROOF = DealProof,
+    Dealproof = DealProof,
+    KMTOutput = KMT,
+    GSIOutput = GSI,
+    CrossRefer = CrossReference,
+    XReference = CrossReference,
+    CrossReferenceOutput = CrossReference,
+    Criticalitems = CriticalItems,
+    Parserdiagnostics = ParserDiagnostics,
+    // Modes the code tests for that no caller of the analyzer sets.
+    File = 7,
+    BatchMode,
+    CALS,
+    COMPARISON,
+    Compare,
+    ComparisonAnalysis,
+    Content,
+    CoverPage,
+    DOC_VIEW,
+    DataCorrection,
+    DataCorrectionSim,
+    Debug,
+    Diff,
+    DocPlanning,
+    Document,
+    ENHANCED_OUTLINE,
+    Exotic,
+    ExtractProvisionsFromDranExportToXmlFileMode,
+    FULLTEXT,
+    GET_TAGS,
+    ISS,
+    ISS_REVIEW,
+    LIGHT,
+    Legacy,
+    Legislation,
+    MODIFY,
+    MsWord,
+    MultipleDocumentAnalysis,
+    OfficialGovernmentDoc,
+    OneLineEachParagraphMode,
+    Online,
+    PART1_P2_PART_II,
+    Part2_ADKG_Nonverified,
+    PartiesOnly,
+    Pdf2Xml,
+    PdfStyle2,
+    REPROCESS_IN_WORD,
+    Risk,
+    StandardMode,
+    StatuteAnalyzer,
+    TRGRTEST,
+    TrimNH,
+    Writers
   }
 
   /// <summary>
@@ -37,7 +91,11 @@ namespace VALTEBEX.VELROVEX.Analyzer.Shared
     /// <summary>
     /// A financial report.
     /// </summary>
-    RegularReport
+    RegularReport,
+    REGULAR = RegularReport,
+    Risk = 2,
+    PurchaseAgreement,
+    XFDJGD
   }
 
   /// <summary>
@@ -62,7 +120,14 @@ namespace VALTEBEX.VELROVEX.Analyzer.Shared
     eXML,
     eDPHtml,
     eHtml3,
-    eOther
+    eOther,
+    Auto,
+    EWord97 = eMsWord2003,
+    WORD_DOC = eMsWord2003,
+    WORD_DOCX = eMsWord2007,
+    WORD_PERFECT = eWordPerfect,
+    HTML = eHtml,
+    WordPDF = ePDF
   }
 
   /// <summary>
@@ -74,7 +139,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Shared
     /// XML is 1 and JSON 2. Zero is not a member.
     /// </summary>
     XML = 1,
-    JSON
+    JSON,
+    Xml = XML,
+    Json = JSON
   }
 
   /// <summary>
@@ -86,6 +153,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Shared
     /// Complete is 1 and Outline 2. Zero is not a member.
     /// </summary>
     Complete = 1,
-    Outline
+    Outline,
+    Clause
   }
 }

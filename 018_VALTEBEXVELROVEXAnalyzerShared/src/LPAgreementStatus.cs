@@ -4,6 +4,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Shared
     {
         AgreementsFound = 0,
         NoAgreementsFound = 1,
+        ERROR = 2,
+        Error = ERROR,
+        Fail = ERROR,
+        Pass = AgreementsFound
     }
 
     public interface ILPAgreementStatusDetails

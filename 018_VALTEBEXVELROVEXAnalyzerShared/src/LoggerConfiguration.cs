@@ -149,6 +149,30 @@ namespace VALTEBEX.VELROVEX.Analyzer.Shared
     GDR,
     MatchDefinedTerms,
     FlagDefinedTerms,
-    PseudoNumeration
+    PseudoNumeration,
+    // Other names the callers use for the stages above.
+    identifyNumeration = ParserEnumeration,
+    DocumentAnalysis = Analyzer,
+    INSTR_FINDER_VERBOSE = AnalyzerPseudoInstruments,
+    ShowSteps = NumerationEngineShowSteps,
+    ShowDisambiguatedStyles = NumerationEngineShowDisambiguation,
+    ShowResults = NumerationEngineShowResult,
+    SecRefFinder = FillSectionReferenceRanges,
+    PROCESS_PROVISIONS = ProcessProvision,
+    WRITE_BOOKMARKS = BookmarkMapping,
+    DefinedTermExtraction = IdentifyDefinedTerms,
+    Definitions = IdentifyDefinitions,
+    BuiltTerm = BuiltTerms,
+    BUILT_TERM_FINDER = BuiltTerms,
+    LOG_STAGE_17 = BuiltTerms,
+    COVER_PAGE = CoverPage,
+    GDR_FINDER = GDR,
+    MATCH_DEF = MatchDefinedTerms,
+    // Stages only 005 logs.
+    COMPOUND_CARDINAL = 23,
+    FORM_10_K_ITEMS_PSEUDO_HIERARCHY,
+    IDENTIFY_INSTRUMENT_ATTRIBUTES,
+    LIST_NUMERATION,
+    Numeration
   }
 }

@@ -32,6 +32,31 @@ namespace VALTEBEX.VELROVEX.Analyzer.Shared
     CheckForConformingPhrases,
     ResolveExternalDocumentReferences,
     SaveResults,
-    Complete
+    Complete,
+    // Other names the callers use for the stages above.
+    STRUCT_EXTRN_HIER = CreateExternalHierarchy,
+    STRUCT_INTRNL_HIER = CreateInternalHierarchy,
+    PROCESS_MAIN_ELS = IdentifyDefinedTerms,
+    FIND_BTS = IdentifyBuiltTerms,
+    DISCERN_II_CAPS = IdentifyDocumentAttributes,
+    ANALYSIS_BUILD_REF_LIST = CleanCoverPages,
+    STAGE_10 = FindingGDR,
+    STAGE_11 = FindFlagIncompletion,
+    STAGE_12 = MakingLabels,
+    STAGE_13 = FindFixSectionReferences,
+    STAGE_15 = ResolveDefinedTermReferences,
+    STAGE_16 = GenerateErrorFlags,
+    STAGE_17 = MasterPhraseProcessing,
+    STAGE_18 = InsertBookmarks,
+    BOOKMARK_DOC_RELATED = InsertBookmarks,
+    STAGE_21 = ResolveExternalDocumentReferences,
+    CleanSgmFile = PreProcessing,
+    ParseSgmFile = Parsing,
+    StartWritePhaseTransition = SaveResults,
+    Writing = SaveResults,
+    ExecStageWriter = SaveResults,
+    CreatingCriticalItems = SaveResults,
+    Finishing = SaveResults,
+    End = Complete
   }
 }

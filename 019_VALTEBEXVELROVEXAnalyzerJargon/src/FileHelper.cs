@@ -88,18 +88,18 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
                 // passed to Decrypt as null.
                 key = ConfigurationSettings.AppSettings["EncryptDecrypKey"];
 
-                ICryptoAlgorithm crypt = EncryptionFactory.getCryptoAlgorithmObj(null);
+                ICryptoProcessor crypt = EncryptionFactory.getCryptoAlgorithmObj(null);
 
                 int res = crypt.Decrypt(fileName, out decryptedLines, key);
            
-                if (res != (int)VALTEBEX.VELROVEX.Analyzer.Shared.AnalyzerStatus.ANALYZER_OK)
+                if (res != ConstantsClass.STATUS_SUCCESS)
                 {
                     message = "ReadEncryptedFile error. Status = " + res;
                     Logger.Logger.Error(message);
                 }
-                // Success only when Decrypt returns ANALYZER_OK; any other status is logged and
+                // Success only when Decrypt returns STATUS_SUCCESS; any other status is logged and
                 // returned as false.
-                return res == (int)VALTEBEX.VELROVEX.Analyzer.Shared.AnalyzerStatus.ANALYZER_OK;
+                return res == ConstantsClass.STATUS_SUCCESS;
             }
             catch (Exception exc)
             {

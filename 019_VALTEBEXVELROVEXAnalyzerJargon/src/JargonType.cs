@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Common;
 
 namespace VALTEBEX.VELROVEX.Analyzer.Jargon
 {

@@ -7,7 +7,7 @@ using Minerex.West.Welvolia.Configuration;
 
 namespace Minerex.West.Drafting.ServiceIntegration
 {
-    public class DraftingServiceRequest : Minerex.West.Welvolia.ServiceRequest
+    public class DraftingServiceRequest : ServiceRequest
     {
         const string LIST_DELIM = "|";
 

@@ -9,7 +9,9 @@ namespace Minerex.West.Drafting.ServiceIntegration
         OnePass,
         Token,
         Content,
-        OnePassRegistration
+        OnePassRegistration,
+        Authenticate,
+        Deauthenticate
     }
 
 	// DEV, TA or PROD URLs
@@ -28,6 +30,7 @@ namespace Minerex.West.Drafting.ServiceIntegration
         None,
         Login,
         Registration,
-        ChangePassword
+        ChangePassword,
+        NA
     }
 }

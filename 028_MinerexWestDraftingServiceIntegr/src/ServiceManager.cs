@@ -46,7 +46,7 @@ namespace Minerex.West.Drafting.ServiceIntegration
         /// own.
         /// </summary>
         public ServiceManager()
-            : this(new Utilities.Config(), new WsfConfig())
+            : this(new DraftingAssistant.Utilities.Config(), new WsfConfig())
         {
         }
 

@@ -17,6 +17,7 @@ namespace Minerex.West.Drafting.ServiceIntegration
         /// meant for concurrent requests.
         /// </summary>
         protected IWelvoliaRequest _webRequest = null;
+        protected string JSON_CONTENT_TYPE = "application/json";
         protected abstract Version HttpProtocolVersion { get; }
 
 

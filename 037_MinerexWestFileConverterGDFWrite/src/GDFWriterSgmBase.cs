@@ -3,6 +3,7 @@ using System.IO;
 using Minerex.West.FileConverter.DpChar;
 using Minerex.West.Ffc.FfcUtilities;
 using Minerex.West.FileConverter.Configuration;
+using Minerex.West.FileConverter.WordPerfectConverter;
 
 namespace Minerex.West.FileConverter.GDFWriters
 {

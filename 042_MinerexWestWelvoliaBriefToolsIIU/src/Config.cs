@@ -44,6 +44,10 @@ namespace Minerex.West.Welvolia.BriefToolsII.Utilities.Common
 
         #endregion Private Members
 
+        public Config() : this(PreferencesXmlStore.GetXmlStore("DraftingAssistant"), PreferencesXmlStore.GetXmlStore("WSF"), new ConfigHelper())
+        {
+        }
+
         /// <summary>
         /// Creates the configuration over the given preference stores.
         /// </summary>

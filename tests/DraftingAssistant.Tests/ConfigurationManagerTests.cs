@@ -64,18 +64,17 @@ namespace DraftingAssistant.Tests
         public void RegistryKeyWritesUnderTheMappedPath()
         {
             const string path = @"Software\Minerex West\Container";
-            using (var key = Registry.LocalMachine.CreateSubKey(path))
+            object old;
+            using (var key = Registry.LocalMachine.CreateSubKey(path)) old = key.GetValue("TargetDir");
+            try
             {
-                var old = key.GetValue("TargetDir");
-                try
-                {
-                    Assert.Empty(Run("TargetDir=" + Dir).Errors);
-                    using (var written = Registry.LocalMachine.OpenSubKey(path)) Assert.Equal(Dir, written.GetValue("TargetDir"));
-                }
-                finally
-                {
+                Assert.Empty(Run("TargetDir=" + Dir).Errors);
+                using (var written = Registry.LocalMachine.OpenSubKey(path)) Assert.Equal(Dir, written.GetValue("TargetDir"));
+            }
+            finally
+            {
+                using (var key = Registry.LocalMachine.OpenSubKey(path, true))
                     if (old == null) key.DeleteValue("TargetDir", false); else key.SetValue("TargetDir", old);
-                }
             }
         }
 

@@ -3,6 +3,8 @@ using System.IO;
 using System.Reflection;
 using AnalyzerServiceInstallCustomAction;
 using DealproofUninstallCustomActions;
+using Minerex.West.Common.Utilities;
+using Minerex.West.Dealproof.Install;
 using Microsoft.Win32;
 using Xunit;
 
@@ -22,6 +24,7 @@ namespace Installers.Tests
             Directory.CreateDirectory(temp);
             Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tree"), root);
             Environment.SetEnvironmentVariable("TEMP", temp);
+            Environment.SetEnvironmentVariable("windir", root + "Windows");
         }
 
         static void Copy(string from, string to)
@@ -77,6 +80,48 @@ namespace Installers.Tests
             Run(typeof(UninstallCustomActions), "uninstall");
             Assert.Equal(before, Read("Dealproof/bin/dealproof.config"));
             Assert.Empty(Directory.GetFiles(temp));
+        }
+    
+        [Fact]
+        public void DealproofCommit_EachStepChangesTheTree()
+        {
+            const string WebKey = @"HKEY_LOCAL_MACHINE\software\minerex west\WELVOLIA\dealproof";
+            Registry.SetValue(WebKey, "install web location", "old");
+            Registry.SetValue(LicensingKey, "serviceLocation", "N");
+            Run(typeof(InstallerHelper), "commit",
+                "/configUpdate=" + root + "|Dealproof/bin|*.config",
+                "/featureUpdate=" + root + "|" + root + "Dealproof/features/dealproof.feature.xml",
+                "/iniUpdate=" + root + "|Dealproof/bin|*.ini|1",
+                "/insertServiceEntry=1", "/modifyWebAddress=DEALPROOF_QA",
+                "/updUsageTrackingInfo=" + root + "|Dealproof/bin|*.config|DP_STANDALONE_QA||secret",
+                "/replaceDisableLinks=" + root + "|Dealproof/bin|*.config|t|no",
+                "/featureLocalUrlUpdate=" + root + "|" + root + "Dealproof/features/dealproof.feature.xml");
+
+            string config = Read("Dealproof/bin/dealproof.config");
+            Assert.Contains("value=\"" + root + "data\"", config);
+            Assert.Contains("https://servicesqa.example/V1/DealproofUsageCounters", config);
+            Assert.Contains("value=\"DP_STANDALONE_QA\"", config);
+            Assert.Contains("value=\"" + Utility.EncryptString("secret") + "\"", config);
+            Assert.Contains("key=\"disableVelrovexLinks\" value=\"true\"", config);
+            Assert.Contains("key=\"disableKeyCiteLinks\" value=\"false\"", config);
+            string feature = Read("Dealproof/features/dealproof.feature.xml");
+            Assert.Contains("path=\"" + root + "Dealproof\"", feature);
+            Assert.Contains("<localUrl>" + root + "Dealproof\\html\\dealproof.html</localUrl>", feature);
+            Assert.Contains("installDir=" + root, Read("Dealproof/bin/dealprf.ini"));
+            Assert.Contains("[Citrix]", Read("Dealproof/bin/dealprf.ini"));
+            Assert.Contains("dealproof=" + root + "Dealproof", Read("Windows/exease.ini"));
+            Assert.Equal("Y", Registry.GetValue(LicensingKey, "serviceLocation", null));
+            Assert.Equal("http://localhost/Dealproof/html/dealproofqa.html", Registry.GetValue(WebKey, "install web location", null));
+        }
+
+        [Fact]
+        public void UninstallBackup_IsRestoredByMergeConfigXml()
+        {
+            File.WriteAllText(Path.Combine(root, "Dealproof/data/SuppressFlagsGlobal.xml"), "<SuppressFlags><flag/></SuppressFlags>");
+            Run(typeof(UninstallCustomActions), "uninstall", "/backupConfigXml=" + root);
+            File.WriteAllText(Path.Combine(root, "Dealproof/data/SuppressFlagsGlobal.xml"), "<SuppressFlags/>");
+            Run(typeof(InstallerHelper), "commit", "/mergeConfigXml=" + root);
+            Assert.Equal("<SuppressFlags><flag/></SuppressFlags>", Read("Dealproof/data/SuppressFlagsGlobal.xml"));
         }
     }
 }

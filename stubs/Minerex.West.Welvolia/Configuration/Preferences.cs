@@ -96,6 +96,12 @@ namespace Minerex.West.Welvolia.Configuration
             _machine = machine;
         }
 
+        /// <summary>Key and value names match regardless of case, as in the registry.</summary>
+        private static bool Named(XElement e, string name)
+        {
+            return string.Equals((string)e.Attribute("name"), name, StringComparison.OrdinalIgnoreCase);
+        }
+
         internal PreferenceXmlKey Child(string name) { return new PreferenceXmlKey(_file, _path + "/" + name, _machine); }
 
         /// <summary>Loads the file afresh and walks the slash path, creating the missing keys when asked.</summary>
@@ -105,7 +111,7 @@ namespace Minerex.West.Welvolia.Configuration
             var element = _doc.Root;
             foreach (var part in _path.Split(new[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                var child = element.Elements("key").FirstOrDefault(e => (string)e.Attribute("name") == part);
+                var child = element.Elements("key").FirstOrDefault(e => Named(e, part));
                 if (child == null)
                 {
                     if (!create) return null;
@@ -126,7 +132,7 @@ namespace Minerex.West.Welvolia.Configuration
         private XElement Value(string name)
         {
             var key = Element(false);
-            return key == null ? null : key.Elements("value").FirstOrDefault(e => (string)e.Attribute("name") == name);
+            return key == null ? null : key.Elements("value").FirstOrDefault(e => Named(e, name));
         }
 
         private void Write(string name, object value, bool encrypted)
@@ -134,7 +140,7 @@ namespace Minerex.West.Welvolia.Configuration
             lock (Sync)
             {
                 var key = Element(true);
-                var element = key.Elements("value").FirstOrDefault(e => (string)e.Attribute("name") == name);
+                var element = key.Elements("value").FirstOrDefault(e => Named(e, name));
                 if (element == null) key.Add(element = new XElement("value", new XAttribute("name", name)));
                 var text = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture) ?? "";
                 element.Value = encrypted ? Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(text), null, Scope)) : text;
