@@ -157,7 +157,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 		/// </summary>
 		public bool Recognize(Provision provision, Location location)
 		{
-			return provision.JargonList.ContainsJargonTypeWithinLocation(location, (JargonTypes)(JfType.XDocRef));
+			return provision.JargonList.ContainsJargonTypeWithinLocation(location, JargonTypes.XDocJargon);
 		}
 
         public override SectionReference CreateCopy()
@@ -210,7 +210,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             }
             referencedDocText = referencedDocText.Substring(0, referencedDocText.Length - trimChars);
 
-            bool isDefinitionKeyword = this.Provision.JargonList.ContainsJargonTypeWithExactLocation(this.Location, JargonType.DefinitionKeyword);
+            bool isDefinitionKeyword = this.Provision.JargonList.ContainsJargonTypeWithExactLocation(this.Location, JargonTypes.DefinitionKeyword);
 
             // The scan starts at the first child of the DOCUMENT ancestor and then follows Next
             // siblings, so every instrument in the package is compared in order.

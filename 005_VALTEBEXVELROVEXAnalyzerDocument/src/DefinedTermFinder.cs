@@ -430,7 +430,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                                 string s1 = term.GetElementText().ToString();
                                 string s2 = currentJargon.GetElementText().ToString();
                                 JargonType t = null;
-                                Jargons.Instance.GetJargon(s1, ref t);
+                                Jargons.Instance.GetJargon(s1, out t);
                                 string[] word = BeforeText.Split(new char[] { ',' });
                                 // i + 1 < word.Length keeps word[i + 1] in range. With no comma in
                                 // the sentence, matches.Count is 0 and the loop is never entered.

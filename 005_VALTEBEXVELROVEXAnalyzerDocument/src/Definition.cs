@@ -471,7 +471,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 				// Nothing to chop, that we recognized from what we did not want to chop. Now
 				// see if there is some great jargon we didn't find before.
 				int locIndex = 0;
-				Jargon jargon = jargonList.FindJargonTypeWithinLocation(Location, (JargonTypes)(JfType.DefinedTerms| JfType.SectionReference | JfType.DefinedSectionReference), out locIndex);
+				Jargon jargon = jargonList.FindAnyJargonWithinLocation(Location, new[] { JargonTypes.DefinedTerm, JargonTypes.SectionReference }, out locIndex);
 				if (jargon != null)
 				{
 					origCode = new UIntArray();

@@ -54,7 +54,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 					{
 						for (Provision titleProvision = instrumentTitle.Provision; titleProvision != null && !containsJurgon; titleProvision = (Provision)titleProvision.Next)
 						{
-							if (titleProvision.JargonList.ContainsJargonType(JargonType.DefinitionKeyword))
+							if (titleProvision.JargonList.ContainsJargonType(JargonTypes.DefinitionKeyword))
 							{
 								containsJurgon = true;
 							}

@@ -132,8 +132,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             // jargon list
             foreach (Jargon j in JargonList)
             {
-                if (j.HasType(JargonTypes.CapitalizedWord + JargonTypes.BiudWord +
-                    JargonTypes.OtherWord + JargonTypes.BracketedWord))
+                if (new[] { JargonTypes.CapitalizedWord, JargonTypes.BiudWord,
+                    JargonTypes.OtherWord, JargonTypes.BracketedWord }.Any(j.HasType))
                 {
                     MainElement mainElem = new MainElement((MainElement)j);
 
@@ -216,13 +216,13 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     }
                     else
                     {
-                        bEnd = Jargons.Instance.GetJargon(text, ref jargon);
+                        bEnd = Jargons.Instance.GetJargon(text, out jargon);
                     }
                 }
                 // Longer entries are reported only when the lookup succeeds and the jargon is a
                 // CCW word or a CCAcronym.
-                if (bEnd && jargon != null && jargon.HasType(JargonTypes.CCW +
-                    JargonTypes.CCAcronym))
+                if (bEnd && jargon != null && new[] { JargonTypes.CCW,
+                    JargonTypes.CCAcronym }.Any(jargon.HasType))
                 {
                     MainElement mainElem = new MainElement(el);
                     mainElem.Location.Type = LocationType.INCOMPLETION;
@@ -254,11 +254,11 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
             // remove incompletion which are also jargon
             int k = -1;
-            JargonType jarg = null;
+            Jargon jarg = null;
             do
             {
-                jarg = JargonList.FindJargonType(
-                    JargonTypes.OtherWord + JargonTypes.BracketedWord, ref k);
+                jarg = JargonList.FindAnyJargonType(
+                    new[] { JargonTypes.OtherWord, JargonTypes.BracketedWord }, ref k);
                 if (jarg != null)
                 {
                     int index = -1;

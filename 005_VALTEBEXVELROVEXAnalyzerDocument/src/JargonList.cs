@@ -326,6 +326,21 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             return foundJargon;
         }
 
+        /// <summary>Resumable scan like FindJargonType(jType, ref pos), for any of the types.</summary>
+        public Jargon FindAnyJargonType(JargonTypes[] jargons, ref int pos)
+        {
+            for (pos++; pos < Count; pos++)
+            {
+                foreach (JargonTypes jType in jargons)
+                {
+                    if (this[pos].HasType(jType))
+                        return this[pos];
+                }
+            }
+            pos = -1;
+            return null;
+        }
+
         public bool ContainsAnyJargonType(JargonTypes[] jargons)
         {
             return (FindAnyJargonType(jargons) != null);
@@ -535,7 +550,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                             (foundJargon.HasType(JargonTypes.NEXT_BUILT_TERM))
                             )
                         {
-                            if (foundJargon.GetCaps() != JargonType.CAPS.NoCaps)
+                            if (foundJargon.GetCaps() != ElementCapsType.NoCaps)
                             {
                                 newLoc = new Location(foundJargon.Location.End, loc2);
                                 continue;

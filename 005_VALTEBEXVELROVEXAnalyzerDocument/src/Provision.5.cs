@@ -994,7 +994,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                                 }
 
                                 JargonType dtJargonType = null;
-                                if (Jargons.Instance.GetJargon(dt.ToString(), ref dtJargonType) && dtJargonType.HasType(JargonTypes.REFS))
+                                if (Jargons.Instance.GetJargon(dt.ToString(), out dtJargonType) && dtJargonType.HasType(JargonTypes.REFS))
                                 {
                                     if ((dt.Provision.CCList.Count != 0))
                                     {

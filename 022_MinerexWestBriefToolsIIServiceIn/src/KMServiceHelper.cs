@@ -4,6 +4,7 @@ using Minerex.West.Welvolia.Integration;
 using Minerex.West.Welvolia.BriefToolsII.Utilities.Common;
 using Minerex.West.Welvolia.Communication;
 using Minerex.West.Welvolia.Configuration;
+using ProgressUtilities = Minerex.West.Welvolia.BriefToolsII.Utilities.Common.ProgressUtilities;
 using System.Threading;
 using System.Collections;
 using Minerex.West.BriefToolsII.ServiceIntegration.ServiceExceptions;

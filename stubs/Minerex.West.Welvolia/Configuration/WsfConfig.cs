@@ -87,3 +87,12 @@ namespace Minerex.West.Welvolia.Configuration
         }
     }
 }
+
+namespace Minerex.West.Welvolia.Configuration
+{
+    /// <summary>Plain stand-in for the OnePass sign-in service: no service here, so no transfer token is issued.</summary>
+    public class OnePassServices
+    {
+        public string GetTransferToken(string userToken, string passwordToken, string registrationKey) { return string.Empty; }
+    }
+}
