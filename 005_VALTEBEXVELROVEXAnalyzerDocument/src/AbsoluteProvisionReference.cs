@@ -108,7 +108,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                             // in this case we are trying to resolve an article reference to a schedule where the article is attached at the provision level of the file. example LCs where articles are embedded in the form section......
                             if (ancestor.Next == null && ancestor.ChildCount > 0 && ancestor.Provision.SubInstrumentType == SubInstrumentType.ARTICLES)
                             {
-                                var child = ancestor.GetChild(0);
+                                var child = (StorageSourceElement)ancestor.GetChild(0);
                                 while (child != null)
                                 {
                                     var secText = child.NodeText;
@@ -127,7 +127,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                                         }
                                     }
 
-                                    child = child.Next;
+                                    child = (StorageSourceElement)child.Next;
                                 }
                             }
 

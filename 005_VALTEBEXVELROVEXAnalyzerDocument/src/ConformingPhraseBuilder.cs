@@ -36,7 +36,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         {
             string editCostFile;
             string parametersFile;
-            PhraseEngineStatus status = PhraseEngineStatus.SUCCESS;
+            PhraseEngineStatus status = PhraseEngineStatus.Success;
 
             SetConformingFiles(
                 out m_inputPhraseFile,
@@ -64,7 +64,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 status = phraseEngine.Status;
             }
 
-            if (status != PhraseEngineStatus.SUCCESS)
+            if (status != PhraseEngineStatus.Success)
             {
                 Logger.Logger.ErrorFormat("Conforming phrase error. Status: {0}", status.ToString());
                 RemovePhrasesFiles();

@@ -141,7 +141,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 					int punctountation = 0;
 					for (int i = 1; ; i++)
 					{
-                        string word = dtlTerm.GetWordAt(i);
+                        string word = dtlTerm.GetWordAt(i, LocPointType.locPointEnd);
                         if (String.IsNullOrEmpty(word) || !Char.IsPunctuation(word[0]))
                         {
                             break;
@@ -832,7 +832,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 			{
 				if (currentTerm.IsFirstProvisionWord())
 				{
-					string punct = currentTerm.GetWordAt(1);
+					string punct = currentTerm.GetWordAt(1, LocPointType.locPointEnd);
 					if (punct.Length > 0)
 					{
 						// The quoted term must be followed by ':', '.' or '-' as word 1.
@@ -893,7 +893,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 				Location currentTermLocation = currentTerm.Location;
 				if (currentTerm.IsFirstProvisionWord())
 				{
-					string punct = currentTerm.GetWordAt(1);
+					string punct = currentTerm.GetWordAt(1, LocPointType.locPointEnd);
 					if (punct.Length > 0 && Char.IsPunctuation(punct[0]))
 					{
                         SectionReference currentSectionReference =

@@ -55,7 +55,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             System.Xml.XmlNode clauseTitleNode = null;
             // The title node is created before the title is known, so it is always the first
             // child, even when it stays empty.
-            xmlHelper.CreateSubNode(xmlDoc, clauseNode, ref clauseTitleNode, "title");
+            xmlHelper.CreateSubNode(xmlDoc, clauseNode, out clauseTitleNode, "title");
             string titleString = string.Empty;
             string titleEndBM  = string.Empty;
             string titleSubEndBM = string.Empty;
@@ -119,7 +119,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             
             // <b>Add the clause body node as the 2nd child of the clause node.</b>
             System.Xml.XmlNode clauseBodyNode = null;
-            xmlHelper.CreateSubNode(xmlDoc, clauseNode, ref clauseBodyNode, "body");
+            xmlHelper.CreateSubNode(xmlDoc, clauseNode, out clauseBodyNode, "body");
 
             if (textBeforeDefinitionTextEndBM.Length != 0 && textAfterDefinitionText.Length != 0)
             {
@@ -165,11 +165,11 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 }
 
                 System.Xml.XmlNode definitionNode = null;
-                xmlHelper.CreateSubNode(xmlDoc, definedTermListNode, ref definitionNode, "definedTerm");
+                xmlHelper.CreateSubNode(xmlDoc, definedTermListNode, out definitionNode, "definedTerm");
 
                 //<b>Add the definition's parent provision title as the 1st child of the definition.</b>
                 System.Xml.XmlNode definitionTitleNode = null;
-                xmlHelper.CreateSubNode(xmlDoc, definitionNode, ref definitionTitleNode, "title");
+                xmlHelper.CreateSubNode(xmlDoc, definitionNode, out definitionTitleNode, "title");
 
                 Element currentDefinitionTitleElement = definition;
 
@@ -214,7 +214,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 }
 
                 System.Xml.XmlNode definitionBodyNode = null;
-                xmlHelper.CreateSubNode(xmlDoc, definitionNode, ref definitionBodyNode, "body");
+                xmlHelper.CreateSubNode(xmlDoc, definitionNode, out definitionBodyNode, "body");
 
                 // An empty end bookmark means no span exists for the definition text, so the body
                 // points at the provision bookmark with length 0 and its text is never written,
@@ -282,7 +282,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     if (titleString.Length != 0)
                     {
                         System.Xml.XmlNode dtNode = null;
-                        xmlHelper.CreateSubNode(xmlDoc, dTInstanceListNode, ref dtNode, "dt_instance");
+                        xmlHelper.CreateSubNode(xmlDoc, dTInstanceListNode, out dtNode, "dt_instance");
                         dtNode.InnerText = titleString;
                         xmlHelper.AddAttributeToNode(xmlDoc, dtNode, "bm", definedTerm.Bookmark);
                     }

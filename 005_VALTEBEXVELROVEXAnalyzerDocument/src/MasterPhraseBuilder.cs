@@ -116,7 +116,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     m_document.IsLongDocument);
                 status = engine.Status;
             }
-            if (status != PhraseEngineStatus.PHRASE_SUCCESS) {
+            if (status != PhraseEngineStatus.Success) {
                 Logger.Logger.ErrorFormat("Conforming phrase error. Status: {0}", status.ToString());
             }
          
@@ -154,7 +154,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             }
 
             ElementList listProvisions = new ElementList();
-            List<Element> instList = new ElementList();
+            ElementList instList = new ElementList();
             m_document.AddToList(listProvisions, SourceElementType.SUBPROVISION);
             m_document.AddToList(instList, SourceElementType.INSTRUMENT);
             try {

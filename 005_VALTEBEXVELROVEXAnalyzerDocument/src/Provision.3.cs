@@ -1108,8 +1108,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                         bLineStartWithNumber = false;
                         bLineEndWithNumber = false;
                         Location currLineLocation = new Location(LocationType.UNKNOWN_ELEMENT);
-                        InitLocation(ptrstart : ref currLineLocation, sentenceoffset: nStartLineBreakSentenceOffset, 
-                            wordoffset: nStartLineBreakWordOffset, sentenceend: iSentence, wordend: (int)endLineBreak);
+                        InitLocation(ref currLineLocation, nStartLineBreakSentenceOffset, 
+                            nStartLineBreakWordOffset, iSentence, (int)endLineBreak);
                         
                         // Any one line longer than the configured short-line limit rejects the
                         // whole provision at once; the counters returned through the out
@@ -1206,8 +1206,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             // offset.
             Location lastLineLocation = new Location(LocationType.UNKNOWN_ELEMENT);
             //for "go to next page" element numbers
-            InitLocation(ptrstart: ref lastLineLocation, sentenceoffset: nStartLineBreakSentenceOffset, 
-                wordoffset: nStartLineBreakWordOffset, sentenceend: this.Location.End.OffsetSentence, wordend: this.Location.End.OffsetWord);
+            InitLocation(ref lastLineLocation, nStartLineBreakSentenceOffset, 
+                nStartLineBreakWordOffset, this.Location.End.OffsetSentence, this.Location.End.OffsetWord);
             if (lastLineLocation.CharsCount > nMaxCharsInShortLine)
                 return false;
             else

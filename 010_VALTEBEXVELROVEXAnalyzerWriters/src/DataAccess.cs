@@ -1097,9 +1097,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                     continue;
                 // A reference is kept when it is an exact new law reference, or when it is an
                 // exact old cross-document reference that no new law reference overlaps.
-                if (provision.NewLawReferences.FindExactLocation(lawRef.Location, ref elementIndex) != null ||
-                       (provision.OldCrossDocReferences.FindExactLocation(lawRef.Location, ref elementIndex) != null &&
-                        provision.NewLawReferences.FindLocationWithin(lawRef.Location, ref elementIndex) == null))
+                if (provision.NewLawReferences.FindExactLocation(lawRef.Location, out elementIndex) != null ||
+                       (provision.OldCrossDocReferences.FindExactLocation(lawRef.Location, out elementIndex) != null &&
+                        provision.NewLawReferences.FindLocationWithin(lawRef.Location, out elementIndex) == null))
                 {
                     filteredLawList.Add(lawRef);
                 }
@@ -2036,7 +2036,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
             if (flagInstance == null)
                 return false;
 
-            flag.FormatFlagDescription(flagInstance, ref description);
+            flag.FormatFlagDescription(flagInstance, out description);
             return true;
         }
 

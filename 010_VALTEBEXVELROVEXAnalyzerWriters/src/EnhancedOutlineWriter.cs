@@ -177,11 +177,11 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                         String outlineBookmark = subInstrument.Bookmark;
                         String startText = null;
                         String endText = null;
-                        subInstrument.GetSubInstrumentText(ref startText, ref endText);
+                        subInstrument.GetSubInstrumentText(out startText, out endText);
 
                         String tocStartText = null;
                         String tocEndText = null;
-                        toc.GetSubInstrumentText(ref tocStartText, ref tocEndText);
+                        toc.GetSubInstrumentText(out tocStartText, out tocEndText);
 
                         // The slug's end text is used as the clause's end bookmark. Without it the
                         // clause gets a single bm and length "0", and it is dropped later for
@@ -244,7 +244,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                         String outlineBookmark = subInstrument.Bookmark;
                         String startText = null;
                         String endText = null;
-                        subInstrument.GetSubInstrumentText(ref startText, ref endText);
+                        subInstrument.GetSubInstrumentText(out startText, out endText);
 
                         // Has both ends: a bm1 to bm2 range. Only a start: a single bm with length
                         // "0", which the empty clause filter later removes.
@@ -320,7 +320,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                             // entry or its location, or sits at the exact location of a definition
                             // already written as a defined term, so a definition is not also
                             // listed as an instance of itself.
-                            if (currDefinedTerm.Source == null || prevDefinedTerm == currDefinedTerm || (prevDefinedTerm != null && currDefinedTerm != null && prevDefinedTerm.Location == currDefinedTerm.Location) || authorityList.FindExactLocation(currDefinedTerm.Location, ref dummyInstanceIndex) != null) continue; // Dedupe already processed terms and definitions
+                            if (currDefinedTerm.Source == null || prevDefinedTerm == currDefinedTerm || (prevDefinedTerm != null && currDefinedTerm != null && prevDefinedTerm.Location == currDefinedTerm.Location) || authorityList.FindExactLocation(currDefinedTerm.Location, out dummyInstanceIndex) != null) continue; // Dedupe already processed terms and definitions
 
                             dtInstanceXmlList.Add((Xsd.Gsi.dt_instance)ElementToXml(new Xsd.Gsi.dt_instance().GetType(), "dt_instance", currDefinedTerm, string.Empty, false));
                         }
@@ -558,7 +558,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
 
                 // Prefers the matching element from the gathered date list at the exact same
                 // location, and otherwise falls back to the instrument date itself.
-                Document.Date matchingDate = (Document.Date)dateList.FindExactLocation(searchDate.Location, ref foundPosition);
+                Document.Date matchingDate = (Document.Date)dateList.FindExactLocation(searchDate.Location, out foundPosition);
 
                 Xsd.Gsi.docDate docDate = null;
                 if (matchingDate != null)
@@ -587,7 +587,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                 // entry by object and by location, and is not at the exact location of a
                 // definition in defList. These are the same rules as the inline loop in
                 // BuildEnhancedOutlineXml, so both paths emit the same instances.
-                if ((currDefinedTerm).Source != null && prevDefinedTerm != currDefinedTerm && (prevDefinedTerm == null || currDefinedTerm == null || !(prevDefinedTerm.Location == currDefinedTerm.Location)) && defList.FindExactLocation(currDefinedTerm.Location, ref dummyInstanceIndex) == null)
+                if ((currDefinedTerm).Source != null && prevDefinedTerm != currDefinedTerm && (prevDefinedTerm == null || currDefinedTerm == null || !(prevDefinedTerm.Location == currDefinedTerm.Location)) && defList.FindExactLocation(currDefinedTerm.Location, out dummyInstanceIndex) == null)
                 {
                     tempDtInstanceList.Add((Xsd.Gsi.dt_instance)ElementToXml(new Xsd.Gsi.dt_instance().GetType(), "dt_instance", currDefinedTerm, string.Empty, false));
                 }

@@ -75,7 +75,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                     if (((Instrument)element).UseFirstPageHeaderTitle)
                         IsAttributeFromInstrumentPage = true;
                 }
-                var attributeElement = ((StorageSourceElement)element).Title;
+                Element attributeElement = ((StorageSourceElement)element).Title;
                 if (attributeElement != null && !IsAttributeFromInstrumentPage)
                 {
                     if (attributeElement.Location.Type == LocationType.Provision)
@@ -306,13 +306,13 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                                     string text_start = string.Empty;
                                     string text_end = string.Empty;
 
-                                    subInstrument.GetSubInstrumentText(ref text_start, ref text_end);
+                                    subInstrument.GetSubInstrumentText(out text_start, out text_end);
                                     Text.Append(text_start);
 
                                     string bookmark_end = string.Empty;
                                     string text_outHeaderEnd = string.Empty;
 
-                                    exHeader.GetSubInstrumentText(ref bookmark_end, ref text_outHeaderEnd);
+                                    exHeader.GetSubInstrumentText(out bookmark_end, out text_outHeaderEnd);
                                     Text.Append(bookmark_end);
 
                                     text_start = Text.ToString();
@@ -374,7 +374,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                                     string text_subDocument = string.Empty;
                                     string text_subDocumentEnd = string.Empty;
 
-                                    subInstrument.GetSubInstrumentText(ref text_subDocument, ref text_subDocumentEnd);
+                                    subInstrument.GetSubInstrumentText(out text_subDocument, out text_subDocumentEnd);
 
                                     if (text_subDocumentEnd.Length > 0 && bookmark_subDocument.Length > 0)
                                     {
@@ -477,7 +477,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                                             {
                                                 if (term.Provision.ProvisionType != ProvisionType.SubInstrumentHeader)
                                                 {
-                                                    if (defList.FindExactLocation(term.Location, ref index) == null)
+                                                    if (defList.FindExactLocation(term.Location, out index) == null)
                                                     {
                                                         tempDtInstanceList.Add((dt_instance)GSIWriter.ElementToXML(
                                                                                     new dt_instance().GetType(),
@@ -732,7 +732,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                 {
                     if (currentEvalTerm == null || instTerm == null || currentEvalTerm.Location != instTerm.Location)
                     {
-                        if (defList.FindExactLocation(instTerm.Location, ref index) == null)
+                        if (defList.FindExactLocation(instTerm.Location, out index) == null)
                         {
                             tempDtInstanceList.Add((dt_instance)GSIWriter.ElementToXML(
                                                                         new dt_instance().GetType(),
@@ -1088,7 +1088,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
             int index = 0;
             foreach (Date date in instrument.InstrumentDates)
             {
-                var tempDate = (Date)dateList.FindExactLocation(date.Location, ref index);
+                var tempDate = (Date)dateList.FindExactLocation(date.Location, out index);
                 docDate tempDate1;
                 if (tempDate != null)
                 {

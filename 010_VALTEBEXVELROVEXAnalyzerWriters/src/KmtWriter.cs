@@ -529,7 +529,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
             FileDocumentSubDocumentClauseBody subInstrBody = new FileDocumentSubDocumentClauseBody();
             
             string clauseID = subInstrument.Bookmark;
-            subInstrument.GetSubInstrumentText(ref subInstrBodyText, ref bodyEndBM);
+            subInstrument.GetSubInstrumentText(out subInstrBodyText, out bodyEndBM);
 
             if (bodyEndBM != string.Empty && clauseID != string.Empty)
             {
@@ -602,8 +602,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
             FileDocumentSubDocumentClauseBody tempInstrBody = new FileDocumentSubDocumentClauseBody();
 
             clauseId = subInstrument.Bookmark;
-            subInstrument.GetSubInstrumentText(ref tempBody, ref bodyEndBM);  //GET INTRODUCTION TEXT ONLY
-            nextSubInstrument.GetSubInstrumentText(ref tempBody2, ref tempEndBM); //GET Following trailing recital provisions
+            subInstrument.GetSubInstrumentText(out tempBody, out bodyEndBM);  //GET INTRODUCTION TEXT ONLY
+            nextSubInstrument.GetSubInstrumentText(out tempBody2, out tempEndBM); //GET Following trailing recital provisions
             tempBody += tempBody2;
 
             // The end bookmark comes from the following sub-instrument when it has one. Otherwise

@@ -52,8 +52,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                     // A British-style title supplies its own start and end bookmarks; otherwise
                     // the title range is built from the source bookmark and, where present, the
                     // sub-title or pseudo-embedded title bookmark.
-                    if (clauseFinder.GetBritishStyleTitle(provision, ref titleText,
-                        ref title_BM, ref region_End_BM))
+                    if (clauseFinder.GetBritishStyleTitle(provision, out titleText,
+                        out title_BM, out region_End_BM))
                     {
                         title.bm1 = title_BM;
                         title.bm2 = region_End_BM;
@@ -257,7 +257,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
 								// define terms in definition should not be written
 								if (definedTerm.Source != null && 
 									definitionList.FindExactLocation(definedTerm.Location, 
-									ref foundIndex) == null)
+									out foundIndex) == null)
 								{
 									tempDtInstanceList.Add((dt_instance)GSIWriter.ElementToXML(
 										new Xsd.Gsi.dt_instanceList().GetType(),
@@ -333,7 +333,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                     string provisX_titleStartBM = String.Empty;
                     string provisX_titleEndBM = String.Empty;
                     Xsd.Kmt.FileDocumentSubDocumentClauseTitle provisX_title = new Xsd.Kmt.FileDocumentSubDocumentClauseTitle();
-                    if (clauseFinder.GetBritishStyleTitle(provision, ref provisX_titleText, ref provisX_titleStartBM, ref provisX_titleEndBM))
+                    if (clauseFinder.GetBritishStyleTitle(provision, out provisX_titleText, out provisX_titleStartBM, out provisX_titleEndBM))
                     {
                         provisX_title.bm1 = provisX_titleStartBM;
                         provisX_title.bm2 = provisX_titleEndBM;

@@ -345,7 +345,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
             foreach (SectionNumberText aNum in mAvoidNumList)
             {
                 curIndex++;
-                aNum.GetElementText(ref curStr);
+                aNum.GetElementText(out curStr);
                 // Compare with section numbers
                 if (string.CompareOrdinal(sNumber, curStr) == 0)
                 {

@@ -1123,7 +1123,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
                 string tempStr = sNum;
                 // Digits grouped across more than one word, such as "1 000 000", are recorded as a
                 // high-magnitude amount and skipped whole rather than read as numeration.
-                if (SectionNumber.ParseNumber(ref tempStr, ref wordCt, WORD_LIMIT, ref result) && wordCt > 1)
+                if (SectionNumber.ParseNumber(ref tempStr, out wordCt, WORD_LIMIT, out result) && wordCt > 1)
                 {
                     if (m_isStageLogged)
                     {

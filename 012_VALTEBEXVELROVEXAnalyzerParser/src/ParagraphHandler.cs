@@ -635,7 +635,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
             if (count == 0)
             {
                 string txt = string.Empty;
-                capsUke.GetElementText(ref txt);
+                capsUke.GetElementText(out txt);
                 
                 bool hasOpenBrace = txt.IndexOf('(') != -1;
                 bool hasCloseBrace = txt.IndexOf(')') != -1;
@@ -849,7 +849,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
             {
                 // When there is no subtitle word before the numbering, the first word after it is
                 // used.
-                m_parserData.Provision.GetFirstSubTitleWordAfterNum(ref wb, ref cb);
+                m_parserData.Provision.GetFirstSubTitleWordAfterNum(out wb, out cb);
             }
 
             // Its possible it has no or very few jargon

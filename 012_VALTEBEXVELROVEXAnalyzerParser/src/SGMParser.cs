@@ -594,7 +594,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
                     AnalyzerObject obj = null;
                     // GetBestCode reports the longest match from word j in nCodesMatch and its
                     // payload in obj.
-                    if (m_jargonTree.GetBestCode(SentenceWordCode, j, ref nCodesMatch, ref obj))
+                    if (m_jargonTree.GetBestCode(SentenceWordCode, j, out nCodesMatch, out obj))
                     {
                         JargonType aJargonType = (JargonType)obj;
                         if (!aJargonType.IsEmpty())
@@ -635,7 +635,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
             String szJargonInfo = String.Empty;
 
             AnalyzerObject obj = null;
-            if (m_jargonTree.GetBestCode(codeArray, nStart, ref nCodesMatched, ref obj))
+            if (m_jargonTree.GetBestCode(codeArray, nStart, out nCodesMatched, out obj))
             {
                 JargonType jargType = (JargonType)obj;
                 if (jargType.HasType(eSrcJargon))
@@ -711,7 +711,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
                 for (int i = 0; i < codeArray.Count; ++i)
                 {
                     AnalyzerObject obj = null;
-                    if (m_jargonTree.GetBestCode(codeArray, i, ref nCodesMatched, ref obj))
+                    if (m_jargonTree.GetBestCode(codeArray, i, out nCodesMatched, out obj))
                     {
                         JargonType aJargonType = (JargonType)obj;
                         if (!aJargonType.IsEmpty())

@@ -994,7 +994,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
                 paragraphText = openList[iCount];
                 // Searching starts from the word before the opener, and then moves from number to
                 // number until one contains matching punctuation.
-                aNumberText = (SectionNumberText)colKeep.FindNextElement(paragraphText.BeginSentence, paragraphText.BeginWord - 1, ref iDummy);
+                aNumberText = (SectionNumberText)colKeep.FindNextElement(paragraphText.BeginSentence, paragraphText.BeginWord - 1, out iDummy);
                 while (aNumberText != null)
                 {
                     if (aNumberText.HasPartWithPunct(punctuation))
@@ -1016,7 +1016,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
                     }
                     else
                     {
-                        aNumberText = (SectionNumberText)colKeep.FindNextElement(aNumberText.Location.End.OffsetSentence, aNumberText.Location.End.OffsetWord - 1, ref iDummy);
+                        aNumberText = (SectionNumberText)colKeep.FindNextElement(aNumberText.Location.End.OffsetSentence, aNumberText.Location.End.OffsetWord - 1, out iDummy);
                     }
                 }
             }

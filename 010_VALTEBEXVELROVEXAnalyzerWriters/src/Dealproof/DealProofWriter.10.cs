@@ -62,7 +62,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
             try
             {
               int           _jargonLocation = -1;
-              VALTEBEX.VELROVEX.Analyzer.Document.Jargon _jargon  = instances.Head.Provision.JargonList.FindJargonTypeWithinLocation( instances.Head.Location , JargonTypes.Leading_And_Trailing_Alternative_Value , ref _jargonLocation );
+              VALTEBEX.VELROVEX.Analyzer.Document.Jargon _jargon  = instances.Head.Provision.JargonList.FindJargonTypeWithinLocation( instances.Head.Location , JargonTypes.Leading_And_Trailing_Alternative_Value , out _jargonLocation );
 
               if ( null != _jargon && _jargon.GetElementText() == "may" )
               {

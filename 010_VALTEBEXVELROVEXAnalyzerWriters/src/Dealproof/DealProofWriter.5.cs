@@ -154,7 +154,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
                 {
                     Location outerContentLocation = new Location();
                     string sentenceText = null;
-                    selectedSection.Provision.GetSentenceTextLocation(selectedSection.Location.Start.OffsetSentence, ref sentenceText, ref outerContentLocation); // Debug text field to check the sentence associated with the secref element.
+                    selectedSection.Provision.GetSentenceTextLocation(selectedSection.Location.Start.OffsetSentence, out sentenceText, ref outerContentLocation); // Debug text field to check the sentence associated with the secref element.
                     instrumentbm = selectedSection.Bookmark;
                     // These offsets describe the reference itself. They are overwritten below by
                     // the source's offsets when a source exists, so bm1 offsets point at the

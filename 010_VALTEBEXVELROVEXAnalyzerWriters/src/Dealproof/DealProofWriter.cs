@@ -772,10 +772,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
                                     {
                                         datesList.DateLabel = definedTerm.GetElementText().ToString();
                                     }
-                                    else if (ele.ContainsWordWithin("executed", ref wordIndex))
+                                    else if (ele.ContainsWordWithin("executed", out wordIndex))
                                         datesList.DateLabel = "Agreement Execution Date";
                                 }
-                                if (ele.DefinedTerms.Count == 0 && string.IsNullOrWhiteSpace(datesList.DateLabel) && ele.ContainsWordWithin("executed", ref wordIndex))
+                                if (ele.DefinedTerms.Count == 0 && string.IsNullOrWhiteSpace(datesList.DateLabel) && ele.ContainsWordWithin("executed", out wordIndex))
                                     datesList.DateLabel = "Agreement Execution Date";
                                 datesList.reportDate = reportdates.ToArray();
                                 list.Add(datesList);
