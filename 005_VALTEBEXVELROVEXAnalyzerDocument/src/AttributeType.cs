@@ -7,6 +7,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 		AuthoringLawFirm,
 		AuthoringLawyer,
 		GoverningLaw,
-		Address
+		Address,
+		Date, PartyAlias, PurchaserAttribute,
+		GoverningLawAttribute = GoverningLaw, Governing_Law = GoverningLaw, LawFirm = AuthoringLawFirm, LawFirmAttribute = AuthoringLawFirm, Law_Firm = AuthoringLawFirm, Lawyer = AuthoringLawyer
     }
 }

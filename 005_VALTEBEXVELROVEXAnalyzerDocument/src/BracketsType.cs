@@ -4,6 +4,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 	{
 		PARENTHESES,
 		SQUAREBRACKETS,
-		ANGLEBRACKETS
+		ANGLEBRACKETS,
+		Unknown
 	}
 }

@@ -11,6 +11,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 		BIUD_UnderSpace,
 		BIUD_UnderTab,
 		BIUD_UnderTextOnly,
-		BIUD_Unknown
+		BIUD_Unknown,
+		Inherit,
+		All = BIUD_All, None = BIUD_None, Invalid = BIUD_Unknown, Head = BIUD_Some
 	}
 }

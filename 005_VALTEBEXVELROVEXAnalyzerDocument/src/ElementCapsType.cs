@@ -13,6 +13,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 		StopCaps,
 		InitStopCaps,
 		UnknownCaps,
-		None = NoCaps, LowerCaps = NoCaps, Undetermined = UnknownCaps, Upper = AllCaps
+		FirstCapEntireUpper, SINGLE_CAP,
+		None = NoCaps, LowerCaps = NoCaps, Undetermined = UnknownCaps, Upper = AllCaps,
+		FirstCap = InitialCaps
     }
 }

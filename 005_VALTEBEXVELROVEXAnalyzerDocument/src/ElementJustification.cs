@@ -5,6 +5,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 	/// </summary>
 	public enum ElementJustification
 	{
-		Left, Center, Right, All, Self, UnknownJustify
+		Left, Center, Right, All, Self, UnknownJustify,
+		LeftIndent, RightIndent,
+		IsCenter = Center, CENTER = Center, LJUST = Left
 	}
 }

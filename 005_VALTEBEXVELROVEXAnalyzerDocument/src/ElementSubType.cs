@@ -4,6 +4,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 	{
 		EmbeddedSubTitle,
 		HeaderSubTitle,
-		UnknownElement
+		UnknownElement,
+		EndsProv, WithinProv,
+		NotSet = UnknownElement
 	}
 }

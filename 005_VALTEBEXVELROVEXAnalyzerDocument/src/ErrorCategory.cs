@@ -8,6 +8,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 		Numeration,
 		Dates,
 		Signature,
-		Unknown
+		Unknown,
+		DateConformance = Dates, DefinedTermUsage = DefinedTerm, NumPosition = Numeration, NumPunct = Punctuation, NumberingError = Numeration, SignatureFlag = Signature, TermError = DefinedTerm
     }
 }

@@ -12,6 +12,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 		DANGLING,
 		NONCONFORMING,
 		ALL_OTHERS,
+		Error,
 		FLAG_OFF = NONE
 	}
 }

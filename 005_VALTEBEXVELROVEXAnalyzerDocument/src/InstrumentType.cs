@@ -35,6 +35,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         ORDINANCE = 24,
         SUMMARIES = 25,
         FORM_TEMPLATE = 26,
+        Filler, Signature, TrailingInstrument,
+        Agreement = CONTRACT, Schedules = ATTACHMENT
     }
 
 }

@@ -5,5 +5,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
     /// <summary>
     /// Marks whether a location point is the start or the end of a span.
     /// </summary>
-    public enum LocPointType { locPointStart, locPointEnd }
+    public enum LocPointType { locPointStart, locPointEnd,
+ StartPoint = locPointStart, EndPoint = locPointEnd, End = locPointEnd }
 }

@@ -54,7 +54,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         DOCUMENT,
         ATTACHMENT,
         USELESS_DUPE_PARENTHETICAL,
-        None = NULL, UNKNOWN = UNKNOWN_ELEMENT
+        UserMasterPhrase, Table, Title, TitleInTOC, TitleLocationStart, TitleLocationEnd, TemplateName, CustomSearchWord, WordRange, InCcbCode, In, As, Start, Undefined, ContentByDate, MasterPhraseDefinitionUsage, DefinedTermSectionReference, LOCATION_PPWW, biud, SubTitle, Temporary, ParentheticalTitle, sentence, GoverningLawDate, StorselMarker,
+        None = NULL, UNKNOWN = UNKNOWN_ELEMENT,
+        noLocation = NULL, paren = PARENTHESIS, CaseReference = CASE_REF, SectionReferenced = REFERENCE_SECTION, SectionReferenceReferenced = REFERENCE_SECTION, CrossReference = REFERENCE_SECTION, LawReferenced = LAW_REF, ReferencedAgreement = CROSSDOC_REF, IncludeTemplateReferenced = CE_INCLUDE_TEMPLATE, AttachedTemplate = CE_ATTACH_TEMPLATE, OpenIssue = INCOMPLETION, InstrumentAttribute = INSTR_ATTRIBUTE, SectionNumber = NUMBER, MP = MASTER_PHRASE, Phrase = MASTER_PHRASE, FP = CONFORMING_PHRASE, ConformingUsage = CONFORMING_PHRASE, NotConformingUsage = NON_CONFORMING_PHRASE, DefinedTermStart = DEFINED_TERM, DefinedTermReference = DEFINED_TERM, Instance = DEFINED_TERM, JargonPhrase = JARGON, EmbeddedParagraph = PROVISION, PotentialProvisionNumeration = NUMBER, highMagnitudeNumber = NUMBER, Null = NULL, Date = DATE, DefinedTerm = DEFINED_TERM, Definition = DEFINITION, MasterPhrase = MASTER_PHRASE, NonconformingPhrase = NON_CONFORMING_PHRASE, Provision = PROVISION, SubInstrument = SUBINSTRUMENT, BuiltTerm = BUILT_TERM, bookmarkerror = BOOKMARK_ERROR, ce_attach_template = CE_ATTACH_TEMPLATE, ce_include_template = CE_INCLUDE_TEMPLATE, ce_variable = CE_VARIABLE, content_control = CONTENT_CONTROL, quote = QUOTES, word_bookmark = WORD_BOOKMARK
     }
 
 }

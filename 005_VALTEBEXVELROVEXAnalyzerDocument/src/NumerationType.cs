@@ -9,6 +9,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
     {
         None,
         Special,
-        Yes
+        Yes,
+        Auto,
+        STATUTORY = Special
     }
 }

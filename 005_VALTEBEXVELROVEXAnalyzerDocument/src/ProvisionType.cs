@@ -22,6 +22,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         HEADER,
         SUB_DOCUMENT,
         CAPTION,
-        INVALID = NORMAL, UNKNOWN = NORMAL
+        PT_FOOT,
+        INVALID = NORMAL, UNKNOWN = NORMAL,
+        Cell = TABLE, PT_TABLE = TABLE, PT_HDR = HEADER, HeaderProvision = HEADER, Header = HEADER, SubInstrumentHeader = HEADER, PT_CAPT = CAPTION, SubDocumentProvision = SUB_DOCUMENT, SubDocument = SUB_DOCUMENT
     }
 }

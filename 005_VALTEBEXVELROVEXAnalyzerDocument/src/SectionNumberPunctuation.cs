@@ -14,5 +14,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         LeftDblQuote, RightDblQuote, LeftComma, RightComma,
         DoubleQuote, DoubleDblQuote,
         NONE = None, NoPunctuation = None,
+        Nonpunctuated = None, Dotted = RightDot, Period = RightDot, HyphenPunctuated = RightDash, Hyphen = RightDash, HyphenPrefixed = LeftDash, SlashPunctuated = RightSlash, SlashPrefixed = LeftSlash, BackslashPunctuated = RightBackslash, BackslashPrefixed = LeftBackslash, DoubleQuotePunctuated = RightDblQuote, DoubleQuotePrefixed = LeftDblQuote, SingleQuotePunctuated = RightQuote, SingleQuotePrefixed = LeftQuote, ColonPunctuated = RightColon, ParensPunctuated = DoubleParen, Parens = DoubleParen, Paren = RightParen, ClosingParenPunctuated = RightParen, ClosingBracketPunctuated = RightBracket, Brackets = DoubleBracket
     }
 }

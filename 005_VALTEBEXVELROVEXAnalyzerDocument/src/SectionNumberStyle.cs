@@ -9,6 +9,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
     {
         None, Unknown, ArabicCardinal, ArabicOrdinal, TextCardinal, TextOrdinal,
         Alpha, DoubleAlpha, Roman, DigitAlpha, AlphaDigit, AlphaW, AlphaX, AlphaY, General,
-        Page, Paragraph, Pra, Para, Subpara
+        Page, Paragraph, Pra, Para, Subpara,
+        AlphaNoComparator, OnlyValue, MeasuringUnit, BIGROUP, UPPERCASEALPHA, UPPERCASEROMAN,
+        AlphaLowerCase = Alpha, AlphaUpperCase = Alpha, LOWERCASEALPHA = Alpha, lower_alpha = Alpha, SingleAlpha = Alpha, LOWERCASEROMAN = Roman, lower_roman = Roman, RomanNumerals = Roman, CardinalNumber = ArabicCardinal, Number = ArabicCardinal, OrdinalNumber = ArabicOrdinal
     }
 }

@@ -13,6 +13,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         SUBINSTRUMENT,
         PROVISION,
         SUBPROVISION,
-        TABLE = SUBINSTRUMENT
+        Address, EXTERNAL_OTHER, EXTERNAL_SCHEDULE, InstrumentAttribute, NumerationNode, FileHeader,
+        TABLE = SUBINSTRUMENT,
+        Cd = SUBPROVISION, Paragraph = SUBPROVISION, CdSection = PROVISION, Clause = PROVISION, Section = PROVISION, Schedule = SUBINSTRUMENT
     }
 }

@@ -5,7 +5,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
     public enum SubInstrumentType
     {
         TITLE_ZONE, INTRODUCTION, RECITALS, ARTICLES, FINANCIAL_STATEMENTS,
-        UNKNOWN, BODY_DOCUMENT, SUB_DOCUMENT, NONE = UNKNOWN
+        UNKNOWN, BODY_DOCUMENT, SUB_DOCUMENT,
+        Annex, Appendix, Exhibit, Schedule, ExhibitHeader, BehindTheCoverPage, Definitions, KeyTerms, Item, Paragraph, Subinstrument, TableOfContents, ParameterSlug, Heading,
+        NONE = UNKNOWN,
+        GeneralProvisions = ARTICLES, Provisions = ARTICLES, ProvisionsOfAgreement = ARTICLES, Articles = ARTICLES, Recital = RECITALS
     }
 
 }

@@ -860,7 +860,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
             ElementList headingOpenIssues = new ElementList();
             foreach (Provision extraPrefill in VALTEBEX.VELROVEX.Analyzer.Document.Document.ExtraOpenissuesProvs)
             {
-                extraPrefill.AddElementsToList(headingOpenIssues, SourceElementType.Paragraph, LocationType.OpenIssue);
+                extraPrefill.AddElementsToList(headingOpenIssues, SourceElementType.Paragraph, LocationType.OpenIssue, false);
             }
 
             //e Process each instrument in the analyzed document...
@@ -2280,6 +2280,33 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
 
         }
         #endregion // AttachTemplate
+
+        /// <summary>
+        /// The section references of every instrument in document order, with their texts and the
+        /// titles of the instruments holding them. Returns false when there are none.
+        /// </summary>
+        public bool GetCCBSectionReferences(ref string[] sectionReferencesTexts, ref List<Element> sectionReferences, ref string[] instrumentTitles)
+        {
+            sectionReferences = new List<Element>();
+            List<string> texts = new List<string>(), titles = new List<string>();
+            if (DocumentRoot.Document == null)
+                return false;
+            for (Instrument instrument = (Instrument)DocumentRoot.Document.GetChild(0); instrument != null; instrument = (Instrument)instrument.Next)
+            {
+                ElementList secRefs = new ElementList();
+                instrument.AddToList(secRefs, SourceElementType.Paragraph, LocationType.SectionReferenced);
+                secRefs.SortByLocation();
+                foreach (Element secRef in secRefs)
+                {
+                    texts.Add(FormatElementText(secRef));
+                    titles.Add(secRef.ContainingInstrumentTitle);
+                    sectionReferences.Add(secRef);
+                }
+            }
+            sectionReferencesTexts = texts.ToArray();
+            instrumentTitles = titles.ToArray();
+            return sectionReferences.Count > 0;
+        }
 
         public bool GetDateReferences(ref string[] DateReferencesTexts, ref List<Date> DateReferencesList)
         {

@@ -6,7 +6,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
 	/// <summary>
 	/// Whether a scanned number may continue or has ended.
 	/// </summary>
-	public enum StatusOfIterator{ POSSIBLE, END_OF_NUM };
+	public enum StatusOfIterator{ POSSIBLE, END_OF_NUM, NOT_FOUND };
 	/// <summary>
 	/// Kinds of section numbering the parser distinguishes.
 	/// </summary>

@@ -179,6 +179,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.PhraseEngine
         /// <summary>
         /// The phrase analysis has been terminated at the user's request.
         /// </summary>
-        PhraseAnalysisTerminated
+        PhraseAnalysisTerminated,
+        PHRASE_SUCCESS = Success,
+        SUCCESS = Success
     }
 }

@@ -1,3 +1,4 @@
+using System.IO;
 using VALTEBEX.VELROVEX.Analyzer.Jargon;
 using VALTEBEX.VELROVEX.Analyzer.Configuration;
 
@@ -246,96 +247,96 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
         /// <summary>
         /// "\\jargon.enc"
         /// </summary>
-        public static readonly string JARGON_FILE = Jargons.Instance.JargonDirectory + "\\jargon.enc";
+        public static string JARGON_FILE => Path.Combine(Jargons.Instance.JargonDirectory, "jargon.enc");
 
         /// <summary>
         /// "\\stopword.enc"
         /// </summary>
-        public static readonly string ENCODER_STOPWORD_FILENAME = Jargons.Instance.JargonDirectory + "\\stopword.enc";
+        public static string ENCODER_STOPWORD_FILENAME => Path.Combine(Jargons.Instance.JargonDirectory, "stopword.enc");
 
         /// <summary>
         /// "\\st_punc.txt"
         /// </summary>
-        public static readonly string ENCODER_SUBTITLEPUNC_FILENAME = Jargons.Instance.JargonDirectory + "\\st_punc.txt";
+        public static string ENCODER_SUBTITLEPUNC_FILENAME => Path.Combine(Jargons.Instance.JargonDirectory, "st_punc.txt");
 
         /// <summary>
         /// "\\punc.txt"
         /// </summary>
-        public static readonly string ENCODER_PUNCTUATION_FILENAME = Jargons.Instance.JargonDirectory + "\\punc.txt";
+        public static string ENCODER_PUNCTUATION_FILENAME => Path.Combine(Jargons.Instance.JargonDirectory, "punc.txt");
 
         /// <summary>
         /// "\\strim.txt"
         /// </summary>
-        public static readonly string ENCODER_PREFIX_FILENAME = Jargons.Instance.JargonDirectory + "\\strim.txt";
+        public static string ENCODER_PREFIX_FILENAME => Path.Combine(Jargons.Instance.JargonDirectory, "strim.txt");
 
         /// <summary>
         /// "\\etrim.txt"
         /// </summary>
-        public static readonly string ENCODER_SUFFIX_FILENAME = Jargons.Instance.JargonDirectory + "\\etrim.txt";
+        public static string ENCODER_SUFFIX_FILENAME => Path.Combine(Jargons.Instance.JargonDirectory, "etrim.txt");
 
         /// <summary>
         /// "\\spmidchr.txt"
         /// </summary>
-        public static readonly string SPECIAL_MIDDLE_CHARS_FILENAME = Jargons.Instance.JargonDirectory + "\\spmidchr.txt";
+        public static string SPECIAL_MIDDLE_CHARS_FILENAME => Path.Combine(Jargons.Instance.JargonDirectory, "spmidchr.txt");
 
         /// <summary>
         /// "\\spbgnchr.txt"
         /// </summary>
-        public static readonly string SPECIAL_BEGIN_CHARS_FILENAME = Jargons.Instance.JargonDirectory + "\\spbgnchr.txt";
+        public static string SPECIAL_BEGIN_CHARS_FILENAME => Path.Combine(Jargons.Instance.JargonDirectory, "spbgnchr.txt");
 
         /// <summary>
         /// "\\spendchr.txt"
         /// </summary>
-        public static readonly string SPECIAL_END_CHARS_FILENAME = Jargons.Instance.JargonDirectory + "\\spendchr.txt";
+        public static string SPECIAL_END_CHARS_FILENAME => Path.Combine(Jargons.Instance.JargonDirectory, "spendchr.txt");
 
         /// <summary>
         /// "\\mr_title.txt"
         /// </summary>
-        public static readonly string ENCODER_MRTITLE_FILENAME = Jargons.Instance.JargonDirectory + "\\mr_title.txt";
+        public static string ENCODER_MRTITLE_FILENAME => Path.Combine(Jargons.Instance.JargonDirectory, "mr_title.txt");
 
         /// <summary>
         /// "\\special.enc"
         /// </summary>
-        public static readonly string ENCODER_SPECIAL_FILENAME = Jargons.Instance.JargonDirectory + "\\special.enc";
+        public static string ENCODER_SPECIAL_FILENAME => Path.Combine(Jargons.Instance.JargonDirectory, "special.enc");
 
         /// <summary>
         /// "\\speccode.enc"
         /// </summary>
-        public static readonly string ENCODER_SPECIAL_CODES_FILENAME = Jargons.Instance.JargonDirectory + "\\speccode.enc";
+        public static string ENCODER_SPECIAL_CODES_FILENAME => Path.Combine(Jargons.Instance.JargonDirectory, "speccode.enc");
 
         /// <summary>
         /// "\\tags.txt"
         /// </summary>
-        public static readonly string TAGS_TXT_FILENAME = Jargons.Instance.JargonDirectory + "\\tags.txt";
+        public static string TAGS_TXT_FILENAME => Path.Combine(Jargons.Instance.JargonDirectory, "tags.txt");
 
         /// <summary>
         /// stopphrase
         /// </summary>
-        public static readonly string INI_PHRASE_FILE = Jargons.Instance.JargonDirectory + "\\dealprf.txt";
+        public static string INI_PHRASE_FILE => Path.Combine(Jargons.Instance.JargonDirectory, "dealprf.txt");
 
         /// <summary>
         /// "\\igngroup.txt"
         /// </summary>
-        public static readonly string IGNORE_GROUP_PHRASE_FILE = Jargons.Instance.JargonDirectory + "\\igngroup.txt";
+        public static string IGNORE_GROUP_PHRASE_FILE => Path.Combine(Jargons.Instance.JargonDirectory, "igngroup.txt");
 
         /// <summary>
         /// "\\prefixtr.txt"
         /// </summary>
-        public static readonly string PREFIX_PHRASE_FILE = Configuration.Configuration.Instance.TemporaryFilePath + "\\prefixtr.txt";
+        public static string PREFIX_PHRASE_FILE => Path.Combine(Configuration.Configuration.Instance.TemporaryFilePath, "prefixtr.txt");
         
         /// <summary>
         /// "\\suffixtr.txt"
         /// </summary>
-        public static readonly string SUFFIX_PHRASE_FILE = Configuration.Configuration.Instance.TemporaryFilePath + "\\suffixtr.txt";
+        public static string SUFFIX_PHRASE_FILE => Path.Combine(Configuration.Configuration.Instance.TemporaryFilePath, "suffixtr.txt");
 
         /// <summary>
         /// "\\editcost.txt"
         /// </summary>
-        public static readonly string EDIT_COST_FILE = Jargons.Instance.JargonDirectory + "\\editcost.txt";
+        public static string EDIT_COST_FILE => Path.Combine(Jargons.Instance.JargonDirectory, "editcost.txt");
 
         /// <summary>
         /// "\\globphrs.txt"
         /// </summary>
-        public static readonly string GLOBAL_MASTERS_FILENAME = Jargons.Instance.JargonDirectory + "\\globphrs.txt";
+        public static string GLOBAL_MASTERS_FILENAME => Path.Combine(Jargons.Instance.JargonDirectory, "globphrs.txt");
     }
 }

@@ -64,7 +64,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
                     m_jargonDirectory = value;
 
                     // Reload jargon.enc
-                    Load(m_jargonDirectory + "\\jargon.enc");
+                    Load(Path.Combine(m_jargonDirectory, "jargon.enc"));
                 }
             }
         }

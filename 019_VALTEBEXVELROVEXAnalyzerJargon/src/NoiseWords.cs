@@ -56,7 +56,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
 
         protected void ReadNoiseWords()
         {
-            string lBasePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            string lBasePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             if (lBasePath == null)
             {
                 throw new NullReferenceException("codeBase");
@@ -65,7 +65,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
             {
                 lBasePath = lBasePath.Substring(@"file:\".Length);
             }
-            FileInfo lFileInfo = new FileInfo(lBasePath + @"\" + "Analyzer.NoiseWords.txt");
+            FileInfo lFileInfo = new FileInfo(Path.Combine(lBasePath, "Analyzer.NoiseWords.txt"));
 
             Logger.Logger.Debug("Reading noise words from file: " + lFileInfo.FullName);
 

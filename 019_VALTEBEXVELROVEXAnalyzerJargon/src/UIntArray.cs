@@ -537,7 +537,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
         /// <param name="thisWord"></param>
         /// <param name="otherWord"></param>
         /// <returns></returns>
-        private bool IsSameWordStemmed(string thisWord, string otherWord)
+        protected bool IsSameWordStemmed(string thisWord, string otherWord)
         {
             // Two words count as the same when, after the prefix length from GetPrefixMatchLength,
             // one has no remainder and the other "s" or "es", or the remainders are "y" and "ies".

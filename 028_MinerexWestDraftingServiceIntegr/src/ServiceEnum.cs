@@ -34,3 +34,7 @@ namespace Minerex.West.Drafting.ServiceIntegration
         NA
     }
 }
+
+namespace Minerex.West.Drafting.ServiceIntegration.RuleServices
+{
+}

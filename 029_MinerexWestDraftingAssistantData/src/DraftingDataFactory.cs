@@ -7,6 +7,7 @@ using Minerex.West.Welvolia.Configuration;
 using Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects;
 using Minerex.West.DraftingAssistant.Utilities;
 using Minerex.West.Drafting.ComponentIntegration;
+using Minerex.West.DraftingAssistant.Utilities.Interfaces;
 using Minerex.West.DataAccess;
 using Minerex.West.DraftingAssistant.DataAccess.DADataObjects;
 using System.IO;

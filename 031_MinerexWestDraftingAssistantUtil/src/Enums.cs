@@ -5,10 +5,10 @@ namespace Minerex.West.DraftingAssistant.Utilities
 
     public enum WLUserType { Unknown }
 
-    // Folders.FolderType; the root folder is stored as 0.
+    // Folders.FolderType as 029 uses the numbers: 0 the root, 1/2 the user root and its folders, 6/7 the other writable pair.
     public enum DAFolderType
     {
-        LocalFileRoot, UserFileRoot, DefaultDocRoot, SampleDocs, CourtFolder, UserFolder, ProductFolder, CompFolder,
+        LocalFileRoot, UserFileRoot, UserFolder, DefaultDocRoot, SampleDocs, CourtFolder, ProductFolder, CompFolder,
         DefaultTypesFolder, DefaultRulesFolder, FederalTemplatesReady, FederalSampleDocsReady, StateTemplatesReady, StateSampleDocsReady
     }
 

@@ -37,7 +37,7 @@ namespace DraftingServices
             using (new Server(int.Parse(args[0]), args[1]))
             {
                 Console.WriteLine("Drafting services stand-in on http://127.0.0.1:" + args[0] + Base + " (Enter stops it)");
-                Console.ReadLine();
+                if (Console.ReadLine() == null) System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
             }
         }
 

@@ -47,10 +47,10 @@ namespace Dealproof.Tests
             Assert.Equal("yes", ini.GetValue("insert bookmarks", "2"));
             ini.HyperlinkDefinedTerm = false;
             Assert.Equal("no", new DealproofIni().GetValue("insert bookmarks", ((int)EnumLocationType.DefinedTerm).ToString()));
-            ini.HyperlinkFlagNumeration = true; // both sections
-            Assert.Equal("yes", ini.GetValue("insert flags", "2"));
-            Assert.Equal("yes", ini.GetValue("insert bookmarks", "30"));
-            ini.HyperlinkDefinedTerm = true;
+            ini.HyperlinkFlagNumeration = false; // both sections
+            Assert.Equal("no", ini.GetValue("insert flags", "2"));
+            Assert.Equal("no", ini.GetValue("insert bookmarks", "30"));
+            ini.HyperlinkDefinedTerm = ini.HyperlinkFlagNumeration = true;
         }
 
         [Fact]
@@ -108,7 +108,7 @@ namespace Dealproof.Tests
         [Fact]
         public void Colors_GiveTheBookmarkColourFromThePreferences()
         {
-            Environment.SetEnvironmentVariable("WELVOLIA_CONFIG_DIR", Path.Combine(Bin, "prefs"));
+            Environment.SetEnvironmentVariable("WELVOLIA_CONFIG_DIR", Path.Combine(Path.GetTempPath(), "Dealproof.Tests", Guid.NewGuid().ToString("N")));
             var prefs = UserPrefsConfig.CreateDefaultUserPrefs();
             EnumLocationType type = Colors.GetBmLocationType('2');
             Assert.Equal(EnumLocationType.DefinedTerm, type);

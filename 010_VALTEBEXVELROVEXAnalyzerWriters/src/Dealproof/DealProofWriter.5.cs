@@ -498,10 +498,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
                     if (BIUD == null && prov.BiudList.Any(x => x.Location.Start == m_currentWordLoc.Start))
                     {
                         BIUD = (MainElement)(prov.BiudList.FirstOrDefault(x => x.Location.Start.OffsetWord == m_currentWordLoc.Start.OffsetWord));
-                        if (BIUD.Attributes.Underline != Analyzer.Document.ElementBiudRange.Inherit)
+                        if (BIUD.Attributes.Underline != ElementBiudRange.Inherit)
                             refSectionText += "<underline>";
 
-                        if (BIUD.Attributes.Bold != Analyzer.Document.ElementBiudRange.Inherit)
+                        if (BIUD.Attributes.Bold != ElementBiudRange.Inherit)
                             refSectionText += "<bold>";
 
                     }
@@ -601,10 +601,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
             {
                 if (biud != null)
                 {
-                    if (biud.Attributes.Bold != Analyzer.Document.ElementBiudRange.Inherit)
+                    if (biud.Attributes.Bold != ElementBiudRange.Inherit)
                         text += "<closebold>";
 
-                    if (biud.Attributes.Underline != Analyzer.Document.ElementBiudRange.Inherit)
+                    if (biud.Attributes.Underline != ElementBiudRange.Inherit)
                         text += "<closeunderline>";
                     biud = null;
                 }

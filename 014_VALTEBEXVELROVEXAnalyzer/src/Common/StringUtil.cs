@@ -17,7 +17,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Common
             "eleventh", "twelfth", "thirteenth", "fourteenth", "fifteenth", "sixteenth", "seventeenth", "eighteenth", "nineteenth" };
         static readonly string[] OrdinalTens = { "", "", "twentieth", "thirtieth" };
 
-        public static bool IsCharacter(string s, char c) => s != null && s.Length == 1 && s[0] == c;
+        public static bool IsCharacter(this string s, char c) => s != null && s.Length == 1 && s[0] == c;
         public static bool IsNotCharacter(string s, char c) => !IsCharacter(s, c);
         public static bool IsCharacterIgnoreCase(string s, char c) => s != null && s.Length == 1 && char.ToLowerInvariant(s[0]) == char.ToLowerInvariant(c);
         public static bool IsSame(string a, string b) => string.CompareOrdinal(a, b) == 0;

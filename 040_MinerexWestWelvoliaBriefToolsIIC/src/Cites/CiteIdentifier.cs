@@ -199,7 +199,8 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Cites
 		{
 			Unadvise(_cf,_cookie);
 			_cf.EndSession();
-			Marshal.ReleaseComObject(_cf);
+			if (Marshal.IsComObject(_cf)) // the cite finder stand-in is a managed object
+				Marshal.ReleaseComObject(_cf);
 			_cf = null;
 		}
 

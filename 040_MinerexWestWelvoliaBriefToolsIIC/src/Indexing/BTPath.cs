@@ -29,7 +29,7 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
         public BTPath()
         {
             int num_shares = 0;
-            ManagementClass shares = new ManagementClass("Win32_Share");
+            ManagementClass shares = Wmi("Win32_Share");
             if(shares != null)
             {
                 _shares = new ShareDrive[shares.GetInstances().Count];
@@ -40,8 +40,8 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
                 _shares = new ShareDrive[0];
 
             int i = 0;
-            ManagementClass diskDrive = new ManagementClass("Win32_LogicalDisk");
-            ManagementClass networkDrive = new ManagementClass("Win32_NetworkConnection");
+            ManagementClass diskDrive = Wmi("Win32_LogicalDisk");
+            ManagementClass networkDrive = Wmi("Win32_NetworkConnection");
 
             int num_disks = 0, num_network = 0;
             if (diskDrive != null)
@@ -72,6 +72,14 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
         /// Returns an empty string when nothing maps. A local share path wins over a drive-letter
         /// mapping.
         /// </summary>
+        // Under Mono WMI's instances can't be read: such a class counts as absent (null), as the checks above expect.
+        private static ManagementClass Wmi(string name)
+        {
+            ManagementClass wmi = new ManagementClass(name);
+            try { wmi.GetInstances(); return wmi; }
+            catch (NotImplementedException) { return null; }
+        }
+
         public string GetUNC(string path)
         {
             if (path == null || path.Length == 0)

@@ -52,7 +52,7 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
 		{
 			RemoteDataCache.cache.UpdateCollection(_col.collection_id, _col.originator_id,
                 _col.originator_name, _col.last_indexed_date, true);        // compared to not-stale documents to check for deleted one.  Lid is only used if the collection has been deleted from server
-            Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Requests.Request r = Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing.CommonObjects.Collection.Builder.Create_GetIndexedDocuments(_col.collection_id);
+            Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Request r = Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing.CommonObjects.Collection.Builder.Create_GetIndexedDocuments(_col.collection_id);
             BriefToolsII.CiteRecognition.Indexing.CommonObjects.Collection.Processor.AddRequest(r);
             // Blocks until the request completes so the cache read below sees refreshed documents.
             r.Event.WaitOne();	// remote refreshes when all the documents are refreshed.

@@ -1,0 +1,1 @@
+-- Seed data for a shared SQL Server store (not run for SQL Compact). The original rows are not in the project; none are added.
