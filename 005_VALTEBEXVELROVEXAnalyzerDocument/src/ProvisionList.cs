@@ -45,7 +45,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         {
             int page = FirstPage(base[pos]);
             first = pos;
-            while (first > 0 && LastPage(base[first - 1]) >= page)
+            while (first > 0 && FirstPage(base[first - 1]) == page)
                 first--;
             last = pos;
             while (last < Count - 1 && FirstPage(base[last + 1]) == page)
@@ -77,8 +77,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             for (int i = pos - 1; i >= 0 && LastPage(base[i]) >= page; i--)
             {
                 Provision prev = base[i];
-                if (prev.IsEmbedded && prev.ParentProvision == base[pos].ParentProvision && prev.ParentProvision != null)
-                    continue;
                 if (FirstPage(prev) == page && ((bSkipShort && IsShort(prev)) || (bSkipCentered && prev.IsJustified)))
                 {
                     bSkipped = true;
@@ -159,7 +157,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 minShort = bIsSubsequentPage ? c.TOCIdentification_TOCMinPercentShortProvsSupplRomanPage : c.TOCIdentification_TOCMinPercentShortProvsWhenRomanpage;
                 minSecJarg = c.TOCIdentification_TOCMinSectionWordProvsWhenRomanPage;
                 minNumbered = c.TOCIdentification_TOCMinPercentProvsWithSectionNumbers;
-                minPgNumbered = c.TOCIdentification_TOCMaxPercentNumberEndingProvsWhenRomanPage;
+                minPgNumbered = c.TOCIdentification_TOCPercentPgNumbered;
             }
             else
             {
@@ -263,19 +261,20 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                    IsPageTitlePage(pos, false);
         }
 
-        private List<Provision> GetTableCells(Provision prov)
+        /// <summary>The number of columns (distinct cell numbers) of the table holding the provision.</summary>
+        private int GetTableColumnCount(Provision prov)
         {
-            return this.Where(p => p.IsTableProvision && p.TableNumber == prov.TableNumber && p.RowNumber == prov.RowNumber).ToList();
+            return this.Where(p => p.IsTableProvision && p.TableNumber == prov.TableNumber).Select(p => p.CellNumber).Distinct().Count();
         }
 
         public bool IsInOneColumnTable(Provision prov)
         {
-            return prov.IsTableProvision && GetTableCells(prov).All(p => p.CellNumber == prov.CellNumber);
+            return prov.IsTableProvision && GetTableColumnCount(prov) == 1;
         }
 
         public bool IsInTwoColumnTable(Provision prov)
         {
-            return prov.IsTableProvision && GetTableCells(prov).Select(p => p.CellNumber).Distinct().Count() == 2;
+            return prov.IsTableProvision && GetTableColumnCount(prov) == 2;
         }
 
         #endregion
@@ -283,17 +282,23 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         #region Hierarchy
 
         /// <summary>
-        /// Hangs the provisions under the sub-instrument, linked in reading order, and lets
-        /// NumerationNode.Build nest them by their numbering.
+        /// Hangs the provisions under the sub-instrument as one chain linked through Next (the
+        /// parent lists only its head) and lets NumerationNode.Build nest them by their numbering.
         /// </summary>
         public void BuildHierarchy(SubInstrument subInstrument, SectionNumberTextList knownSecNums)
         {
             if (IsEmpty)
                 return;
+            Provision prev = null;
             foreach (Provision prov in this)
             {
-                subInstrument.AddChild(prov);
+                prov.Prev = prev;
+                prov.Next = null;
+                if (prev != null)
+                    prev.Next = prov;
+                prev = prov;
             }
+            subInstrument.AddChild(Head);
             Head.Build(knownSecNums ?? new SectionNumberTextList());
         }
 
@@ -458,7 +463,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         {
             if (IsEmpty)
                 return false;
-            int shortCount = this.Count(p => p.Location.CharsCount <= Config.DocumentAnalysis_MaxNoticeProvisionLength);
+            int shortCount = this.Count(p => p.GetContentBearingWordCount() <= Config.DocumentAnalysis_MaxNoticeProvisionLength);
             return this.Any(p => p.CanBeNoticeSectionStart()) &&
                    (double)shortCount / Count >= Config.NoticeSectionIdentification_NoticeMinPercentShortProvs;
         }

@@ -15,6 +15,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         SUBPROVISION,
         Address, EXTERNAL_OTHER, EXTERNAL_SCHEDULE, InstrumentAttribute, NumerationNode, FileHeader,
         TABLE = SUBINSTRUMENT,
-        Cd = SUBPROVISION, Paragraph = SUBPROVISION, CdSection = PROVISION, Clause = PROVISION, Section = PROVISION, Schedule = SUBINSTRUMENT
+        Cd = SUBPROVISION, Paragraph = SUBPROVISION, CdSection = PROVISION, Clause = PROVISION, Section = PROVISION, Schedule = SUBINSTRUMENT,
+        Document = DOCUMENT, Instrument = INSTRUMENT, SubInstrument = SUBINSTRUMENT, Provision = PROVISION
     }
 }

@@ -34,7 +34,3 @@ namespace Minerex.West.Drafting.ServiceIntegration
         NA
     }
 }
-
-namespace Minerex.West.Drafting.ServiceIntegration.RuleServices
-{
-}

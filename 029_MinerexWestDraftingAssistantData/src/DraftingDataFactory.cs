@@ -12,7 +12,6 @@ using Minerex.West.DataAccess;
 using Minerex.West.DraftingAssistant.DataAccess.DADataObjects;
 using System.IO;
 using Minerex.West.Drafting.ServiceIntegration;
-using Minerex.West.Drafting.ServiceIntegration.RuleServices;
 using Minerex.West.DraftingAssistant.DataAccess.UI;
 using System.Windows.Forms;
 using System.Diagnostics;

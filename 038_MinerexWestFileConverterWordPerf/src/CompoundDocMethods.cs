@@ -1,37 +1,35 @@
 using System;
 using System.Runtime.InteropServices;
+using Ole32;
 
 
 namespace Minerex.West.FileConverter.WordPerfectConverter {
     /// <summary>
-    /// Some unmanaged methods, defined in Ole32.dll, that are useful to us
+    /// Some methods of Ole32.dll (here handed on to the Ole32 stand-in), that are useful to us
     /// when manipulating with Compund Documents.
     /// </summary>
     class CompoundDocMethods {
         /// <summary>
         /// A nonzero HRESULT means failure; the out storage is unusable then.
         /// </summary>
-        [DllImport( "ole32.dll", EntryPoint="StgOpenStorage", CharSet=CharSet.Unicode)]
-        public static extern int StgOpenStorage(
+        public static int StgOpenStorage(
             string pwcsName,
             IStorage pstgPriority,
             int grfMode,
             IntPtr snbExclude,
             int reserved,
-            out IStorage ppstgOpen);
+            out IStorage ppstgOpen) => Storage.StgOpenStorage(pwcsName, pstgPriority, grfMode, snbExclude, reserved, out ppstgOpen);
 
-        [DllImport("ole32.dll", EntryPoint = "StgIsStorageFile", CharSet = CharSet.Unicode)]
-        public static extern int StgIsStorageFile(string pwcsName);
+        public static int StgIsStorageFile(string pwcsName) => Storage.StgIsStorageFile(pwcsName);
 
         /// <summary>
         /// The mode is passed as the STGM enum, so callers combine enum flags directly.
         /// </summary>
-        [DllImport("ole32.dll", EntryPoint = "StgCreateDocfile")]
-        public static extern int StgCreateDocfile(
+        public static int StgCreateDocfile(
             [MarshalAs(UnmanagedType.LPWStr)] string pwcsName,
             STGM grfMode,
             uint reserved,
-            out IStorage ppstgOpen);
+            out IStorage ppstgOpen) => Storage.StgCreateDocfile(pwcsName, grfMode, reserved, out ppstgOpen);
 
         /// <summary>
         /// Private constructor, so the class is only a holder for static imports.

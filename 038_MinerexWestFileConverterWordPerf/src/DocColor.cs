@@ -31,7 +31,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
       /// <summary>
       /// creating object of lazyloadlis class
       /// </summary>
-      private Minerex.West.Ffc.FfcUtilities.LazyLoadList<byte> m_Mem = new Minerex.West.Ffc.FfcUtilities.LazyLoadList<byte>();
+      private VALTEBEX.VELROVEX.Analyzer.Common.LazyLoadList<byte> m_Mem = new VALTEBEX.VELROVEX.Analyzer.Common.LazyLoadList<byte>();
 
       /// <summary>
       /// constructor calling the base constructor of dodpedt class

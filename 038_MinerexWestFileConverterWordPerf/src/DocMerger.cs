@@ -1,4 +1,3 @@
-using Minerex.West.FileConverter.DpFont;
 
 namespace Minerex.West.FileConverter.WordPerfectConverter
 {

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices.ComTypes;
+using Ole32;
 
 namespace Minerex.West.FileConverter.WordPerfectConverter
 {

@@ -1,19 +1,19 @@
 // Stand-in for Word's object model (host program, not in this project): a plain in-memory document store.
-// Document file format of this stand-in: plain UTF-8 text, one paragraph per line (held as Word holds it,
-// paragraphs ended by '\r').
+// Document file format of this stand-in: UTF-8 text, one paragraph per line (held as Word holds it, paragraphs
+// ended by '\r'), with a few marks for formatting, notes, fields, headers: see Document.cs.
 using System.Collections.Generic;
 using System.IO;
 using IW = Minerex.West.Welvolia.Interop.Word;
 
 namespace Word
 {
-    public class Application : IW.Application
+    public partial class Application : IW.Application
     {
         public Documents Documents { get; } = new Documents();
         IW.Documents IW.Application.Documents => Documents;
     }
 
-    public class Documents : IW.Documents
+    public partial class Documents : IW.Documents
     {
         private readonly List<Document> _docs = new List<Document>();
 
@@ -25,20 +25,18 @@ namespace Word
 
         public Document Open(string FileName)
         {
-            var doc = new Document(Path.GetFullPath(FileName));
+            var doc = new Document(App, Path.GetFullPath(FileName));
             _docs.Add(doc);
             return doc;
         }
     }
 
-    public class Document : IW.Document
+    public partial class Document : IW.Document
     {
-        internal string Text;
-
-        internal Document(string fullName)
+        internal Document(Application app, string fullName)
         {
             FullName = fullName;
-            Text = string.Join("\r", File.ReadAllLines(fullName)) + "\r";
+            Load(app, File.ReadAllLines(fullName));
         }
 
         public string FullName { get; }

@@ -5,7 +5,6 @@ using Minerex.West.DraftingAssistant.Utilities;
 using Minerex.West.DraftingUpdater.DataAccess;
 
 using Minerex.West.DraftingAssistant.DataAccess;
-using Minerex.West.Welvolia.Logging;
 
 namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
 {

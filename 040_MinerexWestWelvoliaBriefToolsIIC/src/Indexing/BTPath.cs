@@ -75,8 +75,7 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
         // Under Mono WMI's instances can't be read: such a class counts as absent (null), as the checks above expect.
         private static ManagementClass Wmi(string name)
         {
-            ManagementClass wmi = new ManagementClass(name);
-            try { wmi.GetInstances(); return wmi; }
+            try { ManagementClass wmi = new ManagementClass(name); wmi.GetInstances(); return wmi; }
             catch (NotImplementedException) { return null; }
         }
 

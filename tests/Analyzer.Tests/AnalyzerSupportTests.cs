@@ -1,0 +1,185 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using VALTEBEX.VELROVEX.Analyzer.Configuration;
+using VALTEBEX.VELROVEX.Analyzer.Jargon;
+using VALTEBEX.VELROVEX.Analyzer.SgmFormatter;
+using VALTEBEX.VELROVEX.Analyzer.Shared;
+using VALTEBEX.VELROVEX.Analyzer.Utility.MergeXml;
+using VALTEBEX.VELROVEX.EncryptDecrypt.Assembly;
+using Xunit;
+using Engine = VALTEBEX.VELROVEX.Analyzer.PhraseEngine;
+
+namespace Analyzer.Tests
+{
+    public class AnalyzerSupportTests
+    {
+        static string NewDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "anatest_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        static string Write(string dir, string name, string text)
+        {
+            string path = Path.Combine(dir, name);
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        [Fact]
+        public void EncryptedFileDecryptsToTheSameLines_MissingFileGivesNotFoundCode()
+        {
+            string dir = NewDir();
+            string plain = Write(dir, "plain.txt", "first line\nsecond line\n");
+            string enc = Path.Combine(dir, "plain.enc");
+            ICryptoProcessor crypto = EncryptionFactory.getCryptoAlgorithmObj(ConstantsClass.RNDLALGO);
+
+            Assert.Equal(ConstantsClass.STATUS_SUCCESS, crypto.Encrypt(plain, enc, "a key"));
+            Assert.Equal(ConstantsClass.STATUS_SUCCESS, crypto.Decrypt(enc, out List<string> lines, "a key"));
+            Assert.Equal(new[] { "first line", "second line" }, lines);
+            Assert.Equal(ConstantsClass.FILE_NOT_FOUND_ERROR, crypto.Decrypt(Path.Combine(dir, "none.enc"), out lines, "a key"));
+        }
+
+        [Fact]
+        public void MergerTakesDefinitionsFromTheReferenceAndFlagsUndefinedTerms()
+        {
+            string dir = NewDir();
+            string main = Write(dir, "main.xml", "<file><document type='main'>" +
+                "<docRefList><docRef refId='1'><title>Credit Agreement</title></docRef></docRefList>" +
+                "<definedTermList>" +
+                "<definedTerm refId='1'><title bm1='b1'>Borrower</title><page>2</page><section>1.1</section></definedTerm>" +
+                "<definedTerm refId='1'><title bm1='b2'>Lender</title><page>3</page><section>2.1</section></definedTerm>" +
+                "</definedTermList><flagList><definedTerm><item id='7'/></definedTerm></flagList></document></file>");
+            string xref = Write(dir, "xref.xml", "<file><document type='ref'><definedTermList>" +
+                "<definedTerm refId='1'><title>Borrower</title><definition>the company</definition></definedTerm>" +
+                "</definedTermList></document></file>");
+
+            Assert.True(new Merger().Merge(main, xref, "/docs/credit.sgm", 1));
+
+            var doc = new XmlDocument();
+            doc.Load(main);
+            Assert.Equal("/docs/credit.sgm", doc.SelectSingleNode("/file/document/docRefList/docRef/@location").Value);
+            XmlNode borrower = doc.SelectSingleNode("/file/document[@type='main']/definedTermList/definedTerm[title='Borrower']");
+            Assert.Equal("the company", borrower.SelectSingleNode("definition").InnerText);
+            Assert.Equal("b1", borrower.SelectSingleNode("dt_instanceList/dt_instance/@bm1").Value);
+            Assert.Null(doc.SelectSingleNode("/file/document[@type='main']/definedTermList/definedTerm[title='Lender']"));
+            XmlNode flag = doc.SelectSingleNode("/file/document/flagList/definedTerm/item[@id='8']");
+            Assert.Equal("UNDEFINED IN REFERENCED DOCUMENT: Lender", flag.SelectSingleNode("description").InnerText);
+
+            Assert.Throws<FileNotFoundException>(() => new Merger().Merge(main, Path.Combine(dir, "none.xml"), "x", 1));
+        }
+
+        [Fact]
+        public void SgmWrapperReadsTheTextOfTheNthParagraph()
+        {
+            string dir = NewDir();
+            string sgm = Write(dir, "doc.sgm", "<p>First paragraph.</p>\n<p>Second <u>paragraph</u> text.</p>\n<p>Third one.</p>\n");
+            using (var wrapper = new DpSgmWrapper(sgm))
+            {
+                wrapper.OpenParagraph(2);
+                wrapper.SetTextWidth(80);
+                Assert.Equal("Second paragraph text.", wrapper.GetParagraphText().Trim());
+            }
+        }
+
+        /// <summary>A jargon.enc with one "*" section per JargonTypes value, terms in the given sections.</summary>
+        static string WriteJargonFile(string dir, Dictionary<JargonTypes, string[]> terms)
+        {
+            var lines = new List<string> { "! test jargon" };
+            foreach (JargonTypes type in Enum.GetValues(typeof(JargonTypes)).Cast<JargonTypes>().Where(t => t >= 0).OrderBy(t => t))
+            {
+                lines.Add("*");
+                if (terms.TryGetValue(type, out string[] words)) lines.AddRange(words);
+            }
+            string plain = Write(dir, "jargon.txt", string.Join("\n", lines) + "\n");
+            EncryptionFactory.getCryptoAlgorithmObj(ConstantsClass.RNDLALGO).Encrypt(plain, Path.Combine(dir, "jargon.enc"), null);
+            return dir;
+        }
+
+        [Fact]
+        public void JargonDirectoryLoadsJargonAndFindJargonFindsMultiWordTerm()
+        {
+            string dir = WriteJargonFile(NewDir(), new Dictionary<JargonTypes, string[]>
+            {
+                { JargonTypes.contract_jargon, new[] { "credit agreement", "lease" } },
+                { JargonTypes.MONTH_NAME, new[] { "january" } },
+            });
+            Jargons.Instance.JargonDirectory = dir;
+
+            WordEncoder encoder = Jargons.Instance.WordEncoder;
+            var codes = new UIntArray();
+            foreach (string word in "the credit agreement of".Split(' '))
+                codes.Add((uint)encoder.Encode(word));
+            Assert.Equal(2, Jargons.Instance.FindJargonForward(JargonTypes.contract_jargon, codes, 1));
+            Assert.Equal(0, Jargons.Instance.FindJargonForward(JargonTypes.MONTH_NAME, codes, 1));
+            Assert.True(Jargons.Instance.FindJargonReverse(JargonTypes.contract_jargon, codes, 2));
+            Assert.True(Jargons.Instance.FindJargon(JargonTypes.MONTH_NAME, "January"));
+            Assert.False(Jargons.Instance.FindJargon(JargonTypes.contract_jargon, "January"));
+        }
+
+        [Fact]
+        public void JargonDirectoryWithoutJargonFileFails()
+        {
+            var ex = Assert.Throws<AESystemFileNotFoundException>(() => Jargons.Instance.JargonDirectory = NewDir());
+            Assert.Equal(AnalyzerStatus.JargonInitializationError, ex.StatusCode);
+        }
+
+        [Fact]
+        public void AnalyzerParametersReadIniFileAndMergeUserFile()
+        {
+            string dir = NewDir();
+            string main = Write(dir, "params.ini", "; analyzer parameters\n[SD]\nml=4\nmr=5\n[Document Analysis]\nDeal Proof Phrases=no\n");
+            string user = Write(dir, "user.ini", "[SD]\nml=7\n");
+            AnalyzerParameters.CreateInstance();
+
+            AnalyzerParameters.Instance.ParametersFile = main;
+            Assert.Equal(4, AnalyzerParameter.GetValue("SD:ml", 3));
+            Assert.False(AnalyzerParameter.GetValue("Document Analysis:Deal Proof Phrases", true));
+            Assert.Equal(9, AnalyzerParameter.GetValue("SD:mir", 9));
+
+            AnalyzerParameters.Instance.DPUserParametersFile = user;
+            Assert.Equal(7, AnalyzerParameter.GetValue("SD:ml", 3));
+            Assert.Equal(5, AnalyzerParameter.GetValue("SD:mr", 3));
+
+            AnalyzerParameters.Instance.ParametersFile = main;
+            Assert.Equal(4, AnalyzerParameter.GetValue("SD:ml", 3));
+        }
+
+        static string Sentence(string tag, params uint[] codes)
+        {
+            return "# " + tag + "\n" + string.Concat(codes.Select(c => c + " 1\n"));
+        }
+
+        [Fact]
+        public void PhraseEngineFindsTheRepeatedPhraseAndTheNearMatch()
+        {
+            string dir = NewDir();
+            string input = Write(dir, "inphrtxt.txt",
+                Sentence("s1", 1, 10, 11, 12, 13, 14, 2) + Sentence("s2", 3, 10, 11, 12, 13, 14, 4) +
+                Sentence("s3", 5, 10, 11, 12, 13, 14) + Sentence("s4", 6, 7, 8));
+            string empty = Write(dir, "empty.txt", "");
+            string masters = Path.Combine(dir, "mphrase.txt");
+            AnalyzerParameters.CreateInstance();
+            var engine = new Engine.PhraseEngine();
+
+            Assert.True(engine.CreateMasterPhrases(input, masters, empty, empty, empty, false));
+            string[] master = File.ReadAllLines(masters);
+            Assert.StartsWith("# ", master[0]);
+            Assert.Equal(new[] { "10", "11", "12", "13", "14" }, master.Skip(1).TakeWhile(l => !l.StartsWith("#")).Select(l => l.Split(' ')[0]));
+
+            string conform = Write(dir, "conform_in.txt", Sentence("c1", 20, 10, 11, 99, 13, 14, 21) + Sentence("c2", 6, 7, 8));
+            string result = Path.Combine(dir, "conform.txt");
+            Assert.True(engine.FindConformingPhrases(conform, masters, result, Path.Combine(dir, "editcost.txt")));
+            string[] found = File.ReadAllLines(result);
+            Assert.Single(found);
+            Assert.StartsWith(master[0].Substring(2) + " ; c1 ; 1 ; 5 ;", found[0]);
+
+            Assert.False(engine.CreateMasterPhrases(Path.Combine(dir, "none.txt"), masters, empty, empty, empty, false));
+            Assert.Equal(Engine.PhraseEngineStatus.MissingFile, engine.Status);
+        }
+    }
+}
