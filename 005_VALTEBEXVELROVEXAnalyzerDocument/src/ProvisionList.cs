@@ -131,7 +131,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         /// <summary>
         /// True when the page of the provision at pos looks like a table of contents (or list of
         /// schedules): mostly short lines, with section jargon or numbers, ending with page numbers.
-        /// On success pos is moved to the last provision of the page.
+        /// On success pos is moved to the last provision of the page; when a following page is not
+        /// part of it, pos goes back to the last provision of the page before, so it ends the block.
         /// </summary>
         public bool IsPagePartOfTOC(ref int pos, bool bIsSubsequentPage, JargonTypes jargonType)
         {
@@ -187,6 +188,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                           pgNumbered / n >= minPgNumbered;
             if (bIsTOC)
                 pos = last;
+            else if (bIsSubsequentPage && first > 0)
+                pos = first - 1;
             return bIsTOC;
         }
 
@@ -292,7 +295,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             Provision prev = null;
             foreach (Provision prov in this)
             {
-                prov.Prev = prev;
+                ((TreeNode)prov).Prev = prev;
                 prov.Next = null;
                 if (prev != null)
                     prev.Next = prov;
@@ -576,15 +579,15 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                  (p.ContainsJargon(JargonTypes.DRAFT) && p.GetContentBearingWordCount() < draftWords)));
         }
 
-        /// <summary>Removes the provisions from start up to (not including) end, into the document's deleted provisions.</summary>
+        /// <summary>Removes the provisions from start to end (both included) into the document's deleted provisions.</summary>
         public void RemoveProvisions(int start, int end)
         {
             start = Math.Max(start, 0);
-            end = Math.Min(end, Count);
-            if (start >= end)
+            end = Math.Min(end, Count - 1);
+            if (start > end)
                 return;
-            DocumentRoot.Document?.DeletedProvisions.AddRange(GetRange(start, end - start));
-            RemoveRange(start, end - start);
+            DocumentRoot.Document?.DeletedProvisions.AddRange(GetRange(start, end - start + 1));
+            RemoveRange(start, end - start + 1);
         }
 
         public void SortByLocation()

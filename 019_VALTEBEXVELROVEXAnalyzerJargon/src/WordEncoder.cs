@@ -80,7 +80,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
             foreach (string line in lines)
             {
                 string[] parts = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-                if (parts.Length == 0 || line.StartsWith(JargonConstants.INI_COMMENT_LINE, StringComparison.Ordinal) && parts[0].Length > 1)
+                if (parts.Length == 0)
                     continue;
                 int flags = (int)type;
                 foreach (string name in parts.Skip(1))

@@ -871,7 +871,7 @@ namespace Minerex.West.DraftingAssistant.DataAccess
 
         public DialogResult ShowRoutingPageAtPathIfRequested(string path)
         {
-            if ((System.Windows.Input.Keyboard.Modifiers & (System.Windows.Input.ModifierKeys.Alt | System.Windows.Input.ModifierKeys.Control)) != 0)
+            if ((Control.ModifierKeys & (Keys.Alt | Keys.Control)) != 0)
             {
                 RoutingPage dRoutingPage = new RoutingPage(path);
                 DialogResult result = dRoutingPage.ShowDialog();

@@ -51,7 +51,7 @@ namespace Minerex.West.FileConverter.FfcWom2003
 			// use location type to get the color
 			_myBmType = Colors.GetBmLocationType( words[ 0 ].Substring( 2, 1 )[ 0 ] );
 			string bmColor = Colors.GetBmColorAsString( _myBmType, _userPrefsKey );
-			_myColor = Colors.GetBmColor( bmColor );
+			_myColor = ( Word.WdColor ) Colors.GetBmColor( bmColor );
 		}
 
 		/// <summary>

@@ -39,7 +39,18 @@ namespace Minerex.West.FileConverter.FfcWom2003
             // Save the previous message filter.
             //
             disposed = false;
-            int hr = CoRegisterMessageFilter(this, out oldFilter);
+            int hr;
+            try
+            {
+                hr = CoRegisterMessageFilter(this, out oldFilter);
+            }
+            catch (DllNotFoundException e)
+            {
+                // No OLE (not Windows): nothing is registered; logged as Dispose logs a failed revoke.
+                Utility.LogException(e, "Dealproof");
+                disposed = true;
+                return;
+            }
 
             if (hr != 0)
             {

@@ -26,7 +26,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
         {
             get
             {
-                STATSTG stat;
+                System.Runtime.InteropServices.ComTypes.STATSTG stat;
                 m_Stream.Stat(out stat, 1);
                 return stat.cbSize;
             }

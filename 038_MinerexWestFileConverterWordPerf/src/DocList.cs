@@ -175,11 +175,11 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
             m_Ranges.Add(new[] { offset, (int)len, shift });
         }
 
-        /// <summary>The shift of the range holding offset; 0 outside every range.</summary>
+        /// <summary>The shift of the first range holding offset (its end included); 0 outside every range.</summary>
         public int GetShift(int offset)
         {
             foreach (int[] r in m_Ranges)
-                if (offset >= r[0] && offset < r[0] + r[1])
+                if (offset >= r[0] && offset <= r[0] + r[1])
                     return r[2];
             return 0;
         }

@@ -304,7 +304,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
             {
                 // Reads the header from offset 4 with a length of up to 0xffff; MaxFc then comes
                 // from its file size.
-                m_PrefixO.FillUp((GenericDocStream)m_StmG, 4, 0xffff);	// incldue the size of PRefix, which IS 08.14
+                m_PrefixO.FillUp((GenericDocStream)m_StmG, 4, (DataObjectLength)0xffff);	// incldue the size of PRefix, which IS 08.14
                 bool IsSupportedVersion = m_PrefixO.IsSupportedVersion;
                 MaxFc = m_PrefixO.FileSize;
             }

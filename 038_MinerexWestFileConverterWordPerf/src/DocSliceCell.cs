@@ -21,6 +21,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
     public class DocSliceCell : DocCell
     {
         #region Data Members
+        public const ushort RawDataMaxLength = 6554;
         /// <summary>
         /// Holds 6554 bytes from construction, but the Buffer setter can swap in an array of any
         /// size.

@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.Drawing;
+using Gdi32;
 using Minerex.West.Ffc.FfcUtilities;
 
 namespace Minerex.West.FileConverter.WordPerfectConverter 

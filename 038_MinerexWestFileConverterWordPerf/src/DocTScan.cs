@@ -809,7 +809,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
             case 0xdc: //220 decrement page number
                 if (SubFncCode >= 2 && SubFncCode <= 5 && Size >= 1)
                 {
-                    m_Page.Dec((byte)(SubFncCode - 2), (Int16)pContent[0]);
+                    m_Page.Dec((byte)(SubFncCode - 2), (byte)pContent[0]);
                 }
                 break;
             case 0xDD://221   Dual zone

@@ -19,6 +19,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
         public int CurrentOffset { get { return currentOffset; } set { currentOffset = value; } }
         public bool WriteMode { get { return writeMode; } set { writeMode = value; } }
         public bool IsChanged { get { return changed; } set { changed = value; } }
+        public bool ReadOnly { get { return !writeMode; } }
 
         public GenericDocStream() : this(string.Empty)
         {

@@ -106,6 +106,8 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
         protected override uint WriteBuf(byte[] buf, uint len)
         {
             SetWriteMode();
+            if (len == 0)
+                return 0;
             int end = m_StandAt + (int)len;
             if (m_Buf == null || end > m_Buf.Length)
                 Array.Resize(ref m_Buf, end);

@@ -12,7 +12,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
     /// <summary>
     /// Utlities.
     /// </summary>
-    public class Util
+    public static class Util
     {
         /// <summary>
         /// returns the length of all the readable attributes of the given object in bytes
@@ -182,7 +182,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
         /// <param name="array"></param>
         /// <param name="bitConverter"></param>
         /// <returns></returns>
-        public static List<T> ToListOf<T>(byte[] array, Func<byte[], int, T> bitConverter)
+        public static List<T> ToListOf<T>(this byte[] array, Func<byte[], int, T> bitConverter)
         {
             // Trailing bytes that do not fill a whole item are dropped; for example, 10 bytes with
             // int items give 2 items.
@@ -216,7 +216,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
         /// <param name="index"></param>
         /// <param name="length"></param>
         /// <returns></returns>
-        public static T[] SubArray<T>(T[] data, int index, int length)
+        public static T[] SubArray<T>(this T[] data, int index, int length)
         {
             T[] arr = new T[length];
             Array.Copy(data, index, arr, 0, length);
@@ -258,6 +258,11 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
         public static string GetEnumLiteral<T>(object value)
         {
             return Enum.GetName(typeof(T), value);
+        }
+
+        public static string GetEnumLiteral(Enum value)
+        {
+            return Enum.GetName(value.GetType(), value);
         }
 
         /// <summary>

@@ -170,7 +170,8 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
         FROM_STREAM = 0xFFFE,
         FROM_STREAM_MULT2 = 0xFFFD,
         FROM_STREAM_MULT4 = 0xFFFC,
-        FROM_STREAM_MULT8 = 0xFFFB
+        FROM_STREAM_MULT8 = 0xFFFB,
+        VALID = UNKNOWN
     }
 
     public enum FunctionType : byte
@@ -252,7 +253,8 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
         CENTER = 2,
         RIGHT = 3,
         FULL_ALL = 4,
-        DECIMAL = 5
+        DECIMAL = 5,
+        NONE = UNKNOWN
     }
 
     /// <summary>

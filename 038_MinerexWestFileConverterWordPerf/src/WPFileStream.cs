@@ -266,6 +266,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 
             bytesRead = buffer.Read(currentOffset, (uint)len, rawDataArray);
             currentOffset += (int)bytesRead;
+            StandAtOffset(currentOffset);
 
             // The first four bytes are decoded as a length here, but the value is not used later.
             var result = new byte[4];

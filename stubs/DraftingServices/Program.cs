@@ -103,7 +103,7 @@ namespace DraftingServices
             else if (path == "/documents")
             {
                 var ids = new HashSet<string>(Criteria(Get(data, "documents"), "criteria").Select(c => (string)Get(c, "docGuid")), StringComparer.OrdinalIgnoreCase);
-                Zip(res, Directory.GetFiles(_data, "*", SearchOption.AllDirectories).Where(f => ids.Contains(Path.GetFileNameWithoutExtension(f)) && !f.EndsWith(".xml")));
+                Zip(res, Directory.GetFiles(_data, "*", SearchOption.AllDirectories).Where(f => ids.Contains(Path.GetFileNameWithoutExtension(f))));
             }
             else Reply(res, 404, "text/plain", new byte[0]);
         }

@@ -5,7 +5,7 @@
 //     <n>, <n2>..<n9>       numbered list paragraph of level 1..9 (numbers "1.", "1.1." ... counted through the list)
 //     <center> <right> <justify>   alignment
 //   inline marks: <b>..</b> <i>..</i> <u>..</u> <font NAME>..</font> <color BBGGRR>..</color> (hex),
-//     <fn>text</fn> footnote, <en>text</en> endnote (reference mark char 2 here, the note its own story),
+//     <fn>text</fn> footnote, <en>text</en> endnote (main text only; reference mark char 2 here, the note its own story),
 //     <field CODE>result</field> a field (chars 19 CODE 20 result 21), <pb> hard page break (char 12), << a literal '<'.
 // No layout engine: pages break only at hard page breaks, a line is a paragraph; no tables. Field results are the
 // file's (Update keeps them); UndoClear/Repaginate have nothing to do; Undo reverts ConvertNumbersToText.

@@ -66,12 +66,12 @@ namespace Word
             if (!_named.TryGetValue(name, out s)) _named[name] = s = new Style { NameLocal = name };
             return s;
         }
-        /// <summary>By name or by WdBuiltinStyle (Normal, Heading 1..9).</summary>
+        /// <summary>By name or by WdBuiltinStyle (Heading 1..9).</summary>
         public Style Item(ref object Index)
         {
             if (Index is string) return Named((string)Index);
             int b = Convert.ToInt32(Index);
-            return Named(b == -1 ? "Normal" : b <= -2 && b >= -10 ? "Heading " + (-1 - b) : throw new NotSupportedException("Style " + b));
+            return Named(b <= -2 && b >= -10 ? "Heading " + (-1 - b) : throw new NotSupportedException("Style " + b));
         }
     }
 
@@ -212,7 +212,7 @@ namespace Word
         internal Bookmark(Document d, string name) { _d = d; Name = name; }
         public string Name { get; }
         public Range Range { get { return new Range(_d.Main, Start, End); } }
-        public void Delete() { _d.Marks.Remove(Name); }
+        public void Delete() { _d.Marks.Remove(Name); _d.Saved = false; }
     }
 
     /// <summary>The document's bookmarks in name order (Word's default sorting); adding a name again moves it.</summary>
@@ -228,6 +228,7 @@ namespace Word
             var r = (Range)Range;
             var b = new Bookmark(_d, Name) { Start = r.Start, End = r.End };
             _d.Marks[Name] = b;
+            _d.Saved = false;
             return b;
         }
     }
@@ -311,8 +312,8 @@ namespace Word
     {
         internal Dialog(Selection s)
         {
-            Font = s == null || s.FontName == CharFmt.DefaultFont ? "(normal text)" : s.FontName;
-            CharNum = s == null ? "0" : ((int)s.Char).ToString();
+            Font = s.FontName == CharFmt.DefaultFont ? "(normal text)" : s.FontName;
+            CharNum = ((int)s.Char).ToString();
         }
         public string Font { get; }
         public string CharNum { get; }

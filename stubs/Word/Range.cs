@@ -85,6 +85,7 @@ namespace Word
                 set(c);
                 _r.S.Fmt[p] = c;
             }
+            _r.S.Doc.Saved = false;
         }
 
         public int Bold { get { return Get(c => c.Bold, CharFmt.Undefined); } set { Set(c => c.Bold = value); } }

@@ -94,14 +94,14 @@ namespace Word
             return p;
         }
 
-        /// <summary>Text as the active window shows it: with field codes shown, a field reads as 19 code 21
-        /// (separator and result hidden); otherwise only its result shows. Empty text is null, as from Word.</summary>
+        /// <summary>Text as retrieved in the active window's view: with field codes shown, a field reads with all its
+        /// characters (19 code 20 result 21); otherwise only its result shows. Empty text is null, as from Word.</summary>
         internal string TextOf(int start, int end)
         {
             bool codes = Doc.ActiveWindow.View.ShowFieldCodes;
             var sb = new StringBuilder();
             for (int p = Math.Max(start, 0); p < end && p < Chars.Length; p++)
-                if (!Fields.Any(f => codes && !f.AsText ? p >= f.Sep && p < f.End : p >= f.Begin && p <= f.Sep || p == f.End))
+                if (!Fields.Any(f => (!codes || f.AsText) && (p >= f.Begin && p <= f.Sep || p == f.End)))
                     sb.Append(Chars[p]);
             return sb.Length == 0 ? null : sb.ToString();
         }

@@ -122,10 +122,28 @@ namespace Analyzer.Tests
         }
 
         [Fact]
+        public void WordClassesComeFromTheWordListsOfTheJargonDirectory()
+        {
+            string dir = WriteJargonFile(NewDir(), new Dictionary<JargonTypes, string[]>());
+            Write(dir, "punc.txt", ". SentEnd StemmablePunctuation\n,\n");
+            Jargons.Instance.JargonDirectory = dir;
+
+            WordEncoder encoder = Jargons.Instance.WordEncoder;
+            int period = encoder.GetCode("."), comma = encoder.GetCode(",");
+            Assert.True(encoder.IsPunctuation(period) && encoder.IsSentEnd(period));
+            Assert.True(encoder.IsPunctuation(comma) && !encoder.IsSentEnd(comma));
+            Assert.False(encoder.IsPunctuation(encoder.Encode("lease")));
+            var codes = new WordUIntArray(new UIntArray { (uint)encoder.Encode("cities"), (uint)period }, encoder);
+            Assert.Equal(1, codes.StemmedSize);
+            var other = new WordUIntArray(new UIntArray { (uint)encoder.Encode("city") }, encoder);
+            Assert.Equal(0, codes.ContainsStemmedTextOf(other, 1, 0));
+        }
+
+        [Fact]
         public void JargonDirectoryWithoutJargonFileFails()
         {
             var ex = Assert.Throws<AESystemFileNotFoundException>(() => Jargons.Instance.JargonDirectory = NewDir());
-            Assert.Equal(AnalyzerStatus.JargonInitializationError, ex.StatusCode);
+            Assert.Equal(AnalyzerStatus.ANALYZER_INIT_JARGON_ERROR, ex.StatusCode);
         }
 
         [Fact]

@@ -16,23 +16,24 @@ using Xunit;
 namespace DraftingAssistant.Tests
 {
     /// <summary>
-    /// The data layer (024, 028, 031, 032) against a local database through the SQL Compact stand-in, and the
-    /// drafting service stand-in started here on a free 127.0.0.1 port.
+    /// What the Drafting Assistant tests share: a folder with the local database (SQL Compact stand-in), the
+    /// preference store, DUConfig.json and DraftingConfig.json, and the drafting service stand-in on a free port.
     /// </summary>
-    public class DataLayerTests
+    internal static class DraftingTestEnvironment
     {
-        private static readonly string Dir = Path.Combine(Path.GetTempPath(), "da-data-tests-" + Guid.NewGuid().ToString("N"));
-        private static readonly string TestDir = Path.GetDirectoryName(typeof(DataLayerTests).Assembly.Location);
-        private static readonly string Cs = "Data Source=" + Dir + "\\DraftingAssistant.sdf";
+        internal static readonly string Dir = Path.Combine(Path.GetTempPath(), "da-data-tests-" + Guid.NewGuid().ToString("N"));
+        internal static readonly string TestDir = Path.GetDirectoryName(typeof(DraftingTestEnvironment).Assembly.Location);
+        internal static readonly string Cs = "Data Source=" + Dir + "\\DraftingAssistant.sdf";
+        internal static readonly string Url;
         private static readonly DraftingServices.Server Service;
-        private static readonly string Url;
 
-        static DataLayerTests()
+        static DraftingTestEnvironment()
         {
             Directory.CreateDirectory(Path.Combine(Dir, "service", "jurisdictions", "NY"));
             File.Copy(Path.Combine(TestDir, "Data", "NY-rules.xml"), Path.Combine(Dir, "service", "jurisdictions", "NY", "NY-rules.xml"));
-            File.WriteAllText(Path.Combine(Dir, "DUConfig.json"), "{\"LocalConnectionString\":\"" + Cs.Replace("\\", "\\\\") +
-                "\",\"MetadataFileName\":\"metadata.xml\",\"DataFolder\":\"Data\",\"TemplatesFolder\":\"Templates\",\"SampleDocsFolder\":\"SampleDocs\",\"Debug\":false}");
+            string cs = "\"LocalConnectionString\":\"" + Cs.Replace("\\", "\\\\") + "\",\"DataFolder\":\"Data\",\"TemplatesFolder\":\"Templates\",\"SampleDocsFolder\":\"SampleDocs\"";
+            File.WriteAllText(Path.Combine(Dir, "DUConfig.json"), "{" + cs + ",\"MetadataFileName\":\"metadata.xml\",\"Debug\":false}");
+            File.WriteAllText(Path.Combine(Dir, "DraftingConfig.json"), "{" + cs + ",\"StateList\":\"NY\",\"LitString\":\"Litigation\",\"TransString\":\"Transactional\"}");
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -41,15 +42,38 @@ namespace DraftingAssistant.Tests
             Url = "http://127.0.0.1:" + port + "/draftingservices/v1";
         }
 
-        public DataLayerTests()
+        // The preference folder and working folder are process-wide (shared with the other test classes).
+        internal static void Prepare()
         {
-            // The preference folder and working folder are process-wide (shared with the other test classes).
             Environment.SetEnvironmentVariable("WELVOLIA_CONFIG_DIR", Dir);
             Environment.CurrentDirectory = Dir;
             var key = PreferencesXmlStore.GetXmlStore("DraftingAssistant").OpenProductKey(PreferenceCategory.Personal, "Product_Settings/DraftingAssistant");
             key.SetValue("LocalDBType", "0");
             key.SetValue("DocAccess", Dir);
+            key.SetValue("UserDocAccess", Path.Combine(Dir, "user"));
+            key.SetValue("UserID", "tester");
             key.SetValue("DraftingServicesUrl", Url);
+        }
+
+        internal static MemoryStream Package(string entry, string xmlFile)
+        {
+            var ms = new MemoryStream();
+            using (var zip = new ZipFile()) { zip.AddFile(xmlFile).FileName = entry; zip.Save(ms); }
+            ms.Position = 0;
+            return ms;
+        }
+    }
+
+    /// <summary>The data layer (024, 028, 031, 032) against the local database and the drafting service stand-in.</summary>
+    public class DataLayerTests
+    {
+        private static readonly string Dir = DraftingTestEnvironment.Dir;
+        private static readonly string TestDir = DraftingTestEnvironment.TestDir;
+        private static readonly string Cs = DraftingTestEnvironment.Cs;
+
+        public DataLayerTests()
+        {
+            DraftingTestEnvironment.Prepare();
             var dbo = new WestDatabaseFactory(WestDatabaseType.SQLCompact, Cs).GetDatabaseObject();
             if (!dbo.DatabaseExists)
                 dbo.CreateSchema(File.ReadAllText(Path.Combine(TestDir, "DASchemaCreatorScript.sql")));
@@ -60,21 +84,14 @@ namespace DraftingAssistant.Tests
             return new WestConnectionFactory().GetConnectionObject(WestDatabaseType.SQLCompact, Cs);
         }
 
-        private static MemoryStream Package(string entry, string xmlFile)
-        {
-            var ms = new MemoryStream();
-            using (var zip = new ZipFile()) { zip.AddFile(xmlFile).FileName = entry; zip.Save(ms); }
-            ms.Position = 0;
-            return ms;
-        }
-
         [Fact]
         public void CreatedDatabaseHoldsTheSchemaAndAnswersKnownCommands()
         {
-            var dbo = new WestDatabaseFactory(WestDatabaseType.SQLCompact, Cs).GetDatabaseObject();
-            Assert.True(dbo.DatabaseExists);
+            string cs = "Data Source=" + Dir + "\\job1.sdf";
+            var dbo = new WestDatabaseFactory(WestDatabaseType.SQLCompact, cs).GetDatabaseObject();
+            Assert.True(dbo.CreateSchema(File.ReadAllText(Path.Combine(TestDir, "DASchemaCreatorScript.sql"))));
             Assert.True(dbo.TableExists("Folders"));
-            var co = Connection();
+            var co = new WestConnectionFactory().GetConnectionObject(WestDatabaseType.SQLCompact, cs);
             Guid id = Guid.NewGuid();
             var insert = DASqlCommands.InsertFolderCmd;
             co.ExecuteKnownCommand(insert.Key, WestDataUtils.ParseOutSqlParameters(insert.Value),
@@ -93,7 +110,7 @@ namespace DraftingAssistant.Tests
         [Fact]
         public void ContentPackageLoadsListsAndDeletesAJurisdiction()
         {
-            UpdateImplementer.ProcessZipStream(Package("NY-rules.xml", Path.Combine(TestDir, "Data", "NY-rules.xml")), LawType.State);
+            UpdateImplementer.ProcessZipStream(DraftingTestEnvironment.Package("NY-rules.xml", Path.Combine(TestDir, "Data", "NY-rules.xml")), LawType.State);
             Assert.Contains(UpdateImplementer.GetJurisdictions(), j => j.JurisdictionName == "NY");
             var courts = DASqlCommands.SelectCourtsCmd;
             var names = WestDataUtils.ParseOutSqlParameters(courts.Value);

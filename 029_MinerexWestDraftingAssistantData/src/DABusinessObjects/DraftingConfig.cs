@@ -31,7 +31,19 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
             }
         }
 
-        [DataMember] internal string LocalConnectionString { get; set; }
+        [DataMember(Name = "LocalConnectionString")] private string _localConnectionString;
+
+        // The SQL Compact file from the JSON file; a shared SQL Server store (set by the install helper's /s) from the settings.
+        internal string LocalConnectionString
+        {
+            get
+            {
+                if (LocalDBType == WestDatabaseType.SQLCompact) return _localConnectionString;
+                Config config = new Config();
+                string server = string.IsNullOrEmpty(config.DBInstanceName) ? config.ServerName : config.ServerName + "\\" + config.DBInstanceName;
+                return "Data Source=" + server + ";Initial Catalog=DraftingAssistant;User ID=" + config.DBUserName + ";Password=" + DAServiceImplementer.Decrypt(config.DBPassword);
+            }
+        }
         [DataMember] internal string DataFolder { get; set; }
         [DataMember] internal string TemplatesFolder { get; set; }
         [DataMember] internal string SampleDocsFolder { get; set; }

@@ -14,7 +14,7 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
 		{
 			// Any character other than a backslash followed by a colon counts, not only drive
 			// letters at the start.
-			Regex regLocalMappedDrive = new Regex(@"([^\\])\:(.*)");
+			Regex regLocalMappedDrive = new Regex(@"([^\\])\:(.*)|^/"); // a local path on Unix starts with "/"
 			Match matchResult = regLocalMappedDrive.Match(folderName);
 			if(matchResult.Success)
 				return true;

@@ -107,6 +107,12 @@ namespace Minerex.West.Welvolia.Configuration
         /// <summary>Loads the file afresh and walks the slash path, creating the missing keys when asked.</summary>
         internal XElement Element(bool create)
         {
+            // Other threads read and save the same file: one at a time.
+            lock (Sync) return Walk(create);
+        }
+
+        private XElement Walk(bool create)
+        {
             _doc = File.Exists(_file) ? XDocument.Load(_file) : new XDocument(new XElement("preferences"));
             var element = _doc.Root;
             foreach (var part in _path.Split(new[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries))

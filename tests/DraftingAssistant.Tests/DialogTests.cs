@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Minerex.West.DraftingAssistant.DataAccess;
+using Minerex.West.DraftingAssistant.DataAccess.UI;
+using Xunit;
+
+namespace DraftingAssistant.Tests
+{
+    /// <summary>Each dialog of the façade opened once (under Xvfb in CI) through the member that shows it, then cancelled.</summary>
+    public class DialogTests
+    {
+        private readonly List<string> _shown = new List<string>();
+
+        // Cancels every dialog as soon as it is up, noting its title.
+        private T Cancelling<T>(Func<T> show)
+        {
+            EventHandler idle = (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToList())
+                {
+                    _shown.Add(f.Text);
+                    f.DialogResult = DialogResult.Cancel;
+                }
+            };
+            Application.Idle += idle;
+            try { return show(); } finally { Application.Idle -= idle; }
+        }
+
+        [Fact]
+        public void EveryDialogOpensAndCancels()
+        {
+            DraftingTestEnvironment.Prepare();
+            var key = Minerex.West.Welvolia.Configuration.PreferencesXmlStore.GetXmlStore("DraftingAssistant")
+                .OpenProductKey(Minerex.West.Welvolia.Configuration.PreferenceCategory.Personal, "Product_Settings/DraftingAssistant");
+            key.SetValue("NativeAppChoiceText", "-1");
+            key.SetValue("SupportedDocTypesWord", ".doc|.docx");
+            DraftingDataFactory factory = DraftingDataFactory.CreateDuringInstall();
+            factory.CreateDatabase();
+            factory.InitializeUser();
+            string root = System.Text.RegularExpressions.Regex.Match(factory.GetFolder(factory.GetUserFolderRoot() + Path.DirectorySeparatorChar, 1), "\"ID\":\"([^\"]+)\"").Groups[1].Value;
+            string folder = factory.CreateFolder("Dialogs", root, 1, true, true);
+            File.WriteAllText(Path.Combine(DraftingTestEnvironment.Dir, "d.txt"), "d");
+            string doc = factory.ImportDocument("d.txt", DraftingTestEnvironment.Dir, folder, 2, true);
+
+            Assert.Null(Cancelling(() => DraftingDataFactory.Create()));
+            Assert.Equal(NativeAppChoice.CANCEL, Cancelling(() => factory.CheckSupportedDocTypes("Word", "a.wpd")));
+            Assert.Equal(DialogResult.Cancel, Cancelling(() => factory.CreateFileReplaceDlg(doc, folder)));
+            Assert.Equal(DialogResult.Cancel, Cancelling(() => factory.CreateFolderReplaceDlg(folder)));
+            Cancelling(() => { factory.ShowOnePassDialog(); return 0; });
+            foreach (Form form in new Form[] { factory.CreateImportOptions(), factory.CreatePreferences(), factory.CreateProperties(),
+                factory.CreateSaveToDA("Save"), factory.CreateImportUtility("Import") })
+                Assert.Equal(DialogResult.Cancel, Cancelling(() => form.ShowDialog()));
+            Assert.Equal(new[] { "License Activation", "Drafting Assistant", "Replace File", "Replace Folder", "OnePass",
+                "Import Options", "Preferences", "Properties", "Save to Drafting Assistant", "Import Utility" }, _shown);
+            factory.DeleteFolder(folder, 2);
+        }
+    }
+}

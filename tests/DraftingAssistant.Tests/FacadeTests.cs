@@ -1,0 +1,62 @@
+using System.IO;
+using Minerex.West.DraftingAssistant.DataAccess;
+using Xunit;
+
+namespace DraftingAssistant.Tests
+{
+    /// <summary>The façade (029) the Office/script host calls, over the local database in the shared test folder.</summary>
+    public class FacadeTests
+    {
+        private static readonly string Dir = DraftingTestEnvironment.Dir;
+        private readonly DraftingDataFactory _factory;
+
+        public FacadeTests()
+        {
+            DraftingTestEnvironment.Prepare();
+            _factory = DraftingDataFactory.CreateDuringInstall();
+            Assert.True(_factory.CreateDatabase());
+        }
+
+        private static string Id(string json) { return System.Text.RegularExpressions.Regex.Match(json, "\"ID\":\"([^\"]+)\"").Groups[1].Value; }
+
+        [Fact]
+        public void FolderAndModelDocumentLiveAndDie()
+        {
+            _factory.InitializeUser();
+            string userRoot = _factory.GetUserFolderRoot();
+            string rootId = Id(_factory.GetFolder(userRoot + Path.DirectorySeparatorChar, 1));
+            string folderId = _factory.CreateFolder("Briefs", rootId, 1, true, false);
+            File.WriteAllText(Path.Combine(Dir, "motion.rtf"), "{\\rtf1 Motion}");
+
+            string docId = _factory.ImportDocument("motion.rtf", Dir, folderId, 2, false);
+            Assert.Contains("motion.rtf", _factory.GetNextTreeLevel(folderId, 2));
+            string path = _factory.GetDocumentPath(docId, 2);
+            Assert.Equal("{\\rtf1 Motion}", File.ReadAllText(path));
+            Assert.Equal(docId, Id(_factory.GetDocument(path, 2)));
+
+            _factory.DeleteDocument(docId, 2);
+            Assert.False(File.Exists(path));
+            _factory.DeleteFolder(folderId, 2);
+            Assert.False(Directory.Exists(Path.Combine(userRoot, "Briefs")));
+            Assert.DoesNotContain("Briefs", _factory.GetNextTreeLevel(rootId, 1));
+        }
+
+        [Fact]
+        public void CourtsOfAContentPackageAreListedByJurisdiction()
+        {
+            string zip = Path.Combine(Dir, "NY.zip");
+            using (var package = DraftingTestEnvironment.Package("NY-rules.xml", Path.Combine(DraftingTestEnvironment.TestDir, "Data", "NY-rules.xml")))
+                File.WriteAllBytes(zip, package.ToArray());
+            _factory.InsertRuleset(zip);
+            try
+            {
+                Assert.Contains("Supreme Court", _factory.GetCourtsByState("NY"));
+                Assert.DoesNotContain("Supreme Court", _factory.GetCourtsByState("CA"));
+            }
+            finally
+            {
+                _factory.DeleteAllRules();
+            }
+        }
+    }
+}

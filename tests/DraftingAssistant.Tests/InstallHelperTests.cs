@@ -1,0 +1,98 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Minerex.West.Welvolia.Configuration;
+using Xunit;
+
+namespace DraftingAssistant.Tests
+{
+    /// <summary>The install helper (030) run as the installer runs it: a process with verbs, answers in the /f file.</summary>
+    public class InstallHelperTests
+    {
+        private static readonly string Dir = DraftingTestEnvironment.Dir;
+        private static readonly string Exe = Path.Combine(DraftingTestEnvironment.TestDir, "Minerex.West.DraftingAssistant.InstallShield.exe");
+
+        public InstallHelperTests() { DraftingTestEnvironment.Prepare(); }
+
+        // Runs the helper in the test folder with an answer file (/f); returns what it wrote there (null when nothing).
+        private static string Answer(params string[] args)
+        {
+            string answer = Path.Combine(Dir, "answer.txt");
+            File.Delete(answer);
+            Run(args.Concat(new[] { "/f", answer }).ToArray());
+            return File.Exists(answer) ? File.ReadAllText(answer) : null;
+        }
+
+        private static void Run(params string[] args)
+        {
+            var start = new ProcessStartInfo("mono", "\"" + Exe + "\" " + string.Join(" ", args.Select(a => "\"" + a + "\"")))
+                { UseShellExecute = false, WorkingDirectory = Dir, RedirectStandardOutput = true };
+            using (Process p = Process.Start(start))
+            {
+                p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+            }
+        }
+
+        [Fact]
+        public void EncryptedTextDecryptsBack()
+        {
+            string secret = Answer("/e", "some text");
+            Assert.NotEqual("some text", secret);
+            Assert.Equal("some text", Answer("/d", secret));
+            Assert.Equal("other", Answer("/d", Answer("/er", "other")));
+        }
+
+        [Fact]
+        public void CreateDbBuildsTheSchemaAndInitialFolders()
+        {
+            Run("/c");
+            Assert.Null(File.Exists(Path.Combine(Dir, "ErrorLog.txt")) ? File.ReadAllText(Path.Combine(Dir, "ErrorLog.txt")) : null);
+            Run("/r");
+            Assert.Null(File.Exists(Path.Combine(Dir, "ErrorLog.txt")) ? File.ReadAllText(Path.Combine(Dir, "ErrorLog.txt")) : null);
+            var co = new Minerex.West.DataAccess.WestConnectionFactory().GetConnectionObject(Minerex.West.DataAccess.WestDatabaseType.SQLCompact, DraftingTestEnvironment.Cs);
+            using (var folders = co.GetDataTable(Minerex.West.DataAccess.Sql.DASqlCommands.SelectTopThreeFoldersCmd.Key))
+                Assert.Contains(folders.Rows.Cast<System.Data.DataRow>(), r => (string)r["FolderName"] == "Templates");
+        }
+
+        [Fact]
+        public void ConfigVerbsLandInThePreferenceStore()
+        {
+            Run("/setconfig", "Machine", "DraftingAssistant", "AutoRefresh", "true", "0");
+            Run("/createkey", "Personal", "Product_Settings/DraftingAssistant", "Marker");
+            var store = PreferencesXmlStore.GetXmlStore("DraftingAssistant");
+            Assert.Equal("true", store.OpenProductKey(PreferenceCategory.Machine, "Product_Settings/DraftingAssistant").GetValue("AutoRefresh"));
+            Assert.Contains("Marker", store.OpenProductKey(PreferenceCategory.Personal, "Product_Settings/DraftingAssistant").GetValueNames());
+        }
+
+        [Fact]
+        public void MachineVerbsAnswer()
+        {
+            Assert.Matches("^([0-9A-F]{2}-?)+$", Answer("/g"));
+            Assert.Contains("\"isValid\":false", Answer("/h", DraftingTestEnvironment.Url.Replace("/draftingservices/v1", "/validatelicensekey/v2/validation")));
+            Run("/addonepasscredentials", "someone", "secret");
+            Assert.Equal("someone", new WsfConfig().OnePassUserName);
+            const string key = @"Software\Minerex West\WELVOLIA\DraftingAssistant";
+            Microsoft.Win32.Registry.CurrentUser.CreateSubKey(key).Close();
+            Run("/delkey", "DraftingAssistant");
+            Assert.Null(Microsoft.Win32.Registry.CurrentUser.OpenSubKey(key));
+        }
+
+        [Fact]
+        public void LicenceKeyIsRefusedInEveryEnvironment()
+        {
+            Assert.Equal("INVALID_KEY", Answer("/getproductlicensekey", "ABCD-1234"));
+            Assert.Equal("INVALID_KEY", Answer("/env", "QA", "/getproductlicensekey", "ABCD-1234"));
+        }
+
+        [Fact]
+        public void VerbWithoutItsValueWritesNothing()
+        {
+            File.Delete(Path.Combine(Dir, "answer.txt"));
+            Run("/e");
+            Assert.False(File.Exists(Path.Combine(Dir, "answer.txt")));
+            Assert.StartsWith("Missing Dependent Parameter", File.ReadAllText(Path.Combine(Dir, "ErrorLog.txt")));
+        }
+    }
+}
