@@ -56,7 +56,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
                     }
                 }
             }
-            return m_provision.GetCaps();
+            int lastSentence = m_provision.Sentences.Count - 1;
+            return new MainElement(m_provision, LocationType.sentence, 0, -1, lastSentence, m_provision.Sentences[lastSentence].GetWordCount() - 1).GetCaps();
         }
 
         /// <summary>

@@ -1166,8 +1166,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
             // Axioms for a paragraph
             //------------------------
 
-            //This -1 is sentence boundry maker for entire paragraph.
-            int n1 = LAST_SENTENCE;
+            // The paragraph starts in its first sentence (0), before its first word (-1).
+            int n1 = 0;
             int n2 = LAST_WORD;
             // uSentenceCount becomes Count - 1, which is the index of the last sentence.
             m_parserData.Provision.Sentences.Count.Dec(out uSentenceCount);
@@ -1176,7 +1176,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
             //Get the Location now that a sentence and Word Delimited Args1ment has been found+
             Location tmpLoc = new Location(LocationType.Null);
 
-            // -1, -1 marks the start of the whole paragraph.
             m_parserData.Provision.InitLocation(ref tmpLoc, n1, n2, uSentenceCount, wordCount, m_parserData.ParStartPage, m_parserData.ParagraphNumber);
 
             //We now have the end page NO.

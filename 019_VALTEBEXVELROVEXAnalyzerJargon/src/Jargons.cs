@@ -201,10 +201,13 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
             switch (aType)
             {
                 case JargonTypes.cardinal_jargon:
+                case JargonTypes.TEXTSECTION:
                     return m_cardinals;
                 case JargonTypes.ordinal_jargon:
+                case JargonTypes.ORDINALTEXTSECTION:
                     return m_ordinals;
                 case JargonTypes.roman_lower_jargon:
+                case JargonTypes.ROMANSECTION:
                     return m_romans;
             }
             // Only the three listed types have a map; any other type is logged and throws.

@@ -61,6 +61,11 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition
             // Two attempts in total; an inner WebException spends one and retries, and any other
             // failure ends the loop after logging.
             int attempts = 2;
+            list_lock.WaitOne();
+            // Removed from the pending list before it starts (each Start signals Finish itself), so
+            // later duplicates are no longer merged into it and handed its earlier results.
+            requests.Remove(r);
+            list_lock.ReleaseMutex();
             while (retry && attempts > 0)
             {
                 retry = false;
@@ -99,11 +104,6 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition
                     r.ExceptionToPropagate = ex;
                 }
             }
-            list_lock.WaitOne();
-            // Removed from the pending list before Finish, so later duplicates are no longer
-            // merged into it.
-            requests.Remove(r);
-            list_lock.ReleaseMutex();
             r.Finish();
         }
     }

@@ -64,6 +64,9 @@ namespace DraftingAssistant.Tests
             var store = PreferencesXmlStore.GetXmlStore("DraftingAssistant");
             Assert.Equal("true", store.OpenProductKey(PreferenceCategory.Machine, "Product_Settings/DraftingAssistant").GetValue("AutoRefresh"));
             Assert.Contains("Marker", store.OpenProductKey(PreferenceCategory.Personal, "Product_Settings/DraftingAssistant").GetValueNames());
+            using (var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Minerex West\WELVOLIA\DraftingAssistant")) key.SetValue("Legacy", "v1");
+            Run("/migrate", "DraftingAssistant", "Personal", @"Software\Minerex West\WELVOLIA");
+            Assert.Equal("v1", store.OpenProductKey(PreferenceCategory.Personal, "Product_Settings/DraftingAssistant").GetValue("Legacy"));
         }
 
         [Fact]

@@ -74,6 +74,18 @@ namespace FileConverter.Tests
         }
 
         [Fact]
+        public void RejectsABookmarkNameWithoutOpenOrCloseMark()
+        {
+            string dir = ConvertTests.Dir("word-badname");
+            Word.Document doc = Open(dir);
+            int n;
+            WordHandle h = Insert(dir, doc, out n);
+            File.WriteAllLines(Path.Combine(dir, "spa.bkm"), new[] { "El2a1X 1 4" });
+            var e = Assert.Throws<Exception>(() => h.InsertBookmarks(Path.Combine(dir, "spa.sgm"), Path.Combine(dir, "spa.bkm"), Path.Combine(dir, "results.xml"), ref n));
+            Assert.Equal("Invalid bookmark name El2a1X in bookmark file", e.Message);
+        }
+
+        [Fact]
         public void RemovesBookmarksWithAndWithoutColours()
         {
             foreach (bool colours in new[] { true, false })

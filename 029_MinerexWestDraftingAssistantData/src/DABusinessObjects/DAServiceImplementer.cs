@@ -106,7 +106,13 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
             return new WestDatabaseFactory(dbType, connectionString).GetDatabaseObject().DeleteDatabase();
         }
 
-        internal static bool BackUpDatabase() { return Database.BackUpDatabase(); }
+        // Backups go into the store's data folder, made when missing.
+        internal static bool BackUpDatabase()
+        {
+            Directory.CreateDirectory(Path.Combine(DraftingConfig.Instance.LocalFileRoot, DraftingConfig.Instance.DataFolder));
+            return Database.BackUpDatabase();
+        }
+
         internal static bool RestoreDatabase(string backupName) { return Database.RestoreDatabase(backupName); }
         internal static bool CompactDatabase() { return Database.CompactDatabase(); }
         internal static bool ShrinkDatabase() { return Database.ShrinkDatabase(); }

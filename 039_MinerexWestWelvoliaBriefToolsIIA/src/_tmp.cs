@@ -1,0 +1,1 @@
+namespace Minerex.West.Welvolia.BriefToolsII.Options {}
