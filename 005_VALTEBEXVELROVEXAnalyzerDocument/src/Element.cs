@@ -1907,10 +1907,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
                     for (int j = currentWordIndex; j <= endWordIndex; j++)
                     {
-                        // Only UNSTEMMED_TEXT and STEMMED_ELEMENT_TEXT add anything to the buffer;
-                        // any other WordsType, including ELEMENT_TEXT, falls through the loop and
-                        // leaves the text empty.
-                        if (wordsType == WordsType.UNSTEMMED_TEXT ||
+                        // Only STEMMED_TEXT adds nothing to the buffer.
+                        if (wordsType == WordsType.UNSTEMMED_TEXT || wordsType == WordsType.ELEMENT_TEXT ||
                             wordsType == WordsType.STEMMED_ELEMENT_TEXT)
                         {
                             int prev = prevWordIndex;

@@ -56,6 +56,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
                     }
                 }
             }
+            System.Console.WriteLine("DBG caps " + m_provision.CapitalizedTerms.Count + " " + m_provision.GetHashCode());
             int lastSentence = m_provision.Sentences.Count - 1;
             return new MainElement(m_provision, LocationType.sentence, 0, -1, lastSentence, m_provision.Sentences[lastSentence].GetWordCount() - 1).GetCaps();
         }
@@ -95,6 +96,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
         /// </summary>
         public void IdentifyLegends()
         {
+            System.Console.WriteLine("DBG legends caps " + m_provision.CapitalizedTerms.Count);
             int legends = 0;
             for (int s = 0; s < m_provision.Sentences.Count; s++)
             {

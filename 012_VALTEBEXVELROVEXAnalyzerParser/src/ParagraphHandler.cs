@@ -1174,7 +1174,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
             wordCount = m_parserData.Provision.Sentences[uSentenceCount].GetWordCount() - 1;
 
             //Get the Location now that a sentence and Word Delimited Args1ment has been found+
-            Location tmpLoc = new Location(LocationType.Null);
+            Location tmpLoc = new Location(LocationType.Provision);
 
             m_parserData.Provision.InitLocation(ref tmpLoc, n1, n2, uSentenceCount, wordCount, m_parserData.ParStartPage, m_parserData.ParagraphNumber);
 

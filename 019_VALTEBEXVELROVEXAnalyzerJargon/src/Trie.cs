@@ -279,7 +279,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
                 }
                 else
                 {
-                    nChildStart = nFullStart + nNodeSeqIndex + 1;
+                    nChildStart = nFullStart + nNewSeqIndex + 1;
                 }
                 // The new child spans from the first unmatched code to the end of the buffer,
                 // which is the end of the sequence just appended.

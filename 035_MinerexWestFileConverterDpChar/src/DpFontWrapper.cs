@@ -47,11 +47,7 @@ namespace Minerex.West.FileConverter.DpChar
 
 		public char ConvertToDpChar (char c)
 		{
-			if (!m_bConvert || m_bWP)
-				return c;
-			if (m_pap.CodePage != 0 && c < 0x100)
-				return m_pap.ChSet.ConvertUsingCodePage (m_pap.CodePage, (byte)c);
-			return m_pap.ChSet.ConvertUnicode (c);
+			return m_bConvert && !m_bWP ? m_pap.ChSet.ConvertUnicode (c) : c;
 		}
 
 		/// <summary>Set 12 is the current font's own set; 0 is ASCII.</summary>

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace BriefTools.Tests
 {
-    /// <summary>Own preference store and log folder, the service stand-in on a free port, user "alice".</summary>
+    /// <summary>Own preference store, log and program folders, the service stand-in on a free port, user "alice".</summary>
     public static class Service
     {
         public static readonly string Root = Path.Combine(Path.GetTempPath(), "brieftools-tests-" + Guid.NewGuid().ToString("N"));
@@ -30,6 +30,12 @@ namespace BriefTools.Tests
             bt.SetValue("Extensions", ".txt;.docx");
             bt.SetValue("UserName", "Alice");
             new Config().AdminToolPassword = "alice";
+            // The data files 041 ships, in a program folder of our own.
+            string app = Path.Combine(Root, "app"), data = Path.Combine(Path.Combine(app, "Common"), "CiteFinderTool");
+            Directory.CreateDirectory(data);
+            foreach (string file in Directory.GetFiles(Path.Combine(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Common"), "CiteFinderTool")))
+                File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
+            new WsfConfig().TargetDir = app;
             Server = new BriefToolsServer(url, new[] { "alice" });
             Server.Start();
         }

@@ -63,6 +63,7 @@ namespace DraftingAssistant.Tests
             Run("/createkey", "Personal", "Product_Settings/DraftingAssistant", "Marker");
             var store = PreferencesXmlStore.GetXmlStore("DraftingAssistant");
             Assert.Equal("true", store.OpenProductKey(PreferenceCategory.Machine, "Product_Settings/DraftingAssistant").GetValue("AutoRefresh"));
+            Assert.Equal("true", new Minerex.West.DraftingAssistant.Utilities.Config().AutoRefresh);
             Assert.Contains("Marker", store.OpenProductKey(PreferenceCategory.Personal, "Product_Settings/DraftingAssistant").GetValueNames());
             using (var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Minerex West\WELVOLIA\DraftingAssistant")) key.SetValue("Legacy", "v1");
             Run("/migrate", "DraftingAssistant", "Personal", @"Software\Minerex West\WELVOLIA");

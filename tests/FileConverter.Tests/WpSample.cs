@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text;
+
+// The converters keep static state (tag settings, log, preference folder): tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace FileConverter.Tests
 {

@@ -513,7 +513,10 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
             {
                 m_FileSharePaths.Clear();
                 ManagementObjectSearcher ourSearcher = new ManagementObjectSearcher("select * from win32_share");
-                foreach (ManagementObject share in ourSearcher.Get())
+                ManagementObjectCollection shares;
+                // Under Mono WMI can't be queried: no shares, as BTPath does.
+                try { shares = ourSearcher.Get(); } catch (NotImplementedException) { return false; }
+                foreach (ManagementObject share in shares)
                 {
                     try
                     {

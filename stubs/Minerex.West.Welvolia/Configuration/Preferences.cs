@@ -1,6 +1,7 @@
 // Stand-in for the maker's framework Minerex.West.Welvolia.Configuration (preference store): one XML file per
 // product and scope under the user's (user categories) or the machine's (Machine, System) application-data folder
 // ($WELVOLIA_CONFIG_DIR/User|Machine when set), keys addressed by slash paths, encrypted values kept with ProtectedData.
+// A value missing in a user category is read from the machine's (the parts write settings to Machine and read Personal).
 using System;
 using System.IO;
 using System.Linq;
@@ -52,7 +53,9 @@ namespace Minerex.West.Welvolia.Configuration
 
         public IPreferenceKey OpenProductKey(PreferenceCategory category, string path)
         {
-            var key = new PreferenceXmlKey(FileFor(category), path, IsMachine(category));
+            var machine = IsMachine(category);
+            var key = new PreferenceXmlKey(FileFor(category), path, machine,
+                machine ? null : new PreferenceXmlKey(FileFor(PreferenceCategory.Machine), path, true, null));
             key.Element(true);
             return key;
         }
@@ -87,13 +90,15 @@ namespace Minerex.West.Welvolia.Configuration
         private readonly string _file;
         private readonly string _path;
         private readonly bool _machine;
+        private readonly PreferenceXmlKey _fallback;
         private XDocument _doc;
 
-        internal PreferenceXmlKey(string file, string path, bool machine)
+        internal PreferenceXmlKey(string file, string path, bool machine, PreferenceXmlKey fallback)
         {
             _file = file;
             _path = path ?? "";
             _machine = machine;
+            _fallback = fallback;
         }
 
         /// <summary>Key and value names match regardless of case, as in the registry.</summary>
@@ -102,7 +107,7 @@ namespace Minerex.West.Welvolia.Configuration
             return string.Equals((string)e.Attribute("name"), name, StringComparison.OrdinalIgnoreCase);
         }
 
-        internal PreferenceXmlKey Child(string name) { return new PreferenceXmlKey(_file, _path + "/" + name, _machine); }
+        internal PreferenceXmlKey Child(string name) { return new PreferenceXmlKey(_file, _path + "/" + name, _machine, _fallback?.Child(name)); }
 
         /// <summary>Loads the file afresh and walks the slash path, creating the missing keys when asked.</summary>
         internal XElement Element(bool create)
@@ -166,14 +171,15 @@ namespace Minerex.West.Welvolia.Configuration
         public string[] GetValueNames()
         {
             var key = Element(false);
-            return key == null ? new string[0] : key.Elements("value").Select(e => (string)e.Attribute("name")).ToArray();
+            var names = key == null ? new string[0] : key.Elements("value").Select(e => (string)e.Attribute("name")).ToArray();
+            return _fallback == null ? names : names.Union(_fallback.GetValueNames(), StringComparer.OrdinalIgnoreCase).ToArray();
         }
 
         /// <summary>Values written in plain form come back as they are; encrypted ones are decrypted when asked.</summary>
         public object GetEncryptedValue(string name, bool decrypt)
         {
             var element = Value(name);
-            if (element == null) return null;
+            if (element == null) return _fallback?.GetEncryptedValue(name, decrypt);
             if (!decrypt || (string)element.Attribute("encrypted") != "true") return element.Value;
             return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(element.Value), null, Scope));
         }

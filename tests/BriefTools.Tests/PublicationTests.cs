@@ -1,0 +1,32 @@
+using Minerex.West.Welvolia.BriefToolsII.Options.PubUtils;
+using Xunit;
+
+namespace BriefTools.Tests
+{
+    public class PublicationTests
+    {
+        [Fact]
+        public void UserPublicationAndAbbreviationAreFoundAgain()
+        {
+            Assert.NotNull(Service.Server);
+            Assert.Equal("United States Supreme Court", AbbreviationsUtility.Get().FindAbbreviation("U.S.").CourtName);
+            Assert.Equal("United States Code", AbbreviationsUtility.Get().FindAbbreviation("usca").CourtName);
+
+            var pub = new UserPublication { CourtName = "Texas Business Court", DisplayName = "Tex. Bus.", Category = PubCategory.Caselaw, Jurisdiction = Jurisdiction.State };
+            pub.AddUserAbbreviation(Abbreviation.Format("Tex. Bus. Ct."));
+            Assert.Throws<DuplicateAbbreviationException>(() => pub.AddUserAbbreviation("F3D"));
+            pub.CommitChanges();
+            PublicationsUtility.Get().CommitChanges();
+            AbbreviationsUtility.Get().CommitChanges();
+            PublicationsUtility.Get().Dispose();
+            AbbreviationsUtility.Get().Dispose();
+
+            Publication found = AbbreviationsUtility.Get().FindAbbreviation("tex bus ct");
+            Assert.IsType<UserPublication>(found);
+            Assert.Equal("Texas Business Court", found.CourtName);
+            Assert.Equal(new[] { "TEXBUSCT" }, found.Abbreviations.ConvertAll(a => a.Text));
+            Assert.True(PublicationsUtility.Get().PublicationWithNameExists("Texas Business Court"));
+            Assert.Null(AbbreviationsUtility.Get().FindAbbreviation("Tex. App."));
+        }
+    }
+}
