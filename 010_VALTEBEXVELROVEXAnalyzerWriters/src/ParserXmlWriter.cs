@@ -38,7 +38,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
 				{
 					m_workFlow.SendEvent(new ProcessStageEventArgs(ProcessingStage.StartWritePhaseTransition, 0));
 					string file_header = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>";
-					foreach (Document.Provision dp in pdoc.Provisions) System.Console.WriteLine("DBGW " + dp.CapitalizedTerms.Count + " " + dp.GetHashCode());
 					System.IO.File.WriteAllText(resultsFile, file_header);
 					System.IO.File.AppendAllText(resultsFile, pdoc.Provisions.ToXml());
 				}

@@ -4,14 +4,17 @@ using VALTEBEX.VELROVEX.Analyzer.Document;
 namespace VALTEBEX.VELROVEX.Analyzer.Parser
 {
     /// <summary>
-    /// Finds the capitalized terms of a provision (runs of capitalized words, joined by lower-case
-    /// stop words as in "Bank of America"), splits runs that list several terms, and marks
+    /// Finds the capitalized terms of a provision (runs of capitalized words, joined by "of", "and",
+    /// "or", "&" or "for" as in "Bank of America"), splits runs that list several terms, and marks
     /// all-caps legends.
     /// </summary>
     public class CapTermFinder
     {
         /// <summary>Fewest words of an all-caps sentence taken as a legend, not as a term.</summary>
         private const int LegendMinWords = 10;
+
+        /// <summary>Lower-case words that join two capitalized words into one term.</summary>
+        private static readonly string[] Connectors = { "of", "and", "or", "&", "for" };
 
         private readonly Provision m_provision;
         private readonly MainElementList m_biudList;
@@ -47,7 +50,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
                             start = w;
                         last = w;
                     }
-                    else if (start >= 0 && !(IsStopWord(word) && w + 1 < count && IsCapWord(Word(sentence, w + 1))))
+                    else if (start >= 0 && !(Array.IndexOf(Connectors, word) >= 0 && w + 1 < count && IsCapWord(Word(sentence, w + 1))))
                     {
                         MainElement capTerm = AddCapTerm(s, start, last);
                         if (s == firstSentence && start == firstWord && m_provision.SubTitle == null && !m_provision.IsHeaderSubTitle)
@@ -56,7 +59,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
                     }
                 }
             }
-            System.Console.WriteLine("DBG caps " + m_provision.CapitalizedTerms.Count + " " + m_provision.GetHashCode());
             int lastSentence = m_provision.Sentences.Count - 1;
             return new MainElement(m_provision, LocationType.sentence, 0, -1, lastSentence, m_provision.Sentences[lastSentence].GetWordCount() - 1).GetCaps();
         }
@@ -96,7 +98,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
         /// </summary>
         public void IdentifyLegends()
         {
-            System.Console.WriteLine("DBG legends caps " + m_provision.CapitalizedTerms.Count);
             int legends = 0;
             for (int s = 0; s < m_provision.Sentences.Count; s++)
             {

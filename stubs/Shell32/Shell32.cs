@@ -37,7 +37,8 @@ namespace Shell32
                     return new Folder("My Computer", null, DriveInfo.GetDrives().Select(d =>
                     {
                         var type = DriveTypeName(d.DriveType);
-                        return new FolderItem(type + " (" + d.Name + ")", d.RootDirectory.FullName, type, true);
+                        // A drive's path ends in a backslash, as the shell gives it ("C:\"); "/\" on Unix.
+                        return new FolderItem(type + " (" + d.Name + ")", d.Name.TrimEnd('\\') + "\\", type, true);
                     }));
                 case 0x12: return new Folder("My Network Places", null, null);
                 case 0x13: return new Folder("NetHood", Path.Combine(Home, "NetHood"), null);
