@@ -13,9 +13,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         SUBINSTRUMENT,
         PROVISION,
         SUBPROVISION,
-        Address, EXTERNAL_OTHER, EXTERNAL_SCHEDULE, InstrumentAttribute, NumerationNode, FileHeader,
+        Address, EXTERNAL_OTHER, EXTERNAL_SCHEDULE, NumerationNode, FileHeader,
         TABLE = SUBINSTRUMENT,
         Cd = SUBPROVISION, Paragraph = SUBPROVISION, CdSection = PROVISION, Clause = PROVISION, Section = PROVISION, Schedule = SUBINSTRUMENT,
-        Document = DOCUMENT, Instrument = INSTRUMENT, SubInstrument = SUBINSTRUMENT, Provision = PROVISION
+        Document = DOCUMENT, Instrument = INSTRUMENT, SubInstrument = SUBINSTRUMENT, Provision = PROVISION, InstrumentAttribute = SUBPROVISION
     }
 }

@@ -22,7 +22,7 @@ namespace AnalyzerExample
             {
                 JargonDirectory = arg("jargon", Path.Combine(home, "jargon")),
                 ParametersFile = arg("parameters", Path.Combine(home, "parameters.ini")),
-                TemporaryFileDirectory = arg("temp", Path.Combine(home, "temp")),
+                TemporaryFileDirectory = arg("temp", Path.Combine(home, "temp")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, // names are appended to it
                 Mode = (AnalyzerMode)Enum.Parse(typeof(AnalyzerMode), args[0], true),
                 OutputFormat = named.ContainsKey("format") ? (AnalysisDataFormat)Enum.Parse(typeof(AnalysisDataFormat), named["format"], true) : AnalysisDataFormat.Xml
             };

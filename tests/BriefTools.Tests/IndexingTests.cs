@@ -64,7 +64,7 @@ namespace BriefTools.Tests
             string folder = Service.NewFolder("cases", "a.txt", "410 U.S. 113");
             var wrapper = new BriefToolsServiceWrapper();
             wrapper.AddCollectonToIndex(folder);
-            Assert.Contains("subset of an existing", Assert.ThrowsAny<Exception>(() => wrapper.AddCollectonToIndex(Service.NewFolder("cases/old") )).Message);
+            Assert.Contains("subset of an existing", Assert.ThrowsAny<Exception>(() => wrapper.AddCollectonToIndex(Service.NewFolder("cases/old"))).Message);
             Assert.Contains("already added", Assert.ThrowsAny<Exception>(() => wrapper.AddCollectonToIndex(folder)).Message);
             Assert.Contains("Not a valid Path", Assert.ThrowsAny<Exception>(() => wrapper.AddCollectonToIndex(Service.Root + "/cases")).Message);
             Assert.Throws<Minerex.West.BriefToolsII.ServiceIntegration.ServiceExceptions.UserIneligibleException>(() => new BTServiceHelper().RetrieveCollectionInfo("mallory"));

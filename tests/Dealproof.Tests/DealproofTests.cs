@@ -36,7 +36,7 @@ namespace Dealproof.Tests
             Assert.Equal("blue", config.ColorDefinedTerm);
             Assert.Equal(20, config.AvailableColors.Count);
             Assert.Contains("sky blue", config.AvailableColors.ToArray());
-            Assert.Equal("nocount", config.SuppressedFfcTags[0].Name);
+            Assert.Equal("annot", config.SuppressedFfcTags[0].Name);
             Assert.Equal("y", config.EnforceDoNotFlagListOnReports); // absent key: the code's default
         }
 
