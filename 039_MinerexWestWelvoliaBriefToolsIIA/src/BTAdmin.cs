@@ -659,7 +659,7 @@ namespace Minerex.West.Welvolia.BriefToolsII.AdminTool
 
                                         // Remembers the drive row whose path begins "C:\";
                                         // BuildAddressDropDown opens it when no folder is current.
-                                        if(item2.Path.StartsWith("C:\\") || item2.Path == "/\\") // the system drive ("/" on Unix)
+                                        if(item2.Path.StartsWith("C:\\") || item2.Path == "/.\\") // the system drive ("/" on Unix)
                                         {
                                             m_CDriveItem = m_InitFolderNames.Count - 1;
                                         }

@@ -17,7 +17,7 @@ namespace BriefToolsService
 {
     public class BriefToolsServer : IDisposable
     {
-        private const int Success = 0, InvalidUser = 1, SourceNotFound = 2;
+        private const int Success = 0, InvalidUser = 1, SourceNotFound = 2, Failure = 99;
         private readonly HttpListener _listener = new HttpListener();
         private readonly HashSet<string> _users;
         private readonly Dictionary<string, Hashtable> _collections = new Dictionary<string, Hashtable>();
@@ -50,7 +50,7 @@ namespace BriefToolsService
                 string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
                 Hashtable reply;
                 try { lock (_collections) reply = Answer(context.Request, body); }
-                catch (Exception e) { reply = Reply(3, e.Message); }
+                catch (Exception e) { reply = Reply(Failure, e.Message); }
                 byte[] bytes = Encoding.UTF8.GetBytes(JSON.JsonEncode(reply));
                 context.Response.ContentType = "application/json; charset=utf-8";
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);

@@ -36,9 +36,11 @@ namespace Shell32
                 case 0x11:
                     return new Folder("My Computer", null, DriveInfo.GetDrives().Select(d =>
                     {
-                        var type = DriveTypeName(d.DriveType);
-                        // A drive's path ends in a backslash, as the shell gives it ("C:\"); "/\" on Unix.
-                        return new FolderItem(type + " (" + d.Name + ")", d.Name.TrimEnd('\\') + "\\", type, true);
+                        // "/" is the system disk, also where Mono can't type its file system (an overlay root).
+                        var type = d.Name == "/" ? "Local Disk" : DriveTypeName(d.DriveType);
+                        // A drive's path ends in a backslash, as the shell gives it ("C:\"): "/.\" for "/", so that
+                        // the callers' "\name" joins stay paths that MONO_IOMAP=all reads.
+                        return new FolderItem(type + " (" + d.Name + ")", Path.Combine(d.Name, ".") + "\\", type, true);
                     }));
                 case 0x12: return new Folder("My Network Places", null, null);
                 case 0x13: return new Folder("NetHood", Path.Combine(Home, "NetHood"), null);
