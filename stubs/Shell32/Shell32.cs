@@ -48,6 +48,12 @@ namespace Shell32
             }
         }
 
+        /// <summary>The type name SHGetFileInfo gives a file or folder (stands in for shell32.dll's call).</summary>
+        public static string TypeName(string path)
+        {
+            return FolderItem.FromFileSystem(Directory.Exists(path) ? new DirectoryInfo(path) : (FileSystemInfo)new FileInfo(path)).Type;
+        }
+
         static string DriveTypeName(DriveType type)
         {
             switch (type)

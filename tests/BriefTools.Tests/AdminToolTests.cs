@@ -99,6 +99,10 @@ namespace BriefTools.Tests
             Assert.Equal(new[] { "My Documents", "My Computer", "My Network Places" }, files.Cast<TreeNode>().Take(3).Select(n => n.Text));
             Assert.Contains("Local Disk (/)", files[1].Nodes.Cast<TreeNode>().Select(n => n.Text));
             Assert.Equal(new[] { "brief.txt" }, CollectionNode(folder).Nodes.Cast<TreeNode>().Select(n => n.Text));
+            Field<ListView>("FileSystemList").Items.Clear();
+            Call("BuildFileSystemListFiles", folder + "\\");
+            ListViewItem file = Field<ListView>("FileSystemList").Items.Cast<ListViewItem>().Single();
+            Assert.Equal(new[] { "brief.txt", "TXT File" }, new[] { file.SubItems[0].Text, file.SubItems[3].Text });
         }
 
         [Fact]

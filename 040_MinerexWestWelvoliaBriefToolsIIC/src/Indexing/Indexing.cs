@@ -136,8 +136,12 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
             public const uint SHGFI_LARGEICON = 0x0;    // 'Large icon
             public const uint SHGFI_SMALLICON = 0x1;    // 'Small icon
 
-            [DllImport("shell32.dll")]
-            public static extern IntPtr SHGetFileInfo(string pszPath, uint dwFileAttributes, ref SHFILEINFO psfi, uint cbSizeFileInfo, uint uFlags);
+            // shell32.dll is not on this system: the Shell32 stand-in names the type as the shell would; no icon.
+            public static IntPtr SHGetFileInfo(string pszPath, uint dwFileAttributes, ref SHFILEINFO psfi, uint cbSizeFileInfo, uint uFlags)
+            {
+                psfi.szTypeName = Shell32.Shell.TypeName(pszPath);
+                return IntPtr.Zero;
+            }
         }
 
         /// <summary>
