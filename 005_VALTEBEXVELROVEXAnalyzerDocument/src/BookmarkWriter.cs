@@ -188,7 +188,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 				Logger.Logger.LogStageFormat(LogStage.WRITE_BOOKMARKS,
 											 "Style:Color: {0}",
 											 m_colors.ToString());
-			Array locTypes = Enum.GetValues(typeof(LocationType));
+			Array locTypes = Enum.GetValues(typeof(LocationType)).Cast<int>().Distinct().ToArray();
 			foreach (int locByte in locTypes)
 			{
 				string colorString = AnalyzerParameter.GetValue("Colors:" + locByte, String.Empty);
@@ -288,7 +288,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 			m_maxAllowedBookmarkChars -= m_priorCharLength;
 
 			m_insertFlags = new LazyLoadStack<bool>();
-			foreach (FlagOptionType fot in Enum.GetValues(typeof(FlagOptionType)))
+			foreach (FlagOptionType fot in Enum.GetValues(typeof(FlagOptionType)).Cast<FlagOptionType>().Distinct())
 			{
 				// FLAG_OFF is never inserted and ALL_OTHERS always is. Only the other options are
 				// read from configuration.
@@ -313,7 +313,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 											 m_useHyperlinksNumeration.ToString());
 
 			m_flagMarkersList = new LazyLoadStack<bool>();
-			foreach (FlagOptionType fot in Enum.GetValues(typeof(FlagOptionType)))
+			foreach (FlagOptionType fot in Enum.GetValues(typeof(FlagOptionType)).Cast<FlagOptionType>().Distinct())
 			{
 				if (fot == FlagOptionType.FLAG_OFF)
 					m_flagMarkersList.Add(false);

@@ -12,7 +12,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 		DANGLING,
 		NONCONFORMING,
 		ALL_OTHERS,
-		Error,
-		FLAG_OFF = NONE
+		FLAG_OFF = NONE,
+		Error = ALL_OTHERS
 	}
 }

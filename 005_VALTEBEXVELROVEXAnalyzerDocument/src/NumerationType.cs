@@ -11,6 +11,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         Special,
         Yes,
         Auto,
-        STATUTORY = Special
+        STATUTORY = Yes
     }
 }

@@ -13,9 +13,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         SUBINSTRUMENT,
         PROVISION,
         SUBPROVISION,
-        Address, EXTERNAL_OTHER, EXTERNAL_SCHEDULE, NumerationNode, FileHeader,
+        Address, NumerationNode, FileHeader,
         TABLE = SUBINSTRUMENT,
-        Cd = SUBPROVISION, Paragraph = SUBPROVISION, CdSection = PROVISION, Clause = PROVISION, Section = PROVISION, Schedule = SUBINSTRUMENT,
-        Document = DOCUMENT, Instrument = INSTRUMENT, SubInstrument = SUBINSTRUMENT, Provision = PROVISION, InstrumentAttribute = SUBPROVISION
+        Cd = SUBPROVISION, Paragraph = SUBPROVISION, CdSection = SUBINSTRUMENT, Clause = PROVISION, Section = PROVISION, Schedule = SUBINSTRUMENT,
+        Document = DOCUMENT, Instrument = INSTRUMENT, SubInstrument = SUBINSTRUMENT, Provision = PROVISION, InstrumentAttribute = SUBPROVISION, EXTERNAL_OTHER = PROVISION, EXTERNAL_SCHEDULE = SUBPROVISION
     }
 }

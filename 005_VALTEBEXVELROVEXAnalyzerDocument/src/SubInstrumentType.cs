@@ -8,7 +8,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         UNKNOWN, BODY_DOCUMENT, SUB_DOCUMENT,
         Annex, Appendix, Exhibit, Schedule, ExhibitHeader, BehindTheCoverPage, Definitions, KeyTerms, Item, Paragraph, Subinstrument, TableOfContents, ParameterSlug, Heading,
         NONE = UNKNOWN,
-        GeneralProvisions = ARTICLES, Provisions = ARTICLES, ProvisionsOfAgreement = ARTICLES, Articles = ARTICLES, Recital = RECITALS
+        GeneralProvisions = TITLE_ZONE, ProvisionsOfAgreement = INTRODUCTION, Provisions = RECITALS, Articles = ARTICLES, Recital = RECITALS
     }
 
 }

@@ -48,7 +48,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                 if (m_documenttype == EWordProcessor.WordPDF)
                 {
                     GSIPdfXmlWriter gsiPdf = new GSIPdfXmlWriter();
-                    string pdfresultFile = Path.GetDirectoryName(resultsFile) + @"\" + Path.GetFileNameWithoutExtension(resultsFile) + ".bm.xml";
+                    string pdfresultFile = Path.Combine(Path.GetDirectoryName(resultsFile), Path.GetFileNameWithoutExtension(resultsFile) + ".bm.xml");
                     gsiPdf.BuildGSIPdfXmlOutput(doc, pdfresultFile);
                 }
             }

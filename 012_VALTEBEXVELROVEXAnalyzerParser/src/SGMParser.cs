@@ -1537,9 +1537,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
             FileInfo fiSgml = new FileInfo(m_inputSGMFile);
             if (m_workflow.OutputFile != null)
             {
-                // A backslash is appended because the directory is concatenated directly with the
+                // A separator is appended because the directory is concatenated directly with the
                 // file name below.
-                sPrepDir = Path.GetDirectoryName(m_workflow.OutputFile) + @"\";  // outputDir;
+                sPrepDir = Path.GetDirectoryName(m_workflow.OutputFile) + Path.DirectorySeparatorChar;  // outputDir;
             }
             else
             {

@@ -32,6 +32,11 @@ namespace VALTEBEX.VELROVEX.Analyzer.Shared
     CrossReferenceOutput = CrossReference,
     Criticalitems = CriticalItems,
     Parserdiagnostics = ParserDiagnostics,
+    // The parser collects the <r> run numbers of the critical items in these modes.
+    Pdf2Xml = CriticalItems,
+    PdfStyle2 = CriticalItems,
+    // 005's Proofer proofs this mode completely (QuickProofer under EnhancedOutline), as DealProofWorkFlow's writers need.
+    MODIFY = DealProof,
     // Modes the code tests for that no caller of the analyzer sets.
     File = 7,
     BatchMode,
@@ -58,7 +63,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Shared
     LIGHT,
     Legacy,
     Legislation,
-    MODIFY,
     MsWord,
     MultipleDocumentAnalysis,
     OfficialGovernmentDoc,
@@ -67,8 +71,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Shared
     PART1_P2_PART_II,
     Part2_ADKG_Nonverified,
     PartiesOnly,
-    Pdf2Xml,
-    PdfStyle2,
     REPROCESS_IN_WORD,
     Risk,
     StandardMode,

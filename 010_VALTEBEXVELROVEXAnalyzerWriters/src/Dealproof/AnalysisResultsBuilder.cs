@@ -69,10 +69,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
             DealProofDTO parent = tree.Items.FirstOrDefault(c => c.Name == DealproofProperties.GetTitleForIssue(category));
             if (parent == null)
                 return;
-            string typeTitle = DealproofProperties.GetTitleForIssueType(category, type);
+            string typeTitle = type == null ? null : DealproofProperties.GetTitleForIssueType(category, type);
             DealProofDTO typeNode = string.IsNullOrEmpty(typeTitle) ? null : parent.Items.FirstOrDefault(t => t.Name == typeTitle);
             parent = typeNode ?? parent;
-            node.Parent = parent;
             parent.Items.Add(node);
             parent.Count = parent.Items.Count;
         }
@@ -86,7 +85,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
             };
             foreach (flagInstanceList list in flag.flagInstanceList ?? new flagInstanceList[0])
                 foreach (flagInstance fi in (list.Items ?? new object[0]).OfType<flagInstance>())
-                    node.Items.Add(new DealProofDTO(Text(fi.title?.Text)) { Bookmark = fi.title?.bm1, Page = Page(fi.page), Section = fi.section, OutlinePath = fi.path, Parent = node });
+                    node.Items.Add(new DealProofDTO(Text(fi.title?.Text)) { Bookmark = fi.title?.bm1, Page = Page(fi.page), Section = fi.section, OutlinePath = fi.path });
             return node;
         }
 

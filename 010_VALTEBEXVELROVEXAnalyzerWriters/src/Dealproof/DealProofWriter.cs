@@ -187,7 +187,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
                 AnalysisResponseContainer results = builder.BuildAnalysisResults();
                 // The JSON path is built from the results file's folder and base name with a
                 // ".json" extension. Example: "C:\out\deal.xml" gives "C:\out\deal.json".
-                using (StreamWriter file = new StreamWriter(Path.GetDirectoryName(resultsFile) + "\\" + Path.GetFileNameWithoutExtension(resultsFile) + ".json"))
+                using (StreamWriter file = new StreamWriter(Path.Combine(Path.GetDirectoryName(resultsFile), Path.GetFileNameWithoutExtension(resultsFile) + ".json")))
                 using (JsonWriter writer = new JsonTextWriter(file))
                 {
                     serializeJson.Serialize(writer, results);

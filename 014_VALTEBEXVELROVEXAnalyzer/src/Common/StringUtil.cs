@@ -85,8 +85,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Common
         /// <summary>False for words that bind to the word before them (closing brackets, punctuation).</summary>
         public static bool HasSpaceBefore(string word) => !(word != null && word.Length == 1 && ")]},.;:!?%'\u201D\u2019/-".IndexOf(word[0]) >= 0);
 
+        /// <summary>Words as the parser makes them: runs of letters and digits, and each punctuation mark ("1.2" is 3).</summary>
         public static int GetWordCount(string s) =>
-            string.IsNullOrEmpty(s) ? 0 : s.Split((char[])null, StringSplitOptions.RemoveEmptyEntries).Length;
+            string.IsNullOrEmpty(s) ? 0 : System.Text.RegularExpressions.Regex.Matches(s, @"[\p{L}\p{N}]+|[\p{P}\p{S}]").Count;
 
         public static int GetPrefixMatchLength(string a, string b, bool ignoreCase)
         {
