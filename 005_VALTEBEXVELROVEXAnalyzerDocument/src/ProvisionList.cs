@@ -632,10 +632,12 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         public string ToXml()
         {
             StringBuilder xmlBuilder = new StringBuilder();
+            xmlBuilder.Append("<provisionList>");
             foreach (Provision prov in this)
             {
                 xmlBuilder.Append(prov.ToXml());
             }
+            xmlBuilder.Append("</provisionList>");
             return xmlBuilder.ToString();
         }
     }

@@ -52,19 +52,18 @@ namespace Analyzer.Tests
             Assert.True(analyzer.Analyze(Path.Combine(Data("sample"), sample), output, bookmarkFile));
             Assert.Equal(AnalyzerStatus.Success, analyzer.Status);
             var xml = new XmlDocument();
-            if (mode != AnalyzerMode.ParserDiagnostics)
-                xml.Load(output);
+            xml.Load(output);
             return xml;
         }
 
-        /// <summary>The parser's provisions (ParserDiagnostics) of an SGM text, one &lt;provision&gt; after another.</summary>
+        /// <summary>The parser's provisions (ParserDiagnostics) of an SGM text, in a &lt;provisionList&gt;.</summary>
         static XmlDocument Provisions(string sgm)
         {
             string dir = NewDir(), input = Path.Combine(dir, "doc.sgm"), output = Path.Combine(dir, "doc.xml");
             File.WriteAllText(input, "<sgm>\n<page>\n" + sgm + "\n<endpage>\n</page>\n</sgm>\n");
             Assert.True(NewAnalyzer(AnalyzerMode.ParserDiagnostics).Analyze(input, output));
             var xml = new XmlDocument();
-            xml.LoadXml("<provisions>" + File.ReadAllText(output).Substring("<?xml version=\"1.0\" encoding=\"UTF-8\"?>".Length) + "</provisions>");
+            xml.Load(output);
             return xml;
         }
 
