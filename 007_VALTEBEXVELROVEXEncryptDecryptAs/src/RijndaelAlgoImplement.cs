@@ -91,7 +91,7 @@ namespace VALTEBEX.VELROVEX.EncryptDecrypt.Assembly
                     {
                         return ConstantsClass.FILE_READONLY_ERROR;
                     }
-                    outFile = new FileStream(sOutputFileName, FileMode.OpenOrCreate, FileAccess.Write);
+                    outFile = new FileStream(sOutputFileName, FileMode.Create, FileAccess.Write);
                     outStream = outFile;
                 }
                 else
