@@ -92,7 +92,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             // just set their body start.
             if (Provision.IsEmbedded || Provision.ProvisionType == ProvisionType.SUB_DOCUMENT ||
                 (!Provision.IsNumbered && !concatToPrev) || Provision.SubTitle == null)
-                { System.Console.WriteLine("CFDBG 95 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                return false;
 
             if (!Provision.IsHeaderSubTitle)
             {
@@ -126,7 +126,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             // get the subinstrument
             subInst = (SubInstrument)Provision.GetAncestor(SourceElementType.SUBINSTRUMENT);
             if (subInst == null)
-                { System.Console.WriteLine("CFDBG 129 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                return false;
             // get the provision list of the subinstrument
             provList = subInst.ProvisionList;
             // go thru the provision list one by one until the current provision
@@ -202,7 +202,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
             }
 
-            { System.Console.WriteLine("CFDBG 205 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+            return false;
         }
 
 
@@ -231,22 +231,22 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 if (concatToPrev == false)
                     if (AddSubClausesToPrev(Provision) == false)
                         if (isPseudoEmbedded == false)
-                            { System.Console.WriteLine("CFDBG 234 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                            return false;
             }
 
             // Not check ConcatToNext because of the existing desings ---> if concatToPrev was executed, it return false
             if (ConcatToNext(Provision))
-                { System.Console.WriteLine("CFDBG 239 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                return false;
             #endregion
 
             #region invalid clauses, so return false
             if (Provision.ProvisionType == ProvisionType.NOTICE && Provision.IsValidNoticesSubClause() == false)
-                { System.Console.WriteLine("CFDBG 244 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                return false;
 
             if (Provision.IsInDefinitionSection)
             {
                 if (Provision.IsSectionJargonTitle(JargonTypes.DEFINITION_RENAMING_CLAUSE, false) == false)
-                    { System.Console.WriteLine("CFDBG 249 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                    return false;
             }
 
             #endregion
@@ -598,15 +598,15 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         {
             // if provision is numbered, no need to do anything for the provision
             if (provision.IsMainNumeration)
-                { System.Console.WriteLine("CFDBG 601 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                return false;
             // If this was already concatenated to its prev, don't do anything
             if (ConcatToPrev(provision))
-                { System.Console.WriteLine("CFDBG 604 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                return false;
 
             // if there is no children, return nothing
             LazyLoadList<TreeNode> children = provision.Children;
             if (children == null)
-                { System.Console.WriteLine("CFDBG 609 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                return false;
             // Risk documents first try the pseudo-hierarchy rule, and only if that fails do they
             // fall through to the outline checks.
             if (Configuration.Configuration.Instance.DocumentType == DocumentType.Risk &&
@@ -636,22 +636,22 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 }
             }
             if (validOutline == false)
-                { System.Console.WriteLine("CFDBG 639 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                return false;
 
             // find the sub-instrument to which the provision belongs
             SubInstrument subInst = (SubInstrument)provision.GetAncestor(SourceElementType.SUBINSTRUMENT);
             if (subInst == null)
-                { System.Console.WriteLine("CFDBG 644 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                return false;
             ProvisionList provList = subInst.ProvisionList;
             if (provList == null)
-                { System.Console.WriteLine("CFDBG 647 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                return false;
             // find the provision
             int provPos = provList.IndexOf(provision);
             // move to the previous element
             int prevPos = provPos;
             provList.MoveToPrev(ref prevPos);
             if (-1 == prevPos)
-                { System.Console.WriteLine("CFDBG 654 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                return false;
             Provision prevProv = provList[prevPos];
             // If it has already been processed above as a concatenation to the previous provision
             if (prevProv == Provision.Prev)
@@ -664,7 +664,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     if (prevProv.SubTitle != null && prevProv.Children == null)
                         return true;
                     else
-                        { System.Console.WriteLine("CFDBG 667 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                        return false;
                 }
             }
             // if the given provision is at top of the page, the previous provision probably has to go up one
@@ -698,7 +698,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 return true;
 
 
-            { System.Console.WriteLine("CFDBG 701 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+            return false;
         }
 
         /// <summary>
@@ -725,7 +725,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                         break;
                 }
             }
-            { System.Console.WriteLine("CFDBG 728 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+            return false;
         }
 
         /// <summary>
@@ -745,13 +745,13 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             {
                 // Choose to give up after 5 levels of trying, this is an arbitraty number
                 if (count >= 5)
-                    { System.Console.WriteLine("CFDBG 748 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                    return false;
 
                 // Start at the first clause above this one and keep moving up the tree
                 // until we find a provision with a label ending with "Part"                    
                 Provision provisionUp = provisionList.MoveToPrev(ref provPosUp);
                 if (provPosUp == -1)
-                    { System.Console.WriteLine("CFDBG 754 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                    return false;
                 // MoveToPrev has already moved provPosUp back, so prevProv is the provision at
                 // that position, which is the same one that was returned.
                 Provision prevProv = provisionList[provPosUp];
@@ -775,7 +775,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 count++;
             }
 
-            { System.Console.WriteLine("CFDBG 778 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+            return false;
         }
 
         /// <summary>
@@ -791,10 +791,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 return true;
             // non-HTML more
             if (provision.IsMainNumeration || provision.IsHeaderSubTitle == false)
-                { System.Console.WriteLine("CFDBG 794 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                return false;
             // Example: a heading with 8 content words is too long when the limit is 7.
             if (provision.GetContentBearingWordCount() > this.m_britishStyleTitle)
-                { System.Console.WriteLine("CFDBG 797 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                return false;
 
             SubInstrument subInst = (SubInstrument)provision.GetAncestor(SourceElementType.SUBINSTRUMENT);
             if (subInst != null)
@@ -818,7 +818,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                             wordCount += nextProv.GetUnderscoreWordsCount();
                         }
                         if (nextProv.IsHeaderSubTitle && wordCount <= m_britishStyleTitle && nextProv.IsMainNumeration == false)
-                            { System.Console.WriteLine("CFDBG 821 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                            return false;
                     }
                     int subGroupCount = 0;
                     // move to the previous provision if embedded
@@ -831,7 +831,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                         // if there are more than 3 continuous prev provs, no title combination
                         // an arbitrary number
                         if (subGroupCount >= 3)
-                            { System.Console.WriteLine("CFDBG 834 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                            return false;
                         Provision prevProv = provList.MoveToPrev(ref prevPos);
                         int wordCount = prevProv.GetContentBearingWordCount();
                         if (mode == AnalyzerMode.Risk)
@@ -855,11 +855,11 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                             return true;
                         }
                         else
-                            { System.Console.WriteLine("CFDBG 858 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                            return false;
                     }
                 }
             }
-            { System.Console.WriteLine("CFDBG 862 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+            return false;
         }
 
         /// <summary>
@@ -877,7 +877,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 provision.Label == null ||
                 provision.Location != provision.Label.Location)
             {
-                { System.Console.WriteLine("CFDBG 880 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                return false;
             }
 
             // This looks up the provision after this ClauseFinder's Provision, not after the
@@ -890,7 +890,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 nextProvisionInList.IsMainNumeration == false)
                 return true;
 
-            { System.Console.WriteLine("CFDBG 893 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+            return false;
         }
 
         /// <summary>
@@ -917,7 +917,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
             // get the previous adjacent provision within a subinstrument which has other title
             if (provision == null || provision.IsMainNumeration || provision.IsHeaderSubTitle == false)
-                { System.Console.WriteLine("CFDBG 920 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                return false;
             Provision prevProv = null;
             string otherTitle = string.Empty;
 
@@ -941,7 +941,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                         if(seqProv != null && seqProv.IsHeaderSubTitle && seqProv.IsMainNumeration == false)
                         {
                             //system is going out of the HTML definition
-                            { System.Console.WriteLine("CFDBG 944 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                            return false;
                         }
                     }
                     // move to the previous related provisiion
@@ -953,7 +953,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                         // if there are more than 3 continuous prev provs, no title combination
                         // an arbitrary number
                         if (subGroupCount >= 3)
-                            { System.Console.WriteLine("CFDBG 956 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                            return false;
                         prevProv = provList.MoveToPrev(ref prevPos);
                         if (prevProv.IsMainNumeration && prevProv.Label != null && prevProv.Location == prevProv.Label.Location)
                         {
@@ -987,7 +987,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                         // doesn't have its title on the same line or in the same location
                         else
                         {
-                            { System.Console.WriteLine("CFDBG 990 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                            return false;
                         }
                     }
                 }
@@ -1018,7 +1018,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 title = sbTitle.ToString();
                 return true;
             }
-            { System.Console.WriteLine("CFDBG 1021 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+            return false;
         }
         /// <summary>
         /// Get width of the Line and Minimum no Of words to Combine 
@@ -1037,9 +1037,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             // HTML rule: a short, titled, unnumbered provision joins a numbered label that has no
             // title and stands alone.
             if (provision.IsMainNumeration || provision.SubTitle == null)
-                { System.Console.WriteLine("CFDBG 1040 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                return false;
             if (provision.SubTitle.GetContentBearingWordCount() > m_britishStyleTitle)
-                { System.Console.WriteLine("CFDBG 1042 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                return false;
 
             SubInstrument subInst = (SubInstrument)provision.GetAncestor(SourceElementType.SUBINSTRUMENT);
             if (subInst != null)
@@ -1051,7 +1051,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     // go to the prev element to see if its title should be cconcatenated
                     provList.MoveToPrev(ref provPos);
                     if (-1 == provPos)
-                        { System.Console.WriteLine("CFDBG 1054 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                        return false;
                     Provision prevProv = provList[provPos];
                     // it's html
                     if (prevProv.IsMainNumeration &&
@@ -1061,10 +1061,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     {
                         return true;
                     }
-                    { System.Console.WriteLine("CFDBG 1064 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                    return false;
                 }
             }
-            { System.Console.WriteLine("CFDBG 1067 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+            return false;
         }
         private bool ConcatToNextHTML(Provision provision)
         {
@@ -1073,7 +1073,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 provision.Label == null ||
                 provision.Location != provision.Label.Location)
             {
-                { System.Console.WriteLine("CFDBG 1076 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                return false;
             }
             Provision concatProvision = null;
 
@@ -1084,7 +1084,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 concatProvision.IsMainNumeration == false)
                 return true;
 
-            { System.Console.WriteLine("CFDBG 1087 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+            return false;
         }
         /// <summary>
         /// Gets The Concatenated provision list
@@ -1117,7 +1117,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             titleBookmark = string.Empty;
             if (provision.IsMainNumeration || provision.SubTitle == null)
             {
-                { System.Console.WriteLine("CFDBG 1120 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+                return false;
             }
 
             Provision prevProv = null;
@@ -1158,7 +1158,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 title = sbTitle.ToString();
                 return true;
             }
-            { System.Console.WriteLine("CFDBG 1161 para=" + Provision.Location.Start.OffsetParagraph); return false; }
+            return false;
         }
     }
 }
