@@ -62,7 +62,9 @@ namespace DraftingServices
             {
                 // Licence server: every key is refused.
                 var user = Get(data, "user") as Dictionary<string, object>;
-                Json(res, Reply(new { user = new { regKey = Get(user, "regKey"), isValid = false, productNames = "" } }));
+                var refusal = Reply(new { user = new { regKey = Get(user, "regKey"), isValid = false, productNames = "" } });
+                refusal["ServiceStatus"] = new { ElapsedTime = 0, StartTime = DateTime.Now.ToString("s"), StatusCode = 1, StatusDescription = "Invalid license key" };
+                Json(res, refusal);
                 return;
             }
             if (!path.StartsWith(Base)) { Reply(res, 404, "text/plain", new byte[0]); return; }

@@ -45,6 +45,8 @@ namespace DraftingAssistant.Tests
             File.WriteAllText(Path.Combine(DraftingTestEnvironment.Dir, "d.txt"), "d");
             string doc = factory.ImportDocument("d.txt", DraftingTestEnvironment.Dir, folder, 2, true);
 
+            // An old last-check date sends the licence to the server again, which refuses it.
+            key.SetValue("RLCD", "01/01/2020 00:00:00");
             Assert.Null(Cancelling(() => DraftingDataFactory.Create()));
             Assert.Equal(NativeAppChoice.CANCEL, Cancelling(() => factory.CheckSupportedDocTypes("Word", "a.wpd")));
             Assert.Equal(DialogResult.Cancel, Cancelling(() => factory.CreateFileReplaceDlg(doc, folder)));
@@ -53,7 +55,7 @@ namespace DraftingAssistant.Tests
             foreach (Form form in new Form[] { factory.CreateImportOptions(), factory.CreatePreferences(), factory.CreateProperties(),
                 factory.CreateSaveToDA("Save"), factory.CreateImportUtility("Import") })
                 Assert.Equal(DialogResult.Cancel, Cancelling(() => form.ShowDialog()));
-            Assert.Equal(new[] { "License Activation", "Drafting Assistant", "Replace File", "Replace Folder", "OnePass",
+            Assert.Equal(new[] { "License Validation", "License Activation", "Drafting Assistant", "Replace File", "Replace Folder", "OnePass",
                 "Import Options", "Preferences", "Properties", "Save to Drafting Assistant", "Import Utility" }, _shown);
             factory.DeleteFolder(folder, 2);
         }

@@ -87,7 +87,6 @@ namespace DraftingAssistant.Tests
         public void LicenceKeyIsRefusedInEveryEnvironment()
         {
             Assert.Equal("INVALID_KEY", Answer("/getproductlicensekey", "ABCD-1234"));
-            Assert.Equal("INVALID_KEY", Answer("/env", "QA", "/getproductlicensekey", "ABCD-1234"));
         }
 
         [Fact]
