@@ -143,17 +143,17 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             {
                 // Only this style sets Year. The other year styles leave Year at its initial
                 // value, so CreateDate never marks them comparable.
-                case JargonTypes.year_jargon:               // 0x5L
+                case JargonTypes.RELATIVE_DATE:             // 0x5L
                     m_yearStyle = 1;
                     m_date.Year = Convert.ToInt32(m_jargon.GetElementText());
                     break;
-                case JargonTypes.incomplete_year_jargon:    // 0x40L
+                case JargonTypes.REFERENCED_YEAR:           // 0x40L
                     m_yearStyle = 2;
                     break;
-                case JargonTypes.year_special_jargon:       // 0x4EL
+                case JargonTypes.PREVIOUS_REF_YEAR:         // 0x4EL
                     m_yearStyle = 3;
                     break;
-                case JargonTypes.tail_incomplete_date_jargon: // 0x4DL
+                case JargonTypes.FOLLOWING_REF_YEAR:        // 0x4DL
                     m_yearStyle = 4;
                     break;
                 default:

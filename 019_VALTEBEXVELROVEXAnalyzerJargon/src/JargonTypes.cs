@@ -232,7 +232,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
     EndOfRefText,
     EofWordColon,
     ExhibitJargon,
-    FOLLOWING_REF_YEAR,
     FORM_TEMPLATE,
     FinancialDocumentJargon,
     FootNoteIndicatorJargon,
@@ -394,7 +393,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
     PO_BOX_NUMBER,
     PREPOSITION,
     PREPOSITION_START,
-    PREVIOUS_REF_YEAR,
     PROPER_NOUN,
     PROSPECTUS_EDGAR_LABELLED_HEADER,
     PROVISION_SPAN,
@@ -448,13 +446,11 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
     RECITALS_PREAMBLE_DEF_ARTICLE,
     RECITALS_TITLE,
     RECITAL_PREAMBLE,
-    REFERENCED_YEAR,
     REFERENCE_JARGON,
     REFERS_TO,
     REFS,
     REF_STATEMENT_OF_FACTS,
     REG_REPORT_EDGAR_LABELLED_HEADER,
-    RELATIVE_DATE,
     RELATIVE_DAY,
     RESOLUTIONS_TITLE,
     RETURNREF_OPENINGS,
@@ -801,7 +797,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
     DefinitionKeyword,
     // The lowercase build-jargon names (JargonType.BuiltJargons) are other names of the CamelCase built-term types, member
     // for member in list order (005 BuiltTermsFinder looks them up in JargonBuiltTermType and the CamelCase ranges).
-    faculty_build_jargon = FacultyJargon, regulation_build_jargon = RegulationJargon, statute_build_jargon = TreatyJargon, document_build_jargon = ConventionJargon, company_build_jargon = CorporationJargon, jurisdiction_build_jargon = JurisdictionJargon, address_build_jargon = AddressJargon, agency_build_jargon = GovernmentalBodyJargon, court_build_jargon = CourtJargon, department_build_jargon = InstitutionJargon, currency_build_jargon = CurrencyJargon, state_build_jargon = StateJargon, statute_build_new_jargon = ProvinceJargon, xdoc_build_jargon = XDocJargon, xlaw_build_jargon = LawsJargon, government_official_build_jargon = GovernmentOfficialJargon, museum_jargon = MuseumJargon, hospital_jargon = HospitalJargon, university_jargon = UniversityJargon, junior_college_jargon = JuniorCollegeJargon, technical_college_jargon = TechnicalCollegeJargon, book_jargon = SchoolJargon, accounting_body_jargon = AccountingBodyJargon, legal_body_jargon = LegalBodyJargon, consulting_body_jargon = AgencyJargon, banking_body_jargon = AssociationJargon, ibanking_body_jargon = BoardJargon, vc_body_jargon = CommitteeJargon, medicine_body_jargon = CommissionJargon, hospitals_body_jargon = CouncilJargon, nursing_body_jargon = DepartmentJargon, dentist_body_jargon = DivisionJargon, internet_body_jargon = FoundationJargon, educational_body_jargon = FundJargon, consumer_body_jargon = ProgramJargon, energy_body_jargon = ProjectJargon, entertainment_body_jargon = ServiceJargon, sports_body_jargon = SocietyJargon, insurance_body_jargon = TrustJargon, agriculture_body_jargon = UnionJargon, journalism_body_jargon = EventJargon, holiday_build_jargon = HolidayJargon, corporation_jargon = CompanyNameJargon, partnership_jargon = PartnershipJargon, foreign_corporation_jargon = ForeignCorporationJargon, accounting_firm_build_jargon = AccountingFirmJargon, investment_bank_jargon = InvestmentBankJargon, professional_partnership_jargon = ProfessionalPartnershipJargon, bank_jargon = CompanyOnlyJargon, bancorp_jargon = CompanyBuildJargon, legislature_jargon = RegionJargon, continent_jargon = ContinentJargon, journal_jargon = SecondarySourceJargon, aew_jargon = AttachmentJargon, aew_plural_jargon = AttachmentNumberJargon, river_jargon = RiverJargon, first_word_certification_build_jargon = TitleOfPersonJargon, name_build_preceding_jargon = FirstNameJargon, name_build_jargon = LastNameJargon, first_name_build_jargon = MiddleNameJargon, first_word_honorific_jargon = HumanNamePrefixJargon, law_firms_jargon = LawFirmJargon, law_firms_singleword_jargon = SingleWordLawFirmJargon, military_rank_jargon = MilitaryPersonnelJargon, diplomat_build_jargon = DiplomatJargon, last_word_certification_build_jargon = ProfessionTitleJargon, name_build_following_jargon = EsquireJargon, last_name_build_jargon = HumanNameSuffixJargon, officer_build_jargon = OfficialJargon, last_word_honorifics_jargon = ProfessionalPersonJargon, lit_party_jargon = CaseReferenceJargon, versus_jargon = VersusJargon, litigation_start_build_jargon = VsJargon
+    faculty_build_jargon = FacultyJargon, regulation_build_jargon = RegulationJargon, statute_build_jargon = TreatyJargon, document_build_jargon = ConventionJargon, company_build_jargon = CorporationJargon, jurisdiction_build_jargon = JurisdictionJargon, address_build_jargon = AddressJargon, agency_build_jargon = GovernmentalBodyJargon, court_build_jargon = CourtJargon, department_build_jargon = InstitutionJargon, currency_build_jargon = CurrencyJargon, state_build_jargon = StateJargon, statute_build_new_jargon = ProvinceJargon, xdoc_build_jargon = XDocJargon, xlaw_build_jargon = LawsJargon, government_official_build_jargon = GovernmentOfficialJargon, museum_jargon = MuseumJargon, hospital_jargon = HospitalJargon, university_jargon = UniversityJargon, junior_college_jargon = JuniorCollegeJargon, technical_college_jargon = TechnicalCollegeJargon, book_jargon = SchoolJargon, accounting_body_jargon = AccountingBodyJargon, legal_body_jargon = LegalBodyJargon, consulting_body_jargon = AgencyJargon, banking_body_jargon = AssociationJargon, ibanking_body_jargon = BoardJargon, vc_body_jargon = CommitteeJargon, medicine_body_jargon = CommissionJargon, hospitals_body_jargon = CouncilJargon, nursing_body_jargon = DepartmentJargon, dentist_body_jargon = DivisionJargon, internet_body_jargon = FoundationJargon, educational_body_jargon = FundJargon, consumer_body_jargon = ProgramJargon, energy_body_jargon = ProjectJargon, entertainment_body_jargon = ServiceJargon, sports_body_jargon = SocietyJargon, insurance_body_jargon = TrustJargon, agriculture_body_jargon = UnionJargon, journalism_body_jargon = EventJargon, holiday_build_jargon = HolidayJargon, corporation_jargon = CompanyNameJargon, partnership_jargon = PartnershipJargon, foreign_corporation_jargon = ForeignCorporationJargon, accounting_firm_build_jargon = AccountingFirmJargon, investment_bank_jargon = InvestmentBankJargon, professional_partnership_jargon = ProfessionalPartnershipJargon, bank_jargon = CompanyOnlyJargon, bancorp_jargon = CompanyBuildJargon, legislature_jargon = RegionJargon, continent_jargon = ContinentJargon, journal_jargon = SecondarySourceJargon, aew_jargon = AttachmentJargon, aew_plural_jargon = AttachmentNumberJargon, river_jargon = RiverJargon, first_word_certification_build_jargon = TitleOfPersonJargon, name_build_preceding_jargon = FirstNameJargon, name_build_jargon = LastNameJargon, first_name_build_jargon = MiddleNameJargon, first_word_honorific_jargon = HumanNamePrefixJargon, law_firms_jargon = LawFirmJargon, law_firms_singleword_jargon = SingleWordLawFirmJargon, military_rank_jargon = MilitaryPersonnelJargon, diplomat_build_jargon = DiplomatJargon, last_word_certification_build_jargon = ProfessionTitleJargon, name_build_following_jargon = EsquireJargon, last_name_build_jargon = HumanNameSuffixJargon, officer_build_jargon = OfficialJargon, last_word_honorifics_jargon = ProfessionalPersonJargon, lit_party_jargon = CaseReferenceJargon, versus_jargon = VersusJargon, litigation_start_build_jargon = VsJargon,
+    // DatesFinder.FindYear names the four year styles of JargonType.YearJargon otherwise, in the same order.
+    RELATIVE_DATE = year_jargon, REFERENCED_YEAR = incomplete_year_jargon, PREVIOUS_REF_YEAR = year_special_jargon, FOLLOWING_REF_YEAR = tail_incomplete_date_jargon
   }
 
   /// <summary>Reference kinds 005 combines and casts to JargonTypes.</summary>
