@@ -22,7 +22,7 @@ namespace VALTEBEX.VELROVEX.Analyzer {
 	public class AnalyzerWorker {
 		private Analyzer m_analyzer = null;
 		private IDocumentWorkflow m_documentWorkFlow = null;
-		private AnalyzerStatus m_status = AnalyzerStatus.Success;
+		private AnalyzerStatus m_status = AnalyzerStatus.None;
 		
 		private string m_inputFile = string.Empty;
 		private string m_outputFile = string.Empty;

@@ -71,9 +71,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Shared
     /// </summary>
     FileAccessDenied,
     AESystemFileNotFound,
-    /// <summary>Not run yet (AnalyzerWorker's first state).</summary>
-    None,
     // Other names the callers use for the members above.
+    None = Success,
     Timeout = DocumentTimedOut,
     InvalidDocument = InvalidFile,
     NoAccess = FileAccessDenied,
