@@ -411,6 +411,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             crossRefsWithSecTitles = new Dictionary<string, Element>();
             nonBookmarkedCrossRefsWithSecTitles = new List<Element>();
             MonetaryValues = new MainElementList();
+            // Only the DealProof writer cleared these; another mode's run left its provision to the next document.
+            GoverningLawProvision = AncillaryGoverningLawProvision = null;
             AnalysisIgnoredProvs = new ProvisionList();
             SkippedProvisions = new ProvisionList();
             ExtraOpenissuesProvs = new ProvisionList();

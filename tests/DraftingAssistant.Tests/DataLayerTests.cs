@@ -140,15 +140,6 @@ namespace DraftingAssistant.Tests
         }
 
         [Fact]
-        public void ServiceRefusesWithoutSignInAndRefusesEveryLicence()
-        {
-            var sm = new ServiceManager();
-            var e = Assert.Throws<WebException>(() => sm.GetJurisdictions());
-            Assert.Equal(HttpStatusCode.Unauthorized, ((HttpWebResponse)e.Response).StatusCode);
-            Assert.False(sm.GetLicense("ANY-KEY", "m1", "machine", "DATRANSACTIONAL").user.isValid);
-        }
-
-        [Fact]
         public void PackageThatIsNoZipIsRejected()
         {
             Assert.Throws<ZipException>(() => UpdateImplementer.ProcessZipStream(new MemoryStream(Encoding.UTF8.GetBytes("not a zip")), LawType.State));

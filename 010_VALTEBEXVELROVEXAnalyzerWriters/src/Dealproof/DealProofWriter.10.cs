@@ -298,9 +298,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
 
       OutlineNode result = new OutlineNode();
       
-      // There is one slot per TOC entry plus the root at slot 0, so a level index above tocCount -
-      // 1 would overflow this array.
-      OutlineNode[] levelNodes = new OutlineNode[ tocCount + 1 ];
+      // One slot per TOC level (level 30 is slot 4) plus the root at slot 0.
+      OutlineNode[] levelNodes = new OutlineNode[ levels.Select( GetTOCLevel ).DefaultIfEmpty( 0 ).Max() / 10 + 2 ];
       levelNodes[ 0 ] = result;
 
       Element current = null;
