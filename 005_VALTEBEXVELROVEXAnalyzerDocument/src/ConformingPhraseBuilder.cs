@@ -36,7 +36,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         {
             string editCostFile;
             string parametersFile;
-            PhraseEngineStatus status = PhraseEngineStatus.Success;
+            PhraseEngineStatus status = PhraseEngineStatus.SUCCESS;
 
             SetConformingFiles(
                 out m_inputPhraseFile,
@@ -64,7 +64,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 status = phraseEngine.Status;
             }
 
-            if (status != PhraseEngineStatus.Success)
+            if (status != PhraseEngineStatus.SUCCESS)
             {
                 Logger.Logger.ErrorFormat("Conforming phrase error. Status: {0}", status.ToString());
                 RemovePhrasesFiles();

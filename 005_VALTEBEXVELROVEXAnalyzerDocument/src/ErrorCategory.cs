@@ -9,6 +9,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 		Dates,
 		Signature,
 		Unknown,
-		DateConformance = Dates, DefinedTermUsage = DefinedTerm, NumPosition = Numeration, NumPunct = Punctuation, NumberingError = Numeration, SignatureFlag = Signature, TermError = DefinedTerm
+		DateConformance = Dates, NumPosition = Numeration, NumPunct = Punctuation, NumberingError = Numeration, SignatureFlag = Signature, TermError = DefinedTerm
     }
 }

@@ -21,7 +21,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 		INCORRECT_CURR_STYLE,
 		UNKNOWN,
 		DUPLICATE_ATTACH_POINT, DUPLICATE_ATTACH_REF,
-		DateCalculation, DefinedDeadReference, DefinedTerm, DiscrepantAliasError, Exception, IncompleteDate, UndefinedAliasError,
+		DateCalculation, DefinedDeadReference, DiscrepantAliasError, Exception, IncompleteDate, UndefinedAliasError,
 		DanglingBracket = DANGLING_OPEN_BRACKET, DanglingCloseBracket = DANGLING_CLOSE_BRACKET, DanglingCloseParentheses = DANGLING_CLOSE_PAREN, DanglingParentheses = DANGLING_OPEN_PAREN, DanglingQuote = DANGLING_QUOTES, InvalidDate = INVALID_DATE, UndefinedDefinedTerm = NO_SOURCE
     }
 }

@@ -116,7 +116,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     m_document.IsLongDocument);
                 status = engine.Status;
             }
-            if (status != PhraseEngineStatus.Success) {
+            if (status != PhraseEngineStatus.PHRASE_SUCCESS) {
                 Logger.Logger.ErrorFormat("Conforming phrase error. Status: {0}", status.ToString());
             }
          

@@ -27,7 +27,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Shared
     Dealproof = DealProof,
     KMTOutput = KMT,
     GSIOutput = GSI,
-    CrossRefer = CrossReference,
     XReference = CrossReference,
     CrossReferenceOutput = CrossReference,
     Criticalitems = CriticalItems,

@@ -802,10 +802,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
     RELATIVE_DATE = year_jargon, REFERENCED_YEAR = incomplete_year_jargon, PREVIOUS_REF_YEAR = year_special_jargon, FOLLOWING_REF_YEAR = tail_incomplete_date_jargon
   }
 
-  /// <summary>Reference kinds 005 combines and casts to JargonTypes.</summary>
-  [System.Flags]
-  public enum JfType { XDocRef = 1, DefinedTerms = 2, SectionReference = 4, DefinedSectionReference = 8 }
-
   public enum TrieNodeStatus { RC_MATCH, RC_DIFFERENT, RC_NEW_ENDED, RC_NODE_ENDED }
 
   public enum ETrieNodeFunction { TNF_SET_PARENT, TNF_SET_TRIE_AND_PARENT, TNF_TRACE_PRINT }
