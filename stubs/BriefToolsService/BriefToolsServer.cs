@@ -165,12 +165,14 @@ namespace BriefToolsService
             return copy;
         }
 
-        /// <summary>Adds or replaces the document (matched by id, else by name) with its citations, indexed now.</summary>
+        /// <summary>Adds or replaces the document (matched by id, else by name) with its citations, indexed now. A
+        /// document's id is made from its collection and name (32 characters), so one sent again after a delete keeps it.</summary>
         private Hashtable Store(Hashtable collection, Hashtable input)
         {
             var docs = (ArrayList)collection["Documents"];
             var doc = docs.Cast<Hashtable>().FirstOrDefault(d => input["DocumentId"] != null ? Equals(d["DocumentId"], input["DocumentId"]) : Equals(d["DocumentName"], input["DocumentName"]));
-            if (doc == null) docs.Add(doc = new Hashtable { ["DocumentId"] = Guid.NewGuid().ToString() });
+            if (doc == null) docs.Add(doc = new Hashtable { ["DocumentId"] = new Guid(System.Security.Cryptography.MD5.Create().ComputeHash(
+                Encoding.UTF8.GetBytes(collection["CollectionId"] + "|" + input["DocumentName"]))).ToString("N") });
             foreach (DictionaryEntry e in input)
                 if ((string)e.Key != "DocumentId" && (string)e.Key != "Citations") doc[e.Key] = e.Value;
             doc["DocumentLastIndexDate"] = DateTime.UtcNow;

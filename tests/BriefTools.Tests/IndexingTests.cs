@@ -59,6 +59,23 @@ namespace BriefTools.Tests
         }
 
         [Fact]
+        public void DocumentRestoredRightAfterRemovalIsIncludedAgain()
+        {
+            string folder = Service.NewFolder("drafts", "draft.txt", "See 347 U.S. 483.");
+            var wrapper = new BriefToolsServiceWrapper();
+            wrapper.AddCollectonToIndex(folder);
+            IndexCollectionWrapper collection = Find(wrapper, folder);
+            IndexDocument doc = IndexAndWait(wrapper, folder).Single();
+
+            doc.Included = false;
+            doc.Included = true;
+            collection.IndexThis();
+            for (int i = 0; i < 300 && wrapper.State.Status == "Indexing"; i++) Thread.Sleep(100);
+            var server = new BTServiceHelper().RetrieveCollectionInfo("alice", new List<string> { collection.ID });
+            Assert.True(server.Single().Documents.Single().DocumentIncludeFlag);
+        }
+
+        [Fact]
         public void MistakesTheCodeChecksForAreRefused()
         {
             string folder = Service.NewFolder("cases", "a.txt", "410 U.S. 113");
