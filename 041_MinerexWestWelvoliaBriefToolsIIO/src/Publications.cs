@@ -10,7 +10,7 @@ namespace Minerex.West.Welvolia.BriefToolsII.Options
     /// </summary>
     public class Publications : Form
     {
-        private readonly ListView _pubs = new ListView { Left = 12, Top = 12, Width = 420, Height = 220, View = View.Details, FullRowSelect = true, HideSelection = false, SmallImageList = new ImageList() };
+        private readonly ListView _pubs = new ListView { Left = 12, Top = 12, Width = 420, Height = 220, View = View.Details, FullRowSelect = true, MultiSelect = false, HideSelection = false, SmallImageList = new ImageList() };
         private readonly ListBox _abbrevs = new ListBox { Left = 444, Top = 12, Width = 150, Height = 160 };
         private readonly TextBox _text = new TextBox { Left = 444, Top = 180, Width = 150 };
 

@@ -1,3 +1,6 @@
+using System.Linq;
+using System.Windows.Forms;
+using Minerex.West.Welvolia.BriefToolsII.Options;
 using Minerex.West.Welvolia.BriefToolsII.Options.PubUtils;
 using Xunit;
 
@@ -27,6 +30,26 @@ namespace BriefTools.Tests
             Assert.Equal(new[] { "TEXBUSCT" }, found.Abbreviations.ConvertAll(a => a.Text));
             Assert.True(PublicationsUtility.Get().PublicationWithNameExists("Texas Business Court"));
             Assert.Null(AbbreviationsUtility.Get().FindAbbreviation("Tex. App."));
+        }
+
+        [Fact]
+        public void AbbreviationAddedAfterNewPublicationGoesToTheNewOne()
+        {
+            Assert.NotNull(Service.Server);
+            using (var dialog = new Publications())
+            {
+                dialog.Show();
+                ListView list = dialog.Controls.OfType<ListView>().Single();
+                TextBox text = dialog.Controls.OfType<TextBox>().Single();
+                Button button(string caption) => dialog.Controls.OfType<Button>().Single(b => b.Text == caption);
+                list.Items[0].Selected = true;
+                text.Text = "Court of Tests";
+                button("New Publication").PerformClick();
+                text.Text = "Tst. Ct.";
+                button("Add Abbreviation").PerformClick();
+                Assert.Equal(new[] { "TSTCT" }, ((Publication)list.Items[list.Items.Count - 1].Tag).Abbreviations.ConvertAll(a => a.Text));
+                Assert.DoesNotContain("TSTCT", ((Publication)list.Items[0].Tag).Abbreviations.ConvertAll(a => a.Text));
+            }
         }
     }
 }
