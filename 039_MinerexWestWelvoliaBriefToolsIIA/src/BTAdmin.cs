@@ -3566,22 +3566,22 @@ namespace Minerex.West.Welvolia.BriefToolsII.AdminTool
                 case ".wpd":
                     switch(docState)
                     {
-                        case DocumentState.NEW_ERROR:
+                        case DocumentState.Error:
                             collectionImageIndex = imageErrorDocument;
                             break;
-                        case DocumentState.NEW:
+                        case DocumentState.New:
                             collectionImageIndex = imageNewDocument;
                             break;
-                        case DocumentState.DELETED:
+                        case DocumentState.Deleted:
                             collectionImageIndex = imageDeletedDocument;
                             break;
-                        case DocumentState.MODIFIED:
+                        case DocumentState.Changed:
                             collectionImageIndex = imageModifiedDocument;
                             break;
-                        case DocumentState.EXCLUDED:
+                        case DocumentState.Removed:
                             collectionImageIndex = imageWordPerfectExcluded;
                             break;
-                        case DocumentState.INDEXED:
+                        case DocumentState.Unchanged:
                             collectionImageIndex = imageWordPerfectUnchanged;
                             break;
                         default:
@@ -3593,22 +3593,22 @@ namespace Minerex.West.Welvolia.BriefToolsII.AdminTool
                 case ".wp":
                     switch(docState)
                     {
-                        case DocumentState.NEW_ERROR:
+                        case DocumentState.Error:
                             collectionImageIndex = imageErrorDocument;
                             break;
-                        case DocumentState.NEW:
+                        case DocumentState.New:
                             collectionImageIndex = imageNewDocument;
                             break;
-                        case DocumentState.DELETED:
+                        case DocumentState.Deleted:
                             collectionImageIndex = imageDeletedDocument;
                             break;
-                        case DocumentState.MODIFIED:
+                        case DocumentState.Changed:
                             collectionImageIndex = imageModifiedDocument;
                             break;
-                        case DocumentState.EXCLUDED:
+                        case DocumentState.Removed:
                             collectionImageIndex = imageWordPerfectExcluded;
                             break;
-                        case DocumentState.INDEXED:
+                        case DocumentState.Unchanged:
                             collectionImageIndex = imageWordPerfectUnchanged;
                             break;
                         default:
@@ -3620,22 +3620,22 @@ namespace Minerex.West.Welvolia.BriefToolsII.AdminTool
                 case ".doc":
                     switch(docState)
                     {
-                        case DocumentState.NEW_ERROR:
+                        case DocumentState.Error:
                             collectionImageIndex = imageErrorDocument;
                             break;
-                        case DocumentState.NEW:
+                        case DocumentState.New:
                             collectionImageIndex = imageNewDocument;
                             break;
-                        case DocumentState.DELETED:
+                        case DocumentState.Deleted:
                             collectionImageIndex = imageDeletedDocument;
                             break;
-                        case DocumentState.MODIFIED:
+                        case DocumentState.Changed:
                             collectionImageIndex = imageModifiedDocument;
                             break;
-                        case DocumentState.EXCLUDED:
+                        case DocumentState.Removed:
                             collectionImageIndex = imageWordExcluded;
                             break;
-                        case DocumentState.INDEXED:
+                        case DocumentState.Unchanged:
                             collectionImageIndex = imageWordUnchanged;
                             break;
                         default:
@@ -3647,22 +3647,22 @@ namespace Minerex.West.Welvolia.BriefToolsII.AdminTool
                 case ".docx":
                     switch(docState)
                     {
-                        case DocumentState.NEW_ERROR:
+                        case DocumentState.Error:
                             collectionImageIndex = imageErrorDocument;
                             break;
-                        case DocumentState.NEW:
+                        case DocumentState.New:
                             collectionImageIndex = imageNewDocument;
                             break;
-                        case DocumentState.DELETED:
+                        case DocumentState.Deleted:
                             collectionImageIndex = imageDeletedDocument;
                             break;
-                        case DocumentState.MODIFIED:
+                        case DocumentState.Changed:
                             collectionImageIndex = imageModifiedDocument;
                             break;
-                        case DocumentState.EXCLUDED:
+                        case DocumentState.Removed:
                             collectionImageIndex = imageWordExcluded;
                             break;
-                        case DocumentState.INDEXED:
+                        case DocumentState.Unchanged:
                             collectionImageIndex = imageWordUnchanged;
                             break;
                         default:

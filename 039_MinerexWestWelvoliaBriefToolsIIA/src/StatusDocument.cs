@@ -215,7 +215,7 @@ namespace Minerex.West.Welvolia.BriefToolsII.AdminTool
 		{
 			switch(m_IndexDocument.State)
 			{
-				case DocumentState.Modified:
+				case DocumentState.Changed:
 					BuildChangedScreen();
 					break;
 				case DocumentState.Deleted:
@@ -224,7 +224,7 @@ namespace Minerex.West.Welvolia.BriefToolsII.AdminTool
 				case DocumentState.New:
 					BuildNewScreen();
 					break;
-				case DocumentState.Indexed:
+				case DocumentState.Unchanged:
 					BuildUnchangedScreen();
 					break;
 				case DocumentState.Error:
@@ -317,7 +317,7 @@ namespace Minerex.West.Welvolia.BriefToolsII.AdminTool
 
 			switch(m_IndexDocument.State)
 			{
-				case DocumentState.Modified:
+				case DocumentState.Changed:
 					myImageIndex = imageModifiedDocument;
 					break;
 				case DocumentState.Deleted:
@@ -326,7 +326,7 @@ namespace Minerex.West.Welvolia.BriefToolsII.AdminTool
 				case DocumentState.New:
 					myImageIndex = imageNewDocument;
 					break;
-				case DocumentState.Indexed:
+				case DocumentState.Unchanged:
 					if(myExtension == ".doc" || myExtension == ".docx") 
 						myImageIndex = imageWordUnchanged;
 					else

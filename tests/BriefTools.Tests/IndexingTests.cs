@@ -36,6 +36,7 @@ namespace BriefTools.Tests
             IndexDocument doc = IndexAndWait(wrapper, folder).Single();
             Assert.Equal("brief.txt", doc.Name);
             Assert.Equal(DocumentState.Unchanged, doc.State);
+            Assert.Contains("Status : Unchanged\n", new FileBrowserHelper().BuildDocumentHover(doc));
             List<BTCollectionInfo> citing = new BTServiceHelper().RetrieveRelationshipInfo("alice", new List<string> { "410 U.S. 113", "123 F.3d 456" });
             Assert.Equal(new[] { "410 U.S. 113", "123 F.3d 456" }, citing.Single().Documents.Single().Citations.Select(c => c.CitationText));
         }

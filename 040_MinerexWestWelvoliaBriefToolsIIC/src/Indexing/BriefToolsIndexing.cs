@@ -62,10 +62,7 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
   public enum DocumentState
   {
     //CAUTION - dependencies are embedded in the sort methods for this enum.
-    Error, New, Deleted, Changed, Removed, Unchanged,
-    // The names the admin tool (039) uses for the same states.
-    NEW_ERROR = Error, NEW = New, DELETED = Deleted, MODIFIED = Changed, EXCLUDED = Removed, INDEXED = Unchanged,
-    Modified = Changed, Indexed = Unchanged
+    Error, New, Deleted, Changed, Removed, Unchanged
   }
   #endregion
 
