@@ -68,10 +68,6 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
             }
         }
 
-        /// <summary>
-        /// Returns an empty string when nothing maps. A local share path wins over a drive-letter
-        /// mapping.
-        /// </summary>
         // Under Mono WMI's instances can't be read: such a class counts as absent (null), as the checks above expect.
         private static ManagementClass Wmi(string name)
         {
@@ -79,6 +75,10 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
             catch (NotImplementedException) { return null; }
         }
 
+        /// <summary>
+        /// Returns an empty string when nothing maps. A local share path wins over a drive-letter
+        /// mapping.
+        /// </summary>
         public string GetUNC(string path)
         {
             if (path == null || path.Length == 0)
