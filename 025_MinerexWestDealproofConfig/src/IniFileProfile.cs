@@ -6,7 +6,8 @@ using System.Text;
 namespace Minerex.West.Dealproof.Config
 {
 	// Managed replacement of kernel32's GetPrivateProfileString/WritePrivateProfileString (absent here), same
-	// signatures: sections and keys match case-insensitively, "key=value" lines, a missing file reads as empty.
+	// signatures: sections and keys match case-insensitively, "key=value" lines, a missing file reads as empty,
+	// written with CRLF line ends; a write that fails (e.g. a missing folder) returns 0.
 	public partial class IniFile
 	{
 		private static int GetPrivateProfileString( string section, string key, string def, StringBuilder retVal, int size, string filePath )
@@ -30,7 +31,8 @@ namespace Minerex.West.Dealproof.Config
 				lines.Insert( sectionEnd, key + "=" + value );
 			else
 				lines.AddRange( new[] { "[" + section + "]", key + "=" + value } );
-			File.WriteAllLines( filePath, lines.ToArray() );
+			try { File.WriteAllText( filePath, string.Join( "\r\n", lines ) + "\r\n" ); }
+			catch ( Exception e ) when ( e is IOException || e is UnauthorizedAccessException ) { return 0; }
 			return 1;
 		}
 

@@ -54,6 +54,22 @@ namespace Dealproof.Tests
         }
 
         [Fact]
+        public void DealproofIni_WritesAsTheProfileFunctionDoes()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "dealproof-ini-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            Directory.SetCurrentDirectory(dir);
+            new DealproofIni().HyperlinkDefinedTerm = false; // no data folder: nothing written, no exception
+            Assert.False(Directory.Exists(Path.Combine(dir, "data")));
+
+            Directory.CreateDirectory(Path.Combine(dir, "data"));
+            string ini = Path.Combine(dir, "data", "dealprf.ini");
+            File.WriteAllText(ini, "[insert bookmarks]\r\n2=yes\r\n");
+            new DealproofIni().HyperlinkDefinedTerm = false;
+            Assert.Equal("[insert bookmarks]\r\n2=no\r\n", File.ReadAllText(ini));
+        }
+
+        [Fact]
         public void SuppressFlags_ReplaceSaveAndMarkTheResultsXml()
         {
             string shipped = File.ReadAllText(FlagsFile);
