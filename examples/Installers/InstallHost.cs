@@ -1,4 +1,4 @@
-// The installer's part (Mono's installutil drops /key=value arguments): builds the InstallContext from the command
+// The installer's part (Mono's installutil refuses /key=value arguments, sets no Context, and its /u calls Install): builds the InstallContext from the command
 // line (as Windows Installer does: "/key=value" becomes key "key" and the value stays as written; Mono's
 // InstallContext keeps the slash and lower-cases the value), sets it on each [RunInstaller(true)] class of the assembly and calls one step with a state dictionary.
 // Usage: InstallHost.exe <custom action assembly> install|commit|uninstall [/key=value ...]
