@@ -36,6 +36,7 @@ namespace BriefTools.Tests
             IndexDocument doc = IndexAndWait(wrapper, folder).Single();
             Assert.Equal("brief.txt", doc.Name);
             Assert.Equal(DocumentState.Unchanged, doc.State);
+            Assert.Contains("Status : Unchanged\n", new FileBrowserHelper().BuildDocumentHover(doc));
             List<BTCollectionInfo> citing = new BTServiceHelper().RetrieveRelationshipInfo("alice", new List<string> { "410 U.S. 113", "123 F.3d 456" });
             Assert.Equal(new[] { "410 U.S. 113", "123 F.3d 456" }, citing.Single().Documents.Single().Citations.Select(c => c.CitationText));
         }
@@ -56,6 +57,23 @@ namespace BriefTools.Tests
             Find(wrapper, folder).Included = false;
             wrapper.CleanCache();
             Assert.DoesNotContain(wrapper.GetIndexCollections().Cast<IndexCollectionWrapper>(), c => c.Name == folder);
+        }
+
+        [Fact]
+        public void DocumentRestoredRightAfterRemovalIsIncludedAgain()
+        {
+            string folder = Service.NewFolder("drafts", "draft.txt", "See 347 U.S. 483.");
+            var wrapper = new BriefToolsServiceWrapper();
+            wrapper.AddCollectonToIndex(folder);
+            IndexCollectionWrapper collection = Find(wrapper, folder);
+            IndexDocument doc = IndexAndWait(wrapper, folder).Single();
+
+            doc.Included = false;
+            doc.Included = true;
+            collection.IndexThis();
+            for (int i = 0; i < 300 && wrapper.State.Status == "Indexing"; i++) Thread.Sleep(100);
+            var server = new BTServiceHelper().RetrieveCollectionInfo("alice", new List<string> { collection.ID });
+            Assert.True(server.Single().Documents.Single().DocumentIncludeFlag);
         }
 
         [Fact]
