@@ -397,7 +397,7 @@ namespace Minerex.West.DraftingAssistant.Utilities
         {
             get
             {
-                return GetOption(OptionKey.DA_Preferences, "CULastChecked").ToString();
+                return GetOption(OptionKey.DA_Preferences, "CULastChecked")?.ToString();
             }
             set
             {
@@ -1382,7 +1382,7 @@ namespace Minerex.West.DraftingAssistant.Utilities
         {
             get
             {
-                return GetOption(OptionKey.DA_Preferences, "TCULastChecked").ToString();
+                return GetOption(OptionKey.DA_Preferences, "TCULastChecked")?.ToString();
             }
             set
             {

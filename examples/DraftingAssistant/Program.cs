@@ -1,6 +1,6 @@
-// The host's part (the Office/script host is not in this project): files a document into a new folder of the user's
-// store through the façade, lists and opens it, then removes both again. The host's own factory, Create(), first
-// asks the licence server (whose stand-in refuses), so this uses the install-time factory the install helper uses.
+// The host's part (the Office/script host is not in this project): gets the façade through Create(), as the host does,
+// which checks the licence first (License dialog; the licence server's stand-in refuses every key, so Create() gives
+// null). With a façade it files a document into a new folder of the user's store, lists and opens it, then removes both.
 // Usage (working folder = output folder, local store set up as in the README): mono DraftingAssistantHost.exe <document>
 using System;
 using System.IO;
@@ -16,7 +16,9 @@ namespace DraftingAssistantHost
         public static void Main(string[] args)
         {
             string source = Path.GetFullPath(args[0]);
-            DraftingDataFactory factory = DraftingDataFactory.CreateDuringInstall();
+            DraftingDataFactory factory = DraftingDataFactory.Create();
+            Console.WriteLine("Create(): " + (factory == null ? "null, the licence was not validated" : "licensed"));
+            if (factory == null) return;
             Console.WriteLine("database ready: " + factory.CreateDatabase());
             factory.InitializeUser();
             string root = Id(factory.GetFolder(factory.GetUserFolderRoot() + Path.DirectorySeparatorChar, 1));

@@ -131,7 +131,7 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
         {
             Config config = new Config();
             config.DBUserName = dbUserName;
-            config.DBPassword = Encrypt(dbPassword);
+            config.DBPassword = dbPassword;
             config.ServerName = serverName;
             config.DBInstanceName = dbInstanceName;
             config.LocalDBType = (int)WestDatabaseType.SQLServer;

@@ -362,7 +362,7 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
                 // LocalFileRoot folders keep their full path.
                 if (path.StartsWith(root.Trim()) && type != DAFolderType.LocalFileRoot)
                 {
-                    path = path.Remove(0, root.Length + 1);
+                    path = path.Remove(0, root.Length).TrimStart(Path.DirectorySeparatorChar);
                 }
 
                 Folder folder =
@@ -464,7 +464,7 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
                     {
                         // Mutates the caller's Folder.Path to the stored relative form, so after
                         // this call the objects hold root-relative paths.
-                        folder.Path = folder.Path.Remove(0, root.Length + 1);
+                        folder.Path = folder.Path.Remove(0, root.Length).TrimStart(Path.DirectorySeparatorChar);
                     }
 
                     List<object> sqlVals = GetFolderParamValues(sqlParams, folder);
@@ -487,7 +487,7 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
             {
                 // Folder.Path on the caller's object is changed to the relative form before the
                 // update runs.
-                folder.Path = folder.Path.Remove(0, root.Length + 1);
+                folder.Path = folder.Path.Remove(0, root.Length).TrimStart(Path.DirectorySeparatorChar);
             }
 
             List<Folder> folders =
@@ -587,7 +587,7 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
                 }
                 if (path.StartsWith(root.Trim()) && type != DAFolderType.LocalFileRoot)
                 {
-                    path = path.Remove(0, root.Length + 1);
+                    path = path.Remove(0, root.Length).TrimStart(Path.DirectorySeparatorChar);
                 }
 
                 using (DataTable folderTable = GetFolder(path, type))
@@ -726,7 +726,7 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
             Folder folder = new Folder
                 {
                     ID = ID,
-                    Name = folderPath.Substring(folderPath.LastIndexOf("\\", StringComparison.Ordinal) + 1),
+                    Name = folderPath.Substring(folderPath.LastIndexOf(Path.DirectorySeparatorChar) + 1),
                     Path = folderPath,
                     ParentFolderID = parentID,
                     Type = (int) type
@@ -810,7 +810,7 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
                 // included.
                 if (path.StartsWith(root.Trim()))
                 {
-                    path = path.Remove(0, root.Length + 1);
+                    path = path.Remove(0, root.Length).TrimStart(Path.DirectorySeparatorChar);
                 }
 
                 ModelDocument document = new ModelDocument {Name = docName, Path = path};
@@ -1684,6 +1684,11 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
             folders.Add(folder);
             folders.Add(tempFolder);
             folders.Add(sampleFolder);
+            // The content updates file templates and sample documents under these folders (032 walks up to them).
+            folders.Add(CreateInitialFolder(Path.Combine(templatePath, "State"), Guid.NewGuid(), tempFolder.ID, DAFolderType.StateTemplatesReady));
+            folders.Add(CreateInitialFolder(Path.Combine(templatePath, "Federal"), Guid.NewGuid(), tempFolder.ID, DAFolderType.FederalTemplatesReady));
+            folders.Add(CreateInitialFolder(Path.Combine(samplePath, "State"), Guid.NewGuid(), sampleFolder.ID, DAFolderType.StateSampleDocsReady));
+            folders.Add(CreateInitialFolder(Path.Combine(samplePath, "Federal"), Guid.NewGuid(), sampleFolder.ID, DAFolderType.FederalSampleDocsReady));
 
             return folders;
         }

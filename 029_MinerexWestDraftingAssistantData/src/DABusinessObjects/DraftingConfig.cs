@@ -41,7 +41,7 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
                 if (LocalDBType == WestDatabaseType.SQLCompact) return _localConnectionString;
                 Config config = new Config();
                 string server = string.IsNullOrEmpty(config.DBInstanceName) ? config.ServerName : config.ServerName + "\\" + config.DBInstanceName;
-                return "Data Source=" + server + ";Initial Catalog=DraftingAssistant;User ID=" + config.DBUserName + ";Password=" + DAServiceImplementer.Decrypt(config.DBPassword);
+                return "Data Source=" + server + ";Initial Catalog=DraftingAssistant;User ID=" + config.DBUserName + ";Password=" + config.DBPassword;
             }
         }
         [DataMember] internal string DataFolder { get; set; }

@@ -266,9 +266,9 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
                 if (dt.Rows.Count > 0)
                 {
                     rtnFolder = PopulateFolder(dt.Rows[0]);
-                    // The name is the text after the last backslash. For "a\\b\\c" it is "c", and
-                    // a path with no backslash keeps its full text.
-                    rtnFolder.Name = path.Substring(path.LastIndexOf('\\') + 1);
+                    // The name is the text after the last separator (the paths are built with
+                    // Path.Combine). For "a\\b\\c" it is "c", and a path with no separator keeps its full text.
+                    rtnFolder.Name = path.Substring(path.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1);
 
                     // Only paths listed as jurisdictional get the jurisdiction ID and have their
                     // parents resolved. An existing non-jurisdictional folder ends the upward
@@ -279,9 +279,9 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
 
                         // The recursion steps up one level by cutting off the last segment, so
                         // "a\\b\\c" is followed by "a\\b". The recursion ends only at a path that
-                        // exists in the table and is not jurisdictional. A path with no backslash
+                        // exists in the table and is not jurisdictional. A path with no separator
                         // that reaches Remove(-1) throws.
-                        rtnFolder.ParentFolder = GetOrSetUpParentFolders(juris, path.Remove(path.LastIndexOf('\\')), jurisPaths, folderType);
+                        rtnFolder.ParentFolder = GetOrSetUpParentFolders(juris, path.Remove(path.LastIndexOf(System.IO.Path.DirectorySeparatorChar)), jurisPaths, folderType);
                         rtnFolder.ParentFolderID = rtnFolder.ParentFolder.ID;
                     }
                 }
@@ -290,7 +290,7 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
                     // A folder not found in the table gets a new ID now, so children can point at
                     // it before anything is written.
                     rtnFolder.ID = Guid.NewGuid();
-                    rtnFolder.Name = path.Substring(path.LastIndexOf('\\') + 1);
+                    rtnFolder.Name = path.Substring(path.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1);
                     rtnFolder.Path = path;
                     rtnFolder.Type = (int)folderType;
 
@@ -302,7 +302,7 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
                     // New folders always resolve their parent chain, whether or not the path is
                     // jurisdictional. InsertNestedFolders needs this chain to insert the missing
                     // ancestors.
-                    rtnFolder.ParentFolder = GetOrSetUpParentFolders(juris, path.Remove(path.LastIndexOf('\\')), jurisPaths, folderType);
+                    rtnFolder.ParentFolder = GetOrSetUpParentFolders(juris, path.Remove(path.LastIndexOf(System.IO.Path.DirectorySeparatorChar)), jurisPaths, folderType);
                     rtnFolder.ParentFolderID = rtnFolder.ParentFolder.ID;
                 }
             }

@@ -1,6 +1,7 @@
 // Stand-in for the maker's framework Minerex.West.Welvolia.Configuration (preference store): one XML file per
 // product and scope under the user's (user categories) or the machine's (Machine, System) application-data folder
-// ($WELVOLIA_CONFIG_DIR/User|Machine when set), keys addressed by slash paths, encrypted values kept with ProtectedData.
+// ($WELVOLIA_CONFIG_DIR/User|Machine when set), keys addressed by slash paths, encrypted values kept with ProtectedData
+// (GetValue gives back the value written, decrypted; GetEncryptedValue(name, false) the stored cipher text).
 // A value missing in a user category is read from the machine's (the parts write settings to Machine and read Personal).
 using System;
 using System.IO;
@@ -162,7 +163,7 @@ namespace Minerex.West.Welvolia.Configuration
 
         private DataProtectionScope Scope { get { return _machine ? DataProtectionScope.LocalMachine : DataProtectionScope.CurrentUser; } }
 
-        public object GetValue(string name) { return GetEncryptedValue(name, false); }
+        public object GetValue(string name) { return GetEncryptedValue(name, true); }
 
         public void SetValue(string name, object value) { Write(name, value, false); }
 
