@@ -42,17 +42,23 @@ namespace DraftingAssistant.Tests
             Url = "http://127.0.0.1:" + port + "/draftingservices/v1";
         }
 
-        // The preference folder and working folder are process-wide (shared with the other test classes).
+        // The preference folder and working folder are process-wide (shared with the other test classes). The settings
+        // are those an install makes (README): folders ending in a separator, the law type encrypted.
         internal static void Prepare()
         {
             Environment.SetEnvironmentVariable("WELVOLIA_CONFIG_DIR", Dir);
             Environment.CurrentDirectory = Dir;
-            var key = PreferencesXmlStore.GetXmlStore("DraftingAssistant").OpenProductKey(PreferenceCategory.Personal, "Product_Settings/DraftingAssistant");
+            var store = PreferencesXmlStore.GetXmlStore("DraftingAssistant");
+            var key = store.OpenProductKey(PreferenceCategory.Personal, "Product_Settings/DraftingAssistant");
             key.SetValue("LocalDBType", "0");
-            key.SetValue("DocAccess", Dir);
-            key.SetValue("UserDocAccess", Path.Combine(Dir, "user"));
+            key.SetValue("DocAccess", Dir + Path.DirectorySeparatorChar);
+            key.SetValue("UserDocAccess", Path.Combine(Dir, "user") + Path.DirectorySeparatorChar);
             key.SetValue("UserID", "tester");
             key.SetValue("DraftingServicesUrl", Url);
+            key.SetValue("InstallType", "1");
+            key.SetValue("OverrideServicesEnv", "Production");
+            key.SetEncryptedValue("LawType", "Litigation");
+            store.OpenProductKey(PreferenceCategory.Personal, "Product_Settings/DraftingAssistant/Preferences").SetValue("CUFrequency", "1");
         }
 
         internal static MemoryStream Package(string entry, string xmlFile)
@@ -121,6 +127,39 @@ namespace DraftingAssistant.Tests
             Assert.DoesNotContain(UpdateImplementer.GetJurisdictions(), j => j.JurisdictionName == "NY");
             using (var rows = Connection().GetDataTable(courts.Key, names, new object[] { "NY" }.ToList()))
                 Assert.Equal(0, rows.Rows.Count);
+        }
+
+        [Fact]
+        public void TemplateAndSampleDocumentAreFiledUnderTheirStatesFolders()
+        {
+            Assert.True(Minerex.West.DraftingAssistant.DataAccess.DraftingDataFactory.CreateDuringInstall().CreateDatabase());
+            var ms = new MemoryStream();
+            using (var zip = new ZipFile())
+            {
+                zip.AddFile(Path.Combine(TestDir, "Data", "NY-template.xml"), "");
+                zip.AddFile(Path.Combine(TestDir, "Data", "NY-sample.xml"), "");
+                zip.Save(ms);
+            }
+            ms.Position = 0;
+            UpdateImplementer.ProcessZipStream(ms, "NY");
+            try
+            {
+                Assert.Equal(Path.Combine("Templates", "State", "NY", "Supreme Court, Kings County"), FolderOf("I1111aaaa2222bbbb"));
+                Assert.Equal(Path.Combine("SampleDocs", "State", "NY", "Supreme Court"), FolderOf("I3333cccc4444dddd"));
+            }
+            finally
+            {
+                UpdateImplementer.DeleteJurisdiction("NY");
+            }
+        }
+
+        private static string FolderOf(string docId)
+        {
+            var doc = DraftingUpdaterSQLCommands.SelectDocumentCmd;
+            var folder = DraftingUpdaterSQLCommands.SelectFolderByIDCmd;
+            using (var d = Connection().GetDataTable(doc.Key, WestDataUtils.ParseOutSqlParameters(doc.Value), new object[] { docId }.ToList()))
+            using (var f = Connection().GetDataTable(folder.Key, WestDataUtils.ParseOutSqlParameters(folder.Value), new object[] { d.Rows[0]["FolderID"] }.ToList()))
+                return (string)f.Rows[0]["Path"];
         }
 
         [Fact]

@@ -42,6 +42,23 @@ namespace DraftingAssistant.Tests
         }
 
         [Fact]
+        public void FirstContentUpdateOfAnInstallFetchesTheStatesRules()
+        {
+            var config = new Minerex.West.DraftingAssistant.Utilities.Config();
+            _factory.UpdateContent(null); // never checked before: the update runs on its own thread and stamps the check
+            for (int i = 0; i < 300 && config.CULastChecked == null; i++) System.Threading.Thread.Sleep(100);
+            try
+            {
+                Assert.NotNull(config.CULastChecked);
+                Assert.Contains("Supreme Court", _factory.GetCourtsByState("NY"));
+            }
+            finally
+            {
+                _factory.DeleteAllRules();
+            }
+        }
+
+        [Fact]
         public void CourtsOfAContentPackageAreListedByJurisdiction()
         {
             string zip = Path.Combine(Dir, "NY.zip");

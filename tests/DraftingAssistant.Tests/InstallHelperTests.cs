@@ -49,11 +49,20 @@ namespace DraftingAssistant.Tests
         {
             Run("/c");
             Assert.Null(File.Exists(Path.Combine(Dir, "ErrorLog.txt")) ? File.ReadAllText(Path.Combine(Dir, "ErrorLog.txt")) : null);
+            // /r rewrites the stored root folder path with the DocAccess of now.
+            var key = PreferencesXmlStore.GetXmlStore("DraftingAssistant").OpenProductKey(PreferenceCategory.Personal, "Product_Settings/DraftingAssistant");
+            string moved = Path.Combine(Dir, "moved") + Path.DirectorySeparatorChar;
+            key.SetValue("DocAccess", moved);
             Run("/r");
             Assert.Null(File.Exists(Path.Combine(Dir, "ErrorLog.txt")) ? File.ReadAllText(Path.Combine(Dir, "ErrorLog.txt")) : null);
             var co = new Minerex.West.DataAccess.WestConnectionFactory().GetConnectionObject(Minerex.West.DataAccess.WestDatabaseType.SQLCompact, DraftingTestEnvironment.Cs);
             using (var folders = co.GetDataTable(Minerex.West.DataAccess.Sql.DASqlCommands.SelectTopThreeFoldersCmd.Key))
+            {
                 Assert.Contains(folders.Rows.Cast<System.Data.DataRow>(), r => (string)r["FolderName"] == "Templates");
+                Assert.Equal(moved, folders.Rows.Cast<System.Data.DataRow>().Single(r => (int)r["FolderType"] == 0)["Path"]);
+            }
+            DraftingTestEnvironment.Prepare();
+            Run("/r");
         }
 
         [Fact]
