@@ -254,7 +254,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
         RIGHT = 3,
         FULL_ALL = 4,
         DECIMAL = 5,
-        NONE = UNKNOWN
+        NONE = LEFT
     }
 
     /// <summary>

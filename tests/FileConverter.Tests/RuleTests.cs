@@ -43,6 +43,13 @@ namespace FileConverter.Tests
         }
 
         [Fact]
+        public void KeepsATabInALeftAlignedParagraph()
+        {
+            // 0xE0 left tab (sub-code 0x11, 12 bytes: length, flags, non-deleted length, position 1440 twips)
+            Assert.Equal("1.<tab attr=\"0\"></tab>Term", Text('1', '.', 0xE0, 0x11, 12, 0, 0, 2, 0, 0xA0, 0x05, 12, 0, 0xE0, 'T', 'e', 'r', 'm'));
+        }
+
+        [Fact]
         public void MapGivesSourceOffsets()
         {
             string dir = ConvertTests.Dir("map");
