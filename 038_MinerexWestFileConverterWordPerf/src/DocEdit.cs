@@ -528,8 +528,8 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 				Offset = (int)(offset + rvs.LengthOld);
 			}
 			
-			if ( difFnds != 0 )
-				m_ShiftList.Add( Offset, (uint)( OffsMax - Offset ), difFnds );
+			// Recorded even when zero: the new packets after the packet area take the last range's shift.
+			m_ShiftList.Add( Offset, (uint)( OffsMax - Offset ), difFnds );
 				
 			// The document text moves by the final packet shift plus the bytes of the appended new
 			// packets.

@@ -175,13 +175,15 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
             m_Ranges.Add(new[] { offset, (int)len, shift });
         }
 
-        /// <summary>The shift of the first range holding offset (its end included); 0 outside every range.</summary>
+        /// <summary>The shift of the first range holding offset (its end included); past the last range (new packets go
+        /// after the packet area) the last range's shift; 0 before or between ranges.</summary>
         public int GetShift(int offset)
         {
             foreach (int[] r in m_Ranges)
                 if (offset >= r[0] && offset <= r[0] + r[1])
                     return r[2];
-            return 0;
+            int[] last = m_Ranges.Count > 0 ? m_Ranges[m_Ranges.Count - 1] : null;
+            return last != null && offset > last[0] + last[1] ? last[2] : 0;
         }
 
         public void Clear()
