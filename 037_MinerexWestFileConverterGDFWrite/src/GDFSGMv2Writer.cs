@@ -104,7 +104,7 @@ namespace Minerex.West.FileConverter.GDFWriters
 					// These tags enclose content and stay open; every other tag with a value is
 					// closed at once.
 					if ((!sTagName.Equals("anchn")) && (!sTagName.Equals("header")) && (!sTagName.Equals("footer")) &&
-						(!sTagName.Equals("r")) && (!sTagName.Equals("fntext")) && (!sTagName.Equals("style")) &&
+						(!sTagName.Equals("r")) && (!sTagName.Equals("fntext")) && (!sTagName.Equals("entext")) && (!sTagName.Equals("style")) &&
 						(!sTagName.Equals("cell")))
 						Writer.Write("</" + sTagName + ">");
 				}

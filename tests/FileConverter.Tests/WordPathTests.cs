@@ -12,7 +12,7 @@ namespace FileConverter.Tests
     {
         const string Doc = "<header>Share Purchase Agreement - draft\n<h1>Share Purchase Agreement\n"
             + "<n>The <b>Seller</b> sells the Shares to the Buyer.<fn>Shares as listed in Schedule 1.</fn>\n"
-            + "<n>The Buyer pays the Price to the Seller on Completion.\n";
+            + "<n>The Buyer pays the Price to the Seller on Completion.<en>Completion as defined in clause 5.</en>\n";
 
         static Word.Document Open(string dir)
         {
@@ -46,6 +46,8 @@ namespace FileConverter.Tests
             Assert.Contains("2.<tab attr=\"0\"></tab></a></nocount=3>The Buyer", sgm);
             Assert.Contains("<fnref attr=", sgm);
             Assert.Contains("Shares as listed in Schedule 1.", sgm.Substring(sgm.IndexOf("<fntext attr=")));
+            Assert.Contains("<entext attr=\"2\">\n<p><page></page>", sgm.Replace("\r", ""));
+            Assert.Contains("Completion as defined in clause 5.<nocount></nocount=-1></p>\n<p><endpage></endpage></p>\n</entext>", sgm.Replace("\r", ""));
             Assert.Contains("Share Purchase Agreement - draft", sgm.Substring(sgm.IndexOf("<header attr=")));
         }
 
