@@ -24,9 +24,10 @@ namespace FileConverter.Tests
         // "world": 6 characters into paragraph 0, 5 long; the flag name 0 means no flag character
         static readonly string[] World = { "El2a1O 0 6 0 0 0 0", "El2a1C 0 5 0 0 0 0" };
 
-        static WordPerfectHandle Insert(string dir, out int n, params string[] bkm)
+        static WordPerfectHandle Insert(string dir, bool compound, out int n, params string[] bkm)
         {
             string wpd = WpSample.Write(Path.Combine(dir, "sample.wpd"), WpSample.Text("Hello world."));
+            if (compound) WpSample.Compound(wpd);
             Environment.SetEnvironmentVariable("WELVOLIA_CONFIG_DIR", Path.Combine(dir, "prefs"));
             var prefs = new OldPreferencesXmlStore();
             prefs.CreateKey(prefs.OpenProductKey(PreferenceCategory.User, "dealproof"), "userPrefs").SetValue("colorDefinedTerm", "blue");
@@ -44,7 +45,7 @@ namespace FileConverter.Tests
         {
             string dir = ConvertTests.Dir("insert");
             int n;
-            Insert(dir, out n, World);
+            Insert(dir, false, out n, World);
             Assert.Equal(1, n);
             // the copy now holds one packet (14-byte index entry, 18-byte name packet) before the text
             DocBookmark bkm = Read(Path.Combine(dir, "sample.$~_"), "El2a1O");
@@ -57,7 +58,7 @@ namespace FileConverter.Tests
         {
             string dir = ConvertTests.Dir("remove");
             int n;
-            Insert(dir, out n, World).RemoveBookmarks(dir);
+            Insert(dir, false, out n, World).RemoveBookmarks(dir);
             Assert.Null((object)Read(Path.Combine(dir, "sample.$~_"), "El2a1O"));
             Assert.True(Util.IsWordPerfectDocument(Path.Combine(dir, "sample.$~_")));
         }
@@ -68,13 +69,27 @@ namespace FileConverter.Tests
             // "Hello" and "world": the second bookmark's index entry and packet follow the first's
             string dir = ConvertTests.Dir("two");
             int n;
-            WordPerfectHandle h = Insert(dir, out n, "El2a1O 0 0 0 0 0 0", "El2a1C 0 5 0 0 0 0", "El2a2O 0 1 0 0 0 0", "El2a2C 0 5 0 0 0 0");
+            WordPerfectHandle h = Insert(dir, false, out n, "El2a1O 0 0 0 0 0 0", "El2a1C 0 5 0 0 0 0", "El2a2O 0 1 0 0 0 0", "El2a2C 0 5 0 0 0 0");
             string copy = Path.Combine(dir, "sample.$~_");
             Assert.Equal(38 + 2 * (14 + 18), Read(copy, "El2a1O").FcBegin);
             Assert.Equal(38 + 2 * (14 + 18) + 26 + 5 + 26 + 1, Read(copy, "El2a2O").FcBegin);  // behind two 26-byte bookmark codes
             h.RemoveBookmarks(dir);
             Assert.Null((object)Read(copy, "El2a1O"));
             Assert.Null((object)Read(copy, "El2a2O"));
+        }
+    
+        [Fact]
+        public void InsertsAndRemovesABookmarkInACompoundDocument()
+        {
+            string dir = ConvertTests.Dir("compound-insert");
+            int n;
+            WordPerfectHandle h = Insert(dir, true, out n, World);
+            // the copy stays a compound file, with the bookmark in its main stream
+            string copy = Path.Combine(dir, "sample.$~_");
+            using (OpenMcdf.RootStorage.OpenRead(copy)) { }
+            Assert.Equal(38 + 14 + 18 + 6, Read(copy, "El2a1O").FcBegin);
+            h.RemoveBookmarks(dir);
+            Assert.Null((object)Read(copy, "El2a1O"));
         }
     }
 }

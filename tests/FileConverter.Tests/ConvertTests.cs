@@ -43,13 +43,8 @@ namespace FileConverter.Tests
         [Fact]
         public void ReadsACompoundDocument()
         {
-            // WordPerfect inside an OLE compound file: the document is the stream "PerfectOffice_MAIN"
             string dir = Dir("compound");
-            byte[] flat = File.ReadAllBytes(WpSample.Write(Path.Combine(dir, "flat.wpd"), WpSample.Text("Hello world.")));
-            using (var root = OpenMcdf.RootStorage.Create(Path.Combine(dir, "sample.wpd")))
-            using (var main = root.CreateStream("PerfectOffice_MAIN"))
-                main.Write(flat, 0, flat.Length);
-            var h = new WordPerfectHandle(Path.Combine(dir, "sample.wpd"), dir);
+            var h = new WordPerfectHandle(WpSample.Compound(WpSample.Write(Path.Combine(dir, "sample.wpd"), WpSample.Text("Hello world."))), dir);
             h.ConvertToSgm(Path.Combine(dir, "sample.sgm"));
             Assert.Contains(">Hello world.<pg_num", File.ReadAllText(Path.Combine(dir, "sample.sgm")));
         }

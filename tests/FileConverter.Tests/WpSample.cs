@@ -43,5 +43,16 @@ namespace FileConverter.Tests
             File.WriteAllBytes(path, ms.ToArray());
             return path;
         }
+
+        /// <summary>WordPerfect inside an OLE compound file: the document is the stream "PerfectOffice_MAIN".</summary>
+        public static string Compound(string path)
+        {
+            byte[] flat = File.ReadAllBytes(path);
+            File.Delete(path);
+            using (var root = OpenMcdf.RootStorage.Create(path))
+            using (var main = root.CreateStream("PerfectOffice_MAIN"))
+                main.Write(flat, 0, flat.Length);
+            return path;
+        }
     }
 }
