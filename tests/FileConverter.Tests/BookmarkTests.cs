@@ -72,12 +72,13 @@ namespace FileConverter.Tests
             WordPerfectHandle h = Insert(dir, false, out n, "El2a1O 0 0 0 0 0 0", "El2a1C 0 5 0 0 0 0", "El2a2O 0 1 0 0 0 0", "El2a2C 0 5 0 0 0 0");
             string copy = Path.Combine(dir, "sample.$~_");
             Assert.Equal(38 + 2 * (14 + 18), Read(copy, "El2a1O").FcBegin);
-            Assert.Equal(38 + 2 * (14 + 18) + 26 + 5 + 26 + 1, Read(copy, "El2a2O").FcBegin);  // behind two 26-byte bookmark codes
+            // "world" follows "Hello" with 26 bytes of codes at each of its ends, and the space
+            Assert.Equal(38 + 2 * (14 + 18) + 26 + 5 + 26 + 1, Read(copy, "El2a2O").FcBegin);
             h.RemoveBookmarks(dir);
             Assert.Null((object)Read(copy, "El2a1O"));
             Assert.Null((object)Read(copy, "El2a2O"));
         }
-    
+
         [Fact]
         public void InsertsAndRemovesABookmarkInACompoundDocument()
         {
