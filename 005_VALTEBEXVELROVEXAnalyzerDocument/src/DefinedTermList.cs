@@ -53,12 +53,18 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
             DefinedTermList thisList = this;
             DefinedTermList connectedList = new DefinedTermList();
-            foreach (DefinedTerm definedTerm in this.Cast<DefinedTerm>().ToList())
+            // By index: a split term's new pieces are added to this list and are matched in turn.
+            for (int i = 0; i < Count; i++)
             {
+                DefinedTerm definedTerm = this[i];
                 if (definedTerm.HasSource)
                     continue;
                 if (definedTerm.IsDTLReference)
+                {
                     definedTerm.FindSourceDirect(ref thisList, ref connectedList);
+                    if (!Contains(definedTerm))
+                        i--; // it took itself out of the list
+                }
                 else
                     definedTerm.FindSourceIndirect(definitions, definitionsPlural, this, connectedList);
             }

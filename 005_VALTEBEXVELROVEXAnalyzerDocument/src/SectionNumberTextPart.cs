@@ -1382,11 +1382,11 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         Invalidate();
         return (tryChar);
       }
-      // The text runs from the first character through the number, including any left mark, up to
-      // the right mark.
-      if (startChar < delimPos)
+      // The text is the number alone, from after any left mark up to the right mark
+      // (GetPunctuatedText adds the marks).
+      if (styleOrderPos < delimPos)
       {
-        m_text = tryText.Substring(startChar, delimPos - startChar);
+        m_text = tryText.Substring(styleOrderPos, delimPos - styleOrderPos);
       }
 
       // Text listed as forbidden in section numbers makes the part invalid.

@@ -5,7 +5,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
 {
     /// <summary>
     /// Finds the capitalized terms of a provision (runs of capitalized words, joined by "of", "and",
-    /// "or", "&" or "for" as in "Bank of America"), splits runs that list several terms, and marks
+    /// "or", "&", "for" or a hyphen as in "Bank of America", "Non-Disclosure"), splits runs that list several terms, and marks
     /// all-caps legends.
     /// </summary>
     public class CapTermFinder
@@ -13,8 +13,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
         /// <summary>Fewest words of an all-caps sentence taken as a legend, not as a term.</summary>
         private const int LegendMinWords = 10;
 
-        /// <summary>Lower-case words that join two capitalized words into one term.</summary>
-        private static readonly string[] Connectors = { "of", "and", "or", "&", "for" };
+        /// <summary>Lower-case words and the hyphen that join two capitalized words into one term.</summary>
+        private static readonly string[] Connectors = { "of", "and", "or", "&", "for", "-" };
 
         private readonly Provision m_provision;
         private readonly MainElementList m_biudList;
