@@ -4,6 +4,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 	{
 		UNKNOWN, A, B, C, D, E, F,
 		ALL,
-		CATEGORY_A = UNKNOWN
+		CATEGORY_A = A
     }
 }
