@@ -57,8 +57,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
                     Add(tree, category, flag.flagType, Flag(flag));
             }
             foreach (secRef s in d.crossSecFlagList?.crossSecFlag ?? new secRef[0])
-                if (!string.IsNullOrEmpty(s.refType))
-                    Add(tree, "crossReferencedSection", s.refType, new DealProofDTO(Text(s.title?.Text)) { Bookmark = s.bm1, Page = Page(s.page), Section = s.section, RefDocName = s.refDocName, ParaNum = s.ParaNum, TextInstanceIndex = s.TextInstanceCount });
+                // A flag without a type of its own is a plain-text cross-reference when one of its links is marked so.
+                if (!string.IsNullOrEmpty(s.refType) || (s.link ?? new link[0]).Any(l => l.isPlainText == "y"))
+                    Add(tree, "crossReferencedSection", string.IsNullOrEmpty(s.refType) ? "ptcr" : s.refType, new DealProofDTO(Text(s.title?.Text)) { Bookmark = s.bm1, Page = Page(s.page), Section = s.section, RefDocName = s.refDocName, ParaNum = s.ParaNum, TextInstanceIndex = s.TextInstanceCount });
             foreach (issue o in d.openIssueList ?? new issue[0])
                 Add(tree, "openIssues", null, new DealProofDTO(Text(o.title?.Text)) { Bookmark = o.bm1, Page = Page(o.page), RefDocName = o.refDocName, ParaNum = o.ParaNum, TextInstanceIndex = o.TextInstanceCount });
             return tree;

@@ -181,6 +181,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
                     else
                     {
                         src_page = selectedPage;
+                        src_title = string.Empty;
                         bmsectionName = string.Empty;
                         // Without a source the default type is "icr". A section-title
                         // cross-reference overrides it with "stm" just below.
