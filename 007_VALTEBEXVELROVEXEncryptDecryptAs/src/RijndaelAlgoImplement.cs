@@ -177,6 +177,7 @@ namespace VALTEBEX.VELROVEX.EncryptDecrypt.Assembly
             }
             catch (Exception)
             {
+                cryptostream = null; // closing it would transform the failed final block again and throw past the code below
                 if (sCryptoMode.Equals(ConstantsClass.ENCRYPT_OP))
                 {
                     return ConstantsClass.ENCRYPTION_FAIL;

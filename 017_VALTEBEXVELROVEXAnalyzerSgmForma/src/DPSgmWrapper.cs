@@ -191,6 +191,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.SgmFormatter
         /// <returns>Text of empty string if an error occurs.</returns>
         public string GetParagraphText()
         {
+            // The helper sets a message only when it fails; text that is simply empty (a paragraph past the end) keeps this one.
+            DpSgmHelp.ErrorMessage = "No text in SGM paragraph " + m_skipCount;
             string buff = DpSgmHelp.GetParagraphText();
             // Null or empty text from the helper counts as an error, so this method raises instead
             // of returning an empty string.

@@ -46,6 +46,9 @@ namespace Analyzer.Tests
             Assert.Equal(ConstantsClass.STATUS_SUCCESS, crypto.Decrypt(enc, out lines, "a key"));
             Assert.Equal(new[] { "x" }, lines);
             Assert.Equal(ConstantsClass.FILE_NOT_FOUND_ERROR, crypto.Decrypt(Path.Combine(dir, "none.enc"), out lines, "a key"));
+            // A wrong key gives the decryption code and leaves the file free to be written again.
+            Assert.Equal(ConstantsClass.DECRYPTION_FAIL, crypto.Decrypt(enc, out lines, "another key"));
+            Assert.Equal(ConstantsClass.STATUS_SUCCESS, crypto.Encrypt(plain, enc, "a key"));
         }
 
         [Fact]
@@ -87,6 +90,10 @@ namespace Analyzer.Tests
                 wrapper.OpenParagraph(2);
                 wrapper.SetTextWidth(80);
                 Assert.Equal("Second paragraph text.", wrapper.GetParagraphText().Trim());
+                // A paragraph past the end raises, and its message is there to read.
+                wrapper.OpenParagraph(9);
+                Exception ex = Assert.ThrowsAny<Exception>(() => wrapper.GetParagraphText());
+                Assert.Equal(ex.Message, wrapper.LastErrorMessage);
             }
         }
 
