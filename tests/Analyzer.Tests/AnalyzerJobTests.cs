@@ -56,11 +56,11 @@ namespace Analyzer.Tests
             return xml;
         }
 
-        /// <summary>The parser's provisions (ParserDiagnostics) of an SGM text, in a &lt;provisionList&gt;.</summary>
+        /// <summary>The parser's provisions (ParserDiagnostics) of SGM paragraphs (pages marked in them as 037 writes them), in a &lt;provisionList&gt;.</summary>
         static XmlDocument Provisions(string sgm)
         {
             string dir = NewDir(), input = Path.Combine(dir, "doc.sgm"), output = Path.Combine(dir, "doc.xml");
-            File.WriteAllText(input, "<sgm>\n<page>\n" + sgm + "\n<endpage>\n</page>\n</sgm>\n");
+            File.WriteAllText(input, "<sgm>\n" + sgm + "\n</sgm>\n");
             Assert.True(NewAnalyzer(AnalyzerMode.ParserDiagnostics).Analyze(input, output));
             var xml = new XmlDocument();
             xml.Load(output);
@@ -202,20 +202,21 @@ namespace Analyzer.Tests
         }
 
         [Fact]
-        public void Numbering_EachLevelStartsItsProvisionAndTheHeadingBecomesItsTitle()
+        public void Numbering_EachLevelStartsItsProvisionAndTheHeadingBecomesItsTitle_OnTwoPages()
         {
-            XmlDocument xml = Provisions("<p><j attr=\"l\">1.<tab attr=\"5\"></tab>DEFINITIONS</p>\n<p>1.1<tab attr=\"5\"></tab>General. The terms apply.</p>\n" +
-                "<p>(a)<tab attr=\"5\"></tab>the first rule; and</p>\n<p>(i)<tab attr=\"5\"></tab>the first sub-rule.</p>\n<p>No number here.</p>");
+            XmlDocument xml = Provisions("<p><page></page><j attr=\"l\">1.<tab attr=\"5\"></tab>DEFINITIONS</p>\n<p>1.1<tab attr=\"5\"></tab>General. The terms apply.<endpage></endpage></p>\n" +
+                "<p><page></page>(a)<tab attr=\"5\"></tab>the first rule; and</p>\n<p>(i)<tab attr=\"5\"></tab>the first sub-rule.</p>\n<p>No number here.<endpage></endpage></p>");
 
             Assert.Equal(new[] { "1", "1", "1", "1", "0" }, Texts(xml, "//provision/@isMainNum"));
             Assert.Equal(new[] { "1.", "1.1", "(a)", "(i)" }, Texts(xml, "//provision/numList/element[1]/text()"));
             Assert.Equal(new[] { "DEFINITIONS", "General." }, Texts(xml, "//provision/title"));
+            Assert.Equal(new[] { "1", "1", "2", "2", "2" }, Texts(xml, "//provision/@pageNum"));
         }
 
         [Fact]
         public void CapitalizedTerms_JoinedByOfButNotByTheAndNotStartedByAStopWord()
         {
-            XmlDocument xml = Provisions("<p><j attr=\"l\">This Agreement (the \"Agreement\") is between Bank of America and the Borrower.</p>");
+            XmlDocument xml = Provisions("<p><page></page><j attr=\"l\">This Agreement (the \"Agreement\") is between Bank of America and the Borrower.<endpage></endpage></p>");
 
             Assert.Equal(new[] { "Agreement", "Agreement", "Bank of America", "Borrower" }, Texts(xml, "//provision/capsList/element/text()"));
         }
