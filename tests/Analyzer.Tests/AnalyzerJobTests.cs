@@ -152,6 +152,21 @@ namespace Analyzer.Tests
         }
 
         [Fact]
+        public void OrdinaryJargon_AnAddendumIsAReferencedDocument_WeekdaysAndExhibitsAreNoUndefinedTerms()
+        {
+            string input = Path.Combine(NewDir(), "services.sgm");
+            File.WriteAllText(input, "<sgm>\n<p><page></page><j attr=\"c\"><b>SERVICES AGREEMENT</b></p>\n" +
+                "<p><j attr=\"l\">This SERVICES AGREEMENT is dated March 1, 2021, between Northwind Systems LLC (the \"Provider\") and Contoso Retail Corp. (the \"Customer\").</p>\n" +
+                "<p>1.<tab attr=\"5\"></tab>The Provider shall process the data under the Data Processing Addendum and Exhibit A and report to the Customer each Monday.<endpage></endpage></p>\n</sgm>\n");
+            XmlDocument xml = Run(AnalyzerMode.DealProof, input, out _, Path.Combine(NewDir(), "services.bm"));
+
+            Assert.Contains("Data Processing Addendum", Texts(xml, "/file/document/docRefList/docRef/title"));
+            string[] undefined = Texts(xml, "/file/document/flagList/definedTerm/item[@flagType='undf']/flagInstanceList/flagInstance/title");
+            Assert.DoesNotContain("Monday", undefined);
+            Assert.DoesNotContain("Exhibit A", undefined);
+        }
+
+        [Fact]
         public void CriticalItemsJob_WritesOnePageElementPerPage()
         {
             XmlDocument xml = Run(AnalyzerMode.CriticalItems, "critical.sgm", out _);
