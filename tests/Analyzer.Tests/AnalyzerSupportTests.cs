@@ -101,7 +101,7 @@ namespace Analyzer.Tests
         static string WriteJargonFile(string dir, Dictionary<JargonTypes, string[]> terms)
         {
             var lines = new List<string> { "! test jargon" };
-            foreach (JargonTypes type in Enum.GetValues(typeof(JargonTypes)).Cast<JargonTypes>().Where(t => t >= 0).OrderBy(t => t))
+            foreach (JargonTypes type in Enum.GetValues(typeof(JargonTypes)).Cast<JargonTypes>().Where(t => t >= 0).Distinct().OrderBy(t => t))
             {
                 lines.Add("*");
                 if (terms.TryGetValue(type, out string[] words)) lines.AddRange(words);
