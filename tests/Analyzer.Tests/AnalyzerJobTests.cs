@@ -15,14 +15,14 @@ namespace Analyzer.Tests
     /// <summary>The analyzer's jobs through Analyzer.Analyze, on the data and samples that ship with 013 and 019.</summary>
     public class AnalyzerJobTests
     {
-        static readonly string Root = FindRoot(AppDomain.CurrentDomain.BaseDirectory);
+        internal static readonly string Root = FindRoot(AppDomain.CurrentDomain.BaseDirectory);
 
         static string FindRoot(string dir) =>
             Directory.Exists(Path.Combine(dir, "013_VALTEBEXVELROVEXAnalyzer")) ? dir : FindRoot(Path.GetDirectoryName(dir));
 
         static string Data(string name) => Path.Combine(Root, "013_VALTEBEXVELROVEXAnalyzer", "data", name);
 
-        static string NewDir()
+        internal static string NewDir()
         {
             string dir = Path.Combine(Path.GetTempPath(), "anajob_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -30,7 +30,7 @@ namespace Analyzer.Tests
         }
 
         /// <summary>An analyzer set up as a caller does: jargon, parameters, a temporary folder with the phrase files, mode.</summary>
-        static AnalyzerClass NewAnalyzer(AnalyzerMode mode, string jargon = null)
+        internal static AnalyzerClass NewAnalyzer(AnalyzerMode mode, string jargon = null)
         {
             string temp = NewDir();
             foreach (string file in Directory.GetFiles(Data("temp")))
@@ -67,7 +67,7 @@ namespace Analyzer.Tests
             return xml;
         }
 
-        static string[] Texts(XmlNode xml, string xpath) =>
+        internal static string[] Texts(XmlNode xml, string xpath) =>
             xml.SelectNodes(xpath).Cast<XmlNode>().Select(n => n.InnerText.Trim()).ToArray();
 
         [Fact]

@@ -7,24 +7,13 @@ using System.Xml;
 using VALTEBEX.VELROVEX.Analyzer.Shared;
 using Xunit;
 using AnalyzerClass = VALTEBEX.VELROVEX.Analyzer.Analyzer;
+using static Analyzer.Tests.AnalyzerJobTests;
 
 namespace Analyzer.Tests
 {
     /// <summary>The analyzer's jobs on a two-page services agreement written in the README's SGM format.</summary>
     public class AnalyzerRuleTests
     {
-        static readonly string Root = FindRoot(AppDomain.CurrentDomain.BaseDirectory);
-
-        static string FindRoot(string dir) =>
-            Directory.Exists(Path.Combine(dir, "013_VALTEBEXVELROVEXAnalyzer")) ? dir : FindRoot(Path.GetDirectoryName(dir));
-
-        static string NewDir()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "anarule_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            return dir;
-        }
-
         const string Msa = "<sgm>\n<p><page></page><j attr=\"c\"><b>MASTER SERVICES AGREEMENT</b></p>\n" +
             "<p><j attr=\"l\">This MASTER SERVICES AGREEMENT (the \"Agreement\") is dated as of March 3, 2021, by and between Acme Software Inc., a Delaware corporation (the \"Provider\"), and Beta Retail LLC (the \"Client\").</p>\n" +
             "<p>1.<tab attr=\"5\"></tab>DEFINITIONS</p>\n<p>1.1<tab attr=\"5\"></tab>Defined Terms. As used in this Agreement, the following terms have the meanings set forth below:</p>\n" +
@@ -43,17 +32,9 @@ namespace Analyzer.Tests
         /// <summary>Runs a mode on an SGM text as a caller does and returns the XML result (the JSON file, if any, beside it).</summary>
         static XmlDocument Run(AnalyzerMode mode, string sgm, out string output, AnalysisDataFormat format = AnalysisDataFormat.Xml)
         {
-            string dir = NewDir(), temp = NewDir(), data = Path.Combine(Root, "013_VALTEBEXVELROVEXAnalyzer", "data");
-            foreach (string file in Directory.GetFiles(Path.Combine(data, "temp")))
-                File.Copy(file, Path.Combine(temp, Path.GetFileName(file)));
-            var analyzer = new AnalyzerClass
-            {
-                JargonDirectory = Path.Combine(Root, "019_VALTEBEXVELROVEXAnalyzerJargon", "data", "jargon"),
-                ParametersFile = Path.Combine(data, "parameters.ini"),
-                TemporaryFileDirectory = temp,
-                Mode = mode,
-                OutputFormat = format
-            };
+            string dir = NewDir();
+            AnalyzerClass analyzer = NewAnalyzer(mode);
+            analyzer.OutputFormat = format;
             string input = Path.Combine(dir, "msa.sgm");
             output = Path.Combine(dir, mode + ".xml");
             File.WriteAllText(input, sgm);
@@ -63,9 +44,6 @@ namespace Analyzer.Tests
             xml.Load(output);
             return xml;
         }
-
-        static string[] Texts(XmlNode xml, string xpath) =>
-            xml.SelectNodes(xpath).Cast<XmlNode>().Select(n => n.InnerText.Trim()).ToArray();
 
         [Fact]
         public void ParagraphOfTwoNumbersWithBrackets_IsParsedWithoutCrash()
