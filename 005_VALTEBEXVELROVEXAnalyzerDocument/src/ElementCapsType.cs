@@ -14,7 +14,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 		InitStopCaps,
 		UnknownCaps,
 		FirstCapEntireUpper, SINGLE_CAP,
-		None = NoCaps, LowerCaps = NoCaps, Undetermined = UnknownCaps, Upper = AllCaps,
+		None = AllCaps, LowerCaps = NoCaps, Undetermined = UnknownCaps, Upper = AllCaps,
 		FirstCap = InitialCaps
     }
 }

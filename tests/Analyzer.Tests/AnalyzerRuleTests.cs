@@ -68,8 +68,9 @@ namespace Analyzer.Tests
             Assert.Contains("4.1 Non-Disclosure.", Texts(xml, "/file/document/outline/item/title"));
             Assert.Empty(Texts(xml, "//flagList/definedTerm/item[@flagType='undf']/flagInstanceList/flagInstance/title")
                 .Intersect(new[] { "Acceptance", "Deliverables", "Fees", "Services", "Non", "Disclosure Agreement", "Third", "Party Claim" }));
-            // The company named with "Inc." is a party (category A built terms are found through their capitalized run).
+            // The companies named with "Inc." and "LLC" are parties (category A built terms are found through their capitalized run).
             Assert.Contains("Provider", Texts(xml, "/file/document/documentProfile/partyList/party/partyName"));
+            Assert.Contains("Client", Texts(xml, "/file/document/documentProfile/partyList/party/partyName"));
         }
 
         [Fact]
