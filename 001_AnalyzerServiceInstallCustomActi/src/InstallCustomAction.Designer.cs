@@ -73,7 +73,7 @@ namespace AnalyzerServiceInstallCustomAction
         public void ReplacePlaceholdersInFile(string filePath, string targetDir, string portNumber)
         {
             string defaultTargetDir = @"c:\program files\Minerex\West\";
-            string portPattern = @"channel.*tcp.*port.*" + "\"" + @"(?<PORT_NUMBER>[0-9].*)" + "\"";
+            string portPattern = @"channel.*tcp.*port.*?" + "\"" + @"(?<PORT_NUMBER>[0-9]+)" + "\"";
             Match match;
             string newText = string.Empty;
             EventLog l = new EventLog();
@@ -105,8 +105,8 @@ namespace AnalyzerServiceInstallCustomAction
                 if (match.Success)
                 {
                     l.WriteEntry("Match found....replacing Port Number using regex..", EventLogEntryType.Information);
-                    string searchKey = match.Groups["PORT_NUMBER"].ToString();
-                    newText = text.Replace(searchKey, portNumber);
+                    Group searchKey = match.Groups["PORT_NUMBER"];
+                    newText = text.Remove(searchKey.Index, searchKey.Length).Insert(searchKey.Index, portNumber);
                     text = newText;
                 }
             }
@@ -161,9 +161,9 @@ namespace AnalyzerServiceInstallCustomAction
                     if (match.Success)
                     {
                         l.WriteEntry("In ReplacePlaceHolderInDealProof:Match found....replacing Port Number using regex..", EventLogEntryType.Information);
-                        string searchKey = match.Groups["PORT_NUMBER"].ToString();
+                        Group searchKey = match.Groups["PORT_NUMBER"];
 
-                        newText = text.Replace(searchKey, portNumber);
+                        newText = text.Remove(searchKey.Index, searchKey.Length).Insert(searchKey.Index, portNumber);
                         text = newText;
                     }
                 }
