@@ -221,7 +221,7 @@ namespace Ole32
         {
             if (myFile == null)
                 return;
-            myRoot.Flush(true);
+            myRoot.Flush();
             File.WriteAllBytes(myFile, myImage.ToArray());
         }
     }

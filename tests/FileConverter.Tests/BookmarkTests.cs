@@ -24,10 +24,11 @@ namespace FileConverter.Tests
         // "world": 6 characters into paragraph 0, 5 long; the flag name 0 means no flag character
         static readonly string[] World = { "El2a1O 0 6 0 0 0 0", "El2a1C 0 5 0 0 0 0" };
 
-        static WordPerfectHandle Insert(string dir, bool compound, out int n, params string[] bkm)
+        // streams: null for a flat file, else the compound file's other streams
+        static WordPerfectHandle Insert(string dir, string[] streams, out int n, params string[] bkm)
         {
             string wpd = WpSample.Write(Path.Combine(dir, "sample.wpd"), WpSample.Text("Hello world."));
-            if (compound) WpSample.Compound(wpd);
+            if (streams != null) WpSample.Compound(wpd, streams);
             Environment.SetEnvironmentVariable("WELVOLIA_CONFIG_DIR", Path.Combine(dir, "prefs"));
             var prefs = new OldPreferencesXmlStore();
             prefs.CreateKey(prefs.OpenProductKey(PreferenceCategory.User, "dealproof"), "userPrefs").SetValue("colorDefinedTerm", "blue");
@@ -45,7 +46,7 @@ namespace FileConverter.Tests
         {
             string dir = ConvertTests.Dir("insert");
             int n;
-            Insert(dir, false, out n, World);
+            Insert(dir, null, out n, World);
             Assert.Equal(1, n);
             // the copy now holds one packet (14-byte index entry, 18-byte name packet) before the text
             DocBookmark bkm = Read(Path.Combine(dir, "sample.$~_"), "El2a1O");
@@ -58,7 +59,7 @@ namespace FileConverter.Tests
         {
             string dir = ConvertTests.Dir("remove");
             int n;
-            Insert(dir, false, out n, World).RemoveBookmarks(dir);
+            Insert(dir, null, out n, World).RemoveBookmarks(dir);
             Assert.Null((object)Read(Path.Combine(dir, "sample.$~_"), "El2a1O"));
             Assert.True(Util.IsWordPerfectDocument(Path.Combine(dir, "sample.$~_")));
         }
@@ -69,7 +70,7 @@ namespace FileConverter.Tests
             // "Hello" and "world": the second bookmark's index entry and packet follow the first's
             string dir = ConvertTests.Dir("two");
             int n;
-            WordPerfectHandle h = Insert(dir, false, out n, "El2a1O 0 0 0 0 0 0", "El2a1C 0 5 0 0 0 0", "El2a2O 0 1 0 0 0 0", "El2a2C 0 5 0 0 0 0");
+            WordPerfectHandle h = Insert(dir, null, out n, "El2a1O 0 0 0 0 0 0", "El2a1C 0 5 0 0 0 0", "El2a2O 0 1 0 0 0 0", "El2a2C 0 5 0 0 0 0");
             string copy = Path.Combine(dir, "sample.$~_");
             Assert.Equal(38 + 2 * (14 + 18), Read(copy, "El2a1O").FcBegin);
             // "world" follows "Hello" with 26 bytes of codes at each of its ends, and the space
@@ -84,13 +85,29 @@ namespace FileConverter.Tests
         {
             string dir = ConvertTests.Dir("compound-insert");
             int n;
-            WordPerfectHandle h = Insert(dir, true, out n, World);
+            WordPerfectHandle h = Insert(dir, new string[0], out n, World);
             // the copy stays a compound file, with the bookmark in its main stream
             string copy = Path.Combine(dir, "sample.$~_");
             using (OpenMcdf.RootStorage.OpenRead(copy)) { }
             Assert.Equal(38 + 14 + 18 + 6, Read(copy, "El2a1O").FcBegin);
             h.RemoveBookmarks(dir);
             Assert.Null((object)Read(copy, "El2a1O"));
+        }
+
+        [Fact]
+        public void InsertsAndRemovesABookmarkInACompoundDocumentWithMoreStreams()
+        {
+            // besides the document stream, three more streams: five directory entries with the root
+            string dir = ConvertTests.Dir("compound-streams");
+            int n;
+            WordPerfectHandle h = Insert(dir, new[] { "Stream1", "Stream2", "Stream3" }, out n, World);
+            string copy = Path.Combine(dir, "sample.$~_");
+            Assert.Equal(38 + 14 + 18 + 6, Read(copy, "El2a1O").FcBegin);
+            h.RemoveBookmarks(dir);
+            Assert.Null((object)Read(copy, "El2a1O"));
+            using (var root = OpenMcdf.RootStorage.OpenRead(copy))
+            using (var s = root.OpenStream("Stream3"))
+                Assert.Equal("Stream3", new StreamReader(s).ReadToEnd());
         }
     }
 }

@@ -44,14 +44,22 @@ namespace FileConverter.Tests
             return path;
         }
 
-        /// <summary>WordPerfect inside an OLE compound file: the document is the stream "PerfectOffice_MAIN".</summary>
-        public static string Compound(string path)
+        /// <summary>
+        /// WordPerfect inside an OLE compound file: the document is the stream "PerfectOffice_MAIN"; each other stream
+        /// holds its name.
+        /// </summary>
+        public static string Compound(string path, params string[] others)
         {
             byte[] flat = File.ReadAllBytes(path);
             File.Delete(path);
             using (var root = OpenMcdf.RootStorage.Create(path))
-            using (var main = root.CreateStream("PerfectOffice_MAIN"))
-                main.Write(flat, 0, flat.Length);
+            {
+                using (var main = root.CreateStream("PerfectOffice_MAIN"))
+                    main.Write(flat, 0, flat.Length);
+                foreach (string name in others)
+                    using (var s = root.CreateStream(name))
+                        s.Write(Text(name), 0, name.Length);
+            }
             return path;
         }
     }
