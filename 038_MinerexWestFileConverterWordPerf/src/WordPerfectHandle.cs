@@ -190,6 +190,9 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
                     cont.RegisterGDFWriter(writer);
                 }
 
+                // The copy's bookmarks are stripped before the map is built from it, as InsertBookmarks
+                // strips them before using the map.
+                RemoveBookmarks(FolderPathTmp);
                 // Reads the private copy made by the two-argument constructor; with any other
                 // constructor the name is null and no file is opened.
                 WPFileStream s1 = new WPFileStream(m_sCopyWpdFileName, 1);

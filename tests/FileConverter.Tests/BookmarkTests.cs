@@ -81,6 +81,21 @@ namespace FileConverter.Tests
         }
 
         [Fact]
+        public void InsertsBookmarksIntoADocumentBookmarkedBefore()
+        {
+            string dir = ConvertTests.Dir("bookmarked");
+            int n;
+            Insert(dir, null, out n, World);
+            // the bookmarked copy is the document of a second run, which strips its bookmarks and inserts them anew
+            string wpd = Path.Combine(dir, "marked.wpd");
+            File.Copy(Path.Combine(dir, "sample.$~_"), wpd);
+            var h = new WordPerfectHandle(wpd, dir);
+            h.ConvertToSgm(Path.Combine(dir, "marked.sgm"));
+            h.InsertBookmarks(Path.Combine(dir, "marked.sgm"), Path.Combine(dir, "sample.bkm"), Path.Combine(dir, "results.xml"), ref n);
+            Assert.Equal(38 + 14 + 18 + 6, Read(Path.Combine(dir, "marked.$~_"), "El2a1O").FcBegin);
+        }
+
+        [Fact]
         public void InsertsAndRemovesABookmarkInACompoundDocument()
         {
             string dir = ConvertTests.Dir("compound-insert");
