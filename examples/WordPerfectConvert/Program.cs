@@ -71,11 +71,12 @@ namespace WordPerfectConvert
                 edit.ReadBookmarks();
                 foreach (string name in names)
                 {
-                    DocBookmark b = edit.FetchBkm(name);
+                    // a bookmark that holds another is written as separate opening and closing (…C) bookmarks
+                    DocBookmark b = edit.FetchBkm(name), c = edit.FetchBkm(name.Substring(0, name.Length - 1) + "C");
                     if ((object)b == null)
                         Console.WriteLine("  {0}: none", name);
                     else
-                        Console.WriteLine("  {0}: offsets {1} to {2}", name, b.FcBegin, b.FcEnd);
+                        Console.WriteLine("  {0}: offsets {1} to {2}", name, b.FcBegin, (object)c == null ? b.FcEnd : c.FcBegin);
                 }
             }
             finally { stream.Dispose(); }
