@@ -1913,7 +1913,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
                 Jargon sinlgeBigJargon = provision.JargonList.FindJargonTypeWithinLocation(capTerm.Location, JargonTypes.SingleCaps, out index);
                 
-                if (sinlgeBigJargon != null)
+                if (sinlgeBigJargon != null && capTerm.GetWordCount() > 1)
                 {
                     if (sinlgeBigJargon.GetCaps() == ElementCapsType.InitialCaps || 
                         sinlgeBigJargon.GetCaps() == ElementCapsType.None)

@@ -74,6 +74,18 @@ namespace Analyzer.Tests
         }
 
         [Fact]
+        public void DealProof_CompaniesOfEachSuffixAreParties_WithOrWithoutTheirState()
+        {
+            XmlDocument xml = Run(AnalyzerMode.DealProof, Msa.Replace("Acme Software Inc., a Delaware corporation (the \"Provider\"), and Beta Retail LLC (the \"Client\")",
+                "Orion Consulting LLC (\"Provider\"), Pelican Foods Corp. (\"Client\"), Acme Widgets Corp., a Washington corporation (the \"Customer\"), Delta Labs Inc., a Delaware corporation (\"Licensor\"), " +
+                "Kappa Mills Ltd. (\"Supplier\"), Sigma Bank Corporation, a Washington corporation (\"Lender\"), Tau Foods plc (\"Buyer\"), and Gamma Trading Company (the \"Company\")"), out _);
+
+            Assert.Equal(new[] { "Buyer=Tau Foods", "Client=Pelican Foods Corp", "Company=Gamma Trading Company", "Customer=Acme Widgets Corp", "Lender=Sigma Bank Corporation",
+                "Licensor=Delta Labs Inc", "Provider=Orion Consulting LLC", "Supplier=Kappa Mills Ltd" },
+                xml.SelectNodes("//partyList/party").Cast<XmlNode>().Select(p => p["partyName"]?.InnerText + "=" + string.Join("|", p.SelectNodes("partyAliasedList/@AliasedName").Cast<XmlNode>().Select(a => a.Value))));
+        }
+
+        [Fact]
         public void DealProof_MissingSectionHasNoSourceSection_JsonListsPlainTextReferences()
         {
             XmlDocument xml = Run(AnalyzerMode.DealProof, Msa, out string output, AnalysisDataFormat.Json);
