@@ -71,14 +71,15 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         }
 
         /// <summary>
-        /// Drops the terms left without a definition that need no flag (all of them when bDropAll).
+        /// Drops the terms left without a definition that need no flag (all of them when bDropAll). A term
+        /// credited to another document or a law stays: FlagOrphans passes over the uses grouped with it.
         /// </summary>
         public void EliminateOrphans(DefinitionList definitionList, bool bDropAll)
         {
             RemoveAll(element =>
             {
                 DefinedTerm definedTerm = (DefinedTerm)element;
-                return !definedTerm.HasSource &&
+                return !definedTerm.HasSource && !definedTerm.IsExternalReference && !definedTerm.IsLawReference &&
                        (bDropAll || definedTerm.IsDefinitelyNotDT() || definedTerm.ExcuseUnmatchedDT(definitionList) ||
                         definedTerm.AlmostMatchesDTL(definitionList));
             });

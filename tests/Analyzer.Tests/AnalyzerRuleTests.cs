@@ -115,17 +115,21 @@ namespace Analyzer.Tests
         }
 
         [Fact]
-        public void DealProof_TermDefinedInAnotherDocumentIsCreditedToItAndMergerTakesItsDefinition()
+        public void DealProof_TermDefinedInAnotherDocumentIsCreditedToIt_ItsUseIsNotUndefined_MergerTakesItsDefinition()
         {
             string escrow = Msa.Replace("MASTER SERVICES AGREEMENT", "ESCROW AGREEMENT").Replace("\"Acceptance\" means", "\"Release Date\" means");
-            XmlDocument main = Run(AnalyzerMode.DealProof, Msa.Replace("<p>(b)<tab attr=\"5\"></tab>", "<p>(b)<tab attr=\"5\"></tab>\"Release Date\" as such term is defined in the Escrow Agreement.</p>\n<p>(c)<tab attr=\"5\"></tab>"), out string mainOutput);
+            XmlDocument main = Run(AnalyzerMode.DealProof, Msa.Replace("<p>(b)<tab attr=\"5\"></tab>", "<p>(b)<tab attr=\"5\"></tab>\"Release Date\" as such term is defined in the Escrow Agreement.</p>\n<p>(c)<tab attr=\"5\"></tab>")
+                .Replace("comply with the Non-Disclosure Agreement.", "comply with the Non-Disclosure Agreement until the Release Date."), out string mainOutput);
             string refId = main.SelectSingleNode("//docRefList/docRef[title='Escrow Agreement']/@refId").Value;
             Assert.Equal(refId, main.SelectSingleNode("//definedTermList/definedTerm[title='Release Date']/@refId").Value);
+            const string undefined = "//flagList/definedTerm/item[@flagType='undf']/flagInstanceList/flagInstance[title='Release Date']";
+            Assert.Empty(Texts(main, undefined));
 
             Run(AnalyzerMode.CrossReference, escrow, out string refOutput);
             Assert.True(new VALTEBEX.VELROVEX.Analyzer.Utility.MergeXml.Merger().Merge(mainOutput, refOutput, "escrow.sgm", int.Parse(refId)));
             main.Load(mainOutput);
             Assert.Equal("(a)", main.SelectSingleNode("/file/document[@type='main']/definedTermList/definedTerm[title='Release Date']/section").InnerText.Trim().Substring(0, 3));
+            Assert.Empty(Texts(main, undefined));
         }
     }
 }
