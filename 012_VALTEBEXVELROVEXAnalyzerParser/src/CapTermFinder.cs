@@ -13,7 +13,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
         /// <summary>Fewest words of an all-caps sentence taken as a legend, not as a term.</summary>
         private const int LegendMinWords = 10;
 
-        /// <summary>Lower-case words and the hyphen that join two capitalized words into one term.</summary>
+        /// <summary>Lower-case words and the hyphen (with no space around it) that join two capitalized words into one term.</summary>
         private static readonly string[] Connectors = { "of", "and", "or", "&", "for", "-" };
 
         private readonly Provision m_provision;
@@ -50,7 +50,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
                             start = w;
                         last = w;
                     }
-                    else if (start >= 0 && !(Array.IndexOf(Connectors, word) >= 0 && w + 1 < count && IsCapWord(Word(sentence, w + 1))))
+                    else if (start >= 0 && !(Array.IndexOf(Connectors, word) >= 0 && w + 1 < count && IsCapWord(Word(sentence, w + 1)) &&
+                                             (word != "-" || sentence.GetSpacesCount(w - 1, w) + sentence.GetSpacesCount(w, w + 1) == 0)))
                     {
                         MainElement capTerm = AddCapTerm(s, start, last);
                         if (s == firstSentence && start == firstWord && m_provision.SubTitle == null && !m_provision.IsHeaderSubTitle)

@@ -74,6 +74,15 @@ namespace Analyzer.Tests
         }
 
         [Fact]
+        public void DealProof_SpacedDashDoesNotJoinCapitalizedWords()
+        {
+            XmlDocument xml = Run(AnalyzerMode.DealProof, Msa.Replace("any Third-Party Claim.", "any Third-Party Claim. The Provider shall log the Deliverables - Client may audit the log."), out _);
+
+            Assert.Empty(Texts(xml, "//flagList/definedTerm/item[@flagType='undf']/flagInstanceList/flagInstance/title[starts-with(., 'Deliverables')]"));
+            Assert.Contains("4.1 Non-Disclosure.", Texts(xml, "//definedTermList/definedTerm[title='Deliverables']/dt_instanceList/dt_instance/section"));
+        }
+
+        [Fact]
         public void DealProof_CompaniesOfEachSuffixAreParties_WithOrWithoutTheirState()
         {
             XmlDocument xml = Run(AnalyzerMode.DealProof, Msa.Replace("Acme Software Inc., a Delaware corporation (the \"Provider\"), and Beta Retail LLC (the \"Client\")",
