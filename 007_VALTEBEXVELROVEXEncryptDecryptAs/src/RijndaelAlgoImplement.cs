@@ -152,7 +152,7 @@ namespace VALTEBEX.VELROVEX.EncryptDecrypt.Assembly
                 if (sOutputFileName == null)
                 {
                     outArrayBytes = inMemory.ToArray();
-                    byte[] byteBOM = Encoding.UTF8.GetBytes(Encoding.Default.GetString(outArrayBytes, 0, outArrayBytes.Length));
+                    byte[] byteBOM = Encoding.UTF8.GetBytes(Encoding.Default.GetString(outArrayBytes, 0, (int)inMemory.Position));
                     inMemory.Close();
                     inMemory = new MemoryStream(byteBOM);
 
@@ -161,7 +161,7 @@ namespace VALTEBEX.VELROVEX.EncryptDecrypt.Assembly
                     using (StreamReader streamReader = new StreamReader(inMemory))
                     {
                         string sFileLines;
-                        while ((sFileLines = streamReader.ReadLine()) != null && !streamReader.EndOfStream)
+                        while ((sFileLines = streamReader.ReadLine()) != null)
                         {
                             /* This condition is to not add empty string lines to the list.
                              * The encrypted file may contain empty string lines and we dont want to list them.

@@ -41,8 +41,8 @@ namespace Analyzer.Tests
             Assert.Equal(ConstantsClass.STATUS_SUCCESS, crypto.Encrypt(plain, enc, "a key"));
             Assert.Equal(ConstantsClass.STATUS_SUCCESS, crypto.Decrypt(enc, out List<string> lines, "a key"));
             Assert.Equal(new[] { "first line", "second line" }, lines);
-            // Encrypting over an older, longer file replaces it whole.
-            Assert.Equal(ConstantsClass.STATUS_SUCCESS, crypto.Encrypt(Write(dir, "short.txt", "x\n"), enc, "a key"));
+            // Encrypting over an older, longer file replaces it whole; a last line without a newline is read too.
+            Assert.Equal(ConstantsClass.STATUS_SUCCESS, crypto.Encrypt(Write(dir, "short.txt", "x"), enc, "a key"));
             Assert.Equal(ConstantsClass.STATUS_SUCCESS, crypto.Decrypt(enc, out lines, "a key"));
             Assert.Equal(new[] { "x" }, lines);
             Assert.Equal(ConstantsClass.FILE_NOT_FOUND_ERROR, crypto.Decrypt(Path.Combine(dir, "none.enc"), out lines, "a key"));
