@@ -74,6 +74,27 @@ namespace Analyzer.Tests
         }
 
         [Fact]
+        public void DealProof_SpacedDashDoesNotJoinCapitalizedWords()
+        {
+            XmlDocument xml = Run(AnalyzerMode.DealProof, Msa.Replace("any Third-Party Claim.", "any Third-Party Claim. The Provider shall log the Deliverables - Client may audit the log."), out _);
+
+            Assert.Empty(Texts(xml, "//flagList/definedTerm/item[@flagType='undf']/flagInstanceList/flagInstance/title[starts-with(., 'Deliverables')]"));
+            Assert.Contains("4.1 Non-Disclosure.", Texts(xml, "//definedTermList/definedTerm[title='Deliverables']/dt_instanceList/dt_instance/section"));
+        }
+
+        [Fact]
+        public void DealProof_CompaniesOfEachSuffixAreParties_WithOrWithoutTheirState()
+        {
+            XmlDocument xml = Run(AnalyzerMode.DealProof, Msa.Replace("Acme Software Inc., a Delaware corporation (the \"Provider\"), and Beta Retail LLC (the \"Client\")",
+                "Orion Consulting LLC (\"Provider\"), Pelican Foods Corp. (\"Client\"), Acme Widgets Corp., a Washington corporation (the \"Customer\"), Delta Labs Inc., a Delaware corporation (\"Licensor\"), " +
+                "Kappa Mills Ltd. (\"Supplier\"), Sigma Bank Corporation, a Washington corporation (\"Lender\"), Tau Foods plc (\"Buyer\"), and Gamma Trading Company (the \"Company\")"), out _);
+
+            Assert.Equal(new[] { "Buyer=Tau Foods", "Client=Pelican Foods Corp", "Company=Gamma Trading Company", "Customer=Acme Widgets Corp", "Lender=Sigma Bank Corporation",
+                "Licensor=Delta Labs Inc", "Provider=Orion Consulting LLC", "Supplier=Kappa Mills Ltd" },
+                xml.SelectNodes("//partyList/party").Cast<XmlNode>().Select(p => p["partyName"]?.InnerText + "=" + string.Join("|", p.SelectNodes("partyAliasedList/@AliasedName").Cast<XmlNode>().Select(a => a.Value))));
+        }
+
+        [Fact]
         public void DealProof_MissingSectionHasNoSourceSection_JsonListsPlainTextReferences()
         {
             XmlDocument xml = Run(AnalyzerMode.DealProof, Msa, out string output, AnalysisDataFormat.Json);
@@ -103,17 +124,21 @@ namespace Analyzer.Tests
         }
 
         [Fact]
-        public void DealProof_TermDefinedInAnotherDocumentIsCreditedToItAndMergerTakesItsDefinition()
+        public void DealProof_TermDefinedInAnotherDocumentIsCreditedToIt_ItsUseIsNotUndefined_MergerTakesItsDefinition()
         {
             string escrow = Msa.Replace("MASTER SERVICES AGREEMENT", "ESCROW AGREEMENT").Replace("\"Acceptance\" means", "\"Release Date\" means");
-            XmlDocument main = Run(AnalyzerMode.DealProof, Msa.Replace("<p>(b)<tab attr=\"5\"></tab>", "<p>(b)<tab attr=\"5\"></tab>\"Release Date\" as such term is defined in the Escrow Agreement.</p>\n<p>(c)<tab attr=\"5\"></tab>"), out string mainOutput);
+            XmlDocument main = Run(AnalyzerMode.DealProof, Msa.Replace("<p>(b)<tab attr=\"5\"></tab>", "<p>(b)<tab attr=\"5\"></tab>\"Release Date\" as such term is defined in the Escrow Agreement.</p>\n<p>(c)<tab attr=\"5\"></tab>")
+                .Replace("comply with the Non-Disclosure Agreement.", "comply with the Non-Disclosure Agreement until the Release Date."), out string mainOutput);
             string refId = main.SelectSingleNode("//docRefList/docRef[title='Escrow Agreement']/@refId").Value;
             Assert.Equal(refId, main.SelectSingleNode("//definedTermList/definedTerm[title='Release Date']/@refId").Value);
+            const string undefined = "//flagList/definedTerm/item[@flagType='undf']/flagInstanceList/flagInstance[title='Release Date']";
+            Assert.Empty(Texts(main, undefined));
 
             Run(AnalyzerMode.CrossReference, escrow, out string refOutput);
             Assert.True(new VALTEBEX.VELROVEX.Analyzer.Utility.MergeXml.Merger().Merge(mainOutput, refOutput, "escrow.sgm", int.Parse(refId)));
             main.Load(mainOutput);
             Assert.Equal("(a)", main.SelectSingleNode("/file/document[@type='main']/definedTermList/definedTerm[title='Release Date']/section").InnerText.Trim().Substring(0, 3));
+            Assert.Empty(Texts(main, undefined));
         }
     }
 }
