@@ -29,6 +29,30 @@ namespace DraftingAssistant.Tests
             try { return show(); } finally { Application.Idle -= idle; }
         }
 
+        // A new licence check, as a new host starts with (a cancelled one stays cancelled).
+        private static void NewLicenceCheck()
+        {
+            Activator.CreateInstance(typeof(DraftingDataFactory).Assembly.GetType("Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects.Licensing"), true);
+        }
+
+        public DialogTests() { NewLicenceCheck(); }
+
+        [Fact]
+        public void PreferenceTheStoreCantReadIsMissingToTheLicenceCheck()
+        {
+            DraftingTestEnvironment.Prepare();
+            string file = Path.Combine(DraftingTestEnvironment.Dir, "User", "Minerex West", "DraftingAssistant", "preferences.xml");
+            string undecryptable = File.ReadAllText(file).Replace("<key name=\"DraftingAssistant\">",
+                "<key name=\"DraftingAssistant\"><value name=\"RLCD\" encrypted=\"true\">AAAA</value>");
+            foreach (string text in new[] { undecryptable, "not XML" })
+            {
+                File.WriteAllText(file, text);
+                NewLicenceCheck();
+                Assert.Null(Cancelling(() => DraftingDataFactory.Create()));
+            }
+            Assert.Equal(new[] { "License Activation", "License Activation" }, _shown);
+        }
+
         [Fact]
         public void EveryDialogOpensAndCancels()
         {

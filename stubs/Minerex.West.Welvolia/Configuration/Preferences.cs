@@ -119,7 +119,9 @@ namespace Minerex.West.Welvolia.Configuration
 
         private XElement Walk(bool create)
         {
-            _doc = File.Exists(_file) ? XDocument.Load(_file) : new XDocument(new XElement("preferences"));
+            // A file it can't read is read as missing.
+            try { _doc = File.Exists(_file) ? XDocument.Load(_file) : null; } catch (Exception) { _doc = null; }
+            _doc = _doc ?? new XDocument(new XElement("preferences"));
             var element = _doc.Root;
             foreach (var part in _path.Split(new[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries))
             {
@@ -182,7 +184,9 @@ namespace Minerex.West.Welvolia.Configuration
             var element = Value(name);
             if (element == null) return _fallback?.GetEncryptedValue(name, decrypt);
             if (!decrypt || (string)element.Attribute("encrypted") != "true") return element.Value;
-            return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(element.Value), null, Scope));
+            // A value it can't decrypt is read as missing.
+            try { return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(element.Value), null, Scope)); }
+            catch (Exception e) when (e is CryptographicException || e is FormatException) { return _fallback?.GetEncryptedValue(name, decrypt); }
         }
     }
 }
