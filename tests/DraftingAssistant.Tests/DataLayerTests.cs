@@ -56,7 +56,6 @@ namespace DraftingAssistant.Tests
             key.SetValue("UserID", "tester");
             key.SetValue("DraftingServicesUrl", Url);
             key.SetValue("InstallType", "1");
-            key.SetValue("OverrideServicesEnv", "Production");
             key.SetEncryptedValue("LawType", "Litigation");
             store.OpenProductKey(PreferenceCategory.Personal, "Product_Settings/DraftingAssistant/Preferences").SetValue("CUFrequency", "1");
         }

@@ -37,7 +37,7 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
             // The environment string is checked for "Direct" before each service call. When it
             // contains "Direct", the *Direct service methods are used and the SAML session steps
             // are skipped.
-            _environment = _config.OverrideServicesEnv;
+            _environment = _config.OverrideServicesEnv ?? String.Empty;
             // Kept so ResetOnePassUser can tell when the configured credentials have changed since
             // this gateway was built.
             _opUser = _config.OnePassUserName;
