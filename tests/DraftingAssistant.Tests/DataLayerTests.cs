@@ -152,6 +152,27 @@ namespace DraftingAssistant.Tests
             }
         }
 
+        [Fact]
+        public void FederalTemplateOfAStateAndTransactionalSampleAreFiledUnderTheirTopFolders()
+        {
+            Assert.True(Minerex.West.DraftingAssistant.DataAccess.DraftingDataFactory.CreateDuringInstall().CreateDatabase());
+            string federal = Path.Combine(Dir, "FE-template.xml"), transactional = Path.Combine(Dir, "T-sample.xml");
+            File.WriteAllText(federal, File.ReadAllText(Path.Combine(TestDir, "Data", "NY-template.xml")).Replace(">ST<", ">FE<"));
+            File.WriteAllText(transactional, File.ReadAllText(Path.Combine(TestDir, "Data", "NY-sample.xml")).Replace(">S<", ">Transactional<")
+                .Replace("</metadata.block>", "</metadata.block><md.kr.hierarchy.block><md.kr.hierarchy level=\"1\">Leases</md.kr.hierarchy></md.kr.hierarchy.block>"));
+            try
+            {
+                UpdateImplementer.ProcessZipStream(DraftingTestEnvironment.Package("FE-template.xml", federal), "NY");
+                UpdateImplementer.ProcessZipStream(DraftingTestEnvironment.Package("T-sample.xml", transactional), LawType.Transactional);
+                Assert.Equal(Path.Combine("Templates", "Federal", "Supreme Court", "NY", "Kings County"), FolderOf("I1111aaaa2222bbbb"));
+                Assert.Equal(Path.Combine("SampleDocs", "Leases"), FolderOf("I3333cccc4444dddd"));
+            }
+            finally
+            {
+                UpdateImplementer.DeleteJurisdiction("NY");
+            }
+        }
+
         private static string FolderOf(string docId)
         {
             var doc = DraftingUpdaterSQLCommands.SelectDocumentCmd;

@@ -64,7 +64,7 @@ namespace Minerex.West.DataAccess.Sql
 
         // Folders and documents
         public static KeyValuePair<Guid, string> SelectFolderByIDCmd => Add("SELECT * FROM Folders WHERE (ID = @ID)");
-        public static KeyValuePair<Guid, string> SelectFolderByPathCmd => Add("SELECT * FROM Folders WHERE (FolderType = @FolderType) AND (Path = @Path)");
+        public static KeyValuePair<Guid, string> SelectFolderByPathCmd => Add("SELECT * FROM Folders WHERE (FolderType = @FolderType OR UserID IS NULL) AND (Path = @Path)");
         public static KeyValuePair<Guid, string> SelectFoldersByIDsCmd(params string[] ids) => Add("SELECT * FROM Folders WHERE (ID in ({0}))", ids);
         public static KeyValuePair<Guid, string> SelectChildFoldersCmd => Add("SELECT * FROM Folders WHERE (ParentFolderID = @ParentFolderID)");
         public static KeyValuePair<Guid, string> InsertFolderCmd => Add("INSERT INTO Folders (ID, FolderName, FolderType, ParentFolderID, Path) VALUES (@ID, @FolderName, @FolderType, @ParentFolderID, @Path)");
