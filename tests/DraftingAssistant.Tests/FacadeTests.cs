@@ -42,6 +42,32 @@ namespace DraftingAssistant.Tests
         }
 
         [Fact]
+        public void MoveThatCopiesNothingLeavesTheSource()
+        {
+            _factory.InitializeUser();
+            string rootId = Id(_factory.GetFolder(_factory.GetUserFolderRoot() + Path.DirectorySeparatorChar, 1));
+            string a = _factory.CreateFolder("A", rootId, 1, true, true), b = _factory.CreateFolder("B", rootId, 1, true, true);
+            string sub = _factory.CreateFolder("Sub", a, 2, true, true);
+            File.WriteAllText(Path.Combine(Dir, "memo.txt"), "new");
+            string docId = _factory.ImportDocument("memo.txt", Dir, a, 2, false);
+            File.WriteAllText(Path.Combine(Dir, "memo.txt"), "old");
+            _factory.ImportDocument("memo.txt", Dir, b, 2, false);
+            try
+            {
+                _factory.MoveDocument(docId, 2, b, 2, false); // onto a name kept in B
+                _factory.MoveDocument(docId, 2, a, 2, false); // into its own folder
+                _factory.MoveFolder(a, 2, rootId, 1, true);   // into its own parent
+                Assert.Throws<System.Exception>(() => _factory.MoveFolder(a, 2, sub, 2, false));
+                Assert.Equal("new", File.ReadAllText(_factory.GetDocumentPath(docId, 2)));
+            }
+            finally
+            {
+                _factory.DeleteFolder(a, 2);
+                _factory.DeleteFolder(b, 2);
+            }
+        }
+
+        [Fact]
         public void FirstContentUpdateOfAnInstallFetchesTheStatesRules()
         {
             var config = new Minerex.West.DraftingAssistant.Utilities.Config();

@@ -281,8 +281,12 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
 
         internal static string MoveFolder(string folderID, int type, string targetParentFolderID, int targetType, bool overwriteExisting)
         {
+            Folder source = FolderOf(folderID, type);
+            // A folder is not moved into itself or below itself; moved into its own parent, it is copied onto itself and stays.
+            if ((FolderOf(targetParentFolderID, targetType).Path + Path.DirectorySeparatorChar).StartsWith(source.Path + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
+                throw new Exception("A folder can't be moved into itself.");
             string copy = CopyFolder(folderID, type, targetParentFolderID, targetType, overwriteExisting);
-            DeleteFolder(folderID, type);
+            if (source.ParentFolderID != new Guid(targetParentFolderID)) DeleteFolder(folderID, type);
             return copy;
         }
 
@@ -435,8 +439,10 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
 
         internal static string MoveDocument(string docID, int type, string targetFolderID, int targetType, bool overwriteExisting)
         {
+            // A move that copies nothing (a document of that name kept, or the document's own folder) leaves the source.
+            bool kept = !overwriteExisting && Database.PopulateModelDoc(FolderOf(targetFolderID, targetType).Path, DocOf(docID, type).Name, T(targetType)) != null;
             string copy = CopyDocument(docID, type, targetFolderID, targetType, overwriteExisting);
-            DeleteDocument(docID, type);
+            if (!kept && copy != docID) DeleteDocument(docID, type);
             return copy;
         }
 
