@@ -66,6 +66,17 @@ namespace DraftingAssistant.Tests
         }
 
         [Fact]
+        public void SqlServerPasswordWithASemicolonReachesTheConnection()
+        {
+            Run("/s", "sa", "pa;ss", "127.0.0.1");
+            PreferencesXmlStore.GetXmlStore("DraftingAssistant").OpenProductKey(PreferenceCategory.Personal, "Product_Settings/DraftingAssistant").SetValue("LocalDBType", "2");
+            File.Delete(Path.Combine(Dir, "ErrorLog.txt"));
+            Run("/c"); // no SQL Server here: the connection fails, not the connection string
+            DraftingTestEnvironment.Prepare();
+            Assert.StartsWith("System.Data.SqlClient.SqlException", File.ReadAllText(Path.Combine(Dir, "ErrorLog.txt")));
+        }
+
+        [Fact]
         public void ConfigVerbsLandInThePreferenceStore()
         {
             Run("/setconfig", "Machine", "DraftingAssistant", "AutoRefresh", "true", "0");

@@ -41,7 +41,9 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
                 if (LocalDBType == WestDatabaseType.SQLCompact) return _localConnectionString;
                 Config config = new Config();
                 string server = string.IsNullOrEmpty(config.DBInstanceName) ? config.ServerName : config.ServerName + "\\" + config.DBInstanceName;
-                return "Data Source=" + server + ";Initial Catalog=DraftingAssistant;User ID=" + config.DBUserName + ";Password=" + config.DBPassword;
+                // The builder quotes a value that holds ';', '=' or quotes, so any password is passed on as it is.
+                return new System.Data.SqlClient.SqlConnectionStringBuilder { DataSource = server ?? "", InitialCatalog = "DraftingAssistant",
+                    UserID = config.DBUserName ?? "", Password = config.DBPassword ?? "" }.ConnectionString;
             }
         }
         [DataMember] internal string DataFolder { get; set; }
