@@ -73,7 +73,7 @@ namespace AnalyzerServiceInstallCustomAction
         public void ReplacePlaceholdersInFile(string filePath, string targetDir, string portNumber)
         {
             string defaultTargetDir = @"c:\program files\Minerex\West\";
-            string portPattern = @"channel.*tcp.*port.*?" + "\"" + @"(?<PORT_NUMBER>[0-9]+)" + "\"";
+            string portPattern = @"channel.*tcp.*?port=" + "\"" + @"(?<PORT_NUMBER>[0-9]+)" + "\"";
             Match match;
             string newText = string.Empty;
             EventLog l = new EventLog();
@@ -105,8 +105,8 @@ namespace AnalyzerServiceInstallCustomAction
                 if (match.Success)
                 {
                     l.WriteEntry("Match found....replacing Port Number using regex..", EventLogEntryType.Information);
-                    Group searchKey = match.Groups["PORT_NUMBER"];
-                    newText = text.Remove(searchKey.Index, searchKey.Length).Insert(searchKey.Index, portNumber);
+                    string searchKey = match.Groups["PORT_NUMBER"].ToString();
+                    newText = text.Replace(searchKey, portNumber);
                     text = newText;
                 }
             }
@@ -124,7 +124,7 @@ namespace AnalyzerServiceInstallCustomAction
         public void ReplacePlaceHolderInDealProof(string portNumber)
         {
             string dealProofInstallLoc = null;
-            string portPattern = @"tcp.*localhost:(?<PORT_NUMBER>[0-9].*)/AnalyzerFactory";
+            string portPattern = @"tcp.*localhost:(?<PORT_NUMBER>[0-9]+)/AnalyzerFactory";
             Match match;
             string newText = string.Empty;
             EventLog l = new EventLog();
@@ -161,9 +161,9 @@ namespace AnalyzerServiceInstallCustomAction
                     if (match.Success)
                     {
                         l.WriteEntry("In ReplacePlaceHolderInDealProof:Match found....replacing Port Number using regex..", EventLogEntryType.Information);
-                        Group searchKey = match.Groups["PORT_NUMBER"];
+                        string searchKey = match.Groups["PORT_NUMBER"].ToString();
 
-                        newText = text.Remove(searchKey.Index, searchKey.Length).Insert(searchKey.Index, portNumber);
+                        newText = text.Replace(searchKey, portNumber);
                         text = newText;
                     }
                 }
