@@ -103,6 +103,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
             // first; File.Delete does not throw when the file is absent.
             System.IO.File.Delete(sCopyWpdFileName);
             System.IO.File.Copy(m_sWpdFileName, sCopyWpdFileName);
+            System.IO.File.SetAttributes(sCopyWpdFileName, System.IO.FileAttributes.Normal);
         }
 
         #endregion
