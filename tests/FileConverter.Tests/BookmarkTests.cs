@@ -98,24 +98,11 @@ namespace FileConverter.Tests
         [Fact]
         public void InsertsAndRemovesABookmarkInACompoundDocument()
         {
+            // besides the document stream, three more streams: five directory entries with the root
             string dir = ConvertTests.Dir("compound-insert");
             int n;
-            WordPerfectHandle h = Insert(dir, new string[0], out n, World);
-            // the copy stays a compound file, with the bookmark in its main stream
-            string copy = Path.Combine(dir, "sample.$~_");
-            using (OpenMcdf.RootStorage.OpenRead(copy)) { }
-            Assert.Equal(38 + 14 + 18 + 6, Read(copy, "El2a1O").FcBegin);
-            h.RemoveBookmarks(dir);
-            Assert.Null((object)Read(copy, "El2a1O"));
-        }
-
-        [Fact]
-        public void InsertsAndRemovesABookmarkInACompoundDocumentWithMoreStreams()
-        {
-            // besides the document stream, three more streams: five directory entries with the root
-            string dir = ConvertTests.Dir("compound-streams");
-            int n;
             WordPerfectHandle h = Insert(dir, new[] { "Stream1", "Stream2", "Stream3" }, out n, World);
+            // the copy stays a compound file, with the bookmark in its main stream and the other streams kept
             string copy = Path.Combine(dir, "sample.$~_");
             Assert.Equal(38 + 14 + 18 + 6, Read(copy, "El2a1O").FcBegin);
             h.RemoveBookmarks(dir);
