@@ -1911,7 +1911,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             {
                 int index = 0;
 
-                Jargon sinlgeBigJargon = provision.JargonList.FindJargonTypeWithinLocation(capTerm.Location, JargonTypes.SingleCaps, out index);
+                Jargon sinlgeBigJargon = provision.JargonList.FindJargonTypeAtLocationEnd(capTerm.Location, JargonTypes.SingleCaps, out index);
                 
                 if (sinlgeBigJargon != null && capTerm.GetWordCount() > 1)
                 {

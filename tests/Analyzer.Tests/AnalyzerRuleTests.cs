@@ -83,10 +83,10 @@ namespace Analyzer.Tests
         }
 
         [Fact]
-        public void DealProof_CompaniesOfEachSuffixAreParties_WithOrWithoutTheirState()
+        public void DealProof_CompaniesOfEachSuffixAreParties_WithOrWithoutTheirState_ATermHoldingCompanyIsNoParty()
         {
             XmlDocument xml = Run(AnalyzerMode.DealProof, Msa.Replace("Acme Software Inc., a Delaware corporation (the \"Provider\"), and Beta Retail LLC (the \"Client\")",
-                "Orion Consulting LLC (\"Provider\"), Pelican Foods Corp. (\"Client\"), Acme Widgets Corp., a Washington corporation (the \"Customer\"), Delta Labs Inc., a Delaware corporation (\"Licensor\"), " +
+                "Orion Consulting LLC (\"Provider\"), Pelican Foods Corp. (\"Client\"), its subsidiaries (together with the Client, the \"Company Group\"), Acme Widgets Corp., a Washington corporation (the \"Customer\"), Delta Labs Inc., a Delaware corporation (\"Licensor\"), " +
                 "Kappa Mills Ltd. (\"Supplier\"), Sigma Bank Corporation, a Washington corporation (\"Lender\"), Tau Foods plc (\"Buyer\"), and Gamma Trading Company (the \"Company\")"), out _);
 
             Assert.Equal(new[] { "Buyer=Tau Foods", "Client=Pelican Foods Corp", "Company=Gamma Trading Company", "Customer=Acme Widgets Corp", "Lender=Sigma Bank Corporation",
