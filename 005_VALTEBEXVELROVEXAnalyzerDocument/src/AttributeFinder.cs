@@ -417,8 +417,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                         instrument.InstrumentType == InstrumentType.PROSPECTUS)
                         break;
 
-                    // If this is a cover page, dont add the whole list of PartyNames
-                    bool isCoverPage = instrument.IsCoverPage();
+                    // If this is a cover page, dont add the whole list of PartyNames. The lone
+                    // one-page instrument is never a cover page (as in CleanCoverPageInstruments).
+                    bool isCoverPage = instrument.IsCoverPage() && !(instrument.Next == null && document.GetChild(0) == instrument && instrument.GetTotalPageCount() == 1);
                     bool isTableHasCaptions = false;
                     int seq = 0;
 

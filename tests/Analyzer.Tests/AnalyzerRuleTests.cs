@@ -95,6 +95,19 @@ namespace Analyzer.Tests
         }
 
         [Fact]
+        public void DealProof_OnePageContractWithSignatureBlocks_HasItsParties()
+        {
+            XmlDocument xml = Run(AnalyzerMode.DealProof, "<sgm>\n<p><page></page><j attr=\"c\"><b>SUPPLY AGREEMENT</b></p>\n" +
+                "<p><j attr=\"l\">This SUPPLY AGREEMENT (the \"Agreement\") is made as of May 2, 2022, by and between Pelican Foods Inc. (the \"Company\"), and Orion Consulting LLC (the \"Supplier\").</p>\n" +
+                "<p>1.<tab attr=\"5\"></tab>SUPPLY</p>\n<p>1.1<tab attr=\"5\"></tab>Delivery. The Supplier shall deliver the Products to the Company.</p>\n" +
+                "<p>1.2<tab attr=\"5\"></tab>Payment. The Company shall pay the Price within thirty days.</p>\n" +
+                "<p>PELICAN FOODS INC.</p>\n<p>By: ______________________</p>\n<p>Name: Ann Lee</p>\n<p>Title: President</p>\n" +
+                "<p>ORION CONSULTING LLC</p>\n<p>By: ______________________</p>\n<p>Name: Bob Ray</p>\n<p>Title: President<endpage></endpage></p>\n</sgm>\n", out _);
+
+            Assert.Equal(new[] { "Company", "Supplier" }, Texts(xml, "/file/document/documentProfile/partyList/party/partyName"));
+        }
+
+        [Fact]
         public void DealProof_MissingSectionHasNoSourceSection_JsonListsPlainTextReferences()
         {
             XmlDocument xml = Run(AnalyzerMode.DealProof, Msa, out string output, AnalysisDataFormat.Json);
