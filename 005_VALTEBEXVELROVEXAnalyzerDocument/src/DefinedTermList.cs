@@ -87,15 +87,17 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
         /// <summary>
         /// Terms without a definition are grouped by case-insensitive text; each group not made of
-        /// outside (document or law) references gives one error.
+        /// outside (document or law) references, nor the plural ("s", "es") of one, gives one error.
         /// </summary>
         public void FlagOrphans(ErrorType errType, Instrument instrument)
         {
             Document document = (Document)instrument.GetAncestor(SourceElementType.DOCUMENT) ?? DocumentRoot.Document;
+            List<string> credited = this.Cast<DefinedTerm>().Where(dt => dt.IsExternalReference || dt.IsLawReference).Select(dt => dt.GetElementText()).ToList();
             foreach (var group in this.Cast<DefinedTerm>().Where(dt => !dt.HasSource)
                                       .GroupBy(dt => dt.GetElementText(), StringComparer.OrdinalIgnoreCase))
             {
-                if (group.Any(dt => dt.IsExternalReference || dt.IsLawReference))
+                if (group.Any(dt => dt.IsExternalReference || dt.IsLawReference) ||
+                    credited.Any(text => group.Key.Equals(text + "s", StringComparison.OrdinalIgnoreCase) || group.Key.Equals(text + "es", StringComparison.OrdinalIgnoreCase)))
                     continue;
                 ElementList errorList = new ElementList();
                 errorList.AddRange(group);

@@ -137,14 +137,14 @@ namespace Analyzer.Tests
         }
 
         [Fact]
-        public void DealProof_TermDefinedInAnotherDocumentIsCreditedToIt_ItsUseIsNotUndefined_MergerTakesItsDefinition()
+        public void DealProof_TermDefinedInAnotherDocumentIsCreditedToIt_ItsUseAndPluralAreNotUndefined_MergerTakesItsDefinition()
         {
             string escrow = Msa.Replace("MASTER SERVICES AGREEMENT", "ESCROW AGREEMENT").Replace("\"Acceptance\" means", "\"Release Date\" means");
             XmlDocument main = Run(AnalyzerMode.DealProof, Msa.Replace("<p>(b)<tab attr=\"5\"></tab>", "<p>(b)<tab attr=\"5\"></tab>\"Release Date\" as such term is defined in the Escrow Agreement.</p>\n<p>(c)<tab attr=\"5\"></tab>")
-                .Replace("comply with the Non-Disclosure Agreement.", "comply with the Non-Disclosure Agreement until the Release Date."), out string mainOutput);
+                .Replace("comply with the Non-Disclosure Agreement.", "comply with the Non-Disclosure Agreement until the Release Date and all later Release Dates."), out string mainOutput);
             string refId = main.SelectSingleNode("//docRefList/docRef[title='Escrow Agreement']/@refId").Value;
             Assert.Equal(refId, main.SelectSingleNode("//definedTermList/definedTerm[title='Release Date']/@refId").Value);
-            const string undefined = "//flagList/definedTerm/item[@flagType='undf']/flagInstanceList/flagInstance[title='Release Date']";
+            const string undefined = "//flagList/definedTerm/item[@flagType='undf']/flagInstanceList/flagInstance[starts-with(title, 'Release Date')]";
             Assert.Empty(Texts(main, undefined));
 
             Run(AnalyzerMode.CrossReference, escrow, out string refOutput);
