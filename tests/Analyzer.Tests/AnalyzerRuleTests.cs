@@ -83,15 +83,28 @@ namespace Analyzer.Tests
         }
 
         [Fact]
-        public void DealProof_CompaniesOfEachSuffixAreParties_WithOrWithoutTheirState()
+        public void DealProof_CompaniesOfEachSuffixAreParties_WithOrWithoutTheirState_ATermHoldingCompanyIsNoParty()
         {
             XmlDocument xml = Run(AnalyzerMode.DealProof, Msa.Replace("Acme Software Inc., a Delaware corporation (the \"Provider\"), and Beta Retail LLC (the \"Client\")",
-                "Orion Consulting LLC (\"Provider\"), Pelican Foods Corp. (\"Client\"), Acme Widgets Corp., a Washington corporation (the \"Customer\"), Delta Labs Inc., a Delaware corporation (\"Licensor\"), " +
+                "Orion Consulting LLC (\"Provider\"), Pelican Foods Corp. (\"Client\"), its subsidiaries (together with the Client, the \"Company Group\"), Acme Widgets Corp., a Washington corporation (the \"Customer\"), Delta Labs Inc., a Delaware corporation (\"Licensor\"), " +
                 "Kappa Mills Ltd. (\"Supplier\"), Sigma Bank Corporation, a Washington corporation (\"Lender\"), Tau Foods plc (\"Buyer\"), and Gamma Trading Company (the \"Company\")"), out _);
 
             Assert.Equal(new[] { "Buyer=Tau Foods", "Client=Pelican Foods Corp", "Company=Gamma Trading Company", "Customer=Acme Widgets Corp", "Lender=Sigma Bank Corporation",
                 "Licensor=Delta Labs Inc", "Provider=Orion Consulting LLC", "Supplier=Kappa Mills Ltd" },
                 xml.SelectNodes("//partyList/party").Cast<XmlNode>().Select(p => p["partyName"]?.InnerText + "=" + string.Join("|", p.SelectNodes("partyAliasedList/@AliasedName").Cast<XmlNode>().Select(a => a.Value))));
+        }
+
+        [Fact]
+        public void DealProof_OnePageContractWithSignatureBlocks_HasItsParties()
+        {
+            XmlDocument xml = Run(AnalyzerMode.DealProof, "<sgm>\n<p><page></page><j attr=\"c\"><b>SUPPLY AGREEMENT</b></p>\n" +
+                "<p><j attr=\"l\">This SUPPLY AGREEMENT (the \"Agreement\") is made as of May 2, 2022, by and between Pelican Foods Inc. (the \"Company\"), and Orion Consulting LLC (the \"Supplier\").</p>\n" +
+                "<p>1.<tab attr=\"5\"></tab>SUPPLY</p>\n<p>1.1<tab attr=\"5\"></tab>Delivery. The Supplier shall deliver the Products to the Company.</p>\n" +
+                "<p>1.2<tab attr=\"5\"></tab>Payment. The Company shall pay the Price within thirty days.</p>\n" +
+                "<p>PELICAN FOODS INC.</p>\n<p>By: ______________________</p>\n<p>Name: Ann Lee</p>\n<p>Title: President</p>\n" +
+                "<p>ORION CONSULTING LLC</p>\n<p>By: ______________________</p>\n<p>Name: Bob Ray</p>\n<p>Title: President<endpage></endpage></p>\n</sgm>\n", out _);
+
+            Assert.Equal(new[] { "Company", "Supplier" }, Texts(xml, "/file/document/documentProfile/partyList/party/partyName"));
         }
 
         [Fact]
@@ -124,14 +137,14 @@ namespace Analyzer.Tests
         }
 
         [Fact]
-        public void DealProof_TermDefinedInAnotherDocumentIsCreditedToIt_ItsUseIsNotUndefined_MergerTakesItsDefinition()
+        public void DealProof_TermDefinedInAnotherDocumentIsCreditedToIt_ItsUseAndPluralAreNotUndefined_MergerTakesItsDefinition()
         {
             string escrow = Msa.Replace("MASTER SERVICES AGREEMENT", "ESCROW AGREEMENT").Replace("\"Acceptance\" means", "\"Release Date\" means");
             XmlDocument main = Run(AnalyzerMode.DealProof, Msa.Replace("<p>(b)<tab attr=\"5\"></tab>", "<p>(b)<tab attr=\"5\"></tab>\"Release Date\" as such term is defined in the Escrow Agreement.</p>\n<p>(c)<tab attr=\"5\"></tab>")
-                .Replace("comply with the Non-Disclosure Agreement.", "comply with the Non-Disclosure Agreement until the Release Date."), out string mainOutput);
+                .Replace("comply with the Non-Disclosure Agreement.", "comply with the Non-Disclosure Agreement until the Release Date and all later Release Dates."), out string mainOutput);
             string refId = main.SelectSingleNode("//docRefList/docRef[title='Escrow Agreement']/@refId").Value;
             Assert.Equal(refId, main.SelectSingleNode("//definedTermList/definedTerm[title='Release Date']/@refId").Value);
-            const string undefined = "//flagList/definedTerm/item[@flagType='undf']/flagInstanceList/flagInstance[title='Release Date']";
+            const string undefined = "//flagList/definedTerm/item[@flagType='undf']/flagInstanceList/flagInstance[starts-with(title, 'Release Date')]";
             Assert.Empty(Texts(main, undefined));
 
             Run(AnalyzerMode.CrossReference, escrow, out string refOutput);
