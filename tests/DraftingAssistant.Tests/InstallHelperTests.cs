@@ -91,6 +91,16 @@ namespace DraftingAssistant.Tests
         }
 
         [Fact]
+        public void TwoProgramsSavingTheStoreAtOnceKeepItsValues()
+        {
+            var key = PreferencesXmlStore.GetXmlStore("DraftingAssistant").OpenProductKey(PreferenceCategory.Personal, "Product_Settings/DraftingAssistant");
+            var other = System.Threading.Tasks.Task.Run(() => { for (int i = 0; i < 10; i++) Run("/setconfig", "Personal", "DraftingAssistant/Preferences", "CUFrequency", "1", "0"); });
+            for (int i = 0; !other.IsCompleted; i++) key.SetValue("UserID", "user" + i);
+            other.Wait();
+            Assert.Equal(Dir + Path.DirectorySeparatorChar, key.GetValue("DocAccess"));
+        }
+
+        [Fact]
         public void MachineVerbsAnswer()
         {
             Assert.Matches("^([0-9A-F]{2}-?)+$", Answer("/g"));

@@ -140,7 +140,10 @@ namespace Minerex.West.Welvolia.Configuration
         private void Save()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(_file));
-            _doc.Save(_file);
+            // Written beside the file, then put in its place, so that another program never reads it half-written.
+            var temp = _file + "." + Guid.NewGuid().ToString("N");
+            _doc.Save(temp);
+            if (File.Exists(_file)) File.Replace(temp, _file, null); else File.Move(temp, _file);
         }
 
         private XElement Value(string name)
