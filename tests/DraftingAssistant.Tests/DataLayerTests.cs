@@ -155,7 +155,8 @@ namespace DraftingAssistant.Tests
         [Fact]
         public void FederalTemplateOfAStateAndTransactionalSampleAreFiledUnderTheirTopFolders()
         {
-            Assert.True(Minerex.West.DraftingAssistant.DataAccess.DraftingDataFactory.CreateDuringInstall().CreateDatabase());
+            var factory = Minerex.West.DraftingAssistant.DataAccess.DraftingDataFactory.CreateDuringInstall();
+            Assert.True(factory.CreateDatabase());
             string federal = Path.Combine(Dir, "FE-template.xml"), transactional = Path.Combine(Dir, "T-sample.xml");
             File.WriteAllText(federal, File.ReadAllText(Path.Combine(TestDir, "Data", "NY-template.xml")).Replace(">ST<", ">FE<"));
             File.WriteAllText(transactional, File.ReadAllText(Path.Combine(TestDir, "Data", "NY-sample.xml")).Replace(">S<", ">Transactional<")
@@ -166,6 +167,10 @@ namespace DraftingAssistant.Tests
                 UpdateImplementer.ProcessZipStream(DraftingTestEnvironment.Package("T-sample.xml", transactional), LawType.Transactional);
                 Assert.Equal(Path.Combine("Templates", "Federal", "Supreme Court", "NY", "Kings County"), FolderOf("I1111aaaa2222bbbb"));
                 Assert.Equal(Path.Combine("SampleDocs", "Leases"), FolderOf("I3333cccc4444dddd"));
+                // The state's federal folders go with it, so the next update files the template under Templates again.
+                UpdateImplementer.DeleteJurisdiction("NY");
+                UpdateImplementer.ProcessZipStream(DraftingTestEnvironment.Package("FE-template.xml", federal), "NY");
+                Assert.Contains("Notice of Motion", factory.GetTemplateTree(9, "Templates"));
             }
             finally
             {

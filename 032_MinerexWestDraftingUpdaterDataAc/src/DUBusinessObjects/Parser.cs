@@ -695,6 +695,7 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
                 if (node != null)
                 {
                     path = CombineFolder(path, node.InnerText);
+                    jurisPaths.Add(path);
                 }
             }
 
