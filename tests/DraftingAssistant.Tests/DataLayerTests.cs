@@ -131,7 +131,8 @@ namespace DraftingAssistant.Tests
         [Fact]
         public void TemplateAndSampleDocumentAreFiledUnderTheirStatesFolders()
         {
-            Assert.True(Minerex.West.DraftingAssistant.DataAccess.DraftingDataFactory.CreateDuringInstall().CreateDatabase());
+            var factory = Minerex.West.DraftingAssistant.DataAccess.DraftingDataFactory.CreateDuringInstall();
+            Assert.True(factory.CreateDatabase());
             var ms = new MemoryStream();
             using (var zip = new ZipFile())
             {
@@ -145,6 +146,13 @@ namespace DraftingAssistant.Tests
             {
                 Assert.Equal(Path.Combine("Templates", "State", "NY", "Supreme Court, Kings County"), FolderOf("I1111aaaa2222bbbb"));
                 Assert.Equal(Path.Combine("SampleDocs", "State", "NY", "Supreme Court"), FolderOf("I3333cccc4444dddd"));
+                // Opened, the template is fetched into DocAccess; the host's working folder is elsewhere.
+                File.WriteAllText(Path.Combine(Dir, "service", "I1111aaaa2222bbbb.rtf"), "{\\rtf1 Notice}");
+                string template = factory.GetDocumentPath("I1111aaaa2222bbbb", 3);
+                factory.GetDocument(template, 3);
+                Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(Dir, "host")).FullName;
+                UpdateImplementer.DeleteJurisdiction("NY");
+                Assert.False(File.Exists(template));
             }
             finally
             {

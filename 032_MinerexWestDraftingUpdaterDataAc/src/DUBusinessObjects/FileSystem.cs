@@ -17,7 +17,7 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
                 throw new Exception("Cannot delete document.  Path not provided");
             }
 
-            String fullPath = Path.Combine(path, name);
+            String fullPath = Path.Combine(DUConfig.Instance.LocalFileRoot, path, name);
             // A missing file is not an error, so deleting it twice is harmless.
             if (File.Exists(fullPath))
             {
@@ -86,6 +86,7 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
                 throw new Exception("Cannot delete folder.  Path not provided");
             }
 
+            path = Path.Combine(DUConfig.Instance.LocalFileRoot, path);
             //Check if it's a valid folder
             if (Directory.Exists(path))
             {
