@@ -143,7 +143,10 @@ namespace Minerex.West.Welvolia.Configuration
             // Written beside the file, then put in its place, so that another program never reads it half-written.
             var temp = _file + "." + Guid.NewGuid().ToString("N");
             _doc.Save(temp);
-            if (File.Exists(_file)) File.Replace(temp, _file, null); else File.Move(temp, _file);
+            if (!File.Exists(_file))
+                try { File.Move(temp, _file); return; }
+                catch (IOException) when (File.Exists(_file)) { } // another program made it meanwhile
+            File.Replace(temp, _file, null);
         }
 
         private XElement Value(string name)
