@@ -469,9 +469,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
         /// </summary>
         private string MakeTmpFileName(string fileName, string newExtension)
         {
-            var sb = new StringBuilder();
-            sb.Append(Path.GetDirectoryName(fileName)).Append(Path.DirectorySeparatorChar).Append(Path.GetFileNameWithoutExtension(fileName)).Append(newExtension);
-            return sb.ToString();
+            return Path.Combine(Path.GetDirectoryName(fileName), Path.GetFileNameWithoutExtension(fileName) + newExtension);
         }
 
         private void InitStatics()
