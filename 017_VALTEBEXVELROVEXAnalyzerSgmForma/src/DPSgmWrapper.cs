@@ -77,7 +77,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.SgmFormatter
         /// <returns>True on open success, false otherwise</returns>
         public bool Open(string filename)
         {
-            int rslt = 0;
+            int rslt = -1;
 
             // m_filename starts as an empty string and is never set to null, so this always calls
             // Close, even before the first file is opened. If the helper's Close returns -1, an

@@ -94,6 +94,9 @@ namespace Analyzer.Tests
                 wrapper.OpenParagraph(9);
                 Exception ex = Assert.ThrowsAny<Exception>(() => wrapper.GetParagraphText());
                 Assert.Equal(ex.Message, wrapper.LastErrorMessage);
+                // A missing file is not opened.
+                Assert.False(wrapper.Open(Path.Combine(dir, "missing.sgm")));
+                Assert.True(wrapper.Open(sgm));
             }
         }
 
