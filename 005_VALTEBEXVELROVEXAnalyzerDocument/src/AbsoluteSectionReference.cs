@@ -11,8 +11,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
     public class AbsoluteSectionReference : SectionReference
     {
         /// <summary>
-        /// Stays null until assigned; GetPartText dereferences it without a check, so it must be
-        /// set before the text is built.
+        /// Stays null until assigned; GetPartText leaves the number out of the text while it is
+        /// null.
         /// </summary>
         private SectionNumberText m_sectionNumber;
         #region PROPERTIES
@@ -45,8 +45,11 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 sSectionNumbTxt = sSectionNumbTxt.ToLower();
             }
             build.Append(sSectionNumbTxt);
-            build.Append(' ');
-            build.Append(SectionNumber.GetText());
+            if (SectionNumber != null)
+            {
+                build.Append(' ');
+                build.Append(SectionNumber.GetText());
+            }
 
             return (build.ToString());
         }
