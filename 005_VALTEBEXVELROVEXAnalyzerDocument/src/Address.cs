@@ -290,6 +290,18 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
     public void CopyFrom(Address source)
     {
       base.CopyFrom(source);
+      m_addresseeCompany = source.m_addresseeCompany;
+      _mCoName = source._mCoName;
+      m_Jurisdiction = source.m_Jurisdiction;
+      m_associatedDefinition = source.m_associatedDefinition;
+      m_streetAddress = source.m_streetAddress;
+      m_associatedKeyWords = source.m_associatedKeyWords;
+      m_subjectPropertyID = source.m_subjectPropertyID;
+      m_propertyIDAssociatedKeyWords = source.m_propertyIDAssociatedKeyWords;
+      m_addressText = source.m_addressText;
+      m_companyAliasName = source.m_companyAliasName;
+      IsSubjectPropertyAddress = source.IsSubjectPropertyAddress;
+      CountryText = source.CountryText;
     }
     public override string ToString()
     {
