@@ -560,7 +560,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                             {
                                 FindKeyPartyInProvision(provision, instrument);
                                 
-                                if (((MainElement)instrument.PartyInstrumentAttributesInCurrentInstr.Last()).AliasedNames.Count == 0)
+                                if (instrument.PartyInstrumentAttributesInCurrentInstr.Count > 0 &&
+                                    ((MainElement)instrument.PartyInstrumentAttributesInCurrentInstr.Last()).AliasedNames.Count == 0)
                                 {
                                     int tableNo = provision.TableNumber;
                                     int rowNo = provision.RowNumber;
@@ -762,6 +763,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                                 Jargon mixedCaseJargon = document.JargonList.FindJargonType(JargonTypes.MixedCaps);
                                 MainElement capTerm = document.CapitalizedTerms[0];
                                 if (!document.ParentheticalTerms.Any(term => capTerm.Location.IsWithin(term.Location)) ||
+                                    instrument.PartyInstrumentAttributesInCurrentInstr.Count == 0 ||
                                     !((MainElement)instrument.PartyInstrumentAttributesInCurrentInstr.Last()).IsSpecialBuiltTypeParty)
                                 {
                                     if (wordCodeMatchedJargonList.Count > 0)
@@ -790,10 +792,13 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                                 // Word count from the start of the company term to the end of the
                                 // PartyOf jargon. The location is reduced by this many words from
                                 // the left.
-                                int length = otherTerm.Location.End.OffsetWord - term.Location.Start.OffsetWord;
-                                document.ReduceWordsOfLocationLeft(term.Location, length);
-                                instrument.PartyInstrumentAttributesInCurrentInstr.Add(term);
-                                term.IsSpecialBuiltTypeParty = true;
+                                if (term != null)
+                                {
+                                    int length = otherTerm.Location.End.OffsetWord - term.Location.Start.OffsetWord;
+                                    document.ReduceWordsOfLocationLeft(term.Location, length);
+                                    instrument.PartyInstrumentAttributesInCurrentInstr.Add(term);
+                                    term.IsSpecialBuiltTypeParty = true;
+                                }
                             }
                             else if(document.CapitalizedTerms.Count == 1)
                             {
@@ -1041,7 +1046,11 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                             else
                             {
                                 isAdded = true;
-                                partyList.Add(partyToUpdate);
+                                if (!partyList.Contains(partyToUpdate))
+                                {
+                                    partyList.Remove(keyParty);
+                                    partyList.Add(partyToUpdate);
+                                }
                                 coverPageParties.Remove(partyToUpdate);
                             }
                         }
@@ -1803,6 +1812,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     // A term inside a parenthetical is still added unless the last party came from
                     // a special built type.
                     if (!provision.ParentheticalTerms.Any(term => buildTerm.Location.IsWithin(term.Location)) ||
+                                instrument.PartyInstrumentAttributesInCurrentInstr.Count == 0 ||
                                 !((MainElement)instrument.PartyInstrumentAttributesInCurrentInstr.Last()).IsSpecialBuiltTypeParty)
                     {
                         instrument.PartyInstrumentAttributesInCurrentInstr.Add(buildTerm);
@@ -1943,7 +1953,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                                 {
                                     if (flag)
                                     {
-                                        provision.ReduceWordsOfLocationLeft(capTerm.Location, iCount);
+                                        provision.ReduceWordsOfLocationLeft(capTerm.Location, 1);
                                     }
                                     else
                                     {
@@ -2482,7 +2492,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                                 this.InstrumentAttributes.Add(att);
                             }
                             InstrumentAttribute att2 = new LawFirm((MainElement)term2);
-                            att.Location.Type = LocationType.INSTR_ATTRIBUTE;
+                            att2.Location.Type = LocationType.INSTR_ATTRIBUTE;
                             if (!this.InstrumentAttributes.ContainsElement(att2))
                             {
                                 this.InstrumentAttributes.Add(att2);
