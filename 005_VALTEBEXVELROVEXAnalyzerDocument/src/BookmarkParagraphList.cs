@@ -21,14 +21,14 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 			para = new BookmarkParagraph();
 				
 			// Pads the list with nulls up to and including paragraphNum. For example, with Count 2
-			// and paragraphNum 4, three nulls go in at positions 2 to 4 before the insert.
+			// and paragraphNum 4, three nulls go in at positions 2 to 4 before the slot is filled.
 			if ( paragraphNum >= Count )
 				for ( int i = Count; i <= paragraphNum; ++i )
 					Add( null );
 
-			// Insert puts the new paragraph at paragraphNum and moves the entry that was there one
-			// place later.
-			Insert( paragraphNum, para );
+			// The new paragraph replaces the null slot at paragraphNum, so later entries keep their
+			// positions.
+			this[paragraphNum] = para;
 	
 			return para;
 		}
