@@ -1944,7 +1944,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 {
                     cPreceedingLocStart = jargon.Location.Start;
                     cPreceedingLocEnd = preceedingProvision.Location.Start;
-                    cPreceedingLocStart = cPreceedingLocEnd;
                 }
                 if ((preceedingProvision != null)
                     && (preceedingProvision.ProvisionType == ProvisionType.NOTICE)
@@ -3732,9 +3731,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 {
                     break;
                 }
-                // The D selection matches on the category A type set and takes the first such
+                // The D selection matches on the category D type set and takes the first such
                 // jargon in the list.
-                foreach (var type in JargonType.BuiltTermCategoryAJargon)
+                foreach (var type in JargonType.BuiltTermCategoryDJargon)
                 {
                     if (jargon.HasType(type))
                     {
