@@ -2049,7 +2049,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                         numVS++;
                         searchForVSLoc = new Location(vsJargon.Location.End, candidateEnd);
                     }
-                    searchForVSLoc = new Location();
+                    searchForVSLoc = new Location(candidateStart, candidateEnd);
                     if ( numVS > 1 )
                     {
                         vsJargon = this.JargonList.FindJargonTypeWithinLocation(searchForVSLoc, JargonTypes.VersusJargon, out jargonCountWord);
