@@ -557,15 +557,15 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
                             if (page > 5)
                             {
-                                clauseText.Remove(page);
+                                clauseText = clauseText.Remove(clauseText.Length - page);
                             }
                             // kill first page tag
                             if (canWeStart == false)
                             {
                                 canWeStart = true;
-                                // This check uses the uppercase form, so it cannot match after the
-                                // Replace above has lowercased every tag.
-                                if (clauseText.StartsWith(paragraphEnd, StringComparison.Ordinal))
+                                // This check ignores case, so it matches the tag lowercased by the
+                                // Replace above.
+                                if (clauseText.StartsWith(paragraphEnd, StringComparison.OrdinalIgnoreCase))
                                     clauseText = clauseText.Remove(0, paragraphEnd.Length);
                             }
                             sbClause.AppendLine(clauseText);
@@ -675,7 +675,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 provList.MoveToPrev(ref prevPos);
                 // Position 0 is treated like "none" here, so a first-in-list provision is never
                 // tested.
-                if (prevPos != 0)
+                if (prevPos > 0)
                 {
                     Provision nextProv = provList[prevPos];
                     if (nextProv == prevProv.Prev)
@@ -833,6 +833,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                         if (subGroupCount >= 3)
                             return false;
                         Provision prevProv = provList.MoveToPrev(ref prevPos);
+                        if (prevProv == null)
+                            return false;
                         int wordCount = prevProv.GetContentBearingWordCount();
                         if (mode == AnalyzerMode.Risk)
                         {
@@ -880,8 +882,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 return false;
             }
 
-            // This looks up the provision after this ClauseFinder's Provision, not after the
-            // argument.
+            // This looks up the provision after the argument.
             Provision nextProvisionInList = GetConcatProvisionList(provision);
 
             if (nextProvisionInList != null &&
@@ -935,7 +936,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     provList.MoveToNext(ref seqPos);
                     // Position 0 is treated like "none" here, so the check for a following header
                     // is skipped in that case.
-                    if (seqPos != 0)
+                    if (seqPos > 0)
                     {
                         Provision seqProv = provList[seqPos];
                         if(seqProv != null && seqProv.IsHeaderSubTitle && seqProv.IsMainNumeration == false)
@@ -955,6 +956,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                         if (subGroupCount >= 3)
                             return false;
                         prevProv = provList.MoveToPrev(ref prevPos);
+                        if (prevProv == null)
+                            return false;
                         if (prevProv.IsMainNumeration && prevProv.Label != null && prevProv.Location == prevProv.Label.Location)
                         {
                             break;
@@ -1098,12 +1101,12 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 provList = subInst.ProvisionList;
                 if (provList != null)
                 {
-                    // This uses this ClauseFinder's Provision rather than the argument, and a
-                    // position of 0 after the move is treated as no next provision.
-                    int provPos = provList.IndexOf(this.Provision);
+                    // This uses the given provision, and a position of 0 or less after the
+                    // move is treated as no next provision.
+                    int provPos = provList.IndexOf(provision);
                     // move to the next element
                     provList.MoveToNext(ref provPos);
-                    if (provPos != 0)
+                    if (provPos > 0)
                         return provList[provPos];
                 }
             }
