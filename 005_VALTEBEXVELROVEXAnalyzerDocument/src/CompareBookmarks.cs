@@ -33,6 +33,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 			// first. A tie is broken by higher Instance first.
 			if ( left.IsOpener )
 			{
+				if ( right.Closer.OffsetParagraph != left.Closer.OffsetParagraph )
+					return (right.Closer.OffsetParagraph > left.Closer.OffsetParagraph) ? 1 : -1;
 				if ( right.Closer.OffsetCharacter - left.Closer.OffsetCharacter != 0 )
 					return right.Closer.OffsetCharacter - left.Closer.OffsetCharacter;
 				else
@@ -42,6 +44,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 			{
 				// Two closers: the one whose opener is later comes first, so inner spans close
 				// first. A tie is broken by lower Instance first.
+				if ( right.Opener.OffsetParagraph != left.Opener.OffsetParagraph )
+					return (right.Opener.OffsetParagraph > left.Opener.OffsetParagraph) ? 1 : -1;
 				if ( right.Opener.OffsetCharacter - left.Opener.OffsetCharacter != 0 )
 					return right.Opener.OffsetCharacter - left.Opener.OffsetCharacter;
 				else
