@@ -297,9 +297,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     if (m_provision.JargonList.Any(x => ((Jargon)x).HasType(JargonTypes.SECREF_POINTERS)))
                     {
                         MainElementList referencesForLaw = new MainElementList();
-                        // The same element object is expanded and added for every matching
-                        // pointer, so every entry in referencesForLaw refers to one element whose
-                        // location grows with each match.
+                        // A fresh element is expanded and added for every matching pointer, so
+                        // each entry in referencesForLaw covers only its own match.
                         MainElement referenceForLaw = new MainElement();
 
                         #region Process Elements
@@ -327,6 +326,11 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                                 sectionNumberAfter != null ||
                                 sectionNumberBefore != null)
                             {
+                                referenceForLaw = new MainElement();
+                                // The element starts on its first piece; expanding its empty
+                                // location would stretch it back to the document's start.
+                                Element firstPiece = sectionNumberBefore ?? sectionNumberAfter ?? secJargon;
+                                referenceForLaw.Location.CopyFrom(firstPiece.Location, false);
                                 if (secJargon != null)
                                 {
                                     referenceForLaw.Location.Expand(secJargon.Location);
@@ -351,9 +355,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
                         foreach (var reference in referencesForLaw)
                         {
-                            // These law references are created without AttachToProvision, so the
-                            // provision's lists never receive them.
+                            // These law references are attached so the provision's lists receive
+                            // them.
                             var crossLawReference = new CrossLawReference((MainElement)reference);
+                            crossLawReference.AttachToProvision(m_provision);
                             crossLawReference.Location.Type = LocationType.UNKNOWN_ELEMENT;
                         }
                         #endregion
