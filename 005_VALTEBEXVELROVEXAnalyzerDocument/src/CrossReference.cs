@@ -142,14 +142,13 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             {
                 case WordsType.STEMMED_TEXT:
                 default:
-                    // These two branches return before setting sText further, so stemmed and
-                    // unstemmed requests on an alien reference yield an empty string.
+                    // These two branches pick their word array and then share the decoding below.
                     words = m_wordCodeArray;
-                    return;
+                    goto decodeWords;
 
                 case WordsType.UNSTEMMED_TEXT:
                     words = m_origWordCodeArray;
-                    return;
+                    goto decodeWords;
 
                 case WordsType.ELEMENT_TEXT:
                 case WordsType.STEMMED_ELEMENT_TEXT:
@@ -157,6 +156,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                         words = m_origWordCodeArray;
                     else
                         words = m_wordCodeArray;
+                    decodeWords:
                     WordEncoder pEncoder = Jargons.Instance.WordEncoder;
 
                     StringBuilder pBuild = new StringBuilder();
