@@ -14,7 +14,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
     private readonly DefinitionList m_alienDefinitionList;
     private readonly SourceElementList m_alienSectionList;
     private readonly ReferencedFileInfo m_fileInfo;
-    private readonly string m_filePath;
+    private string m_filePath;
     private readonly int m_numberAttached;
     private readonly int m_numberReferred;
     private readonly bool m_toAnalyze;
@@ -33,9 +33,15 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
     public string FilePath
     {
-      // Without file info the path reads as an empty string, never null.
-      get { return m_fileInfo == null ? string.Empty : m_fileInfo.FilePath; }
-      set { m_fileInfo.FilePath = value; }
+      // Without file info the path is kept in this object and reads as an empty string if unset, never null.
+      get { return m_fileInfo == null ? (m_filePath ?? string.Empty) : m_fileInfo.FilePath; }
+      set
+      {
+        if (m_fileInfo == null)
+          m_filePath = value;
+        else
+          m_fileInfo.FilePath = value;
+      }
     }
     
     public DefinitionList AlienDefinitionList
