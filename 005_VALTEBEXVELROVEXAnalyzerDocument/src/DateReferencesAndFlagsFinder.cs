@@ -117,6 +117,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             foreach (Jargon currentJargon in provJargonList)
             {
                 ResetData();
+                bProceed = true;
 
                 m_date = new Date();
                 m_jargon = currentJargon;
@@ -417,6 +418,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                         // Only a definition in the first two words of the merged provision is
                         // used. Find may return null.
                         MainElement def = (MainElement)defFromPrevProvForMerged.Definitions.Find(x => x.Location.Start.OffsetWord < 2);
+                        if (def != null)
                         foreach (Date d in datesWODefLabel)
                         {
                             d.DateLabel = def.GetElementText();
@@ -434,6 +436,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             m_yearStyle = 0;
             m_dayStyle = 0;
             m_monthStyle = 0;
+            m_hasPunct = false;
+            m_prevPunctWordCode = 0;
+            m_inCorrectSuperScript = false;
         }
 
         void InitConfigurableVars()
@@ -685,11 +690,11 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 return true;
             }
 
-            // A date with both month and day is finished here when CreateDate accepts it.
-            // Otherwise the search goes on leftward for a missing part.
+            // A date with both month and day is finished here, whether CreateDate accepts or
+            // rejects it.
             if (m_monthStyle > 0 && m_dayStyle > 0)
             {
-                if (CreateDate())
+                if (CreateDate() || m_date == null)
                 {
                     return true;
                 }
@@ -722,7 +727,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 leftJargon = provJargonList.FindAtWordDistance(m_date, -1);
                 if (leftJargon == null && m_date.Location.Start.OffsetWord >= 0)
                 {
-                    if (IsIncorrectDateFormatInSuperScript(WordArr, pSentence, ref firstWordCode) && CreateDate())
+                    if (IsIncorrectDateFormatInSuperScript(WordArr, pSentence, ref firstWordCode) && (m_dayStyle > 0 || CreateDate()))
                     {
                         return true;
                     }
