@@ -1860,10 +1860,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 			{
 				foreach (Jargon extra in jargonList)
 				{
-					// Stops at the first jargon outside this term, so the jargon list is assumed
-					// ordered by location.
+					// Jargon outside this term is skipped.
 					if (!extra.Location.ContainedIn(this.Location))
-						break;
+						continue;
 
 					for (JargonTypes ji = JargonTypes.WORLD; ji <= JargonTypes.UNITED_STATES_ROC; ++ji)
 					{
