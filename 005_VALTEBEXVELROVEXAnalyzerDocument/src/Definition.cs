@@ -108,6 +108,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 			SecondaryDefinitionText = aSecDefText;
 			Location.Type = LocationType.DEFINITION;
 			m_bBasedOnCT = false;
+			InitConfigurableVars();
 		}
 
 		public Definition(string text, string instrumentTitle, string sectionTitle, int page, string bookmark, string filename)
@@ -116,6 +117,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 			ExternSourceInfo = new ExternSourceInfo(text, instrumentTitle, sectionTitle, page);
 			Location.Type = LocationType.DEFINITION;
 			m_bBasedOnCT = false;
+			InitConfigurableVars();
 		}
 
 		public void CopyFrom(Definition source)
@@ -669,7 +671,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 			{
 				// If the direct next sibling is not a body-text provision, the next provision in
 				// the flat list is used, but only if it is not embedded.
-				ProvisionList allProvisions = ((SubInstrument)provision.GetAncestor(SourceElementType.SUBINSTRUMENT)).ProvisionList;
+				SubInstrument subInstr = (SubInstrument)provision.GetAncestor(SourceElementType.SUBINSTRUMENT);
+				if (subInstr == null)
+					return;
+				ProvisionList allProvisions = subInstr.ProvisionList;
 				int currIndex = allProvisions.IndexOf(provision) + 1;
 				if(currIndex < allProvisions.Count)
 				{
