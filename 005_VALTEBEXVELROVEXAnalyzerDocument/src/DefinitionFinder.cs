@@ -556,6 +556,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
             // search forward
             sentSearchPoint = parenTermLocation.End;
+            mainElementfoundElement = elementsOfProvision.FindElementOfTypeFromInSameSent(
+                LocationType.CAPS, sentSearchPoint);
 
             // validate that there is an element to check
             while (mainElementfoundElement != null)
@@ -566,7 +568,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 }
 
                 sentSearchPoint = mainElementfoundElement.Location.End;
-                mainElementfoundElement = elementsOfProvision.FindElementOfTypeBeforeInSameSent(
+                mainElementfoundElement = elementsOfProvision.FindElementOfTypeFromInSameSent(
                     LocationType.CAPS, sentSearchPoint);
             }
 
@@ -738,7 +740,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     break;
             }
 
-            breakSentenceEnds = breakSentenceStarts;
+            breakSentenceEnds = sentenceOffset;
             // This walks forward over flagged sentences only. The first unflagged one is excluded.
             for (int i = sentenceOffset + 1; i < provision.Sentences.Count; i++)
             {
@@ -1372,8 +1374,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             }
 
             while (tmp_Element != null &&
-                   tmp_Element.GetWordDistance(currentJargon) <= m_distanceToJargon ||
-                   flagCreateSpecialDTLRetainage)
+                   (tmp_Element.GetWordDistance(currentJargon) <= m_distanceToJargon ||
+                   flagCreateSpecialDTLRetainage))
             {
                 if (tmp_Element.IsQuotedWithinCappedTerm(m_maximumDTLWords) &&
                     currentJargon.HasType(JargonTypes.Greaterthan))
@@ -3366,9 +3368,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     provision.ReduceWordsOfLocationRight(newDtl.Location);
                 }
 
-                // check if the first characters are (s) or (es)
+                // check if the last characters are (s) or (es)
                 string text = newDtl.GetElementText();
-                if (text.StartsWith("(es)", StringComparison.Ordinal) || text.StartsWith("(s)", StringComparison.Ordinal))
+                if (text.EndsWith("(es)", StringComparison.Ordinal) || text.EndsWith("(s)", StringComparison.Ordinal))
                 {
                     provision.ReduceWordsOfLocationRight(newDtl.Location, 3);
                 }
