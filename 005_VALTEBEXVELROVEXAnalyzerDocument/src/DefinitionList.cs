@@ -52,7 +52,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 					bool containsJurgon = false;
 					if (instrumentTitle != null && instrumentTitle.Location.Type == LocationType.PROVISION)
 					{
-						for (Provision titleProvision = instrumentTitle.Provision; titleProvision != null && !containsJurgon; titleProvision = (Provision)titleProvision.Next)
+						Provision titleProvision = instrumentTitle.Provision;
+						if (titleProvision != null)
 						{
 							if (titleProvision.JargonList.ContainsJargonType(JargonTypes.DefinitionKeyword))
 							{
