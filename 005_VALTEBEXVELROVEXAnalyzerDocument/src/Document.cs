@@ -507,12 +507,11 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                             // now we have hierarchy of instruments and subinstruments
                             nStartProvsCount += provList.Count;
                             // No instrument was created. The remaining lists are dropped and the
-                            // method returns early, which also skips the cover page, signature and
-                            // final validity steps.
+                            // loop ends, so the validity checks below still run.
                             if (GetChild(0) == null)
                             {
                                 ProvisionLists.Clear();
-                                return;
+                                break;
                             }
                             // Schedule and exhibit instruments are dropped only in Document mode
                             // with the ignore option on. It happens before internal hierarchies
@@ -775,8 +774,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             int nIndex2 = -1;
             Jargon providerTitle;
             Jargon recipientTitle;
-            // offset and numberedCount are declared outside the loop and kept across candidate
-            // titles. Once offset passes 4, later candidates add no new numbered lines.
+            // offset and numberedCount are declared outside the loop and reset for each candidate
+            // title.
             int numberedCount = 0;
             int offset = 1;
             while (pos < provList.Count)
@@ -789,6 +788,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                         provList.IsAtTopOfPage(pos, true, ref bAtTopOfPage) && !bAtTopOfPage)
                 {
                     JargonList jlist = prov.JargonList;
+                    numberedCount = 0;
+                    offset = 1;
 
                     // Both lookups pass the same nIndex by reference. The second search therefore
                     // depends on where the first one left it.
@@ -945,7 +946,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     if (hasTocHeader && currentPage != prov.PageFromDocStart)
                     {
                         currentPage = prov.PageFromDocStart;
-                        provList.IsCenteredLinesCoverPage(0, out bIsPageHeaderTOC);
+                        provList.IsCenteredLinesCoverPage(pos, out bIsPageHeaderTOC);
                     }
                     if (prov.IsTitle(JargonTypes.TocTitle) &&
                         provList.IsAtTopOfPage(pos, true, ref bAtTopOfPage) && !bAtTopOfPage)
@@ -1051,14 +1052,14 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                                 if (IsProvTOCFormat(prov))
                                 {
                                     tocLineCount++;
-                                    bIsPageHeaderTOC = true;
                                 }
                             }
 
                             // Needs more than five TOC-format lines, so at least six out of the
                             // ten.
-                            if (bIsPageHeaderTOC && tocLineCount > 5)
+                            if (tocLineCount > 5)
                             {
+                                bIsPageHeaderTOC = true;
                                 provList.GotoStartOfPage(ref pos);
                             }
                         }
@@ -2604,7 +2605,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
                 if (index != -1 && externalElement.IsAttachTemplate)
                 {
-                    m_referencedFileList[index].IsAttachTemplate = true;
+                    existingFileList[index].IsAttachTemplate = true;
                 }
                 else if (index == -1 && externalElement.IsAttachTemplate)
                 {
@@ -3001,7 +3002,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                         //May be the prov is like "-----" or "By___"
                         //If its not notice Title and 
                         //First signature line has jargon 52 then its a notice provision.
-                        for (int i = pos; i < provList.Count; i++)
+                        for (int i = pos + 1; i < provList.Count; i++)
                         {
                             nextProv = provList[i];
                             if (!nextProv.IsEmbedded)
