@@ -1124,9 +1124,17 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         {
           return (1);
         }
+        else if ((y is Definition) && (!(x is Definition)))
+        {
+          return (-1);
+        }
         else if (x is DefinedTerm && (!(y is DefinedTerm)))
         {
           return (1);
+        }
+        else if (y is DefinedTerm && (!(x is DefinedTerm)))
+        {
+          return (-1);
         }
       }
 
