@@ -380,6 +380,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
             // examine error cases.
             ErrorType errType = ErrorType;
+            // An empty list has no location to decide from.
+            if (m_errorList.IsEmpty)
+                return bErr;
+
             // This needs at least one element in the list. Every ERROR constructor adds elem1 or
             // copies a list.
             Location loc      = ErrorList.Head.Location;
@@ -443,6 +447,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
             // examine error cases.
             ErrorType errType = ErrorType;
+            if (m_errorList.IsEmpty)
+                return bErr;
             Location loc      = ErrorList.Head.Location;
             LocationType locType = loc.Type;
 
@@ -585,6 +591,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
             // examine error cases.
             ErrorType errType = ErrorType;
+            if (m_errorList.IsEmpty)
+                return bErr;
             Location loc      = ErrorList.Head.Location;
             LocationType locType = loc.Type;
 
@@ -936,7 +944,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     elementText,
                     cannedText.Mid(index + FORMAT_STRING_ELEMENT.Length));
 
-                index = cannedText.IndexOf(FORMAT_STRING_ELEMENT, StringComparison.Ordinal);
+                index = cannedText.IndexOf(FORMAT_STRING_ELEMENT, index + (elementText ?? string.Empty).Length, StringComparison.Ordinal);
             }
         }
 
@@ -947,10 +955,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         /// <returns>Type of the error.</returns>
         public string GetErrorAttribute(string text)
         {
-            // The first key that is a prefix of the text wins. "UNDEFINED IN EXTERNAL DOCUMENT"
-            // also starts with "UNDEFINED", so which code it gets depends on the order the keys
-            // are enumerated.
-            foreach (string key in  ErrorAttribute.Keys)
+            // The longest key that is a prefix of the text wins. "UNDEFINED IN EXTERNAL DOCUMENT"
+            // also starts with "UNDEFINED", so longer keys are tried first.
+            foreach (string key in  ErrorAttribute.Keys.OrderByDescending(k => k.Length))
             {
                 if(text.StartsWith(key, StringComparison.Ordinal))
                      return ErrorAttribute[key];
