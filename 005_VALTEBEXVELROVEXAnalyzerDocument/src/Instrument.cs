@@ -3367,7 +3367,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             }
 
             // don't add (recitals) subhead'd rules which don't contain recitals but contain DD jargons, they're probably def section titles
-            bool conditionElementCanStartList = (prov.IsHeaderSubTitle || prov.SubTitle != null) && (prov.IsMainNumeration && prov.NodeText.CanStartList()) && prov.JargonList.ContainsAnyJargonWithinLocation(prov.SubTitle.Location, JargonType.DefinitionSectionJargon);
+            bool conditionElementCanStartList = (prov.IsHeaderSubTitle || prov.SubTitle != null) && (prov.IsMainNumeration && prov.NodeText.CanStartList()) && prov.SubTitle != null && prov.JargonList.ContainsAnyJargonWithinLocation(prov.SubTitle.Location, JargonType.DefinitionSectionJargon);
             // The single | makes this parse as (definition section title) OR (list-start condition
             // and no TITLE jargon); the TITLE check does not apply to the first part.
             if (!bHandled && prov.IsSectionJargonTitle(JargonTypes.DEF_SEC_TITLE, false) | conditionElementCanStartList && !prov.JargonList.ContainsJargonType(JargonTypes.TITLE))
@@ -3451,9 +3451,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 bHandled = true;
             }
 
-            // The grouping lets a numbered line outside the title zone end the recitals even after
-            // an EDGAR header has been handled.
-            if ((!bHandled &&(prov.IsTitle(JargonTypes.DEF_SEC_TITLE) &&
+            // A provision already handled above is not checked here for a definition section title
+            // or a numbered line outside the title zone.
+            if (!bHandled && ((prov.IsTitle(JargonTypes.DEF_SEC_TITLE) &&
                 !prov.JargonList.ContainsJargonType(JargonTypes.TITLE)) ||
                 (prov.IsNumbered && !IsTitleZoneNumeration(prov))))
             {
