@@ -165,7 +165,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 return true;
 
            ElementCapsType capsType = GetCaps();
-            if (capsType == ElementCapsType.InitialCaps)
+            if (capsType == ElementCapsType.InitialCaps && prov != null)
             {
                 WordEncoder encoder = prov.Encoder;
                 int sentNo = Location.Start.OffsetSentence;
