@@ -641,7 +641,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     break;
 
                 case BuiltTermCategory.D:
-                    checkTypes = JargonType.BuiltTermCategoryAJargon;
+                    checkTypes = JargonType.BuiltTermCategoryDJargon;
                     break;
 
                 case BuiltTermCategory.E:
