@@ -105,6 +105,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
 
             Location newLocation = new Location(LocationType.LABEL);
+            bool definitionFound = false;
 
             // Whether this is null decides the whole path below: section-number location when
             // present, definition or section-start location when absent.
@@ -173,6 +174,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                             newLocation.CopyFrom(definition.Location);
                             newLocation.Type = LocationType.LABEL;
                             newLocation.HasColor = false;
+                            definitionFound = true;
                         }
                     }
                 }
@@ -180,7 +182,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
             // Otherwise, we didn't find jargon or definition information, so we
             // fill in based on the subtitle location
-            if (sectionText == null)
+            if (sectionText == null && !definitionFound)
             {
                 this.Provision = provision;
 
