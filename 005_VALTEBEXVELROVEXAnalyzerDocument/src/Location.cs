@@ -549,13 +549,13 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
         public Location GetRightClosestLocationTo(Location location)
         {
-            Location closest = Head;
+            Location closest = Tail;
             int index = IndexOf(Tail);
-            // Walks backwards from Tail with the same test, stopping before index 0.
+            // Walks backwards from Tail with the mirrored test, stopping before index 0.
             while (index > 0)
             {
                 Location current = MoveToPrev(ref index);
-                if (current >= closest && current <= location)
+                if (current <= closest && current >= location)
                 {
                     closest = current;
                 }
