@@ -124,7 +124,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     MainElement element = this[i];
                     // The list is kept in location order: the new incompletion goes in front of
                     // the first element lying after it.
-                    if(element.Location > newElement.Location)
+                    if(element.Location > newElement.Location &&
+                            !element.Location.ContainedIn(newElement.Location))
                     {
                         InsertBefore(element, newElement);
                         // Elements it contains are removed only after the insert, so the earlier
