@@ -180,7 +180,11 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             if (ReferenceEquals(this, other))
                 return true;
 
-            return Equals(other.SpecialPhraseCodes, SpecialPhraseCodes) 
+            return (other.SpecialPhraseCodes == null
+                        ? SpecialPhraseCodes == null
+                        : SpecialPhraseCodes != null
+                          && other.SpecialPhraseCodes.Count == SpecialPhraseCodes.Count
+                          && !other.SpecialPhraseCodes.Except(SpecialPhraseCodes).Any())
                    && Equals(other.m_phraseTag, m_phraseTag) 
                    && Equals(other.m_elementText, m_elementText) 
                    && Equals(other.m_wordCodes, m_wordCodes);
@@ -190,7 +194,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         {
             unchecked
             {
-                int result = (SpecialPhraseCodes != null ? SpecialPhraseCodes.GetHashCode() : 0);
+                int result = (SpecialPhraseCodes != null ? SpecialPhraseCodes.Count : 0);
                 result = (result*397) ^ (m_phraseTag != null ? m_phraseTag.GetHashCode() : 0);
                 result = (result*397) ^ (m_elementText != null ? m_elementText.GetHashCode() : 0);
                 result = (result*397) ^ (m_wordCodes != null ? m_wordCodes.GetHashCode() : 0);
