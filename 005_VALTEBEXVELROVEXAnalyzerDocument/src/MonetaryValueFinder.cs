@@ -127,11 +127,11 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                                     // followed by "[", in which case both words are taken.
                                     if (currencyEndOffsetWord == jarg.Location.End.OffsetWord)
                                     {
-                                        // Reads two and three words ahead without a bounds check;
-                                        // an out-of-range index is caught by the outer catch.
-                                        if (wordEncoder.Decode((int)codeArray[currencyEndOffsetWord + 2]).ToLower().Contains("eur") && 
+                                        // Reads two and three words ahead only when they exist in
+                                        // the sentence.
+                                        if (codeArray.Count() > currencyEndOffsetWord + 2 && wordEncoder.Decode((int)codeArray[currencyEndOffsetWord + 2]).ToLower().Contains("eur") && 
                                             (wordEncoder.Decode((int)codeArray[currencyEndOffsetWord + 2])
-                                            .Any(c => char.IsDigit(c)) || StringUtil.IsCharacter(wordEncoder.Decode((int)codeArray[currencyEndOffsetWord + 3]), '[')))
+                                            .Any(c => char.IsDigit(c)) || (codeArray.Count() > currencyEndOffsetWord + 3 && StringUtil.IsCharacter(wordEncoder.Decode((int)codeArray[currencyEndOffsetWord + 3]), '['))))
                                         {
                                             currencyEndOffsetWord += 2;
                                             continue;
@@ -214,10 +214,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                         for (int sentenceIndex = 0; sentenceIndex <= provision.MonetaryValues.Count - 1; sentenceIndex++)
                         {
                             UIntArray codeArray = provision.Sentences[provision.MonetaryValues[sentenceIndex].Location.Start.OffsetSentence].OriginalWordCodes;
-                            // When sentenceIndex is the last index this reads past the end of the
-                            // list; the resulting exception is swallowed by the empty catch below,
-                            // which is what ends the merge loop.
-                            if (provision.MonetaryValues[sentenceIndex + 1] != null)
+                            // When sentenceIndex is the last index there is no next value, so the
+                            // value goes straight to the orphan check below.
+                            if (sentenceIndex + 1 < provision.MonetaryValues.Count && provision.MonetaryValues[sentenceIndex + 1] != null)
                             {
                                 // Two values merge when the next one starts right after or right
                                 // at the end of the current one.
@@ -935,10 +934,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 List<Element> firstRowElments = currentTableValues.FindAll(y => y.Provision.RowNumber == firstRowOfTHisTable).ToList();
                 if (firstRowElments[firstRowElments.Count - 1].Provision.CellNumber >= cellNo)
                 {
-                    labelColumnProvision = firstRowElments.Find(z => z.Provision.CellNumber == cellNo - 1).Provision;
-                    // If column cellNo-1 is missing, Find returns null and .Provision throws
-                    // before the cellNo-2 fallback is reached.
-                    labelColumnProvision = labelColumnProvision == null ? firstRowElments.Find(z => z.Provision.CellNumber == cellNo - 2).Provision : labelColumnProvision;
+                    Element labelCell = firstRowElments.Find(z => z.Provision.CellNumber == cellNo - 1);
+                    // If column cellNo-1 is missing, the cellNo-2 column is tried instead.
+                    labelCell = labelCell == null ? firstRowElments.Find(z => z.Provision.CellNumber == cellNo - 2) : labelCell;
+                    labelColumnProvision = labelCell != null ? labelCell.Provision : null;
                 }
                 else
                 {
