@@ -96,6 +96,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             // Counts the unnumbered nodes that follow the root reached by walking back. Nodes
             // before this one therefore count as well.
             NumerationContinuationNode contRoot = this.GetContinuationRoot();
+            if (contRoot == null)
+            {
+                return count;
+            }
             NumerationContinuationNode contNext = contRoot.GetNextContinuation();
 
             while (contNext != null)
