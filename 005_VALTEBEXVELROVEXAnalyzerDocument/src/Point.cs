@@ -231,7 +231,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked { return (m_paragraph * 397 ^ m_sentence) * 397 ^ m_word; }
         }
         #endregion
     }
