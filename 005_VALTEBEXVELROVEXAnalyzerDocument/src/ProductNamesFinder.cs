@@ -14,6 +14,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 		public ProductNamesFinder( Provision provision )
 		{
             m_provision = provision; 
+            InitConfigurableVars();
 		}
 
 		#endregion
@@ -252,8 +253,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
         /// <summary>
         /// Loads the distances and word limit from configuration, falling back to the field
-        /// defaults. The TM default is 0 and the others match the field initializers. Nothing in
-        /// this class calls it, so until it runs the fields keep their initial values.
+        /// defaults. The TM default is 0 and the others match the field initializers. The
+        /// constructor calls it, so the configured values apply to every search.
         /// </summary>
         private void InitConfigurableVars()
         {
