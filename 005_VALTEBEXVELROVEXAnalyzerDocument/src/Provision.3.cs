@@ -696,10 +696,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                             {
                                 // The returned provision's location type is changed as a side
                                 // effect.
-                                prov.Location.Type = LocationType.PROVISION;
                                 Element curElem = new Element();
                                 curElem.Location = prov.Location;
                                 curElem.Location.Type = LocationType.UNKNOWN_ELEMENT;
+                                prov.Location.Type = LocationType.PROVISION;
                                 curElem.Provision = prov;
                                 return prov;
                             }
@@ -881,7 +881,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             }
 
             //a single sentence table provision that is wholly bracketed or numbered
-            if (NodeText.Provision.IsTableProvision &&
+            if (NodeText != null && NodeText.Provision.IsTableProvision &&
                 NodeText.Provision.Sentences.Count == 1)
             {
                 if (NodeText.Provision.BracketedTerms.Any(x =>
@@ -901,7 +901,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             
             // A non-table provision with no content-bearing words whose number sentence holds
             // punctuation is excused, like the "(0)" line above.
-            if (false == IsTableProvision && this.GetContentBearingWordCount() == 0 
+            if (false == IsTableProvision && this.GetContentBearingWordCount() == 0 && NodeText != null
                 && Provision.Sentences[NodeText.Location.Start.OffsetSentence].OriginalWordCodes.Any(x => Encoder.IsPunctuation((int)x)))
             {
                 return true;
