@@ -135,16 +135,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                                             if (!source.Contains(newDefinedTerm))
                                             {
                                                 // Only when the source does not already point to the
-                                                // term is it added here and attached; the
-                                                // unconditional add and attach that follow still run
-                                                // for every accepted term, so a term already pointed
-                                                // to by the source is added again.
+                                                // term is it added here and attached.
                                                 DefinedTerms.AddTail(newDefinedTerm);
                                                 newDefinedTerm.AttachToSource(source);
                                             }
-
-                                            DefinedTerms.AddTail(newDefinedTerm);
-                                            newDefinedTerm.AttachToSource(source);
                                         }
                                         else
                                         {
@@ -746,7 +740,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     // at position 10 it is 17.
                     int posDocEnd = posDocName + doc_name.Length - 1;
                     //if db reference within sentences then we can't copy it.
-                    retVal = !(posDocName >= refStartCharPos && refEndCharPos <= posDocEnd);
+                    retVal = !(posDocName >= refStartCharPos && posDocEnd <= refEndCharPos);
                     if (retVal)
                         break;
 
@@ -833,9 +827,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 extendLawRefOR.Location.Start.OffsetWord == nextLawRefJargon.Location.End.OffsetWord) //jargons are attached
             {
                 // The new location keeps the reference's start and runs numWords words on, so a
-                // reference starting at word 3 with the law jargon at word 5 gets an end at word
-                // 5.
-                int numWords = nextLawRefJargon.Location.Start.OffsetWord - location.Start.OffsetWord;
+                // reference starting at word 3 with the connector jargon ending at word 7 gets an
+                // end at word 7.
+                int numWords = extendLawRefOR.Location.End.OffsetWord - location.Start.OffsetWord;
                 // extent the location and give that reference a whole new location;
                 Location IrefLocExtended = new Location(location.Type);
                 InitLocation(ref IrefLocExtended, location.Start.OffsetSentence, location.Start.OffsetWord, location.Start.OffsetSentence, location.Start.OffsetWord + numWords);
@@ -1151,7 +1145,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             sb.Append(text);
 
             // Add the text of the next paragraphs that aren't delimiter sequences.
-            Provision nextProv = (Provision)Next;
+            Provision nextProv = (Provision)GetNextContinuation();
             string nextProvText;
             string multiLineSep = m_multiLineSeparator;
             // Two spaces separate paragraphs when no multi-line separator is set.
