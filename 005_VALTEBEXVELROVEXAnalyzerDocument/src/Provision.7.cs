@@ -294,9 +294,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             {
                 VALTEBEX.VELROVEX.Analyzer.Document.Sentence s1 = SentenceList[i2];
 
-                // Each sentence is scanned from its last word, not from the start of the current
-                // location, and wordDis carries over between sentences.
-                counter = s1.WordCodes.Count - 1;
+                // The current sentence is scanned from the start of the current location and
+                // earlier sentences from their last word; wordDis carries over between sentences.
+                counter = (i2 == 0) ? currentWord : s1.WordCodes.Count - 1;
                 for (; counter >= 0; counter--)
                 {
                     wordCode = (int)s1.WordCodes[counter];
@@ -320,14 +320,18 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     }
                     if (wordDis == 0)
                     {
-                        // This break only ends the scan of the current sentence; the outer loop
-                        // still goes on to the next collected sentence.
+                        // This break ends the scan of the current sentence; the outer loop then
+                        // stops as well.
                         break;
                     }
                 }
                 // The start sentence is set to the one being scanned, counting back from the
                 // current sentence by the list position.
                 precedLocStart.OffsetSentence = defineBegin.OffsetSentence - i2;
+                if (wordDis == 0)
+                {
+                    break;
+                }
             }
             // counter holds where the scan of the last processed sentence stopped, or -1 if that
             // sentence was scanned to its start.
