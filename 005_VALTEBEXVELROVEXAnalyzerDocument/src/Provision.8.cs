@@ -291,8 +291,11 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 }
             }
             // Removal waits until after the loop because the list cannot be changed while it is
-            // being enumerated. The flags are removed even when only one end was found.
-            flagList.Remove(flagsToRemove);
+            // being enumerated. The flags are removed only when both ends were found.
+            if (firstTypeFound && secondTypeFound)
+            {
+                flagList.Remove(flagsToRemove);
+            }
             // True only when both ends of the pair were found.
             return (firstTypeFound && secondTypeFound);
         }
