@@ -47,6 +47,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 		public QuotedTextFinder(Provision provision)
 		{
 			this.m_provision = provision;
+			InitConfigurableVars();
 		}
 
 		/// <summary>
@@ -128,7 +129,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 							element = list.MoveToNext(ref j);
 
 							// Continue only if quoted text hasn't been added as Quote
-							if (!list.ContainsElement(element))
+							if (!quotations.ContainsElement(element))
 							{
 								// Continue only if quoted text isn't one already found in vQuotations
 								// AND quoted text is greater than the minimum length
