@@ -48,9 +48,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         }
 
         /// <summary>
-        /// Neither this constructor nor the copy constructor calls a base constructor with
-        /// arguments or copies Anchor, Offset or OffsetWordCode. A copy starts with default values,
-        /// zero Offset and the first enum member as its anchor.
+        /// This constructor does not call a base constructor with arguments or set Anchor, Offset
+        /// or OffsetWordCode. It starts with default values, zero Offset and the first enum
+        /// member as its anchor.
         /// </summary>
         protected RelativeSectionReference(string aXdocInfo)
         {
@@ -58,6 +58,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
         protected RelativeSectionReference(RelativeSectionReference aSrc)
         {
+            CopyFrom(aSrc);
         }
         #endregion Constructors
 
@@ -102,6 +103,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 return;
 
             base.CopyFrom(aSrc);
+            m_anchor = aSrc.m_anchor;
+            m_offset = aSrc.m_offset;
+            m_offsetWordCode = aSrc.m_offsetWordCode;
         }
 
         public uint exSizeofThis()
