@@ -850,10 +850,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 				}
 
 				var romanA = new SectionNumberTextPart(a.FirstPart) {Style = SectionNumberStyle.Roman};
-				if (!romanA.Valid)
+				if (romanA.Valid)
 				{
 					var romanB = new SectionNumberTextPart(b.FirstPart) {Style = SectionNumberStyle.Roman};
-					if (!romanB.Valid && romanB.CanFollow(romanA, 1, bOrderDifferenceMustBeOne))
+					if (romanB.Valid && romanB.CanFollow(romanA, 1, bOrderDifferenceMustBeOne))
 					{
 						if (bFixStyles)
 						{
@@ -865,10 +865,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 				}
 
 				var alphaXA = new SectionNumberTextPart(a.FirstPart) { Style = SectionNumberStyle.AlphaX };
-				if (!alphaXA.Valid)
+				if (alphaXA.Valid)
 				{
 					var alphaXB = new SectionNumberTextPart(b.FirstPart) { Style = SectionNumberStyle.AlphaX };
-					if (!alphaXB.Valid && alphaXB.CanFollow(alphaXA, 1, bOrderDifferenceMustBeOne))
+					if (alphaXB.Valid && alphaXB.CanFollow(alphaXA, 1, bOrderDifferenceMustBeOne))
 					{
 						if (bFixStyles)
 						{
