@@ -412,7 +412,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document {
                     }
                     lRemainingTemp = lRemainingTemp.Substring(lRemainingSpace);
 
-                    if (lRemainingTemp[lRemainingSpace] != ' ') // If non-space/non-end of line character
+                    if (lRemainingTemp.Length > 0 && lRemainingTemp[0] != ' ') // If non-space/non-end of line character
                     {
                         SectionNumberTextPart lPart = new SectionNumberTextPart();
                         int lPartTextAfter = 0;
