@@ -178,7 +178,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         }
         else
         {
-          aTextAfter = aText.Substring(aCharPos);
+          aTextAfter = aText;
         }
       }
       else
@@ -519,11 +519,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         {
           return false;
         }
-              
-        if (thisOrder != aOther[partCnt - 2].Order)
-        {
-          return false;
-        }
         return true;
       }
 
@@ -664,11 +659,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         }
               
         if (thisOrder - 1 != aOther[partCnt - 2].Order)
-        {
-          return false;
-        }
-              
-        if (thisOrder != aOther[partCnt - 2].Order)
         {
           return false;
         }
