@@ -83,9 +83,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             get
             {
                 SectionReference r = this;
-                // The walk stops early at the first link whose later part is a law reference, so
-                // law parts are never treated as the tail.
-                while (r.Next != null && !r.IsLawReference)
+                // The walk runs to the last link of the chain, law parts included.
+                while (r.Next != null)
                     r = r.Next;
 
                 return r;
@@ -288,8 +287,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
         public void AddTail(SectionReference aRef)
         {
-            // This appends after Tail, not after the true last link. A chain that contains a law
-            // reference therefore gets the new link inserted before it.
+            // This appends after Tail, the last link of the chain.
             SectionReference tail = Tail;
             tail.Next = aRef;
             aRef.Prev = tail;
