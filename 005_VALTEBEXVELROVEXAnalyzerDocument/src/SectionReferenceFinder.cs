@@ -149,7 +149,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 				return false;
 			WordEncoder encoder = Jargons.Instance.WordEncoder;
 			Int32 code = encoder.GetCode(nextWord);
-			return encoder.IsWordType(code, WordEncoder.EWordType.Stopword);
+			return encoder.IsWordType(code, WordEncoder.EWordType.SentEnd);
 		}
 
 		public Int32 GetSecNumRangeSize(ref SectionNumberTextPart aNum, ref SectionNumberTextPart aNextNum)
