@@ -282,7 +282,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 		/// <returns></returns>
 		public int GetSpacesCount(int nFirstWord, int nSecondWord)
 		{
-			int nLengthFirstWord = m_wordEncoder.Decode((int)m_originalWordCodes[nFirstWord]).Length;
+			int nLengthFirstWord = (m_wordEncoder ?? Jargons.Instance.WordEncoder).Decode((int)m_originalWordCodes[nFirstWord]).Length;
 			// Subtracts the first word's decoded length from the gap between start positions; e.g.
 			// starts 5 and 12 with a 3-letter word give 4.
 			return (int)(m_charPosArray[nSecondWord] - m_charPosArray[nFirstWord]) - nLengthFirstWord;
@@ -348,7 +348,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 			// followed by a space.
 			for (int i = nStart; (i <= nEnd || nEnd < 0) && i <= m_originalWordCodes.GetUpperBound(); i++)
 			{
-				buffer.Append(m_wordEncoder.Decode((int)m_originalWordCodes[i]));
+				buffer.Append((m_wordEncoder ?? Jargons.Instance.WordEncoder).Decode((int)m_originalWordCodes[i]));
 				buffer.Append(" ");
 			}
 			return buffer.ToString();
@@ -370,7 +370,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 			buffer.Append(string.Empty);
 			for (int i = nStart; (i <= nEnd || nEnd < 0) && i <= m_wordCodes.GetUpperBound(); i++)
 			{
-				buffer.Append(m_wordEncoder.Decode((int)m_wordCodes[i]));
+				buffer.Append((m_wordEncoder ?? Jargons.Instance.WordEncoder).Decode((int)m_wordCodes[i]));
 				buffer.Append(" ");
 			}
 			return buffer.ToString();
