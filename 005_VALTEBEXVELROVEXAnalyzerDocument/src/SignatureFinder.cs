@@ -1301,7 +1301,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                                             if (null != numberWithObraces)
                                             {
                                                 string keyPartyNameText = eleParty.GetElementText().ToLower();
-                                                int indx = keyPartyNameText.IndexOf(numberWithObraces.GetElementText());
+                                                int indx = keyPartyNameText.IndexOf(numberWithObraces.GetElementText().ToLower());
                                                 string firstBreak = keyPartyNameText.Substring(0, indx);
                                                 string secondBreak = keyPartyNameText.Substring(indx + numberWithObraces.GetElementText().Length);
 
