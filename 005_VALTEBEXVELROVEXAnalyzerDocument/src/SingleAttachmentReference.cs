@@ -136,8 +136,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             attach.GetStemmedWordCodes(out wCodes);
 
             // This compares only the first stemmed word of the attachment with this reference's
-            // stem. An empty word array would throw.
-            if (wCodes[0] != StemmedWordCode)
+            // stem. An empty word array gives no match.
+            if (wCodes == null || wCodes.Count == 0 || wCodes[0] != StemmedWordCode)
             {
                 // External text falls back to the first instrument instead of failing.
                 if (IsAlien)
