@@ -572,7 +572,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 							|| currentProvision.IsInstrumentTitle(JargonTypes.DocumentHeaderTitle))
 							currentParseDocAsPseudoInstr = true;
 						else if (currentParseDocAsPseudoInstr)
+						{
+							++pos;
 							continue;
+						}
 					}
 				}
 
@@ -707,14 +710,13 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 				while (aNextProv != null)
 				{
 					aNextProv.Orphanize();
+					// Each title provision is added before moving on to the next one.
+					Document.AnalysisIgnoredProvs.Add( aNextProv );
 					aNextProv = aDelProv;
 					if (aNextProv != null)
 					{
 						aDelProv = (Provision)aNextProv.Next;
 					}
-					// The provision added is the next one, after advancing, so the last iteration
-					// adds null and the first title line is never added.
-					Document.AnalysisIgnoredProvs.Add( aNextProv );
 				}
 				// change this into Provision Object manually as next step is to set title to null.
 				SetTitle( null );
@@ -903,7 +905,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 							{
 								aProv = provList[pos];
 								// The walk skips numerals and short lines of up to two words with
-								// leading text. It has no bounds check against provList.Count.
+								// leading text. It stops at the end of provList.
 								while (aProv.IsMainNumeration
     								|| (aProv.JargonList.FindJargonType(JargonTypes.LeadingText) != null
     									&& aProv.GetWordCount() <= 2))
@@ -912,6 +914,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 								// if the first condition is ok, than the second one will be checked
 								{
 									++pos;
+									if (pos >= provList.Count)
+									{
+										return false;
+									}
 									aProv = provList[pos];
 								}
 								return true;
@@ -1260,7 +1266,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     title = firstProvision.LastProvisionWord;
                 }  
 
-				title.InsertBookmarks ();
+				if (title != null)
+				{
+					title.InsertBookmarks ();
+				}
 
 			}
 
@@ -1869,6 +1878,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 					Element aE = (Element)parameters[1];
 					string s2 = (string)parameters[2];
 					bResult = FindElementAtLocationString( s2, aLocType, ref aE );
+					parameters[1] = aE;
 				}
                     break;
 
@@ -1877,6 +1887,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 					string sT = (string)parameters[0];
 					Element aElement = (Element)parameters[1];
 					bResult = FindDTWithTextRecurs( sT, ref aElement);
+					parameters[1] = aElement;
 				}
                     break;
 
