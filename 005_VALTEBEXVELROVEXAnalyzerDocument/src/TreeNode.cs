@@ -592,9 +592,16 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             if (m_childList == null)
                 return false;
 
-            // Only checks child list entries and their subtrees; siblings chained after an entry
-            // are not searched.
-            return (m_childList.Any(node => node.ContainsNode(desiredNode)));
+            // Checks child list entries, the siblings chained after each entry, and their subtrees.
+            return (m_childList.Any(node =>
+            {
+                for (TreeNode n = node; n != null; n = n.Next)
+                {
+                    if (n.ContainsNode(desiredNode))
+                        return true;
+                }
+                return false;
+            }));
         }
 
         /// <summary>Verifies our structures integrity, starting with us,
