@@ -7,6 +7,7 @@ using System.Text;
 using WestLog;
 using System.Diagnostics;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace VALTEBEX.VELROVEX.Analyzer.Logger
 {
@@ -594,7 +595,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Logger
 				var colindex = dataTable.Columns.IndexOf(metricColumn.Name);
 				// A metric column created but never given a value is null here, and ToString then
 				// throws.
-				newrow[colindex] = metricColumn.Value.ToString();
+				newrow[colindex] = (metricColumn.Value is double d ? d.ToString(CultureInfo.InvariantCulture) : metricColumn.Value.ToString()).Replace(',', '-');
 			}
 			// Set after the metrics so the timestamp column cannot be overwritten by a metric
 			// named TIMESTAMP.
