@@ -2,6 +2,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Configuration
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Linq;
 
     using Common;
@@ -149,9 +150,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Configuration
 
             if (this.Parameters.TryGetValue(key, out val))
             {
-                // Parsing uses the current culture, so "0.5" can fail on a thread using a comma
-                // decimal separator and return defaultValue.
-                if (double.TryParse(val, out convertedValue) == false)
+                // Parsing uses the invariant culture, so "0.5" is read the same on every thread
+                // whatever its decimal separator.
+                if (double.TryParse(val, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out convertedValue) == false)
                 {
                     // on failure, return default.
                     convertedValue = defaultValue;
