@@ -161,9 +161,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Configuration
 
                     // split at =
                     string[] tokenizedParameter = null;
-                    // Splits at every '=', so a value containing '=' is cut short: a=b=c stores
-                    // "b".
-                    tokenizedParameter = item.Split(new char[] { '=' });
+                    // Splits at the first '=' only, so a value containing '=' is kept whole: a=b=c
+                    // stores "b=c".
+                    tokenizedParameter = item.Split(new char[] { '=' }, 2);
 
                     // Split never returns null, so this only catches a line without '='.
                     if (tokenizedParameter == null ||
