@@ -149,9 +149,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                     {
                         tempText.Append("\t");
                         string pageNumber = string.Empty;
-                        // The page appended here is taken from the source element, not from the
-                        // cross-reference, so every row in this branch shows the same page.
-                        AddPageNumber(srcElementObj, ref pageNumber);
+                        // The page appended here is taken from the cross-reference, so each row
+                        // shows the page of its own referencing location.
+                        AddPageNumber(crossRef, ref pageNumber);
                         tempText.Append(pageNumber);
                     }
                 }
@@ -295,8 +295,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                 {
                     string[] links = new string[0];
                     List<Element> objLinks = new List<Element>();
-                    GetLinks(element, ref links, ref objLinks, IndexType.ConformingPhrases, isReport);
-                    // In reports a phrase with no conforming links is skipped, but it has already
+                    GetLinks(element, ref links, ref objLinks, indexType, isReport);
+                    // In reports a phrase with no links of its type is skipped, but it has already
                     // been counted and added to objectList, so total and objectList can exceed the
                     // rows shown.
                     if (links.Count() < 1)
@@ -560,7 +560,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                     // placeholder goes in first, indented to the current row width, so the
                     // schedule heading is not left without a child line.
                     if (hasFixedImportTOC && objecList.Count>0 && 
-                        ((SubInstrument)objecList[objecList.Count-1]).LocationType==LocationType.SubInstrument)
+                        objecList[objecList.Count-1] is SubInstrument && ((SubInstrument)objecList[objecList.Count-1]).LocationType==LocationType.SubInstrument)
                     {
                         hasFixedImportTOC = false;
                         StringBuilder untitledText = new StringBuilder();
@@ -1384,7 +1384,19 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                 // the caller also gathers from referenced files.
                 return false;
             }
-            GetLawsReferences(indexType, docString, fillList);
+            for (int i = 0; i < DocumentRoot.Document.LawReferences.Count; i++)
+            {
+                string docNickName = string.Empty;
+                CrossReference valtebexObj = (CrossReference) DocumentRoot.Document.LawReferences.ElementAt(i);
+                valtebexObj.GetLawNickname(ref docNickName);
+                bool defRef = false;
+                if (valtebexObj.Location.Type == LocationType.DefinedTermSectionReference)
+                    defRef = (valtebexObj as DefinedTerm).SectionReference != null;
+                if (defRef && docString == docNickName && fillList.FindByText(valtebexObj) == -1)
+                {
+                    fillList.Add(valtebexObj);
+                }
+            }
             return true;
         }
 
@@ -1578,8 +1590,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
             GetExternalElements(IndexType.Definitions, docString, auxiliaryLocalDefList);
 
             // Local definitions are gathered only for "Main File" or "All"; for any other
-            // docString the external entries gathered above go unused and the method returns
-            // false.
+            // docString only the external entries gathered above are listed.
             if (docString == "Main File" || docString == "All")
             {
                 for (Instrument instrument = (Instrument)DocumentRoot.Document.GetChild(0); instrument != null; instrument = (Instrument)instrument.Next)
@@ -1634,6 +1645,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                         }
                     }
                 }
+            }
+            {
                 auxiliaryLocalDefList.SortAlphabetically();
                 int i = 0;
                 foreach (Element element in auxiliaryLocalDefList)
@@ -1830,6 +1843,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
 
             foreach (CrossReferencedFile crossRefDocument in crossRefDocuments)
             {
+                textToAnalyze.Clear();
+                fullClassNameWithName.Clear();
                 docNickName = crossRefDocument.DocumentName;
                 textToAnalyze.Append(crossRefDocument.GetToAnalyzeText());
                 textToAnalyze.Append("\t" + crossRefDocument.GetShortenedFileName() + "\t");
@@ -2096,9 +2111,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
 
             FlagList masterFlags = DocumentRoot.Document.PhraseFlagList;
             MasterPhrase masterPhrase = new MasterPhrase();
-            // This builder is never reset between flags, so each phrase's text is appended after
-            // earlier ones. In list mode each "PHRASE: " row therefore holds the phrases
-            // accumulated so far.
+            // This builder is cleared for each flag, so each row holds only that flag's phrase.
             StringBuilder text = new StringBuilder();
 
             int count = 0;
@@ -2123,6 +2136,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                 Debug.Assert(masterPhrase != null);
                 string tempElementText;
                 masterPhrase.GetElementText(out tempElementText);
+                text.Clear();
                 text.Append(tempElementText);
 
                 if (isReport)
