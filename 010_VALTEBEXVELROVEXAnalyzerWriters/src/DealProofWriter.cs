@@ -472,9 +472,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
 
                 title title1 = new title();
                 title1.Text = new string[] { definitionTitle };
-                // definitionInstance is dereferenced here without a null check. A null entry from
-                // GetCCBDefinitions would throw even though the branch above allows it.
-                title1.bm1 = definitionInstance.Bookmark;
+                // A null entry from GetCCBDefinitions, which the branch above allows, is written
+                // with an empty bookmark, section and page.
+                title1.bm1 = definitionInstance != null ? definitionInstance.Bookmark : String.Empty;
                 title1.bm2 = String.Empty;//master phrase
                 // nAbsStart/nAbsEnd still hold the values from an earlier iteration when the
                 // instance was null.
@@ -483,7 +483,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                 definedTermNode.title = new title[1] { title1 };
 
 
-                definedTermNode.section = new string[1] { definitionInstance.GetSectionText() };
+                definedTermNode.section = new string[1] { definitionInstance != null ? definitionInstance.GetSectionText() : String.Empty };
 
                 MainElement defTextMainEle = null;
                 if (definitionInstance is Definition)
@@ -522,7 +522,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                     definedTermNode.body = new body[] { bodyNode };
                 }
 
-                String sPage = definitionInstance.Page.ToString();
+                String sPage = definitionInstance != null ? definitionInstance.Page.ToString() : String.Empty;
                 page PageNode = new page();
                 PageNode.Text = new string[] { sPage };
                 // The page node built above is not attached. Only the plain string array is
@@ -1593,13 +1593,15 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                             tempSecText = String.Empty;
                         }
 
-                        // objInstance is dereferenced here outside the null check above, so a null
-                        // element with a non-blank title throws.
-                        fileNodeStartOffset = GetAbsoluteCharOffsetToPoint(objInstance.Location.Start);
-                        fileNodeEndOffset = GetAbsoluteCharOffsetToPoint(objInstance.Location.End);
+                        // Offsets and bookmark are taken only when an element instance exists.
+                        if (objInstance != null)
+                        {
+                            fileNodeStartOffset = GetAbsoluteCharOffsetToPoint(objInstance.Location.Start);
+                            fileNodeEndOffset = GetAbsoluteCharOffsetToPoint(objInstance.Location.End);
+                        }
 
                         law refLawCurrItem = new law();
-                        refLawCurrItem.bm1 = objInstance.Bookmark;
+                        refLawCurrItem.bm1 = objInstance != null ? objInstance.Bookmark : String.Empty;
                         refLawCurrItem.bm2 = String.Empty;
                         refLawCurrItem.bm1OffsetEnd = fileNodeEndOffset.ToString();
                         refLawCurrItem.bm1OffsetStart = fileNodeStartOffset.ToString();
@@ -1649,7 +1651,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
             String tempSecText = String.Empty;
             SourceElement objSource = null;
 
-            for (int index = 1; index < iCount; index++)
+            for (int index = 0; index < iCount; index++)
             {
                 objElement = objectList.ElementAt(index);
                 instrDocTitle = strResult.ElementAt(index);
@@ -1806,8 +1808,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
             string tempPage;
             string tempBookmark = String.Empty;
             string tempSection = String.Empty;
-            // externalFile is set once before the loop and never reset. After the first "*" title,
-            // every later document is written as not analyzed.
+            // externalFile is reset for each document, so only "*" titles are written as not
+            // analyzed.
             bool externalFile = true;
 
             VALTEBEX.VELROVEX.Analyzer.Writers.Xsd.DealProof.docRefList docRefListNode = new VALTEBEX.VELROVEX.Analyzer.Writers.Xsd.DealProof.docRefList();
@@ -1816,6 +1818,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
             for (int index = 0; index < instruments.Count(); index++)
             {
                 element1 = instruments.ElementAt(index);
+                externalFile = true;
 
                 String instrDocTitle = crossRefFileTitles.ElementAt(index);
 
