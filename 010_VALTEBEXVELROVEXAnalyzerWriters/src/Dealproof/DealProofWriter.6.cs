@@ -100,7 +100,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
                 xsdDocRef.bm1OffsetEnd = absStringEndOffset.ToString();
                 xsdDocRef.bm1OffsetStart = absStringStartOffset.ToString();
                 xsdDocRef.refDocName = m_originalDocName;
-                xsdDocRef.ParaNum = selectedDocRef.Location.Start.OffsetParagraph.ToString();
+                xsdDocRef.ParaNum = selectedDocRef != null ? selectedDocRef.Location.Start.OffsetParagraph.ToString() : string.Empty;
                 int textInstanceCount = FindHighlightingTextInstanceIndex(selectedDocRef, false);
                 // A result of -1 or lower is written as "0", so TextInstanceCount is never
                 // negative in the output.
@@ -156,7 +156,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
             {
                 selectedDocRef = attachTemplateMarkupList.ElementAt(i);
                 // The element's string form is what gets checked for the "*" prefix below.
-                attachMarkup = attachTemplateMarkupList.ElementAt(i).ToString();
+                attachMarkup = selectedDocRef != null ? selectedDocRef.ToString() : string.Empty;
 
                 if (selectedDocRef != null)
                 {
@@ -204,7 +204,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
                 xsdAttachTempRef.bm1OffsetEnd = absStringEndOffset.ToString();
                 xsdAttachTempRef.bm1OffsetStart = absStringStartOffset.ToString();
                 xsdAttachTempRef.refDocName = m_originalDocName;
-                xsdAttachTempRef.ParaNum = selectedDocRef.Location.Start.OffsetParagraph.ToString();
+                xsdAttachTempRef.ParaNum = selectedDocRef != null ? selectedDocRef.Location.Start.OffsetParagraph.ToString() : string.Empty;
                 int textInstanceCount = FindHighlightingTextInstanceIndex(selectedDocRef, false);
                 // As in the document reference list, any negative instance index is reported as
                 // "0".
