@@ -493,6 +493,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
         private void ProcessDocumentAttributes(ref DateList docDateList, ref MainElementList governingLawList, ref MainElementList partyList, ref MainElementList lawFirmList, ref MainElementList lawyerList, ref MainElementList addressList, ref MainElementList MonetaryValues)
         {
 
+            bool coverPagePartiesCopied = false;
             for (Instrument instrument = (Instrument)m_workingDocument.GetChild(0);
                 instrument != null;
                 instrument = (Instrument)(instrument.Next))
@@ -526,7 +527,11 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
                     // called PartyInstrumentAttributeInCoverPageList.
                     if (Document.CoverPageInstr != null && Document.CoverPageInstr.PartyInstrumentAttributesInCurrentInstr.Count > 0)
                     {
-                        partyList.CopyFrom(Document.CoverPageInstr.PartyInstrumentAttributesInCurrentInstr);
+                        if (!coverPagePartiesCopied)
+                        {
+                            partyList.CopyFrom(Document.CoverPageInstr.PartyInstrumentAttributesInCurrentInstr);
+                            coverPagePartiesCopied = true;
+                        }
                     }
                     else
                     {
