@@ -326,11 +326,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
                     {
                         MainElement m_ele = nextProv as MainElement;
                         // Unless the title is centred and the line contains Num jargon, the
-                        // accumulated text is reset. The original title text is dropped at that
-                        // point.
+                        // title ends without appending that line.
                         if (docTitle.Provision.Attributes.Justification != ElementJustification.IsCenter || !m_ele.ContainsJargon(JargonTypes.Num))
                         {
-                            titleText = "";
+                            break;
                         }
                         // StackToP jargon ends the title without appending that line.
                         if (m_ele.ContainsJargon(JargonTypes.StackToP))
