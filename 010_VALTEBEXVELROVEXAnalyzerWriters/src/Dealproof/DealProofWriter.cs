@@ -493,8 +493,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
                 string elementText = ((SourceElement)provision).GetElementText().Trim();
 
                 // For numbered provisions, the text up to the first space is dropped as the
-                // number. If the text has no space, IndexOf returns -1 and Substring throws.
-                if (provision.IsNumbered && !string.IsNullOrEmpty(elementText))
+                // number. If the text has no space, it is kept whole.
+                if (provision.IsNumbered && !string.IsNullOrEmpty(elementText) && elementText.IndexOf(' ') > -1)
                     elementText = elementText.Substring(elementText.IndexOf(' ')).Trim();
                 // 14 is the length of the "Governing Law." heading, so only the clause body is
                 // kept.
@@ -782,9 +782,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
 
                             }
                         }
-                        // Every date inside the block is added. reportdates keeps growing, so the
-                        // same datesList is added again for each provision that has dates, and
-                        // each copy carries the full array built so far.
+                        // Every date inside the block is added. reportdates keeps growing, and the
+                        // datesList is added to the list only once, carrying the full array built
+                        // so far.
                         foreach (Provision provision in item)
                         {
                             List<Element> dates = provision.Dates.ToList();
@@ -818,7 +818,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
                                     }
                                 }
                                 datesList.reportDate = reportdates.ToArray();
-                                list.Add(datesList);
+                                if (!list.Contains(datesList))
+                                    list.Add(datesList);
 
                             }
                         }
