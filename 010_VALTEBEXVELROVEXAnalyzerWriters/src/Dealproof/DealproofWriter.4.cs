@@ -393,9 +393,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
                     newSec.bm1OffsetEnd = duration.ToString();
                     newSec.bm1OffsetStart = start.ToString();
                     newSec.refDocName = this.m_originalDocName;
-                    // secSrcItem is dereferenced here whatever the null check above found.
-                    newSec.ParaNum = secSrcItem.Location.Start.OffsetParagraph.ToString();
-                    int tiIdx = FindHighlightingTextInstanceIndex(secSrcItem);
+                    // A null secSrcItem gives an empty paragraph number.
+                    newSec.ParaNum = secSrcItem != null ? secSrcItem.Location.Start.OffsetParagraph.ToString() : string.Empty;
+                    int tiIdx = secSrcItem != null ? FindHighlightingTextInstanceIndex(secSrcItem) : -1;
                     newSec.TextInstanceCount = tiIdx > -1 ? tiIdx.ToString() : "0";
                     if (secSrcItem != null)
                     {
@@ -587,8 +587,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
                             issues.bm1OffsetStart = start.ToString();
                             issues.page = openIssuePage;
                             issues.path = openIssuePath;
-                            issues.ParaNum = openIssueElement.Location.Start.OffsetParagraph.ToString(); 
-                            int tiIdx = FindHighlightingTextInstanceIndex(openIssueElement);
+                            issues.ParaNum = openIssueElement != null ? openIssueElement.Location.Start.OffsetParagraph.ToString() : string.Empty; 
+                            int tiIdx = openIssueElement != null ? FindHighlightingTextInstanceIndex(openIssueElement) : -1;
                             issues.TextInstanceCount = tiIdx > -1 ? tiIdx.ToString() : "0";
                             if (openIssueElement != null)
                             {
@@ -711,9 +711,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
                         ncs.bm1OffsetEnd = duration.ToString();
                         ncs.bm1OffsetStart = start.ToString();
                         ncs.refDocName = this.m_originalDocName;
-                        // selectedRef is dereferenced regardless of the null check above.
-                        ncs.ParaNum = selectedRef.Location.Start.OffsetParagraph.ToString();
-                        int tiIdx = FindHighlightingTextInstanceIndex(selectedRef);
+                        // A null selectedRef gives an empty paragraph number.
+                        ncs.ParaNum = selectedRef != null ? selectedRef.Location.Start.OffsetParagraph.ToString() : string.Empty;
+                        int tiIdx = selectedRef != null ? FindHighlightingTextInstanceIndex(selectedRef) : -1;
                         ncs.TextInstanceCount = tiIdx > -1 ? tiIdx.ToString() : "0";
                         if (selectedRef != null)
                         {
