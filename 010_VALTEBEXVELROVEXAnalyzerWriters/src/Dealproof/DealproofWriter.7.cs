@@ -56,9 +56,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
                     foreach (Document.MainElement aliased in el.AliasedNames)
                     {
                         // Matching is case-insensitive and by substring, so an alias text
-                        // contained in a longer party name finds that party; only the first such
-                        // party is considered.
-                        var party = partyNodeList.Select(x => x).Where(x => x.partyName != null && x.partyName.ToLower().Contains((aliased.GetElementText().ToLower()))).FirstOrDefault();
+                        // contained in a longer party name finds that party; a party whose name
+                        // matches exactly is preferred, otherwise the first such party is taken.
+                        var party = partyNodeList.Select(x => x).Where(x => x.partyName != null && x.partyName.ToLower().Contains((aliased.GetElementText().ToLower())))
+                            .OrderBy(x => x.partyName.ToLower() == aliased.GetElementText().ToLower() || (x.partyName.Length > 0 && x.partyName.ToLower().Remove(x.partyName.Length - 1) == aliased.GetElementText().ToLower()) ? 0 : 1).FirstOrDefault();
                         bool matchFound = false;
                         if (party != null)
                         {
@@ -171,12 +172,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
 
 
                 // Unrepresented parties have no partyName and so are dropped by the name sort;
-                // only the first of them is appended after the sorted parties.
+                // all of them are appended after the sorted parties.
                 if (partyNodeList.Any(x => x.unrepresentedPartyAliasedList != null && x.unrepresentedPartyAliasedList.Count() > 0))
                 {
-                    int index = partyNodeList.FindIndex(x => x.unrepresentedPartyAliasedList != null && x.unrepresentedPartyAliasedList.Count() > 0);
-                    var party = partyNodeList[index];
-                    sortedPartyList.Add(party);
+                    sortedPartyList.AddRange(partyNodeList.Where(x => x.unrepresentedPartyAliasedList != null && x.unrepresentedPartyAliasedList.Count() > 0));
                 }
 
                 // Add all party list to xml document node
