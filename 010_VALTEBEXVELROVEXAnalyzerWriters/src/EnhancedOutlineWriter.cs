@@ -208,7 +208,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                         // Add instance nodes
                         List<Xsd.Gsi.dt_instance> dtInstanceXmlList = new List<Xsd.Gsi.dt_instance>();
                         subInstrument.AddToList(dtInstanceList, SourceElementType.Instrument, LocationType.CrossReference);
-                        toc.AddToList(authorityList, SourceElementType.Instrument, LocationType.Definition);
+                        toc.AddToList(dtInstanceList, SourceElementType.Instrument, LocationType.CrossReference);
                         dtInstanceList.SortByLocationAndRemoveDuplicates();
                         AddDefinedTermInstanceList(authorityList, dtInstanceList, dtInstanceXmlList);
 
