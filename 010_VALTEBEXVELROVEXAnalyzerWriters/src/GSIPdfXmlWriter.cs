@@ -241,7 +241,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
             {
                 Element element = documentsList.ElementAt(i);
                 // Keeps only referenced documents whose provision lies within this instrument.
-                if (element == null || instrument == element.Provision.GetAncestor(SourceElementType.Document))
+                if (element != null && instrument == element.Provision.GetAncestor(SourceElementType.Document))
                 {
                     string docName = documentKeys.ElementAt(i);
                     // When the key contains an asterisk, its first character is dropped before it
