@@ -646,9 +646,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
             tempInstrDefTermList.Clear();
             //Defined Term Instance List
             subInstrument.AddToList(tempInstrDefinedTermList, SourceElementType.Cd, LocationType.Instance);
-            // This adds the following part's defined-term starts, not its instances, so instances
-            // are gathered only from the first sub-instrument.
-            nextSubInstrument.AddToList(tempInstrDefTermList, SourceElementType.Cd, LocationType.DefinedTermStart);
+            // Instances are gathered from both sub-instruments.
+            nextSubInstrument.AddToList(tempInstrDefinedTermList, SourceElementType.Cd, LocationType.Instance);
             List<FileDocumentSubDocumentClauseDt_instance> tempDTInstanceList = new List<FileDocumentSubDocumentClauseDt_instance>();
             AddDefinedTermInstanceList(ref tempDTInstanceList, tempInstrDefTermList, tempInstrDefinedTermList);
             if (tempDTInstanceList.Count > 0)
