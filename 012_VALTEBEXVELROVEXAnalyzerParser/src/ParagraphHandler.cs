@@ -1234,7 +1234,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
                     sGMParser.m_bWordBookmark = false;
                     termsFinder.IdentifyWordBookmarkElements(m_parserData.bookmarkErrorList, ref sGMParser.m_bWordBookmark);
                     sGMParser.m_bBookmarkedSecRef = false;
-                    termsFinder.IdentifyBookmarkedSecElements(m_parserData.BookmarkedSecRefList, ref sGMParser.m_bWordBookmark);
+                    termsFinder.IdentifyBookmarkedSecElements(m_parserData.BookmarkedSecRefList, ref sGMParser.m_bBookmarkedSecRef);
                 }
                 catch { }
 
