@@ -333,7 +333,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
 
             var fromIndex = 0;
             // A line with "<nocount>" but no later "</nocount=" leaves closingTagIdx at -1, and
-            // the Substring calls below then throw.
+            // the rest of the line is then left as it is.
             while (true)
             {
                 var toBeRemovedIndex = aLine.IndexOf(toBeRomovedSeg, fromIndex, System.StringComparison.Ordinal);
@@ -364,9 +364,21 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
                     for (var i = numOfOccurance; i > 0; i--)
                     {
                         closingTagIdx = aLine.IndexOf(otherTag, closingTagIdx + otherTag.Length, System.StringComparison.Ordinal);
+                        if (-1 == closingTagIdx)
+                        {
+                            break;
+                        }
                     }
                 }
+                if (-1 == closingTagIdx)
+                {
+                    break;
+                }
                 var start = aLine.IndexOf('>', closingTagIdx);
+                if (-1 == start)
+                {
+                    break;
+                }
                 // The value 10 is the length of "</nocount=", so the number runs from here up to
                 // the next '>'.
                 var numberStart = closingTagIdx + 10;
