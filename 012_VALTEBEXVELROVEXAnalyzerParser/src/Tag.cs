@@ -382,6 +382,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
                 this.m_sParameter = aSrc.Value;
                 this.m_nHeaderParam = aSrc.HeaderParam;
                 this.m_nFirstPageHeaderParam = aSrc.FirstPageHeaderParam;
+                this.m_nCENonContinousParagraph = aSrc.CENonContinousParagraph;
 
                 // Wordprocessing ML related atrribute values.
                 this.m_hasAttributes = aSrc.HasAttributes;
@@ -573,8 +574,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
                 // This will process tags like <DocHeaderType type = >, <DocHeaderSequence sequence = >, 
                 // <DocHeaderDescription desc = >, <docname name = > to set the tag parameter.
                 case TagType.TAG_DOCHEADERTYPE:
-                // TAG_DOCHEADERSEQUENCE is not listed, so its attribute is not copied into Value
-                // here.
+                case TagType.TAG_DOCHEADERSEQUENCE:
                 case TagType.TAG_DOCHEADERDESCRIPTION:
                     {
                         // Set the tag parameter for tags <DocHeaderType type = >, <DocHeaderSequence sequence = >, 
