@@ -303,9 +303,11 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
             // Check to see if we have a parameter, and set the
             // end character accordingly.
             if (m_state == CharacterStates.CSM_IN_UNIT){
-                // The end is set again here, so a tag name ends just before '>'; this replaces any
-                // end set earlier by whitespace.
-                m_endChar = m_currentCharPosition - 1;
+                // The end is set again here, so a tag name ends just before '>'; an end set earlier
+                // by whitespace before "\>" is kept.
+                if (!(m_currentCharPosition >= 2 && m_text[m_currentCharPosition - 1] == '\\' && m_text[m_currentCharPosition - 2] == ' ')){
+                    m_endChar = m_currentCharPosition - 1;
+                }
             }
             else{
                 // The minus 2 drops the closing quote and the '>'; for example for j="c"> the
