@@ -54,9 +54,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
             /// Iterator over even number.
             int al = 0;
 
-            char[] amStr = new char[64];
-            // The input is copied into a fixed 64-character buffer, so strings longer than 64
-            // characters throw here; unused slots stay '\0' and act as the terminator.
+            char[] amStr = new char[Math.Max(64, aStr.Length + 1)];
+            // The input is copied into a buffer at least one character longer than the input;
+            // unused slots stay '\0' and act as the terminator.
             aStr.CopyTo(0, amStr, 0, aStr.Length);
 
             // an counts digit groups, ao counts digits in the current group, ap counts whitespace
@@ -179,7 +179,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
             aWordCount = 0;
             // Matches a leading digit run followed by one or more three-digit groups, each ending
             // in a comma or whitespace.
-            if (Regex.IsMatch(aStr, @"^(\d+[,\w])(\d{3,3}[,\s])+"))
+            if (Regex.IsMatch(aStr, @"^(\d+[,\s])(\d{3,3}[,\s])+"))
                 return true;
             else if (Regex.IsMatch(aStr, @"^\d+[,\s]*$"))
                 return true;
