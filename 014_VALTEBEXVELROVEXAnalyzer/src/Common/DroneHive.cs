@@ -102,7 +102,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Common
 
                 // Blocks until every drone has signalled its own event, so AllExceptions is
                 // complete once this returns.
-                WaitHandle.WaitAll(allDrones);
+                foreach (var doneEvent in allDrones) { doneEvent.WaitOne(); }
 
             }
             catch (Exception ouch)
