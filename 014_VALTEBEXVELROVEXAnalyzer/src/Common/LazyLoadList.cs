@@ -608,6 +608,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Common
                 tempChild.Right.Left = tempChild;
                 tempChild = tempNodeList[insertItem];
             }
+            tempChild.Right.Left = tempChild;
 
             priorValue = default(T);
             tempValue = default(T);
@@ -615,20 +616,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Common
             tempChild = tempNodeList[0];
             for (sortedCount = 0; sortedCount < Count; sortedCount++)
             {
-                if ((tempChild.Data != null) && (tempChild.Left != tempChild))
-                {
-                    tempValue = tempChild.Data;
-                    tempLeftChild = tempChild.Left;
-                    tempData = tempValue;
-
-                    while (tempLeftChild != null && !EqualityComparer<T>.Default.Equals(priorValue = tempLeftChild.Data, tempValue))
-                    {
-                        tempRoot = tempLeftChild;
-                        tempLeftChild = tempLeftChild.Left;
-                        tempRoot.Data = default(T);
-                    }
-                }
-
+                this[sortedCount] = tempNodeList[sortedCount].Left.Data;
             }
         }
         #endregion
