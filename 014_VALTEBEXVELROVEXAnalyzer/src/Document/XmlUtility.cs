@@ -56,16 +56,17 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         /// <returns></returns>
         public XmlNode GetClauseListAppendLocation(XmlNode clauseListNode)
         {
-            // This XPath is absolute, so it is evaluated from the document root, not from
-            // clauseListNode. Only a root element named clauseList matches.
-            XmlNode startLevel = clauseListNode.SelectSingleNode("/clauseList/clauseList");
+            // These XPaths are relative to clauseListNode, which is either the clause list itself
+            // or a node, such as its document, whose child is the clause list.
+            XmlNode baseLevel = clauseListNode.SelectSingleNode("self::clauseList | clauseList");
+            XmlNode startLevel = baseLevel != null ? baseLevel.SelectSingleNode("clauseList") : null;
             string nextXpath;
             if (startLevel != null)
-                nextXpath = "/clauseList/clauseList[position()=last()]";
+                nextXpath = "clauseList[position()=last()]";
             else
-                nextXpath = "/clauseList[position()=last()]";
+                nextXpath = ".";
             
-            XmlNode nextClauseListParent = clauseListNode.SelectSingleNode(nextXpath);
+            XmlNode nextClauseListParent = baseLevel != null ? baseLevel.SelectSingleNode(nextXpath) : null;
             XmlNode lastClause = null;
             XmlNode lastNonEmptyClause = null;
             if (nextClauseListParent != null)
