@@ -626,7 +626,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.PhraseEngine
                                 this.smallCostArray[foundAtIndex] = currentDistance;
                                 this.lastWordPosArray[foundAtIndex] = conformWordIndex;
                             }
-                            // foundMatch is set only when a start repeats, not when a new one is
+                            // foundMatch is set both when a start repeats and when a new one is
                             // added.
                             foundMatch = true;
                         }
@@ -635,6 +635,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.PhraseEngine
                             this.smallCostArray.Add(currentDistance);
                             this.lastWordPosArray.Add(conformWordIndex);
                             this.firstWordPosArray.Add(calculatedFirstWordPos);
+                            foundMatch = true;
                         }
                     }
                 }
