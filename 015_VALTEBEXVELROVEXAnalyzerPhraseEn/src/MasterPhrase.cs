@@ -127,9 +127,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.PhraseEngine
             Start += num;
             _phraseLength -= num;
             Sequence.RemoveAt(0, num);
+            GroupSequence.RemoveAt(0, num);
         }
         /// <summary>
-        /// GroupSequence is left untrimmed here, as with TrimStart.
+        /// GroupSequence is left untrimmed here, unlike TrimStart; groups past the end pair with no word.
         /// </summary>
         public void TrimEnd(int num)
         {
