@@ -203,7 +203,13 @@ namespace VALTEBEX.VELROVEX.Analyzer.PhraseEngine
                     // CASE 2: The compared seq is entirely finished but search will move on
                     // Step 1: search right in this seq for new seq, if no new right node then add right
                     //            else search between nodes for new seq and if nothing found add in middle
-                    return ch.AddSeq( tag, currIndex, nfullStart, nfullEnd, nsentstart );
+                    int prevCount = ch.Count;
+                    PhraseTrieNode added = ch.AddSeq( tag, currIndex, nfullStart, nfullEnd, nsentstart );
+                    // The new sequence passes through ch; count it unless a new branch below ch
+                    // already did.
+                    if( ch.Count == prevCount )
+                        ++ch.Count;
+                    return added;
                 case 3:
                     // CASE 3: The current seq has matched some portion of the child seq
                     // e.g. aaaaaaa matched in =  aaaaaaabbbbb
@@ -213,9 +219,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.PhraseEngine
                     PhraseTrieNode parent_node = new PhraseTrieNode( newStart1, newEnd1, this );
                     parent_node.Tag = tag;
                     parent_node.SentStart = nsentstart;
-                    // The +1 differs from the Length set on the other new nodes, so split nodes
-                    // report one more word than the range they end at.
-                    parent_node.Length = newEnd1 - nfullStart + 1;
+                    // Length is measured from the start of the whole phrase, as on the other new
+                    // nodes.
+                    parent_node.Length = newEnd1 - nfullStart;
                     // The split node stands for every occurrence passing through it: all those
                     // counted in ch plus the new one.
                     parent_node.Count = ch.Count + 1;
@@ -288,10 +294,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.PhraseEngine
             int seqLen = fullEnd - start;
             for( int i = 0; i < seqLen; ++i )
             {
-                // nfullStart stays at start for every suffix, so node lengths are measured from
-                // the start of the whole sequence, and the sentence index is advanced by the word
-                // offset.
-                this.AddSeq( tag, start + i, start, fullEnd, sentStart + i );
+                // nfullStart moves with each suffix, so node lengths are measured from the start
+                // of that suffix, and the sentence index is kept as given.
+                this.AddSeq( tag, start + i, start + i, fullEnd, sentStart );
             }
             return this;
         }
