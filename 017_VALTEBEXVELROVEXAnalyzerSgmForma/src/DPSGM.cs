@@ -252,6 +252,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.SgmFormatter
                                 // prefix.
                                 string excludedTitle = preffixToExclude.Substring(0, preffixToExclude.IndexOf(preffix));
                                 preffix = null;
+                                this.sgmHandler.IsTextPrefixIsInProgress = false;
                                 foreach (char ch in excludedTitle)
                                     WriteToText(ch, 1);
                             }
@@ -270,6 +271,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.SgmFormatter
                     else
                     {
                         preffix = null;
+                        this.sgmHandler.IsTextPrefixIsInProgress = false;
                     }
                 }
                 // A full line is saved first; wrapping moves a partial word to the next line
@@ -407,7 +409,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.SgmFormatter
         private void ApplyAlignment(char tag)
         {
             //remove the trailing spaces
-            while (curLine[curLineLen - 1] == ' ')
+            while (curLineLen > 0 && curLine[curLineLen - 1] == ' ')
             {
                 curLineLen--;
                 curLine[curLineLen] = '\0';
@@ -541,6 +543,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.SgmFormatter
                 else if (!inDelimiter)
                 {
                     sb.Append('\0');
+                    inDelimiter = true;
                 }
                 else
                 {
