@@ -133,7 +133,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.SgmFormatter
             {
                 if (this.sgmhandler != null)
                 {
-                    this.sgmhandler.SgmParserHelper.CloseInput();
+                    if (this.sgmhandler.SgmParserHelper != null)
+                    {
+                        this.sgmhandler.SgmParserHelper.CloseInput();
+                    }
                     this.sgmhandler.SgmParserHelper = null;
                     this.sgmhandler = null;
                 }
