@@ -111,14 +111,15 @@ namespace VALTEBEX.VELROVEX.Analyzer.SgmFormatter
             {
                 if (cellNode == this.firstDocCell)
                 {
-                    // Moves head and tail like Detach, but leaves the neighbours linked to the
-                    // cell and only nulls the caller's reference.
+                    // Moves head and tail like Detach, unlinks the cell and nulls the caller's
+                    // reference.
                     firstDocCell = cellNode.GetNext(1);
                 }
                 if (cellNode == this.lastDocCell)
                 {
                     this.lastDocCell = cellNode.GetPrev(1);
                 }
+                cellNode.Clear();
                 cellNode = null;
                 this.Length--;
             }
