@@ -77,8 +77,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
     public void Dispose()
     {
       this.Clear();
-      // Clear resets the tree and the counter but leaves m_lookupArray as it is, so Dispose
-      // empties the list separately.
+      // Clear resets the tree, the counter and m_lookupArray; Dispose also empties the list
+      // separately.
       if (m_lookupArray != null)
       {
           m_lookupArray.Clear();
@@ -95,6 +95,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
             m_treeRoot.Dispose();
         }
         m_treeRoot      = null;
+        m_lookupArray.Clear();
         m_nextWordCode  = 1;
     }
 
@@ -279,7 +280,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
         // resolve against that tree.
         newObj.m_lookupArray = new List<WordTreeNode>(m_lookupArray);
         // clone array of nodes
-        newObj.m_lookupArray[0] = null; // clear first node
+        if (newObj.m_lookupArray.Count > 0)
+            newObj.m_lookupArray[0] = null; // clear first node
         for (int i = 1; i < m_lookupArray.Count; i++)
         {
             string label = m_lookupArray[i].GetWholeText(this.FastDecode);
