@@ -67,6 +67,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
         m_type = aSrc.Type;
         m_info = aSrc.Info;
         m_category = aSrc.Category;
+        _typesDictionary = null;
         if (aSrc.Next == null)
           Next = null;
         else
@@ -168,7 +169,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
         jargonType.Next = new JargonType(aType, aInfo, aCategory);
         // Only the first node of each type is indexed, so a later duplicate never replaces it and
         // GetNext(JargonTypes) keeps returning the earliest match.
-        if (!_typesDictionary.ContainsKey(aType))
+        if (_typesDictionary != null && !_typesDictionary.ContainsKey(aType))
           _typesDictionary[aType] = jargonType.Next;
       }
     }
