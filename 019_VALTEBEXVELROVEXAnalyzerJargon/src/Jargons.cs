@@ -84,6 +84,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
         public void Load(string fileName)
         {
             Initialize(fileName, true);
+            m_jargonFile = fileName;
             // The snapshot is taken after loading, so ResetEncoder returns to the encoder as it
             // was loaded. If loading throws, the earlier snapshot is kept.
             m_initialEncoder = (Encoder)this.WordEncoder.Encdr.Clone();
