@@ -125,7 +125,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
         /// <returns></returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            int hash = 17;
+            foreach (uint v in this)
+                hash = unchecked(hash * 31 + (int)v);
+            return hash;
         }
 
         public override bool Equals(object obj)
@@ -235,6 +238,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
         /// <param name="aVal"></param>
         public void SetAtGrow(int aIndex, uint aVal)
         {
+            while (Count <= aIndex)
+                this.Add(0);
             this[aIndex] = aVal;
         }
 
