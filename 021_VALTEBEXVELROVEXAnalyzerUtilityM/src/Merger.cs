@@ -123,14 +123,14 @@ namespace VALTEBEX.VELROVEX.Analyzer.Utility.MergeXml
                     XmlNode instanceNode = doc.CreateNode(nodeTypeElement, "dt_instance", string.Empty);
                     this.CreateAttribute(doc, ref instanceNode, Bookmark1, bm1);
                     this.CreateAttribute(doc, ref instanceNode, "dt_refId", string.Empty);
-                    this.CreateNode(doc, ref instanceNode, nodeTypeElement, "doc", title);
+                    this.CreateNode(doc, ref instanceNode, nodeTypeElement, "doc", refTitle);
                     this.CreateNode(doc, ref instanceNode, nodeTypeElement, PageString, page);
                     this.CreateNode(doc, ref instanceNode, nodeTypeElement, SectionString, section);
-                    XmlNode mainNode = tempNode.ParentNode.SelectSingleNode(DtInstanceListString);
+                    XmlNode mainNode = tempNode.SelectSingleNode(DtInstanceListString);
 
                     if (mainNode != null)
                     {
-                        mainNode = tempNode.CloneNode(true);
+                        mainNode = mainNode.CloneNode(true);
                     }
                     else
                     {
