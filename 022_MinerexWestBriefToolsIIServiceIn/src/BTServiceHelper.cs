@@ -267,13 +267,13 @@ namespace Minerex.West.BriefToolsII.ServiceIntegration
         {
             var citationInfos = new List<BTCitationInfo>();
             progUtility.MaxSize = citations.Count;
+            Thread showProgressThread = null;
 
             try
             {
                 Guid processGuid = Guid.NewGuid();
 
                 var resultsResponse = (RetrieveCrackResultsResponse)null;
-                Thread showProgressThread = null;
                 object result = null;
                 // Until the first poll reply arrives, this thread animates the meter; it writes
                 // nothing to result that is read later.
@@ -374,6 +374,14 @@ namespace Minerex.West.BriefToolsII.ServiceIntegration
             {
                 Log.LogError(e);
                 throw e;
+            }
+            finally
+            {
+                if (showProgressThread != null && showProgressThread.IsAlive)
+                {
+                    showProgressThread.Abort();
+                    showProgressThread.Join();
+                }
             }
 
             return citationInfos;
