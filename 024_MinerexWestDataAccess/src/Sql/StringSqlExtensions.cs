@@ -22,14 +22,15 @@ namespace Minerex.West.DataAccess.Sql
                 return "''";
             }
 
+            sqlParams = (string[])sqlParams.Clone();
             for (int i = 0; i < sqlParams.Length; i++)
             {
                 if (sqlParams[i] != null)
                 {
                     string newParam = sqlParams[i];
                     newParam = newParam.Trim();
-                    // Quotes are doubled so a value like O'Neil becomes 'O''Neil'. The input array
-                    // is changed in place.
+                    // Quotes are doubled so a value like O'Neil becomes 'O''Neil'. A copy of the
+                    // input array is changed, leaving the caller's array as it was.
                     newParam = newParam.Replace("'", "''");
                     sqlParams[i] = "'" + newParam + "'";
                 }
