@@ -39,9 +39,8 @@ namespace Minerex.West.DataAccess
             using (MemoryStream ms = new MemoryStream())
             {
                 json.WriteObject(ms, input);
-                // Encoding.Default is the system code page, while the serializer writes UTF-8, so
-                // non-ASCII text can be misread.
-                output = Encoding.Default.GetString(ms.ToArray());
+                // The serializer writes UTF-8, so the bytes are decoded as UTF-8.
+                output = Encoding.UTF8.GetString(ms.ToArray());
             }
             return output;
         }
