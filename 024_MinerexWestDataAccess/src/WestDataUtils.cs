@@ -19,9 +19,9 @@ namespace Minerex.West.DataAccess
             }
 
             List<string> parameters = new List<string>();
-            // Only letters and underscores follow the prefix, so for @id2 only the part before the
-            // digit is matched.
-            Regex r = new Regex("[@:][a-zA-Z_]*\\b");
+            // A letter or underscore follows the prefix, then any letters, digits or underscores,
+            // so @id2 is matched whole and a bare prefix or :30 is not matched.
+            Regex r = new Regex("[@:][a-zA-Z_][a-zA-Z0-9_]*\\b");
             MatchCollection mc = r.Matches(sqlStatement);
 
             for (int matchNum = 0; matchNum < mc.Count; matchNum++)
