@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Minerex.West.DraftingAssistant.Utilities;
 namespace Minerex.West.DataAccess
 {
@@ -46,9 +47,8 @@ namespace Minerex.West.DataAccess
 
         protected string[] ParseScriptToCommands(string strScript)
         {
-            // Splits on every case-sensitive "GO" substring, not only on separator lines, and
-            // drops empty pieces. For example, "A GO B GO" gives "A " and " B ".
-            return strScript.Split(new string[] { "GO" }, StringSplitOptions.RemoveEmptyEntries);
+            // Splits on lines holding only a case-sensitive "GO" separator and drops empty pieces.
+            return Regex.Split(strScript, @"^\s*GO\s*$", RegexOptions.Multiline).Where(s => s != string.Empty).ToArray();
         }
 
         #endregion
@@ -77,25 +77,26 @@ namespace Minerex.West.DataAccess
         }
 
         /// <summary>
-        /// Only the first five tokens, split on spaces and '(', are searched for "TABLE". The next
-        /// token is taken as the name and matched exactly against every value of each row. For
+        /// Only the first five tokens, split on whitespace and '(', are searched for "TABLE". The next
+        /// token, without any schema qualifier, is taken as the name and matched exactly against every value of each row. For
         /// example, "CREATE TABLE Docs(Id int" gives CREATE, TABLE, Docs, so the name is Docs.
         /// </summary>
         protected bool TableExists(string sqlStatement, DataTable dt)
         {
-            string[] parts = sqlStatement.Split(new char[] { ' ', '(' });
+            string[] parts = sqlStatement.Split(new char[] { ' ', '\t', '\r', '\n', '(' }, StringSplitOptions.RemoveEmptyEntries);
             bool exists = false;
             for (int i = 0; i < 5; i++)
             {
                 if (parts[i].Trim().ToUpper() == "TABLE")
                 {
-                    // Two spaces after TABLE leave an empty token here, and the table is then
+                    // An empty token here ends the search, and the table is then
                     // reported as not existing.
                     if (parts[i + 1] == string.Empty)
                         break;
+                    string name = parts[i + 1].Substring(parts[i + 1].LastIndexOf('.') + 1);
                     for (int j = 0; j < dt.Rows.Count; j++)
                     {
-                        if (dt.Rows[j].ItemArray.Contains(parts[i + 1]))
+                        if (dt.Rows[j].ItemArray.Contains(name))
                         {
                             exists = true;
                             break;
