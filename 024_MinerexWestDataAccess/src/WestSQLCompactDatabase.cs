@@ -353,7 +353,13 @@ namespace Minerex.West.DataAccess
                 if (cmds[i].Contains("Data Source"))
                 {
                     string source = cmds[i].Trim();
-                    conn = source.Remove(source.LastIndexOf('\\'));
+                    int sep = source.LastIndexOf('\\');
+                    if (sep < 0)
+                    {
+                        conn = ".";
+                        break;
+                    }
+                    conn = source.Remove(sep);
                     conn = conn.Substring(conn.IndexOf('=') + 1);
                     break;
                 }
