@@ -25,9 +25,9 @@ namespace Minerex.West.DataAccess
 
         private object _lock = new object();
         /// <summary>
-        /// Static, so every instance shares the last master string built by any constructor.
+        /// Master string built from this instance's own connection string.
         /// </summary>
-        private static string _masterConnectionString = string.Empty;
+        private string _masterConnectionString = string.Empty;
 
         #endregion
 
@@ -39,9 +39,11 @@ namespace Minerex.West.DataAccess
             using (SqlConnection cn = new SqlConnection(_connectionString))
             {
                 string dbName = cn.Database;
-                // Replaces every occurrence of the database name in the string, so a name that
-                // also appears in a server name, user or password would alter those too.
-                _masterConnectionString = connectionString.Replace(dbName, "Master");
+                // Only the initial catalog is switched to master; server, user and password are
+                // kept as given.
+                SqlConnectionStringBuilder masterBuilder = new SqlConnectionStringBuilder(connectionString);
+                masterBuilder.InitialCatalog = "Master";
+                _masterConnectionString = masterBuilder.ConnectionString;
             }
         }
 
@@ -316,8 +318,8 @@ namespace Minerex.West.DataAccess
                         cmd.Connection = cn;
                         cn.Open();
 
-                        // The table list is read once before any batch runs, so tables created by
-                        // earlier batches of the same script are not seen by later checks.
+                        // The table list is read before any batch runs and read again after each
+                        // create batch, so tables created earlier in the script are seen later.
                         using (DataTable existingTables = GetExistingTables(cmd))
                         {
                             foreach (string sql in sqljobs)
@@ -351,6 +353,15 @@ namespace Minerex.West.DataAccess
                                         {
                                             cmd.CommandText = sql;
                                             cmd.ExecuteNonQuery();
+
+                                            if (action == TableAction.Create)
+                                            {
+                                                using (DataTable refreshedTables = GetExistingTables(cmd))
+                                                {
+                                                    existingTables.Clear();
+                                                    existingTables.Merge(refreshedTables);
+                                                }
+                                            }
                                         }
                                     }
                                     catch (SqlException ex)
