@@ -38,8 +38,8 @@ namespace Minerex.West.Drafting.ComponentIntegration
         {
             get 
             {
-                // Cached after the first build; Sort does not invalidate it, so its order and the
-                // lookup indices stay as first built.
+                // Cached after the first build; Sort clears it, so its order and the
+                // lookup indices are rebuilt on the next read.
                 if (_cnbDocuments == null)
                 {
                     _cnbDocumentsLookup = new ListDictionary();
@@ -59,6 +59,7 @@ namespace Minerex.West.Drafting.ComponentIntegration
         public void Sort(ECNBSortingField field, ECNBSortingDirection direction)
         {
             CNBUtilities.FillList(CNBUtilities.GetSortedEnumerator(_case, PortalObjectsLib.ECNBContentType.eCNBDocumentType, field, direction), ref _documents);
+            _cnbDocuments = null;
         }
 
         public string ObjToJsonString()
