@@ -38,8 +38,8 @@ namespace Minerex.West.Drafting.ComponentIntegration
         {
             get {
 
-                // Built once; a later Sort changes the raw list but leaves this array and its
-                // indices as they were.
+                // Built once per ordering; Sort clears this array so the next read rebuilds it
+                // and its indices.
                 if (_cnbPleadings == null)
                 {
                     _cnbPleadingsLookup = new ListDictionary();
@@ -60,6 +60,8 @@ namespace Minerex.West.Drafting.ComponentIntegration
         public void Sort(ECNBSortingField field, ECNBSortingDirection direction)
         {
             CNBUtilities.FillList(CNBUtilities.GetSortedEnumerator(_case, PortalObjectsLib.ECNBContentType.eCNBPleadingType, field, direction), ref _pleadings);
+            _cnbPleadings = null;
+            _cnbPleadingsLookup = null;
         }
 
         public string ObjToJsonString()
