@@ -38,7 +38,7 @@ namespace Minerex.West.DraftingAssistant.DataAccess
         /// </summary>
         public void AddEventCallback()
         {
-            OnProgressUpdate += WrapperCallback.Invoke;
+            OnProgressUpdate += WrapperCallback;
         }
         /// <summary>
         /// Removal works because the new delegate has the same target and method as the one added,
@@ -46,7 +46,7 @@ namespace Minerex.West.DraftingAssistant.DataAccess
         /// </summary>
         public void RemoveEventCallback()
         {
-            OnProgressUpdate -= WrapperCallback.Invoke;
+            OnProgressUpdate -= WrapperCallback;
         }
         public void CallEvent(List<object> parms)
         {
