@@ -87,6 +87,7 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
                         return ID;
                     case "Name":
                     case "Type":
+                    case "DocType":
                         {
                             return Name;
                         }
@@ -122,6 +123,7 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
                         }
                     case "Name":
                     case "Type":
+                    case "DocType":
                         {
                             // A null value passes the cast and is stored as null.
                             Name = (string)value;
