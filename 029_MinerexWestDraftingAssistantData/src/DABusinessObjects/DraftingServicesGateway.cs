@@ -25,6 +25,7 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
         private string _opUser = String.Empty;
         private string _opPassword = String.Empty;
         private static Config _config;
+        private bool _transStopped;
 
         /// <summary>
         /// Creates a Instance of Services Gateway
@@ -118,6 +119,7 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
 
                     if (isTransEnabled && transtopics != null)
                     {
+                        _transStopped = false;
                         if (transtopics.Length > 0)
                         {
                             ProcessTransactionalMetadata(transtopics, ref callbackEvents, totalRequestCount);
@@ -127,8 +129,9 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
                             return;
 
                         // The transactional stamp moves only when that phase finished without a
-                        // cancel. It becomes the "since" date for the next topic request.
-                        tempConfig.TCULastChecked = System.DateTime.Now.ToString();
+                        // cancel or a stop. It becomes the "since" date for the next topic request.
+                        if (!_transStopped)
+                            tempConfig.TCULastChecked = System.DateTime.Now.ToString();
                     }
 
                     // This stamp is written even when the litigation loop stopped early because
@@ -193,7 +196,7 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
                     data = _serviceManager.GetTopicsDirect(requestTopic);
                 }
             }
-            catch (Exception) { }
+            catch (Exception) { throw; }
 
             if (data != null)
             {
@@ -326,6 +329,7 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
                                 // answer stops the remaining topics. No moves on to the next one.
                                 if (result == DialogResult.Yes)
                                 {
+                                    _transStopped = true;
                                     break;
                                 }
                             }
@@ -341,6 +345,7 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
                             DialogResult result = HandleError(wwMsg);
                             if (result == DialogResult.Yes)
                             {
+                                _transStopped = true;
                                 break;
                             }
                         }
