@@ -793,7 +793,6 @@ namespace Minerex.West.DraftingAssistant.DataAccess
                 DateTime dt = lastChecked.AddDays(1);
                 if (dt.CompareTo(today) < 0)
                 {
-                    cfg.CUFrequency = "2";
                     _daFactory.UpdateWestLawContent(callbackObj);
                 }
             }
