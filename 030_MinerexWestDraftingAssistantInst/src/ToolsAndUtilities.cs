@@ -46,7 +46,7 @@ namespace Minerex.West.DraftingAssistant.InstallShield
             addDownloadKey(hostName, remotePath);
             subscribeToProgressEvents();
 
-            webclient.DownloadFile(hostName, remotePath);
+            webclient.DownloadFile(hostName + remotePath, Path.Combine(downloadPath, Path.GetFileName(remotePath)));
         }
 
         private void subscribeToProgressEvents()
@@ -83,9 +83,8 @@ namespace Minerex.West.DraftingAssistant.InstallShield
 
         private string makeDownloadKey(string hostName, string remotePath)
         {
-            // The key joins the most recent local path with host and remote path, so GetProgress
-            // finds an entry only while downloadPath still holds the local path of that download.
-            return string.Format("{0}{1}{2}", downloadPath, hostName, remotePath);
+            // The key joins host and remote path, so GetProgress finds an entry whatever local path was used.
+            return string.Format("{0}{1}", hostName, remotePath);
         }
 
     }
