@@ -27,9 +27,12 @@ namespace Minerex.West.DraftingAssistant.InstallShield
         }
         public void DownloadFile(string url, string fileName)
         {
-            // DownloadFileAsync returns before the file is written, so the file may not exist yet
+            // DownloadFile blocks until the file is written, so the file exists
             // when this method returns.
-            webClient.DownloadFileAsync(new System.Uri(url),fileName);
+            lock (webClient)
+            {
+                webClient.DownloadFile(new System.Uri(url),fileName);
+            }
         }
 
        
