@@ -150,7 +150,7 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
             metadataXml.Position = 0;
             XmlDocument xml = GetXmlDoc(metadataXml);
 
-            return xml.SelectNodes(MAIN_METADATA_NODE);
+            return xml.SelectNodes("//" + MAIN_METADATA_NODE);
         }
 
         internal static XmlDocument GetXmlDoc(Stream metadataXml)
@@ -671,9 +671,9 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
         {
             XmlNode node = null;
             StringBuilder localPath = new StringBuilder();
-            // The whole publications block's text is read as the book ID.
-            node = metadata.SelectSingleNode(PUB_IDS_NODE);
-            // A missing publications node gives book ID 0, which falls outside every federal range
+            // The source pub id's text is read as the book ID.
+            node = metadata.SelectSingleNode(PUB_ID_NODE);
+            // A missing source pub id node gives book ID 0, which falls outside every federal range
             // and so takes the state and local branches. Non-numeric text throws here.
             Int32 bookID = node == null ? 0 : Convert.ToInt32(node.InnerText);
 
