@@ -69,7 +69,8 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
                     case "DocType": Type = (string)value; break;
                     case "Category": Category = (string)value; break;
                     case "KeyRulesDocID": KeyRulesDocID = (string)value; break;
-                    // CourtID can be read here but not set, so a write to "CourtID" is ignored.
+                    // CourtID can be read and set here.
+                    case "CourtID": CourtID = (Guid)value; break;
                     case "RulesID": RulesID = (string)value; break;
                 }
             }
