@@ -187,9 +187,9 @@ namespace Minerex.West.Ffc.FfcUtilities {
 			do {
 				Logger.Write(LogLevel.Debug, "step {0}. LineNo: {1}, CharNo: {2}", theForth ? "forth" : "back", myLineNoCur, myCharNoCur);
 				if ( theForth ) {
-					// Forward stepping visits each line at -1, then 0..Length-1; Length wraps to
-					// the next line at -1.
-					if ( ++myCharNoCur >= Line.Length ) {
+					// Forward stepping visits each line at -1, then 0..Length; past Length it wraps
+					// to the next line at -1.
+					if ( ++myCharNoCur > Line.Length ) {
 						if ( myLineNoCur >= myContent.Count-1 ) {
 							Logger.Write(LogLevel.Verbose, "Beyond the content end");
 							return false;
