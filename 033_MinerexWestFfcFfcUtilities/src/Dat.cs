@@ -76,7 +76,7 @@ namespace Minerex.West.Ffc.FfcUtilities {
 				object value2 = t2[entry.Key];
 				// A key present in t1 with a null value makes the tables unequal, as does a null
 				// value in t2.
-				if ( value2 == null || ! value.Equals(value2) ) {
+				if ( value == null || value2 == null || ! value.Equals(value2) ) {
 					return false;
 				}
 			}
