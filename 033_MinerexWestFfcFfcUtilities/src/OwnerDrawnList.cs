@@ -159,6 +159,7 @@ namespace Minerex.West.Ffc.FfcUtilities
             // the draw counts depend on the new size.
             InitDrawing();
             Refresh();
+            base.OnResize(e);
         }
 
         /// <summary>
@@ -245,6 +246,7 @@ namespace Minerex.West.Ffc.FfcUtilities
                 // by one item; rolling forward gives a positive delta and moves toward item 0.
                 SelectedItem = mySelectedItem - e.Delta/120;
             }
+            base.OnMouseWheel(e);
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
@@ -256,6 +258,7 @@ namespace Minerex.West.Ffc.FfcUtilities
             // by SetSelected.
             SetSelected(StartItemIdx + (e.Y - _locAvailable.Y)/myItemHeight,
                         StartUnitIdx + (e.X - _locAvailable.X)/myUnitWidth, true);
+            base.OnMouseDown(e);
         }
 
         protected override void OnKeyDown(KeyEventArgs e)
@@ -322,6 +325,10 @@ namespace Minerex.West.Ffc.FfcUtilities
         /// </summary>
         private int CorrectItemNo(int theItemNo)
         {
+            if (myItems.Count == 0)
+            {
+                return -1;
+            }
             if (theItemNo >= myItems.Count)
             {
                 theItemNo = myItems.Count - 1;
@@ -474,9 +481,11 @@ namespace Minerex.West.Ffc.FfcUtilities
 
             #endregion
 
-            // A zero-sized control, for example while minimized, returns early and leaves the
-            // previous layout and bitmap in place; a zero-sized Bitmap would throw.
-            if (ClientSize.Width == 0 || ClientSize.Height == 0)
+            // A zero-sized control, for example while minimized, or one too small to hold the
+            // scroll bars and borders, returns early and leaves the previous layout and bitmap in
+            // place; a zero-sized Bitmap would throw.
+            if (ClientSize.Width == 0 || ClientSize.Height == 0 ||
+                nClientWidth <= myScrollWidthV || iClientHeight <= myScrollWidthH)
             {
                 Logger.Write(LogLevel.Debug, "Called InitDrawing() in an invalid context");
                 return;
@@ -505,7 +514,7 @@ namespace Minerex.West.Ffc.FfcUtilities
             myVs.Minimum = 0;
             // The bar ranges over every item index, so its value is the index of the first item
             // drawn.
-            myVs.Maximum = myItems.Count - 1;
+            myVs.Maximum = Math.Max(0, myItems.Count - 1);
 
             bHorizSBVis = myMaxNoUnits > _nDrawCountH;
             myHs.Visible = bHorizSBVis;
