@@ -51,9 +51,11 @@ namespace Minerex.West.Ffc.FfcUtilities
         {
             Assembly assembly = Assembly.LoadFrom(theAssemplyName);
             Type type = assembly.GetType(theClassName);
-            // Looks for a public method named "Main"; the class must exist in the assembly and
-            // Main must take a single string[] argument.
-            MethodInfo methodInfo = type.GetMethod("Main");
+            // Looks for a public or non-public method named "Main"; the class must exist in the
+            // assembly and Main must take a single string[] argument.
+            MethodInfo methodInfo = type.GetMethod("Main",
+                                                   BindingFlags.Public | BindingFlags.NonPublic |
+                                                   BindingFlags.Static | BindingFlags.Instance);
             object oRet;
             if (methodInfo.IsStatic != true)
             {
