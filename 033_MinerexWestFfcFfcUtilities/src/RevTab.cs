@@ -84,6 +84,14 @@ namespace Minerex.West.Ffc.FfcUtilities
                     // The merged revision now ends later, so it is stored again under its new end
                     // key.
                     myRevTable.Remove(theRev.Pos);
+                    // A revision already ending at the new end key is absorbed as well.
+                    var iEnd = rev.Pos + rev.SrcLen;
+                    Rev next = (Rev) myRevTable[iEnd];
+                    if (next != null)
+                    {
+                        rev.ConcatenateWith(next);
+                        myRevTable.Remove(iEnd);
+                    }
                     myRevTable.Add(rev.Pos + rev.SrcLen, rev);
                 }
             }
