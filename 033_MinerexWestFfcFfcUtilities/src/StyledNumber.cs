@@ -157,6 +157,7 @@ public struct StyledNumber
                     // otherwise Roman is tried, then letter again.
                     if (m_number == numPrev || m_number == numPrev + 1) return true;
                 }
+                m_bValid = true;
             }
             if (!ParseRoman(str, nMaxNo)) 
             { 
