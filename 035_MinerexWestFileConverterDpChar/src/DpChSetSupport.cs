@@ -403,10 +403,14 @@ namespace Minerex.West.FileConverter.DpChar
 			try
 			{
 				Encoding encoding = GetEncoding ( nCodePage );
-				m_bc [0] = bc;
-				// Code pages that decode one byte to several chars, such as Thai, keep only the
-				// first char.
-				string sFrom = encoding.GetString ( m_bc );
+				string sFrom;
+				lock ( m_bc )
+				{
+					m_bc [0] = bc;
+					// Code pages that decode one byte to several chars, such as Thai, keep only the
+					// first char.
+					sFrom = encoding.GetString ( m_bc );
+				}
 
 				if ( sFrom.Length < 1 )
 					return (char) bc;
