@@ -48,7 +48,7 @@ namespace Minerex.West.FileConverter.FfcWom2003
 						for ( int i = nullify; i < 10; i++ ) myNum[ i ] = 0;
 						myCurLevel = myLastHeadLevel = myParLvl;
 					} else if ( myLastHeadLevel > 0)
-						myCurLevel = myLastHeadLevel + 1;
+						myCurLevel = Math.Min( myLastHeadLevel + 1, myNum.Length - 1 );
 					else
 						myCurLevel = 0;
 					myNum[ myCurLevel ]++;
