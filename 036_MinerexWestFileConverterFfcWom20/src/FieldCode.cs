@@ -22,10 +22,10 @@ namespace Minerex.West.FileConverter.FfcWom2003
 			System.Text.StringBuilder word = new System.Text.StringBuilder();
 			for ( int i = 0; i < len; i++ ) {
 				ch = theStr[ i ];
-				// A closing quote adds the word but does not clear the buffer, so text after it is
-				// appended to the same word.
+				// A closing quote adds the word and clears the buffer, so text after it starts a
+				// new word.
 				if ( inA && ch == '"' ) {
-					inA = false; AddWord( allW, word ); 
+					inA = false; AddWord( allW, word ); word.Length = 0;
 				} else if ( !inA && ch == '"' ) {
 					inA = true; continue;
 				} else if ( !inA && ch == ' ' ) {
