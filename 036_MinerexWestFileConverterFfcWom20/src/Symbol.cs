@@ -15,9 +15,17 @@ namespace Minerex.West.FileConverter.FfcWom2003
 			// Examples of working code: { SYMBOL 97 [\F "Symbol"] }, { SYMBOL 97 }, { SYMBOL 0038 [\F "Symbol"]}
 			if (theFieldCode.Args.Count > 1)
 			{
-				// Args[1] is parsed as a decimal character code, so "0038" gives '&'. Text that is
-				// not numeric makes int.Parse throw.
-				myChar = (char)int.Parse((string)theFieldCode.Args[1]);
+				// Args[1] is parsed as a decimal character code, or as hexadecimal when it starts with
+				// "0x", so "0038" gives '&'. Text that is not numeric makes int.Parse throw.
+				string theCode = (string)theFieldCode.Args[1];
+				if (theCode.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
+				{
+					myChar = (char)int.Parse(theCode.Substring(2), System.Globalization.NumberStyles.HexNumber);
+				}
+				else
+				{
+					myChar = (char)int.Parse(theCode);
+				}
 			}
 
 			// The font comes from the \f switch. Without it the font name stays empty and the
