@@ -73,7 +73,7 @@ namespace Minerex.West.FileConverter.GDFWriters
 					// The header value ends just before "footer=" or at the end. For "11
 					// header=100 footer=7" the header index is 3 and the footer index 14, giving
 					// "100" and "7".
-					nIndexAttrContent = (nIndexFooter>-1) ? nIndexFooter-1 : sTest.Length;
+					nIndexAttrContent = (nIndexFooter>nIndexHeader) ? nIndexFooter-1 : sTest.Length;
 					if (nIndexHeader > -1)
 					{
 						sAttrContent = sTest.Substring(nIndexHeader+7, nIndexAttrContent-(nIndexHeader+7));
@@ -83,7 +83,9 @@ namespace Minerex.West.FileConverter.GDFWriters
 					}
 					if (nIndexFooter > -1)
 					{
-						sAttrContent = sTest.Substring(nIndexFooter+7, sTest.Length-(nIndexFooter+7));
+						// A footer part before the header part ends just before "header=".
+						nIndexAttrContent = (nIndexHeader>nIndexFooter) ? nIndexHeader-1 : sTest.Length;
+						sAttrContent = sTest.Substring(nIndexFooter+7, nIndexAttrContent-(nIndexFooter+7));
 						sAttrContent = sAttrContent.Trim();
 						Writer.Write(" footer=");
 						Writer.Write("\"" + sAttrContent + "\"");
