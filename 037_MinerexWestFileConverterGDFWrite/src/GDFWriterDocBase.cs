@@ -372,7 +372,10 @@ using Minerex.West.FileConverter.Configuration;
 				if (m_bBeginPar)
 					m_CurrParStyles.SetStyleValue(style, sValue);
 				else
+				{
+					AddTextRun();
 					m_CurrWordStyles.SetStyleValue(style, MakeStyleValue(sValue));
+				}
 			}
 		}
 
