@@ -19,9 +19,9 @@ namespace Minerex.West.FileConverter.GDFWriters
 		#region Overriden methods
 		public virtual void InitWriter(string theSgmFileName, SgmTag theSgmTag)
 		{
-			// Uses the shared per-thread writer and clears the map, so no positions are recorded
+			// Opens this writer's own stream and clears the map, so no positions are recorded
 			// for this output.
-			GDFWriterSgmBase.m_wrSgm = new StreamWriter(theSgmFileName);
+			m_wrSgm = new StreamWriter(theSgmFileName);
 			m_map = null;
 			m_sgmTag = theSgmTag;
 		}
@@ -31,7 +31,7 @@ namespace Minerex.West.FileConverter.GDFWriters
 			// The XY map is used instead of the plain map; m_map is not set on this path.
 			if (bIsMapXY)
 			{
-				GDFWriterSgmBase.m_wrSgm = new StreamWriter(sSgmFileName);
+				m_wrSgm = new StreamWriter(sSgmFileName);
 				m_mapXY = new MapFileXY(sMapFileName, true);
 				m_sgmTag = sgmTag;
 			}

@@ -24,11 +24,10 @@ namespace Minerex.West.FileConverter.GDFWriters
         protected MapFile m_map;
         protected MapFileXY m_mapXY;
         /// <summary>
-        /// Static per thread, so every instance on one thread writes to and closes the same stream;
-        /// the latest InitWriter on that thread decides where all output goes.
+        /// Per instance, so each writer writes to and closes only the stream its own InitWriter
+        /// opened.
         /// </summary>
-        [ThreadStatic]
-        protected static TextWriter m_wrSgm;
+        protected TextWriter m_wrSgm;
         protected SgmTag m_sgmTag;
         protected int m_nCount;
         protected bool m_bCountingFrozen;
