@@ -289,9 +289,9 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
          
          System.Drawing.Color myColor = System.Drawing.Color.FromArgb( (int)Rgb );
          SetColor( Beg, Beg + ElemNo, ref myColor, PrevRgb, bText );
-         // The last run's colour is returned in Win32 form so CommitColors can set the closing
+         // The last run's colour is returned in ARGB form so CommitColors can set the closing
          // colour.
-         return (uint)System.Drawing.ColorTranslator.ToWin32(myColor);
+         return (uint)myColor.ToArgb();
       }
    
       /// <summary>
