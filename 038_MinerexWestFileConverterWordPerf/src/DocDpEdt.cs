@@ -422,7 +422,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
                   }
 
                   // count start (record what was last if exist)
-                  if( !bRemoved && !rgbCountAllFnc.IsEmpty )
+                  if( !rgbCountAllFnc.IsEmpty )
                   {
                      rgbCountAllFnc = fnc.GetRgbColor();
                   }
