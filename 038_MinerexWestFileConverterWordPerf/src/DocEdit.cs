@@ -36,6 +36,14 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 			if ( prefId == 0 )
 				return;
 
+			if ( prefId >= m_NoOldPacks )
+			{
+				PACK_INFO newInfo = m_NewPackInfo[prefId - m_NoOldPacks];
+				if ( newInfo.UseCount > 0 )
+					newInfo.UseCount --;
+				return;
+			}
+
 			DocIndex aInd = m_PrefixO[prefId];
 
 			DelPack( prefId, aInd.FcPack, aInd.PackSize );
@@ -264,13 +272,17 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 		/// </summary>
 		public void Clear()
 		{
-			// Does not reset the deleted-packet bitmaps or counters.
+			// Also resets the deleted-packet bitmaps and counters.
 			m_ShiftList.Clear();
 			m_RevTextList.Clear();
 			m_RevDelPackList.Clear();
 			m_UseCountList.Clear();
 			m_NewPacks.Clear();
 			m_NewPackInfo.Clear();
+			Array.Clear( m_DelPack, 0, m_DelPack.Length );
+			Array.Clear( m_DelNoInSeg, 0, m_DelNoInSeg.Length );
+			m_NoDelPacks = m_NoNewPacks = 0;
+			m_OffsetForNextPack = m_PrefixO.FCDoc;
 		}//proc Clear
 
 		//======================================= Private ========================
@@ -773,6 +785,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 							// A reference to a deleted child is cleared to 0 rather than
 							// renumbered.
 							childPrefIds[n] = 0;
+							isFix = true;
 							continue;
 						}
 
