@@ -582,7 +582,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 				// length first.
 				m_stmG.SetReadOffset(m_BeginFc + 
 					(m_FncType == FunctionType.FIX 
-						? 1
+						? 1 + i
 						: 3 + 2 * LevelMultiplier() + i 
 							+ ( m_fl.fPrefixIdExist 
 								? (3 + 2 * m_NoPrefIds)
@@ -611,7 +611,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 			{
 				m_stmG.SetWriteOffset(m_BeginFc +
 					(m_FncType == FunctionType.FIX 
-						? 1
+						? 1 + i
 						: 3 + 2 * LevelMultiplier() + i 
 							+ ( m_fl.fPrefixIdExist 
 								? (3 + 2 * m_NoPrefIds)
