@@ -290,8 +290,9 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
         public void SetFcInd(int FcInd)
         {
             FcIndex = (UInt16)FcInd;
-            // This Put writes from offset 0 of the bound object, not at the FcIndex field.
-            Put(FcIndex);
+            // Only the FcIndex field is written, at its offset inside the header.
+            int tmpOffset = Util.GetReadablePropertyOffset(this, "FcIndex");
+            Put(BitConverter.GetBytes(FcIndex), sizeof(UInt16), tmpOffset);
         }
 
         /// <summary>
