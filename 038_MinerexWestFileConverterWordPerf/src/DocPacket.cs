@@ -118,7 +118,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 					StmG.Write((int)(2 + 4 * (m_NoBlocks + 1) + m_InfoLen + nChildPacksSize));	// we need to store the total size for future packets if any
 					StmG.Write(Util.ToByteArray(m_blockLengs), (uint)sizeof(uint) * m_NoBlocks);
 				}
-				m_PackSize += (uint)sizeof(ushort) + (uint)sizeof(uint) * (m_NoBlocks + 1u);
+				m_PackSize += (uint)sizeof(ushort) + (m_NoBlocks != 0 ? (uint)sizeof(uint) * (m_NoBlocks + 1u) : 0u);
 			}
 
 			// save content
