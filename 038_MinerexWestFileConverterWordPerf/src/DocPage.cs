@@ -46,8 +46,8 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
         /// <remarks>Memo: Argument of array are first:page type, second:level</remarks>
         int[,] m_PageNo = new int[4, 5];
         /// <summary>
-        /// Method values index m_formats, so they must stay below 7; SetMethod masks them with 7,
-        /// which still allows 7 and would overrun.
+        /// Method values index m_formats, so they must stay below 7; SetMethod masks them with 7
+        /// and wraps a result of 7 to 0.
         /// </summary>
         byte[,] m_Method = new byte[4, 5];
         /// <summary>
@@ -263,7 +263,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
         /// <param name="Method">The method.</param>
         public void SetMethodTotalPage(byte Level, byte Method)
         {
-            m_MethodTotalPage[Level] = Method;
+            m_MethodTotalPage[Level] = (byte)((Method & 7) % m_formats.Length);
         }
 
         /// <summary>
@@ -275,7 +275,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
         public void SetMethod(PageNoType Type, byte Level, byte Method)
         {
             // Only the low three bits are kept, for example a method of 9 becomes 1.
-            m_Method[(byte)Type, Level] = (byte)(Method & 7);
+            m_Method[(byte)Type, Level] = (byte)((Method & 7) % m_formats.Length);
         }
 
         /// <summary>
