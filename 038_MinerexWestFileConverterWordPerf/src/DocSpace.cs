@@ -158,7 +158,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 			{ return thisAttr.m_Attr != other.m_Attr; }
 
 			public ATTR() { m_Attr = 0; }
-			public ATTR(ATTR other) { m_Attr = other.m_Attr; }
+			public ATTR(ATTR other) { m_Attr = other.m_Attr; m_fBold = other.m_fBold; m_fItalic = other.m_fItalic; }
 		}
 
 		private class SpaceChar : DocCell
@@ -292,7 +292,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 					str.Append(' ');
 				}
                 FontMethods.GetTextExtentPoint32(hdc, str.ToString(), n, out ss);
-                m_width = (ushort)(Util.MulDiv(ss.cx, 1, 64)); //A little rounding here
+                m_width = (ushort)(Util.MulDiv(ss.cx, 1, n)); //A little rounding here
 
 				FontMethods.SelectObject (hdc, hOldFont);
 				graph.ReleaseHdc(hdc);
