@@ -176,7 +176,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 				List<uint> arrLengBlocks = Pack.GetBlockLengs (out nBlocks);
 				ushort i1;
 
-				for (i1 = 0; i1 < nBlocks && i < nBlocks; i1++)
+				for (i1 = 0; i1 < nBlocks; i1++)
 				if (arrLengBlocks[i1] != 0) 
 				{ 
 					m_Data.CopyFrom (Pack.GetBlock(i1), (uint)int.MaxValue, false);
