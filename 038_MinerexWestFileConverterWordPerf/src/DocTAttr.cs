@@ -191,6 +191,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 				m_bTabUndelined = other.m_bTabUndelined;
 				m_bSpaceUndelined = other.m_bSpaceUndelined;
 				m_UndelineStyle = other.m_UndelineStyle;
+				m_StyleSysIndex = other.m_StyleSysIndex;
 				// A null name is stored as empty, so comparisons elsewhere can treat null and
 				// empty the same way.
 				if (!String.IsNullOrEmpty(other.m_StyleName))
@@ -1003,11 +1004,13 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 			ta_new.m_Indent      = temp.m_Indent;
 			// Everything is closed except the margin and indent, which are carried over on both
 			// sides so no dlm or lm tag is emitted.
+			m_bTaChanged = true;
 			WriteTextAttrChange();
 			ta_old.Init();
 			ta_old.m_LeftMargine = temp.m_LeftMargine;
 			ta_old.m_Indent = temp.m_Indent;
 			ta_new.CopyFrom(temp);
+			m_bTaChanged = true;
 		}
 
 		public void WriteAttributes()
