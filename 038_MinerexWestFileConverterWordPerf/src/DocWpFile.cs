@@ -423,6 +423,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
             // opened.
             if (!m_bFlat) {
                 CloseDoc();
+                m_bFlat = true;
             }
 
             FileShare formApiFileShare = FileShare.None;
@@ -562,7 +563,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
         bool SetSizeFlat(long size) {
             bool bOpen = IsOpen;
             // The position is captured before closing so it can be restored after reopening.
-            long curPos = this.Position;
+            long curPos = bOpen ? this.Position : -1;
 
             if (bOpen && -1 == curPos) {
                 return false;
@@ -709,7 +710,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
                 return false;
             }
 
-            // This stream mode is computed but OpenStream below is passed 0 instead.
+            // Stream mode passed to OpenStream below.
             if (bWrite) {
                 mode = (int)STGM.READWRITE;
             } else {
@@ -719,7 +720,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 
             IStream tempStream;
             // Document content lives in the stream named "PerfectOffice_MAIN" inside the storage.
-            createStorageResult = compoundDocStorage.OpenStream("PerfectOffice_MAIN", IntPtr.Zero, 0, 0, out tempStream);
+            createStorageResult = compoundDocStorage.OpenStream("PerfectOffice_MAIN", IntPtr.Zero, (uint)mode, 0, out tempStream);
 
             if (createStorageResult != 0) {
                 m_ErrorCode = Minerex.West.FileConverter.WordPerfectConverter.ErrorFlags.COMPOUND;
@@ -743,13 +744,17 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
         }
 
         bool CloseDoc() {
-            // The stream is closed only when the file was modified; a clean stream is left for the
-            // garbage collector.
-            if (m_bDirty == true)
+            // The stream is always closed; the storage is committed only when the file was modified.
+            if (compoundDocStream != null)
                 compoundDocStream.Close();
+            compoundDocStream = null;
+
+            if (m_bDirty == true && compoundDocStorage != null)
+                compoundDocStorage.Commit((int)STGC.DEFAULT);
 
             if (compoundDocStorage != null) {
                 GC.SuppressFinalize(compoundDocStorage);
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(compoundDocStorage);
             }
             compoundDocStorage = null;
 
