@@ -230,9 +230,10 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 				theStr.Append(CapitalizeResult(unitsOrd[0]));
 				return;
 			}
+			int start = theStr.Length;
 			if (theNo < 0)
 			{
-				theStr.Append("minus");
+				theStr.Append("minus ");
 				theNo = - theNo;
 			}
 			// degree is in ascending order, so the walk goes from the largest unit down and stops
@@ -248,9 +249,12 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 					if (i > 0)
 					{
 						WriteOneTwoThree(theStr, res);
+						theStr.Append(" ");
 						theStr.Append(degreeName[i]);
 						if (theNo == 0)
 							theStr.Append(suffixOrd[0]);
+						else
+							theStr.Append(" ");
 					}
 					else if (res > 1)
 					{   //special case if any number between  20 and 30, for instance
@@ -273,7 +277,8 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 				theStr.Append(unitsOrd[(short)theNo]);
 
 			//this is where we decide to capitalize the result the way WordPerfect does
-			theStr = new StringBuilder(CapitalizeResult(theStr.ToString()));
+			string capOrd = CapitalizeResult(theStr.ToString(start, theStr.Length - start));
+			theStr.Remove(start, theStr.Length - start).Append(capOrd);
 		}
 		
 		/// <summary>
@@ -286,9 +291,10 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 				theStr.Append(CapitalizeResult(units[0]));
 				return;
 			}
+			int start = theStr.Length;
 			if (theNo < 0)
 			{
-				theStr.Append("minus");
+				theStr.Append("minus ");
 				theNo = - theNo;
 			}
 			for (short i = (short)(degree.Length - 1); i >= 0 && theNo != 0; i--)
@@ -299,7 +305,10 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 					if (i > 0)
 					{
 						WriteOneTwoThree(theStr, res);
+						theStr.Append(" ");
 						theStr.Append(degreeName[i]);
+						if (theNo != 0)
+							theStr.Append(" ");
 					}
 					else if (res > 1)
 					{
@@ -316,7 +325,8 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 			if ((short)theNo != 0)
 				theStr.Append(units[(short)theNo]);
 			//this is where we decide to capitalize the result the way WordPerfect does
-			theStr = new StringBuilder(CapitalizeResult(theStr.ToString()));
+			string capStr = CapitalizeResult(theStr.ToString(start, theStr.Length - start));
+			theStr.Remove(start, theStr.Length - start).Append(capStr);
 		}
 
 		/// <summary>
