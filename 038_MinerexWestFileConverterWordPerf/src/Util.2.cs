@@ -150,12 +150,13 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 
             if (info.PropertyType.IsValueType)
             {
-                if (Attribute.GetCustomAttribute(info, typeof (IFlippableBufferHolder)) != null)
+                IFlippableBufferHolder holder = null;
+                foreach (Attribute attr in Attribute.GetCustomAttributes(info))
                 {
-                    IFlippableBufferHolder holder = (IFlippableBufferHolder) Attribute.GetCustomAttribute(info,
-                                                                                                          typeof (
-                                                                                                              IFlippableBufferHolder
-                                                                                                              ));
+                    if (attr is IFlippableBufferHolder) holder = (IFlippableBufferHolder) attr;
+                }
+                if (holder != null)
+                {
 
                     if (holder.IsByteFlipped)
                     {
@@ -189,6 +190,14 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
                 else if (info.PropertyType == typeof(UInt16))
                 {
                     theVal = BitConverter.ToUInt16(buf, 0);
+                }
+                else if (info.PropertyType == typeof(int))
+                {
+                    theVal = BitConverter.ToInt32(buf, 0);
+                }
+                else if (info.PropertyType == typeof(byte))
+                {
+                    theVal = buf[0];
                 }
                 else if (info.PropertyType == typeof(List<int>))
                 {
