@@ -115,6 +115,11 @@ namespace Minerex.West.Welvolia.BriefToolsII.AdminTool
                 // FindWindow matches the exact window text against WindowCaption, which
                 // btnStop_Click also writes into the form's title.
                 hWnd = FindWindow(null, WindowCaption);
+                if (hWnd == IntPtr.Zero)
+                {
+                    // Until btnStop_Click runs, the form keeps the title set in InitializeComponent.
+                    hWnd = FindWindow(null, "Local Search Indexing Administration");
+                }
                 if (hWnd != IntPtr.Zero)
                 {
                     WINDOWPLACEMENT Win;
