@@ -244,10 +244,10 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Cites
 				Config config = new Config();
 
 				// With no usable server id, lookup falls back to the raw cite text. This text is
-				// not escaped here, unlike the other branches.
+				// escaped here, like the other branches.
 				if(this._server_cite_normal || this._unique_cite_id == "")
 				{
-					FindURL = String.Format("http://www.westlaw.com/Find/default.wl?rs={1}&vr=2.0&cite={0}", this._cite_text, config.RSValForURL);
+					FindURL = String.Format("http://www.westlaw.com/Find/default.wl?rs={1}&vr=2.0&cite={0}", Uri.EscapeDataString(this._cite_text), config.RSValForURL);
 				}
 				else if (this._category.Category == Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Cites.CiteCategory.CategoryType.Statute || _category.Category == Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Cites.CiteCategory.CategoryType.CourtRule)
 				{
