@@ -113,9 +113,10 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
                         }
                     }
 
-                    // Once a boundary match exists, a longer share path replaces it, so the most
-                    // specific share wins.
-                    if (best_match != null && sd.Path.Length > best_match.Path.Length)
+                    // Once a boundary match exists, a longer share path that also ends on a folder
+                    // boundary replaces it, so the most specific share wins.
+                    if (best_match != null && sd.Path.Length > best_match.Path.Length
+                        && (sd.Path.EndsWith("\\") || path.Substring(sd.Path.Length).StartsWith("\\")))
                         best_match = sd;
                 }
 
