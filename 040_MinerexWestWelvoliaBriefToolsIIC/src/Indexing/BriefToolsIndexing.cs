@@ -516,6 +516,8 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
       {
         // Restoring uses the kept document and then rebuilds from the root's full document list;
         // removing keeps the server's returned document for a later restore.
+        if(value && _doc == null)
+          return;
         _included = value;
         if(value)
         {
