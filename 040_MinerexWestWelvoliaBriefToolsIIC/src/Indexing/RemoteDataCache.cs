@@ -76,25 +76,33 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
 
         /// <summary>
         /// Returns null when no document row matches. If several rows share the id, the last one
-        /// wins. This takes coll_lock while doc_lock is held, which keeps the
-        /// coll_lock-then-doc_lock order only if no caller already holds coll_lock.
+        /// wins. This takes coll_lock before doc_lock, which keeps the
+        /// coll_lock-then-doc_lock order.
         /// </summary>
         public CacheDocumentInfo GetDocumentInfo(string id)
         {
             CacheDocumentInfo ret = null;
+            coll_lock.AcquireReaderLock(Timeout.Infinite);
             doc_lock.AcquireReaderLock(Timeout.Infinite);
-            DataRow[] documents = document_table.Select(
-                String.Format("document_id = '{0}'", Quote(id)));
-
-            foreach (DataRow d in documents)
+            try
             {
-                // The stale flag is read from the owning collection, so a document whose
-                // collection row is gone makes GetCollectionInfo return null here and this line
-                // throws.
-                ret = new CacheDocumentInfo(d,
-                    GetCollectionInfo((string)d["collection_id"]).stale);
+                DataRow[] documents = document_table.Select(
+                    String.Format("document_id = '{0}'", Quote(id)));
+
+                foreach (DataRow d in documents)
+                {
+                    // The stale flag is read from the owning collection, so a document whose
+                    // collection row is gone makes GetCollectionInfo return null here and this line
+                    // throws.
+                    ret = new CacheDocumentInfo(d,
+                        GetCollectionInfo((string)d["collection_id"]).stale);
+                }
             }
-            doc_lock.ReleaseReaderLock();
+            finally
+            {
+                doc_lock.ReleaseReaderLock();
+                coll_lock.ReleaseReaderLock();
+            }
 
             return ret;
         }
@@ -150,21 +158,29 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
         /// </summary>
         public CacheDocumentInfo[] GetDocuments(string coll_id)
         {
+            CacheDocumentInfo[] infos;
+            coll_lock.AcquireReaderLock(Timeout.Infinite);
             doc_lock.AcquireReaderLock(Timeout.Infinite);
-            DataRow[] documents = document_table.Select(
-                 String.Format("collection_id = '{0}'", Quote(coll_id)));
-
-            CacheDocumentInfo[] infos = new CacheDocumentInfo[documents.Length];
-            bool stale = GetCollectionInfo(coll_id).stale;
-
-            int index = 0;
-            foreach (DataRow d in documents)
+            try
             {
-                infos.SetValue(new CacheDocumentInfo(d, stale), index);
-                index++;
-            }
+                DataRow[] documents = document_table.Select(
+                     String.Format("collection_id = '{0}'", Quote(coll_id)));
 
-            doc_lock.ReleaseReaderLock();
+                infos = new CacheDocumentInfo[documents.Length];
+                bool stale = GetCollectionInfo(coll_id).stale;
+
+                int index = 0;
+                foreach (DataRow d in documents)
+                {
+                    infos.SetValue(new CacheDocumentInfo(d, stale), index);
+                    index++;
+                }
+            }
+            finally
+            {
+                doc_lock.ReleaseReaderLock();
+                coll_lock.ReleaseReaderLock();
+            }
             return infos;
         }
 
@@ -193,6 +209,8 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
             bool stale = false;
 
             coll_lock.AcquireWriterLock(Timeout.Infinite);
+            try
+            {
 
             DataRow[] select = collection_table.Select(
                   String.Format("collection_id = '{0}'", Quote(cid)));
@@ -215,8 +233,11 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
             row.AcceptChanges();
 
             collection_table.AcceptChanges();
-
-            coll_lock.ReleaseWriterLock();
+            }
+            finally
+            {
+                coll_lock.ReleaseWriterLock();
+            }
 
             return updated;
         }
@@ -355,15 +376,20 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
 
             doc_lock.AcquireWriterLock(Timeout.Infinite);
 
-            DataRow row = document_table.Select(
-                 String.Format("document_id = '{0}'", Quote(id)))[0];
+            try
+            {
+                DataRow row = document_table.Select(
+                     String.Format("document_id = '{0}'", Quote(id)))[0];
 
-            row.ItemArray = new object[] { id, cid, name, state, author, mod_date,
-                create_date, sz, last_idx_date, excluded, err};
+                row.ItemArray = new object[] { id, cid, name, state, author, mod_date,
+                    create_date, sz, last_idx_date, excluded, err};
 
-            document_table.AcceptChanges();
-
-            doc_lock.ReleaseWriterLock();
+                document_table.AcceptChanges();
+            }
+            finally
+            {
+                doc_lock.ReleaseWriterLock();
+            }
 
             return updated;
         }
