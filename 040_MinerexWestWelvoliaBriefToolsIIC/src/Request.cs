@@ -119,11 +119,13 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition
         public void AddSub(Request r)
         {
             r._isSub = true;
-            subs.Add(r);
+            lock (subs)
+                subs.Add(r);
         }
 
         public void NotifySubs()
         {
+            lock (subs)
             foreach (Object o in subs)
             {
                 Request r = (Request)o;
@@ -140,6 +142,7 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition
                 _exception_to_propagate = value;
                 if (subs != null)
                 {
+                    lock (subs)
                     foreach (Object o in subs)
                     {
                         Request r = (Request)o;
