@@ -85,6 +85,11 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition
                             // network problem, try again
                             attempts--;
                             retry = true;
+                            if (attempts == 0)
+                            {
+                                myLogger.LogError("AddRequest CallBack: " + ex.ToString());
+                                r.ExceptionToPropagate = ex;
+                            }
                         }
                         else
                         {
