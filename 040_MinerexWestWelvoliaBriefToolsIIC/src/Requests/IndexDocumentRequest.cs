@@ -220,20 +220,26 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Requests
         private void UpdateDocument()
         {
             FileInfo fi = new FileInfo(_filename);
+            FileSystemInfo fsi = fi;
+            long size = 0;
+            if (System.IO.Directory.Exists(_filename))
+                fsi = new DirectoryInfo(_filename);
+            else
+                size = fi.Length;
         
             DeleteDocument();
 
             CacheDocumentInfo ci = null;
             try
             {
-                ci = (CacheDocumentInfo)_proxy.UpdateDocument(_docname, _cid, _did, fi.LastWriteTime, fi.CreationTime, fi.Length, _exclude, _author, _cite_finder != null ? _cite_finder.GetCitations() : null, _config.AdminToolPassword, _error_code);
+                ci = (CacheDocumentInfo)_proxy.UpdateDocument(_docname, _cid, _did, fsi.LastWriteTime, fsi.CreationTime, size, _exclude, _author, _cite_finder != null ? _cite_finder.GetCitations() : null, _config.AdminToolPassword, _error_code);
             }
             catch (CiteRecognitionException ex)
 
             {
                 // A server failure still yields a cache entry, marked by the exception's detail
                 // message so the document shows as in error.
-                ci = new CacheDocumentInfo(_did, _cid, 0, _docname, _author, fi.LastWriteTime, fi.CreationTime, (int)fi.Length, DateTime.MinValue, false, _exclude, ex.DetailMessage);
+                ci = new CacheDocumentInfo(_did, _cid, 0, _docname, _author, fsi.LastWriteTime, fsi.CreationTime, (int)size, DateTime.MinValue, false, _exclude, ex.DetailMessage);
             }
             RemoteDataCache.cache.RemoveDocument(_did);
            
