@@ -140,11 +140,11 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Requests
             {
                 // A folder can itself be an indexed entry, keyed by its name with a trailing
                 // backslash.
-                CacheDocumentInfo cdi = (CacheDocumentInfo)idx[di.Name + @"\"];
+                CacheDocumentInfo cdi = (CacheDocumentInfo)idx[dir_base];
                 if (cdi != null)
                 {
                     RemoteDataCache.cache.AddDocument(cdi.document_id, cdi.collection_id, cdi.name, cdi.State, cdi.author, cdi.modified_date, cdi.created_date, cdi.size, cdi.last_indexed_date, cdi._excluded, cdi.error_info);
-                    idx.Remove(di.Name + @"\"); // mark directory resource as added
+                    idx.Remove(dir_base); // mark directory resource as added
                     // Once a folder is indexed as a whole, its files and subfolders are not cached
                     // on their own, though they are still taken out of the table so they are not
                     // marked Deleted.
