@@ -69,8 +69,7 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Requests
         }
 
         /// <summary>
-        /// The progress meter is used without a null check in the loop, so this request needs the
-        /// constructor that takes a ProgressMeter.
+        /// The progress meter is optional; when none was given, no progress is reported.
         /// </summary>
         public override void Start()
         {
@@ -100,15 +99,21 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Requests
                 // Vertical tab characters are turned into spaces before scanning.
                 string text = chunk.Text.Replace("\x0b", " ");
                 cite_finder.FindCites(text, chunk.LocationID);
-                _progress.SetText(string.Format("Finding citations in {0} of {1} text blocks", i, _text.Length));
-                _progress.PerformStep();
+                if (_progress != null)
+                {
+                    _progress.SetText(string.Format("Finding citations in {0} of {1} text blocks", i, _text.Length));
+                    _progress.PerformStep();
+                }
 
             }
             cites = cite_finder.GetCitations();
 
-            _progress.MaxSize = 1;
-            _progress.Value = 0;
-            _progress.SetText("Processing citations");
+            if (_progress != null)
+            {
+                _progress.MaxSize = 1;
+                _progress.Value = 0;
+                _progress.SetText("Processing citations");
+            }
 
              object[] osc = _proxy.CrackCites(cites, false, out reporturl, out monitorurl);
 
@@ -116,8 +121,11 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Requests
              // redirect.
              if (osc == null)
              {
-                 _progress.SetText(String.Format("Found {0} citations in document.", 0));
-                 _progress.PerformStep();
+                 if (_progress != null)
+                 {
+                     _progress.SetText(String.Format("Found {0} citations in document.", 0));
+                     _progress.PerformStep();
+                 }
 
                  // The one second pause keeps the final progress message on screen before the
                  // request finishes.
@@ -128,8 +136,11 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Requests
                  return;
              }
 
-            _progress.SetText(string.Format("Found {0} unique citations in document.", osc.Length));
-            _progress.PerformStep();
+            if (_progress != null)
+            {
+                _progress.SetText(string.Format("Found {0} unique citations in document.", osc.Length));
+                _progress.PerformStep();
+            }
 
             System.Threading.Thread.Sleep(1000);
             //
