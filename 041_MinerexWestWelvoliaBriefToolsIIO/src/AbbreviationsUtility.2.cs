@@ -118,7 +118,7 @@ namespace Minerex.West.Welvolia.BriefToolsII.Options.PubUtils
         {
             // The switch ignores jurisdiction, so only the category chooses the file.
             UserAbbreviationFile abbrevFile = GetAbbreviationFile( category, jurisdiction );
-            Publication pub = abbrevFile.FindAbbreviation( abbreviation, PublicationsUtility.PubType.USER );
+            Publication pub = abbrevFile != null ? abbrevFile.FindAbbreviation( abbreviation, PublicationsUtility.PubType.USER ) : null;
 
             if ( pub != null )
             {
