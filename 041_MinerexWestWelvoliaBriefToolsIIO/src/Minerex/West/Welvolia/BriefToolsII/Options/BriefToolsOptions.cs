@@ -1558,14 +1558,17 @@ namespace Minerex.West.Welvolia.BriefToolsII.Options
             {
                 return false;
             }
-            // Indexing and Logging are validated only when local features are shown, so their
-            // boxes are not checked otherwise.
-            if(_showLocal)
+            // Indexing and Logging are validated only when their pages are shown: Indexing with
+            // local features outside the KM client, Logging also for the KM client.
+            if(_showLocal && _subApp != SubApp.KM_CLIENT)
             {
                 if (!ValidateIndexingTab())
                 {
                     return false;
                 }
+            }
+            if(_showLocal || _subApp == SubApp.KM_CLIENT)
+            {
                 if (!ValidateLoggingTab())
                 {
                     return false;
@@ -1581,7 +1584,7 @@ namespace Minerex.West.Welvolia.BriefToolsII.Options
         //Validate the general tab
         private bool ValidateGeneralTab()
         {
-            if (_showLocal && _subApp != SubApp.CITE_LINK)
+            if (_showLocal && _subApp != SubApp.CITE_LINK && _subApp != SubApp.KM_CLIENT)
             {
                 if (txtFirmName.Text.Length == 0)
                 {
@@ -1683,7 +1686,7 @@ namespace Minerex.West.Welvolia.BriefToolsII.Options
             {
                 message = "Please enter a valid whole number between 1 and 100.";
                 MessageBox.Show(message, DialogCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                this.optionsTab.SelectedIndex = 3;
+                this.optionsTab.SelectedTab = tpLogging;
                 this.txtDaysToKeepLogFiles.Focus();
                 this.txtDaysToKeepLogFiles.Select(0, this.txtDaysToKeepLogFiles.Text.Length);
                 return false;
@@ -1735,7 +1738,8 @@ namespace Minerex.West.Welvolia.BriefToolsII.Options
 
             if (_showLocal)
             {
-                UpdateIndexingOptionsTab();
+                if (_subApp != SubApp.KM_CLIENT)
+                    UpdateIndexingOptionsTab();
                 UpdateLoggingOptionsTab();
             }
             else if(_subApp == SubApp.KM_CLIENT)
