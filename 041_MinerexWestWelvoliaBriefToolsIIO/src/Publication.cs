@@ -400,7 +400,8 @@ namespace Minerex.West.Welvolia.BriefToolsII.Options.PubUtils
         {
             // If no abbreviation has the text, Remove receives null and the list is left
             // unchanged.
-            _abbreviations.Remove( GetAbbreviationWithText( abbrev ) );
+            Abbreviation existing = GetAbbreviationWithText( abbrev );
+            _abbreviations.Remove( existing );
         }
 
         /// <summary>
