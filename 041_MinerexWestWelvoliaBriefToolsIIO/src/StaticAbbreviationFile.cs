@@ -62,7 +62,7 @@ namespace Minerex.West.Welvolia.BriefToolsII.Options.PubUtils
         {
             Config config = new Config();
 
-            FileStream fs = File.Open( config.DataFilePath + @"\" + fileName, FileMode.Open );
+            FileStream fs = File.Open( config.DataFilePath + @"\" + fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite );
 
             return new StaticAbbreviationFile( fs );
         }
