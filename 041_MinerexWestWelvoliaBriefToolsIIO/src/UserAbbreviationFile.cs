@@ -217,9 +217,15 @@ namespace Minerex.West.Welvolia.BriefToolsII.Options.PubUtils
         /// <param name="newOffset">New publication offset.</param>
         public void UpdatePublicationOffset( long oldOffset, long newOffset )
         {
-            // The dictionary indexer throws KeyNotFoundException if oldOffset has no entry. Any
+            // Nothing is moved if oldOffset has no entry. Any
             // existing entry for newOffset is overwritten.
-            _dictAbbrevs[ newOffset ] = _dictAbbrevs[ oldOffset ];
+            List<string> abbrevs = null;
+            if ( !_dictAbbrevs.TryGetValue( oldOffset, out abbrevs ) )
+            {
+                return;
+            }
+
+            _dictAbbrevs[ newOffset ] = abbrevs;
             _dictAbbrevs.Remove( oldOffset );
         }
 
