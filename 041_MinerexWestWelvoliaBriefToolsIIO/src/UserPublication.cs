@@ -164,11 +164,12 @@ namespace Minerex.West.Welvolia.BriefToolsII.Options.PubUtils
             // terminator), a 101-byte court name (100 + terminator) and 4 final bytes, for 146 in
             // total.
             bytes = Encoding.ASCII.GetBytes( DisplayName );
-            Array.Copy( bytes, 0, record, index, bytes.Length );
-            index += bytes.Length;
+            int displayNameLength = Math.Min( bytes.Length, DISPLAY_NAME_SIZE );
+            Array.Copy( bytes, 0, record, index, displayNameLength );
+            index += displayNameLength;
 
             // zero out the rest of the display name
-            int displayNamePointer = bytes.Length;
+            int displayNamePointer = displayNameLength;
             while ( displayNamePointer < DISPLAY_NAME_SIZE + 1 )
             {
                 record[ index ] = 0;
@@ -177,11 +178,12 @@ namespace Minerex.West.Welvolia.BriefToolsII.Options.PubUtils
             }
 
             bytes = Encoding.ASCII.GetBytes( CourtName );
-            Array.Copy( bytes, 0, record, index, bytes.Length );
-            index += bytes.Length;
+            int courtNameLength = Math.Min( bytes.Length, COURT_NAME_SIZE );
+            Array.Copy( bytes, 0, record, index, courtNameLength );
+            index += courtNameLength;
 
             // zero out the rest of the court name
-            int courtNamePointer = bytes.Length;
+            int courtNamePointer = courtNameLength;
             while ( courtNamePointer < COURT_NAME_SIZE + 1 )
             {
                 record[ index ] = 0;
