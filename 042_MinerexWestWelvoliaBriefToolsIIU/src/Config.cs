@@ -756,7 +756,7 @@ namespace Minerex.West.Welvolia.BriefToolsII.Utilities.Common
         {
             get
             {
-                var sClientID = (string)GetOption(PathType.BT, "ClientID");
+                var sClientID = (string)GetOption(PathType.BT, "ClientID", PreferenceCategory.System);
                 return sClientID;
             }
 
