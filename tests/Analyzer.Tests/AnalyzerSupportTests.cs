@@ -11,6 +11,7 @@ using VALTEBEX.VELROVEX.Analyzer.Utility.MergeXml;
 using VALTEBEX.VELROVEX.EncryptDecrypt.Assembly;
 using Xunit;
 using Engine = VALTEBEX.VELROVEX.Analyzer.PhraseEngine;
+using Doc = VALTEBEX.VELROVEX.Analyzer.Document;
 
 namespace Analyzer.Tests
 {
@@ -98,6 +99,39 @@ namespace Analyzer.Tests
                 Assert.False(wrapper.Open(Path.Combine(dir, "missing.sgm")));
                 Assert.True(wrapper.Open(sgm));
             }
+        }
+
+        /// <summary>An opener and its closer, as BookmarkWriter makes them from a location, added to the list.</summary>
+        static Doc.Bookmark Span(Doc.BookmarkList list, int openPara, int openChar, int closePara, int closeChar)
+        {
+            var opener = new Doc.Bookmark { BookmarkLocation = new Doc.Location(), OffsetParagraph = openPara, OffsetCharacter = openChar };
+            opener.Closer = new Doc.Bookmark { BookmarkLocation = opener.BookmarkLocation, Opener = opener, OffsetParagraph = closePara, OffsetCharacter = closeChar };
+            list.Add(opener);
+            list.Add(opener.Closer);
+            return opener;
+        }
+
+        [Fact]
+        public void BookmarksSharingASpotNestAcrossParagraphs()
+        {
+            var list = new Doc.BookmarkList();
+            // Opened together: the span that closes in a later paragraph opens first, though its closer's character offset is smaller.
+            Doc.Bookmark wide = Span(list, 1, 0, 3, 10), narrow = Span(list, 1, 0, 1, 50);
+            // Closed together: the span opened in a later paragraph closes first, though its opener's character offset is smaller.
+            Doc.Bookmark outer = Span(list, 4, 40, 6, 10), inner = Span(list, 5, 5, 6, 10);
+            list.SortBookmarks();
+
+            Assert.Equal(new[] { wide, narrow, narrow.Closer, wide.Closer, outer, inner, inner.Closer, outer.Closer }, list);
+        }
+
+        [Fact]
+        public void BookmarkParagraphKeepsItsNumberWhenALowerOneIsAddedLater()
+        {
+            var paragraphs = new Doc.BookmarkParagraphList();
+            Doc.BookmarkParagraph third = paragraphs.GetAt(3);
+            paragraphs.GetAt(1);
+
+            Assert.Same(third, paragraphs.GetAt(3));
         }
 
         /// <summary>A jargon.enc with one "*" section per JargonTypes value, terms in the given sections.</summary>
