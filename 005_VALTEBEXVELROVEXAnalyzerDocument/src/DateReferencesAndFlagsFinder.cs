@@ -70,6 +70,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             m_yearStyle = 0;
             m_dayStyle = 0;
             m_monthStyle = 0;
+            InitConfigurableVars();
             CurrentDateByZone();
         }
 
