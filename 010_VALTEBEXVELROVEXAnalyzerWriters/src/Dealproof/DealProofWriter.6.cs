@@ -37,8 +37,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
             Element selectedDocRef = null;
             string elementText = string.Empty, sectionText = string.Empty, pageText,
                 bookmark;
-            // Starts true so that entries listed before any "*" key count as analyzed. See the "*"
-            // check inside the loop for how it flips.
+            // Set to true for each entry; see the "*" check inside the loop for how it flips.
             bool firstBookMarkAnalyzed = true;
             XsdDealProof.docRefList documentRefListNode = new XsdDealProof.docRefList();
             List<XsdDealProof.docRef> xsddocRefList = new List<XsdDealProof.docRef>();
@@ -68,10 +67,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
                     bookmark = string.Empty;
                 }
 
-                // A key starting with "*" turns firstBookMarkAnalyzed off for this entry and every
-                // later one, because nothing in the loop sets it back to true. Entries before the
-                // first starred key get analyzed "Y" with the original document as location; that
-                // entry and all after it get "N" with an empty location.
+                // A key starting with "*" turns firstBookMarkAnalyzed off for this entry only; it
+                // is set back to true for each entry. Unstarred entries get analyzed "Y" with the
+                // original document as location; starred ones get "N" with an empty location.
+                firstBookMarkAnalyzed = true;
                 if (bookMarkText.StartsWith("*", StringComparison.Ordinal))
                 {
                     firstBookMarkAnalyzed = false;
