@@ -54,20 +54,23 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
                     sectionName = string.Empty;
                 }
                 // Offsets are absolute character positions of the law element's start and end,
-                // written out as strings.
-                start = GetAbsoluteCharOffsetToPoint(selectedLaw.Location.Start);
-                end = GetAbsoluteCharOffsetToPoint(selectedLaw.Location.End);
+                // written out as strings. They are taken only when a law element exists.
+                if (selectedLaw != null)
+                {
+                    start = GetAbsoluteCharOffsetToPoint(selectedLaw.Location.Start);
+                    end = GetAbsoluteCharOffsetToPoint(selectedLaw.Location.End);
+                }
 
                 law objlaw = new law();
-                objlaw.bm1 = selectedLaw.Bookmark;
+                objlaw.bm1 = selectedLaw != null ? selectedLaw.Bookmark : string.Empty;
                 objlaw.bm2 = string.Empty;
                 objlaw.bm1OffsetEnd = end.ToString();
                 objlaw.bm1OffsetStart = start.ToString();
                 objlaw.refLawId = nIndex.ToString();
                 objlaw.refDocName = m_originalDocName;
-                objlaw.ParaNum = selectedLaw.Location.Start.OffsetParagraph.ToString();
+                objlaw.ParaNum = selectedLaw != null ? selectedLaw.Location.Start.OffsetParagraph.ToString() : string.Empty;
                 // A negative instance index is written as "0".
-                int instanceCount = this.FindHighlightingTextInstanceIndex(selectedLaw, false);
+                int instanceCount = selectedLaw != null ? this.FindHighlightingTextInstanceIndex(selectedLaw, false) : -1;
                 objlaw.TextInstanceCount = instanceCount > -1 ? instanceCount.ToString() : "0";
                 // For a provision that comes from an included template, the document name becomes
                 // that template's name. It is empty when no matching template detail exists.
