@@ -167,6 +167,19 @@ namespace Analyzer.Tests
         }
 
         [Fact]
+        public void DealProofJob_ListsEveryPartyThatHasNoAlias()
+        {
+            string input = Path.Combine(NewDir(), "supply.sgm");
+            File.WriteAllText(input, "<sgm>\n<p><page></page><j attr=\"c\"><b>SUPPLY AGREEMENT</b></p>\n" +
+                "<p><j attr=\"l\">This SUPPLY AGREEMENT is dated March 3, 2021, between Acme Supplies Ltd. and Beta Stores Inc.</p>\n" +
+                "<p>1.<tab attr=\"5\"></tab>PRICE</p>\n<p>1.1<tab attr=\"5\"></tab>Beta Stores Inc. shall pay Acme Supplies Ltd. for the goods.<endpage></endpage></p>\n</sgm>\n");
+            XmlDocument xml = Run(AnalyzerMode.DealProof, input, out _);
+
+            Assert.Equal(new[] { "Acme Supplies Ltd", "Beta Stores Inc" },
+                xml.SelectNodes("/file/document/documentProfile/partyList/party/unrepresentedPartyAliasedList/@partyName").Cast<XmlNode>().Select(n => n.Value).ToArray());
+        }
+
+        [Fact]
         public void CriticalItemsJob_WritesOnePageElementPerPage()
         {
             XmlDocument xml = Run(AnalyzerMode.CriticalItems, "critical.sgm", out _);
@@ -185,6 +198,10 @@ namespace Analyzer.Tests
             Assert.Equal("DEFINITIONS", xml.SelectSingleNode("//provision[@startPara='2']/title").InnerText);
             string[] numbers = Texts(xml, "//provision/numList/element/text()");
             Assert.Subset(numbers.ToHashSet(), new[] { "1.", "1.1", "(a)", "2.1" }.ToHashSet());
+
+            // An old-style <nocount> tag without its closing tag on the line is left as it is.
+            xml = Provisions("<p><page></page><j attr=\"l\">1.<tab attr=\"5\"></tab>General. The <nocount>terms apply.<endpage></endpage></p>");
+            Assert.Equal(new[] { "1.     General. The terms apply." }, Texts(xml, "//provision/text()"));
         }
 
         [Fact]
