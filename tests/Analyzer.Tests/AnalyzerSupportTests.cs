@@ -74,6 +74,7 @@ namespace Analyzer.Tests
             XmlNode borrower = doc.SelectSingleNode("/file/document[@type='main']/definedTermList/definedTerm[title='Borrower']");
             Assert.Equal("the company", borrower.SelectSingleNode("definition").InnerText);
             Assert.Equal("b1", borrower.SelectSingleNode("dt_instanceList/dt_instance/@bm1").Value);
+            Assert.Equal("Credit Agreement", borrower.SelectSingleNode("dt_instanceList/dt_instance/doc").InnerText);
             Assert.Null(doc.SelectSingleNode("/file/document[@type='main']/definedTermList/definedTerm[title='Lender']"));
             XmlNode flag = doc.SelectSingleNode("/file/document/flagList/definedTerm/item[@id='8']");
             Assert.Equal("UNDEFINED IN REFERENCED DOCUMENT: Lender", flag.SelectSingleNode("description").InnerText);
@@ -85,12 +86,16 @@ namespace Analyzer.Tests
         public void SgmWrapperReadsTheTextOfTheNthParagraph()
         {
             string dir = NewDir();
-            string sgm = Write(dir, "doc.sgm", "<p>First paragraph.</p>\n<p>Second <u>paragraph</u> text.</p>\n<p>Third one.</p>\n");
+            string sgm = Write(dir, "doc.sgm", "<p>First paragraph.</p>\n<p>Second <u>paragraph</u> text.</p>\n<p>Third one.</p>\n" +
+                "<p>Signed:<eol></eol><u>      </u><eol></eol>Name</p>\n");
             using (var wrapper = new DpSgmWrapper(sgm))
             {
                 wrapper.OpenParagraph(2);
                 wrapper.SetTextWidth(80);
                 Assert.Equal("Second paragraph text.", wrapper.GetParagraphText().Trim());
+                // A line of underlined blanks only is read as an empty line.
+                wrapper.OpenParagraph(2);
+                Assert.EndsWith("Name", wrapper.GetParagraphText().Trim());
                 // A paragraph past the end raises, and its message is there to read.
                 wrapper.OpenParagraph(9);
                 Exception ex = Assert.ThrowsAny<Exception>(() => wrapper.GetParagraphText());
