@@ -368,9 +368,10 @@ namespace Minerex.West.DataAccess
         }
 
         /// <summary>
-        /// The table list is read once before any batch runs. A table created earlier in the same
-        /// script is therefore not seen by later checks. Create batches are skipped when the table
-        /// exists, Update and Delete batches are skipped when it is absent, and all others run.
+        /// The table list is read before any batch runs and again after each create batch, so a
+        /// table created earlier in the same script is seen by later checks. Create batches are
+        /// skipped when the table exists, Update and Delete batches are skipped when it is absent,
+        /// and all others run.
         /// </summary>
         private bool RunScript(string script)
         {
@@ -410,6 +411,15 @@ namespace Minerex.West.DataAccess
                                         {
                                             cmd.CommandText = sql;
                                             cmd.ExecuteNonQuery();
+
+                                            if (action == TableAction.Create)
+                                            {
+                                                using (DataTable refreshed = GetExistingTables(cmd))
+                                                {
+                                                    dt.Clear();
+                                                    dt.Merge(refreshed);
+                                                }
+                                            }
                                         }
                                     }
                                     catch (SqlCeException e)
