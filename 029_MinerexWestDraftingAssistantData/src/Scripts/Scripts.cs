@@ -30,7 +30,7 @@ namespace Minerex.West.DraftingAssistant.DataAccess.SQLScripts
 
         private static string Table(string name)
         {
-            foreach (string sql in Scripts.Scripts.DASchemaCreatorScript.Split(new[] { "GO" }, System.StringSplitOptions.None))
+            foreach (string sql in System.Text.RegularExpressions.Regex.Split(Scripts.Scripts.DASchemaCreatorScript, @"^\s*GO\s*$", System.Text.RegularExpressions.RegexOptions.Multiline))
                 if (sql.Contains("CREATE TABLE " + name + " (")) return sql;
             return null;
         }
