@@ -36,8 +36,8 @@ namespace Minerex.West.Drafting.ComponentIntegration
         public CNBTranscript[] Transcript
         {
             get {
-                // Wrappers and the UID lookup are built once. A later Sort reorders _transcripts
-                // but not this array, so TreeItems and Transcript can then disagree on order.
+                // Wrappers and the UID lookup are built once per ordering; Sort clears this
+                // array so the next read rebuilds it in the new order.
                 if (_cnbTranscripts == null)
                 {
                     _cnbTransciptsLookup = new ListDictionary();
@@ -55,11 +55,12 @@ namespace Minerex.West.Drafting.ComponentIntegration
         }
 
         /// <summary>
-        /// Replaces the raw list from a sorted enumerator; the cached wrapper array is not rebuilt.
+        /// Replaces the raw list from a sorted enumerator and clears the cached wrapper array.
         /// </summary>
         public void Sort(ECNBSortingField field, ECNBSortingDirection direction)
         {
             CNBUtilities.FillList(CNBUtilities.GetSortedEnumerator(_case, PortalObjectsLib.ECNBContentType.eCNBTranscriptType, field, direction), ref _transcripts);
+            _cnbTranscripts = null;
         }
 
         public string ObjToJsonString()
