@@ -59,7 +59,7 @@ namespace Minerex.West.Drafting.ComponentIntegration
 
         /// <summary>
         /// This refills the raw list in the requested order. TreeItems reads that list directly, so
-        /// its order follows the last Sort.
+        /// its order follows the last Sort; the cached wrappers are cleared so Research follows it too.
         /// </summary>
         public void Sort(ECNBSortingField field, ECNBSortingDirection direction)
         {
@@ -70,6 +70,7 @@ namespace Minerex.West.Drafting.ComponentIntegration
                                 field,
                                 direction),
                             ref _researchs);
+            _cnbResearchs = null;
         }
 
         public string ObjToJsonString()
