@@ -76,6 +76,7 @@ namespace DraftingAssistant.Tests
             try
             {
                 Assert.NotNull(config.CULastChecked);
+                Assert.Equal("1", config.CUFrequency); // a daily update stays daily
                 Assert.Contains("Supreme Court", _factory.GetCourtsByState("NY"));
             }
             finally
