@@ -166,7 +166,8 @@ namespace DraftingAssistant.Tests
             var factory = Minerex.West.DraftingAssistant.DataAccess.DraftingDataFactory.CreateDuringInstall();
             Assert.True(factory.CreateDatabase());
             string federal = Path.Combine(Dir, "FE-template.xml"), transactional = Path.Combine(Dir, "T-sample.xml");
-            File.WriteAllText(federal, File.ReadAllText(Path.Combine(TestDir, "Data", "NY-template.xml")).Replace(">ST<", ">FE<"));
+            File.WriteAllText(federal, File.ReadAllText(Path.Combine(TestDir, "Data", "NY-template.xml")).Replace(">ST<", ">FE<")
+                .Replace("</md.sourcepubid>", "</md.sourcepubid><md.pubname>NY Court Rules</md.pubname>")); // the block holds more than the book ID
             File.WriteAllText(transactional, File.ReadAllText(Path.Combine(TestDir, "Data", "NY-sample.xml")).Replace(">S<", ">Transactional<")
                 .Replace("</metadata.block>", "</metadata.block><md.kr.hierarchy.block><md.kr.hierarchy level=\"1\">Leases</md.kr.hierarchy></md.kr.hierarchy.block>"));
             try
