@@ -14,9 +14,9 @@ namespace FileConverter.Tests
             + "<n>The <b>Seller</b> sells the Shares to the Buyer.<fn>Shares as listed in Schedule 1.</fn>\n"
             + "<n>The Buyer pays the Price to the Seller on Completion.<en>Completion as defined in clause 5.</en>\n";
 
-        static Word.Document Open(string dir)
+        static Word.Document Open(string dir, string more = "")
         {
-            File.WriteAllText(Path.Combine(dir, "spa.txt"), Doc);
+            File.WriteAllText(Path.Combine(dir, "spa.txt"), Doc + more);
             return new Word.Application().Documents.Open(Path.Combine(dir, "spa.txt"));
         }
 
@@ -39,7 +39,8 @@ namespace FileConverter.Tests
         public void ConvertsToSgm()
         {
             string dir = ConvertTests.Dir("word-convert");
-            new WordHandle(Open(dir)).ConvertToSgm(Path.Combine(dir, "spa.sgm"));
+            // a SYMBOL field may give its character code in hexadecimal
+            new WordHandle(Open(dir, "Signed under <field SYMBOL 0xA7></field> 9.\n")).ConvertToSgm(Path.Combine(dir, "spa.sgm"));
             string sgm = File.ReadAllText(Path.Combine(dir, "spa.sgm"));
             Assert.Contains("Share Purchase Agreement<nocount></nocount=-1></p>", sgm);
             Assert.Contains("1.<tab attr=\"0\"></tab></a></nocount=3>The <b>Seller </b>sells", sgm);
@@ -49,6 +50,7 @@ namespace FileConverter.Tests
             Assert.Contains("<entext attr=\"2\">\n<p><page></page>", sgm.Replace("\r", ""));
             Assert.Contains("Completion as defined in clause 5.<nocount></nocount=-1></p>\n<p><endpage></endpage></p>\n</entext>", sgm.Replace("\r", ""));
             Assert.Contains("Share Purchase Agreement - draft", sgm.Substring(sgm.IndexOf("<header attr=")));
+            Assert.Contains("Signed under <nocount><chr attr=\"167\"></chr></nocount=-12>", sgm);
         }
 
         [Fact]
