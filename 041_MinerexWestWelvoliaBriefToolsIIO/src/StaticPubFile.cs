@@ -43,7 +43,7 @@ namespace Minerex.West.Welvolia.BriefToolsII.Options.PubUtils
             Config config = new Config();
 
             // The file is opened read-only. Every record is 201 bytes.
-            FileStream pubFile = File.Open( config.DataFilePath + @"\" + fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read );
+            FileStream pubFile = File.Open( config.DataFilePath + @"\" + fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite );
             
             return new StaticPubFile( pubFile );
         }
