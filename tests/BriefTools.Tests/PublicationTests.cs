@@ -19,6 +19,9 @@ namespace BriefTools.Tests
             pub.AddUserAbbreviation(Abbreviation.Format("Tex. Bus. Ct."));
             Assert.Throws<DuplicateAbbreviationException>(() => pub.AddUserAbbreviation("F3D"));
             pub.CommitChanges();
+            var longPub = new UserPublication { CourtName = "Texas Fifteenth Court of Appeals", DisplayName = "Tex. Fifteenth Ct. App. Reports", Category = PubCategory.Caselaw, Jurisdiction = Jurisdiction.State };
+            longPub.AddUserAbbreviation(Abbreviation.Format("Tex. 15th App."));
+            longPub.CommitChanges();
             PublicationsUtility.Get().CommitChanges();
             AbbreviationsUtility.Get().CommitChanges();
             PublicationsUtility.Get().Dispose();
@@ -28,6 +31,9 @@ namespace BriefTools.Tests
             Assert.IsType<UserPublication>(found);
             Assert.Equal("Texas Business Court", found.CourtName);
             Assert.Equal(new[] { "TEXBUSCT" }, found.Abbreviations.ConvertAll(a => a.Text));
+            Publication foundLong = AbbreviationsUtility.Get().FindAbbreviation("tex 15th app");
+            Assert.Equal("Texas Fifteenth Court of Appeals", foundLong.CourtName);
+            Assert.Equal("Tex. Fifteenth Ct. App. R", foundLong.DisplayName);
             Assert.True(PublicationsUtility.Get().PublicationWithNameExists("Texas Business Court"));
             Assert.Null(AbbreviationsUtility.Get().FindAbbreviation("Tex. App."));
         }
