@@ -521,14 +521,14 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
         _included = value;
         if(value)
         {
-          _apc.RestoreASubCollection( _doc._did, _name );
+          _apc.RestoreASubCollection( _doc._did, CollectionPath.TrimEnd( '\\' ) );
           APSerializableIndexDocument[] docs = _apc.GetDocuments( _root.ID );
           GetDocuments_and_Collections( docs );
           _doc = null;
         }
         else
         {
-          _doc = _apc.RemoveASubCollection( _root.ID, _name );
+          _doc = _apc.RemoveASubCollection( _root.ID, CollectionPath.TrimEnd( '\\' ) );
           Clear();
         }
       }
