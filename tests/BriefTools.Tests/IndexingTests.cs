@@ -77,6 +77,25 @@ namespace BriefTools.Tests
         }
 
         [Fact]
+        public void NestedFolderRemovedStaysRemovedAfterRefresh()
+        {
+            string folder = Service.NewFolder("nested", "top.txt", "See 347 U.S. 483.");
+            Service.NewFolder("nested/a/b", "deep.txt", "See 410 U.S. 113.");
+            var wrapper = new BriefToolsServiceWrapper();
+            wrapper.AddCollectonToIndex(folder);
+            IndexAndWait(wrapper, folder);
+            IIndexCollection b() => ((IIndexCollection)Find(wrapper, folder).GetSubCollections().Cast<IIndexCollection>().Single(c => c.Name == "a")).GetSubCollections().Cast<IIndexCollection>().Single(c => c.Name == "b");
+
+            b().Included = false;
+            Assert.False(b().Included);
+            IndexAndWait(wrapper, folder);
+            Assert.False(b().Included);
+            b().Included = true;
+            IndexAndWait(wrapper, folder);
+            Assert.Equal(DocumentState.Unchanged, b().GetDocuments().Cast<IndexDocument>().Single(d => d.Name == @"a\b\deep.txt").State);
+        }
+
+        [Fact]
         public void MistakesTheCodeChecksForAreRefused()
         {
             string folder = Service.NewFolder("cases", "a.txt", "410 U.S. 113");
