@@ -395,7 +395,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 }
             }
 
-            //Issue #80 - Signature Blocks are part of the definitino -  All candidate definitions are inside the signature block. Need to separate the singature block
+            //Signature Blocks are part of the definitino -  All candidate definitions are inside the signature block. Need to separate the singature block
             bool inSignBlock = (Provision.ProvisionType == ProvisionType.SIGNATURE);
             // loop through the remaining provisions to find the next provision
             for (int p = provPos; -1 != p; )
@@ -410,7 +410,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 //change the basement for a clause body
                 if (nextProv != Provision || (nextProv == Provision && nextProv.IsHeaderSubTitle == false))
                 {
-                    //Issue #80 - Signature Blocks are part of the definitino -  All candidate definitions are inside the signature block. Need to separate the singature block
+                    //Signature Blocks are part of the definitino -  All candidate definitions are inside the signature block. Need to separate the singature block
                     if (inSignBlock == false)
                     {
                         // A signature block ends a clause that did not start inside one, so

@@ -37,7 +37,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 		private Provision m_provision;
 		private Instrument m_instrument;
 		private Jargon m_jargon;
-		//TQT-000110 Since Stages are logged a lot and the call 
+		//Since Stages are logged a lot and the call 
 		//to check whether a stage needs logging check array
 		//(that might grow later) each time, it should be a 
 		//faster implementation to call the methof just once 
@@ -428,7 +428,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 							}
 						}
 					}
-					//LP7-439 : At this point, we know we have a DTL jargon and we found a reference to law after that DTL jargon. We would give preference to a law reference if previously 
+					//At this point, we know we have a DTL jargon and we found a reference to law after that DTL jargon. We would give preference to a law reference if previously 
 					// we found a DTL type of jargon but now since we found a law reference, lets clear the variable out with the comment in within proper brackets.
 					// The previous DTL jargon type was supposedly usd from installing that the reference to law is wrong (in spite of us finding a law reference after one 
 					// of the DTL type of jraon) because we have to give preference to a law reference when we see a reference to law
@@ -690,7 +690,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 		/// </summary>
 		private void GDRInform(int whichRule, Element elem, string what )
 		{
-			//TQT-000110
 			if (m_isStageLogged)	// do it only if the stage is to be logged
 				Logger.Logger.LogStageFormat(LogStage.GDR_FINDER,"rule {0}: found {1}: {2}",whichRule.ToString(), elem.GetElementText(), what );
 		}
@@ -701,7 +700,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 		{
 			// locate a GDR - this is the definition
 			CurrentInstrument.GeneralDefinitionReference = gdr;
-			//TQT-000110
 			if (m_isStageLogged)	// do it only if the stage is to be logged
 				Logger.Logger.LogStageFormat(LogStage.GDR_FINDER,"rule {0}: found GDR: {1}", whichRule.ToString(), gdr.GetElementText());
 		}

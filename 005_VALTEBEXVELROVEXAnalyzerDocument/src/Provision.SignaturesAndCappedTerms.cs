@@ -96,7 +96,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                }
             }
 
-            //////////Changes for CASE-2017091310001560
             bool isBIUDSelfReference = this.IsBIUDSelfReference(capsElement, jargon);
             if (jargon != null && (StrCase.FullCaps == StringUtil.GetCase(jargonText) || isBIUDSelfReference))
             {
@@ -563,7 +562,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             return true;
       }
 
-      //BEGINNING COLONS FIX-TFS-838-PARTIES
+      //BEGINNING COLONS FIX: PARTIES
       public bool IsPartiesBeginColonProvision()
       {
          Jargon jargon = JargonList.FindJargonTypeAt(JargonTypes.SIGNATORY_PARTY_PREP_BEGIN, Location.Start);

@@ -516,7 +516,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 								bool takeAction = true;
 								SectionNumberText prev = m_DisambiguateList[checkHigh];
 
-								//ANALYZER-3119 keep from dispositioning ii sections as foo sections
+								//keep from dispositioning ii sections as foo sections
 								if (AreEmbeddedButNotInSameParagraph(prev, sn) || AreMainAndEmbedded(prev, sn))
 								{
 									// if we are looking at a quoted block element or table or heritage, we want to stop comparing this way
@@ -666,7 +666,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 								bool takeAction = true;
 								SectionNumberText next = m_DisambiguateList[checkLow];
 
-								//ANALYZER-3119 keep from dispositioning i sections as foo sections
+								//keep from dispositioning i sections as foo sections
 								if (AreEmbeddedButNotInSameParagraph(sn, next)) 
 								{
 									// if we are looking at a quoted block element or table or heritage, we want to stop comparing this way

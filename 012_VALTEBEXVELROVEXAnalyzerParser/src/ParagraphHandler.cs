@@ -704,7 +704,6 @@ namespace VALTEBEX.VELROVEX.Analyzer.Parser
             // from the original text.
             capsUke.RemoveQuotMarkFromTitle();
             capsUke.AddOpenBracketToTitle();
-            //XFDJGD-980
             if (Configuration.Configuration.Instance.DocumentType == DocumentType.XFDJGD)
             {
                 capsUke.AddOpenParenToTitle(BracketsType.Unknown);

@@ -286,7 +286,6 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 
                 //------Fixed this to use all spaces instead of a pattern... The pattern wasn't constant
                 //and due to font-width relationships, some patterns could produce an exteremly wrong width
-                //TFS 607
                 for (int i = 0; i < n; i++)
 				{
 					str.Append(' ');

@@ -330,7 +330,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 									  252, 253, 254};
 			LegalTabs = new List<byte>(tempArray);
 
-			//TFS Item 676 -- WordPad Outlines with Numbers 2 or Roman Style
+			//WordPad Outlines with Numbers 2 or Roman Style
 			this.nonSysOutlieNames = new SysName[]{
 				new SysName("Numbers 2", Levels),
 				new SysName("Roman", Levels),
