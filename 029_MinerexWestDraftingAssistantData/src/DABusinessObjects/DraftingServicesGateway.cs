@@ -185,18 +185,14 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
             RequestTopics requestTopic = null;
             requestTopic = new RequestTopics(dt);
 
-            try
+            if (!_environment.Contains("Direct"))
             {
-                if (!_environment.Contains("Direct"))
-                {
-                    data = _serviceManager.GetTopics(requestTopic);
-                }
-                else
-                {
-                    data = _serviceManager.GetTopicsDirect(requestTopic);
-                }
+                data = _serviceManager.GetTopics(requestTopic);
             }
-            catch (Exception) { throw; }
+            else
+            {
+                data = _serviceManager.GetTopicsDirect(requestTopic);
+            }
 
             if (data != null)
             {
