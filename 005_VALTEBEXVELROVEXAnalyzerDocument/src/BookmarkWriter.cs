@@ -620,8 +620,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 							remBlue = parentBk.Blue;
 						}
 					}
-					// Only items that have a bookmark produce a line. The position bases are
-					// advanced only when a line is written.
+					// Items that have a bookmark produce a line, and so does the opener of a
+					// flag-only location, named "0". The position bases are advanced only when a
+					// line is written.
 					if (!(bookmarkItem.DoNotBookmark &&
 						  bookmarkItem.IsCloser))
 					{
@@ -629,37 +630,35 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 						if (bookmarkItem.DoNotBookmark)
 							sb.Append('0');
 						else
-						{
 							sb.Append(bookmarkItem.BookmarkLocation.Bookmark);
-							if (bookmarkItem.IsOpener)
-								sb.Append('O');
-							else
-								sb.Append('C');
-							// Line layout is "<bookmark><O|C> deltaPara deltaChar r g b flag". For
-							// example, "X O 0 12 0 0 0 0" describes an opener 12 characters after
-							// the previous written item in the same paragraph, where X stands for
-							// the location's bookmark text.
-							sb.Append(' ');
-							sb.Append(deltaPara);
-							sb.Append(' ');
-							sb.Append(deltaChar);
-							sb.Append(' ');
-							sb.Append(remRed);
-							sb.Append(' ');
-							sb.Append(remGreen);
-							sb.Append(' ');
-							sb.Append(remBlue);
-							string flagString = "0";
-							if (bookmarkItem.IsFlagged && !m_removeAllBookmarksAndFlags)
-							{
-								flagString = bookmarkItem.BookmarkLocation.GetErrorFlagBookmarkString();
-							}
-							sb.Append(' ');
-							sb.Append(flagString);
-							m_writer.WriteLine(sb.ToString());
-							m_lastPara = bookmarkItem.OffsetParagraph;
-							m_lastChar = offsetCharacter;
+						if (bookmarkItem.IsOpener)
+							sb.Append('O');
+						else
+							sb.Append('C');
+						// Line layout is "<bookmark><O|C> deltaPara deltaChar r g b flag". For
+						// example, "X O 0 12 0 0 0 0" describes an opener 12 characters after
+						// the previous written item in the same paragraph, where X stands for
+						// the location's bookmark text.
+						sb.Append(' ');
+						sb.Append(deltaPara);
+						sb.Append(' ');
+						sb.Append(deltaChar);
+						sb.Append(' ');
+						sb.Append(remRed);
+						sb.Append(' ');
+						sb.Append(remGreen);
+						sb.Append(' ');
+						sb.Append(remBlue);
+						string flagString = "0";
+						if (bookmarkItem.IsFlagged && !m_removeAllBookmarksAndFlags)
+						{
+							flagString = bookmarkItem.BookmarkLocation.GetErrorFlagBookmarkString();
 						}
+						sb.Append(' ');
+						sb.Append(flagString);
+						m_writer.WriteLine(sb.ToString());
+						m_lastPara = bookmarkItem.OffsetParagraph;
+						m_lastChar = offsetCharacter;
 					}
 				}
 			}
