@@ -179,9 +179,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         public void CopyFrom(MainElement source, bool bCopyInstance)
         {
             base.CopyFrom(source, bCopyInstance);
-            // The attributes object is shared with the source, not copied, so SetAttribute on
-            // either element changes both. The alias lists start empty.
-            m_attribute = source.Attributes;
+            // The attributes are copied, so SetAttribute on either element leaves the other's as
+            // they were. The alias lists start empty.
+            m_attribute = new ElementAttributes(source.Attributes);
             m_isEdgarDescrTitle = source.IsEdgarDescrTitle;
             aliasedNames = new ElementList();
             aliasedShortNames = new ElementList();

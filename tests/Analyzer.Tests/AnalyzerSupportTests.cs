@@ -130,6 +130,19 @@ namespace Analyzer.Tests
         }
 
         [Fact]
+        public void MainElementCopyHasAttributesOfItsOwn()
+        {
+            // A copy narrowed during a check gets its own caps; the element it was made from keeps its caps.
+            var element = new Doc.MainElement();
+            element.Attributes.Caps = Doc.ElementCapsType.AllCaps;
+            var copy = new Doc.MainElement(element);
+            copy.Attributes.Caps = Doc.ElementCapsType.NoCaps;
+
+            Assert.Equal(Doc.ElementCapsType.AllCaps, element.Attributes.Caps);
+            Assert.Equal(Doc.ElementCapsType.AllCaps, new Doc.MainElement(element).Attributes.Caps);
+        }
+
+        [Fact]
         public void BookmarkParagraphKeepsItsNumberWhenALowerOneIsAddedLater()
         {
             var paragraphs = new Doc.BookmarkParagraphList();
