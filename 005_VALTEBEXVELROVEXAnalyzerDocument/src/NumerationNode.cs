@@ -870,10 +870,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 return false;
             }
 
-            // The list runs from this node up to the outermost ancestor; the merge starts from the
-            // outermost number and then adds each inner one. This changes that ancestor's text
-            // object rather than a copy.
-            result = listOfSecNums.Tail;
+            // The list runs from this node up to the outermost ancestor; the merge starts from a
+            // copy of the outermost number and then adds each inner one, so the ancestor's own
+            // text object stays as it is.
+            result = new SectionNumberText(listOfSecNums.Tail);
             for (int i = listOfSecNums.UpperBound - 1; i >= 0; --i)
             {
                 result.Merge(listOfSecNums[i], 1);

@@ -143,6 +143,21 @@ namespace Analyzer.Tests
         }
 
         [Fact]
+        public void WholeSectionNumberOfANestedNodeLeavesTheParentsNumberAsItWas()
+        {
+            Configuration.CreateInstance();
+            Jargons.Instance.JargonDirectory = Path.Combine(AnalyzerJobTests.Root, "019_VALTEBEXVELROVEXAnalyzerJargon", "data", "jargon");
+            var parent = new Doc.NumerationNode(new Doc.SectionNumberText("1.\0"), 0, false);
+            var child = new Doc.NumerationNode(new Doc.SectionNumberText("(a)\0"), 0, false) { Parent = parent };
+
+            Assert.True(child.GetWholeSecNum(out Doc.SectionNumberText whole));
+            Assert.Equal("1.(a)", whole.GetText());
+            Assert.Equal("1.", parent.GetText());
+            // Asked again, the number is the same.
+            Assert.Equal("1.(a)", child.GetWholeSecNumText());
+        }
+
+        [Fact]
         public void BookmarkParagraphKeepsItsNumberWhenALowerOneIsAddedLater()
         {
             var paragraphs = new Doc.BookmarkParagraphList();
