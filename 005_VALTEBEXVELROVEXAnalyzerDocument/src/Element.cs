@@ -1000,7 +1000,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 
             // Start is compared with start and end with end, so a span that opens at or after this
             // start and closes at or before this end counts as contained.
-            if (Location.Start >= otherElement.Location.Start &&
+            if (otherElement.Location.Start >= Location.Start &&
                     otherElement.Location.End <= Location.End)
             {
                 bContains = true;

@@ -158,6 +158,19 @@ namespace Analyzer.Tests
         }
 
         [Fact]
+        public void ElementContainsTheElementsNestedInItOnly()
+        {
+            // Words of sentence 0 after the (exclusive) start word up to the end word.
+            Func<int, int, Doc.Element> words = (start, end) => new Doc.Element { Location = new Doc.Location(new Doc.Point(true, 0, 0, start), new Doc.Point(false, 0, 0, end)) };
+            Doc.Element outer = words(2, 10);
+
+            Assert.True(outer.Contains(words(4, 6)));
+            Assert.True(outer.Contains(words(2, 10)));
+            Assert.False(outer.Contains(words(0, 6)));
+            Assert.False(outer.Contains(words(4, 12)));
+        }
+
+        [Fact]
         public void BookmarkParagraphKeepsItsNumberWhenALowerOneIsAddedLater()
         {
             var paragraphs = new Doc.BookmarkParagraphList();
