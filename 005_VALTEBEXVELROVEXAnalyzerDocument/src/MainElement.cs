@@ -208,8 +208,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             }
 
             ElementCapsType type = this.GetCaps();
-            // Only AllCaps and InitialCaps reach the checks. Inside them, the branches that test
-            // type == NoCaps cannot be true for these cases.
+            // Only AllCaps and InitialCaps reach the checks.
             switch (type)
             {
                 case ElementCapsType.AllCaps:
@@ -217,7 +216,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                     {
                         string resultstr = GetElementText();
                         if (StringUtil.IsWholeAlpha(resultstr)
-                            && type == ElementCapsType.NoCaps)
+                            && type == ElementCapsType.AllCaps)
                         {
                             if (resultstr.Length < 2)
                             {
@@ -244,7 +243,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                         // WWW or W W W case seems already handled by above case
                         // so omit the check above
                         else if (StringUtil.IsCapAlphaDotted(resultstr)
-                                    && type == ElementCapsType.NoCaps)
+                                    && type == ElementCapsType.AllCaps)
                         {
                             resultstr = StringUtil.Remove(resultstr, '.');
                             resultstr = StringUtil.Remove(resultstr, ' ');

@@ -138,14 +138,15 @@ namespace Analyzer.Tests
             string input = Path.Combine(NewDir(), "supply.sgm");
             File.WriteAllText(input, "<sgm>\n<p><page></page><j attr=\"c\"><b>SUPPLY AGREEMENT</b></p>\n" +
                 "<p><j attr=\"l\">This SUPPLY AGREEMENT is dated March 3, 2021, between Acme Supplies Ltd. (the \"Supplier\") and Beta Stores Inc. (the \"Customer\").</p>\n" +
-                "<p>1.<tab attr=\"5\"></tab>DEFINITIONS</p>\n<p>1.1<tab attr=\"5\"></tab>\"Goods\" means the products listed in the order.<endpage></endpage></p>\n" +
-                "<p><page></page>2.<tab attr=\"5\"></tab>PRICE</p>\n<p>2.1<tab attr=\"5\"></tab>The Customer shall pay the Supplier $250,000 for the Goods and the Freight.<endpage></endpage></p>\n</sgm>\n");
+                "<p>1.<tab attr=\"5\"></tab>DEFINITIONS</p>\n<p>1.1<tab attr=\"5\"></tab>\"Goods\" means the products listed in the order filed with the Internal Revenue Service (IRS).<endpage></endpage></p>\n" +
+                "<p><page></page>2.<tab attr=\"5\"></tab>PRICE</p>\n<p>2.1<tab attr=\"5\"></tab>The Customer shall pay the Supplier $250,000 for the Goods and the Freight, as shown to the IRS.<endpage></endpage></p>\n</sgm>\n");
             XmlDocument xml = Run(AnalyzerMode.DealProof, input, out _);
 
             // "1.1 "Goods" means": the opening quote after the number is skipped (punc.txt PostNumerationPunct).
             Assert.Equal(new[] { "Goods" }, Texts(xml, "/file/document/definedTermList/definedTerm/title"));
             Assert.Equal("2.1", xml.SelectSingleNode("//definedTerm[title='Goods']/dt_instanceList/dt_instance/section").InnerText.Substring(0, 3));
-            // Terms defined outside the definitions section count only when that section uses them.
+            // Terms defined outside the definitions section count only when that section uses them. An all-caps
+            // abbreviation in parentheses after the words it abbreviates is defined, not undefined.
             Assert.Equal(new[] { "Customer", "Freight", "Supplier" },
                 Texts(xml, "/file/document/flagList/definedTerm/item[@flagType='undf']/flagInstanceList/flagInstance/title").OrderBy(t => t).ToArray());
             Assert.Equal("2", xml.SelectSingleNode("/file/document/outline/item[title='2. PRICE']/page").InnerText);
