@@ -158,13 +158,12 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
 		}
 
         /// <summary>
-        /// Sets the parent on the current children before replacing the list, so the new list's
-        /// nodes are not reparented here.
+        /// Replaces the list, then sets the parent on each node of the new list and its siblings.
         /// </summary>
         public void SetChildren(TreeNodeList list, TreeNode parent)
         {
-            SetParentOfEachChild(parent);
             m_childList = list;
+            SetParentOfEachChild(parent);
         }
 
         // =============================================

@@ -171,6 +171,25 @@ namespace Analyzer.Tests
         }
 
         [Fact]
+        public void SetChildrenMakesTheNodeTheParentOfItsNewChildren()
+        {
+            Doc.TreeNode root = new Doc.TreeNode(), old = new Doc.TreeNode(), first = new Doc.TreeNode(), second = new Doc.TreeNode();
+            var oldList = new Doc.TreeNodeList();
+            oldList.Add(old);
+            root.SetChildren(oldList, root);
+            first.Next = second;
+            var list = new Doc.TreeNodeList();
+            list.Add(first);
+
+            root.SetChildren(list, root);
+
+            Assert.Same(root, old.Parent);
+            Assert.Same(root, first.Parent);
+            Assert.Same(root, second.Parent);
+            Assert.Same(list, root.Children);
+        }
+
+        [Fact]
         public void BookmarkParagraphKeepsItsNumberWhenALowerOneIsAddedLater()
         {
             var paragraphs = new Doc.BookmarkParagraphList();
