@@ -62,14 +62,14 @@ namespace Installers.Tests
         [Fact]
         public void Commit_PortUpdates_ChangeOnlyThePort()
         {
-            string service = "<channel ref=\"tcp\" port=\"8747\" secure=\"false\" name=\"AnalyzerPort\" priority=\"2\" /><channel ref=\"http\" port=\"8080\" />\n<client url=\"tcp://localhost:8747/AnalyzerFactory\" />\n";
+            string service = "<channel ref=\"tcp\" port=\"8747\" secure=\"false\" name=\"AnalyzerPort\" priority=\"2\" /><channel ref=\"http\" port=\"8080\" />\n<add key=\"maxMessageSize\" value=\"187470\" />\n<client url=\"tcp://localhost:8747/AnalyzerFactory\" />\n";
             string dealproof = "<add key=\"AnalyzerFactory\" value=\"tcp://localhost:8744/AnalyzerFactory\"/><add key=\"AnalyzerFactoryStatus\" value=\"tcp://localhost:8744/AnalyzerFactoryStatus\"/><add key=\"AnalyzerFactoryUri\" value=\"/AnalyzerFactory\"/>\n";
             File.WriteAllText(Path.Combine(root, "AnalyzerService/AnalyzerService.exe.config"), service);
             File.WriteAllText(Path.Combine(root, "Dealproof/bin/dealproof.config"), dealproof);
             Registry.SetValue(LicensingKey, "install location", root + "Dealproof");
             Assert.ThrowsAny<Exception>(() => Run(typeof(InstallCustomAction), "commit", "/appConfigUpdate=" + root + "|AnalyzerService|*.config|8749"));
             Run(typeof(InstallCustomAction), "commit", "/updDPPortNumber=8746");
-            Assert.Equal(service.Replace("8747", "8749"), Read("AnalyzerService/AnalyzerService.exe.config"));
+            Assert.Equal(service.Replace("port=\"8747\"", "port=\"8749\"").Replace(":8747/", ":8749/"), Read("AnalyzerService/AnalyzerService.exe.config"));
             Assert.Equal(dealproof.Replace(":8744/", ":8746/"), Read("Dealproof/bin/dealproof.config"));
         }
 
