@@ -163,7 +163,7 @@ namespace AnalyzerServiceInstallCustomAction
                         l.WriteEntry("In ReplacePlaceHolderInDealProof:Match found....replacing Port Number using regex..", EventLogEntryType.Information);
                         string searchKey = match.Groups["PORT_NUMBER"].ToString();
 
-                        newText = text.Replace(searchKey, portNumber);
+                        newText = Regex.Replace(text, "(?<=:|port=\")" + searchKey + "(?![0-9])", portNumber, RegexOptions.IgnoreCase);
                         text = newText;
                     }
                 }

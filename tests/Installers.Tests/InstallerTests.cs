@@ -63,7 +63,7 @@ namespace Installers.Tests
         public void Commit_PortUpdates_ChangeOnlyThePort()
         {
             string service = "<channel ref=\"tcp\" port=\"8747\" secure=\"false\" name=\"AnalyzerPort\" priority=\"2\" /><channel ref=\"http\" port=\"8080\" />\n<add key=\"maxMessageSize\" value=\"187470\" />\n<client url=\"tcp://localhost:8747/AnalyzerFactory\" />\n";
-            string dealproof = "<add key=\"AnalyzerFactory\" value=\"tcp://localhost:8744/AnalyzerFactory\"/><add key=\"AnalyzerFactoryStatus\" value=\"tcp://localhost:8744/AnalyzerFactoryStatus\"/><add key=\"AnalyzerFactoryUri\" value=\"/AnalyzerFactory\"/>\n";
+            string dealproof = "<add key=\"AnalyzerFactory\" value=\"tcp://localhost:8744/AnalyzerFactory\"/><add key=\"AnalyzerFactoryStatus\" value=\"tcp://localhost:8744/AnalyzerFactoryStatus\"/><add key=\"AnalyzerFactoryUri\" value=\"/AnalyzerFactory\"/>\n<add key=\"RequestTimeout\" value=\"87440\"/>\n";
             File.WriteAllText(Path.Combine(root, "AnalyzerService/AnalyzerService.exe.config"), service);
             File.WriteAllText(Path.Combine(root, "Dealproof/bin/dealproof.config"), dealproof);
             Registry.SetValue(LicensingKey, "install location", root + "Dealproof");
