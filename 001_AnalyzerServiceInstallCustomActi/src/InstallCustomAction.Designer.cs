@@ -117,7 +117,8 @@ namespace AnalyzerServiceInstallCustomAction
             l.WriteEntry("Commit: Starting the service", EventLogEntryType.Information);
             string serviceName = "Minerex.West.Dealproof.AnalyzerService";
             ServiceController sc = new ServiceController(serviceName);
-            sc.Start();
+            if (sc.Status == ServiceControllerStatus.Stopped)
+                sc.Start();
             l.WriteEntry("Commit: Service successfully started", EventLogEntryType.Information);
         }
 

@@ -42,7 +42,7 @@ namespace Installers.Tests
         [Fact]
         public void Commit_AppConfigUpdate_FillsTargetDirAndPort_ThenServiceStartFailsHere()
         {
-            // There is no service manager under Mono: the code's own ServiceController.Start throws after the rewrite.
+            // There is no service manager under Mono: the code's own ServiceController throws after the rewrite.
             Assert.ThrowsAny<Exception>(() => Run(typeof(InstallCustomAction), "commit", "/appConfigUpdate=" + root + "|AnalyzerService|*.config|8123"));
             string config = Read("AnalyzerService/AnalyzerService.exe.config");
             Assert.Contains("value=\"" + root + "jargon\"", config);
