@@ -268,6 +268,9 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
             currentOffset += (int)bytesRead;
             StandAtOffset(currentOffset);
 
+            if (strict && bytesRead != len)
+                throw new Exception(string.Format("Can't read {0} bytes from {1}-- End of file.", len, WpFile.WPFileName));
+
             // The first four bytes are decoded as a length here, but the value is not used later.
             var result = new byte[4];
             Array.Copy(rawDataArray, result, result.Length);

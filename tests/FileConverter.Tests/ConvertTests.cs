@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Minerex.West.FileConverter.WordPerfectConverter;
 using Xunit;
 
@@ -60,6 +61,11 @@ namespace FileConverter.Tests
             var e = Assert.Throws<Exception>(() => h.ConvertToSgm(Path.Combine(dir, "letter.sgm")));
             Assert.Equal(" (compound format error).", e.Message);
             Assert.True(Util.IsWordPerfectDocument(WpSample.Write(Path.Combine(dir, "ok.wpd"), WpSample.Text("x"))));
+            // cut off inside its index (which runs from 24 to 38): reading the index fails instead of reading zeros
+            string cut = WpSample.Write(Path.Combine(dir, "cut.wpd"), WpSample.Text("x"));
+            File.WriteAllBytes(cut, File.ReadAllBytes(cut).Take(30).ToArray());
+            e = Assert.Throws<Exception>(() => new WordPerfectHandle(cut, dir).ConvertToSgm(Path.Combine(dir, "cut.sgm")));
+            Assert.Contains("Can't read 14 bytes", e.Message);
         }
     }
 }
