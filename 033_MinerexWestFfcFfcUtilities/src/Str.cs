@@ -472,9 +472,8 @@ namespace Minerex.West.Ffc.FfcUtilities
         {
             var res = new StringBuilder();
             res.Append('"');
-            // Backslashes are escaped only when the string also contains a quote; otherwise the
-            // text is quoted unchanged.
-            if (theStr.IndexOf('"') == -1)
+            // A text with neither a quote nor a backslash is quoted unchanged.
+            if (theStr.IndexOf('"') == -1 && theStr.IndexOf('\\') == -1)
             {
                 res.Append(theStr);
             }

@@ -61,5 +61,13 @@ namespace FileConverter.Tests
             Assert.Equal(new[] { 38, 41, 47, 48, 58 }, new[] { map.GetPos(0, 0), map.GetPos(0, 3), map.GetPos(0, 6), map.GetPos(0, 7), map.GetPos(1, 2) });
             Assert.Equal(0, map.GetPos(0, 1));   // the map reads forward only
         }
+
+        [Fact]
+        public void EscapesToACString()
+        {
+            // a backslash is doubled whether or not the text holds a quote
+            Assert.Equal("\"say \\\"hi\\\"\"", Minerex.West.Ffc.FfcUtilities.Str.Escape("say \"hi\""));
+            Assert.Equal("\"C:\\\\tmp\"", Minerex.West.Ffc.FfcUtilities.Str.Escape("C:\\tmp"));
+        }
     }
 }
