@@ -145,8 +145,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
             else
             {
               // This branch is also reached when e1 is not a MainElement; mainInst is then null
-              // here.
-              if ( mainInst.Location.Type == LocationType.In || mainInst.Location.Type == LocationType.As )
+              // here and the alias is unspecified.
+              if ( mainInst != null && ( mainInst.Location.Type == LocationType.In || mainInst.Location.Type == LocationType.As ) )
               {
                 if ( mainInst.ContainsJargon( JargonTypes.Linking_DefinedTerm ) )
                 {
