@@ -64,12 +64,12 @@ namespace Minerex.West.BriefToolsII.ServiceIntegration
                 //if we don't yet have a session
                 if (_session == null)
                 {
-                    // create a new session and give it the token
-                    _session = new KMSession();
                     if (String.IsNullOrEmpty(newtoken))
                     {            
                         throw new AuthenticationException();
                     }
+                    // create a new session and give it the token
+                    _session = new KMSession();
                     _session._authenticationToken = newtoken;
                 }
                 //if we already have a session, check if we need to put in a new token.

@@ -5,8 +5,10 @@ using System.Linq;
 using System.Threading;
 using Minerex.West.BriefToolsII.ServiceIntegration;
 using Minerex.West.BriefToolsII.ServiceIntegration.BTServiceIOObjects;
+using Minerex.West.BriefToolsII.ServiceIntegration.ServiceExceptions;
 using Minerex.West.Welvolia.BriefToolsII.CiteRecognition;
 using Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing;
+using Minerex.West.Welvolia.BriefToolsII.Utilities.Common;
 using Xunit;
 
 namespace BriefTools.Tests
@@ -105,6 +107,23 @@ namespace BriefTools.Tests
             Assert.Contains("already added", Assert.ThrowsAny<Exception>(() => wrapper.AddCollectonToIndex(folder)).Message);
             Assert.Contains("Not a valid Path", Assert.ThrowsAny<Exception>(() => wrapper.AddCollectonToIndex(Service.Root + "/cases")).Message);
             Assert.Throws<Minerex.West.BriefToolsII.ServiceIntegration.ServiceExceptions.UserIneligibleException>(() => new BTServiceHelper().RetrieveCollectionInfo("mallory"));
+        }
+
+        [Fact]
+        public void SessionIsRefusedUntilASessionTokenIsCached()
+        {
+            var config = new Config { KMServerURL = "http://127.0.0.1:1/", SendDocToKM = true };
+            try
+            {
+                Assert.True(config.UsingKMCiteRec);
+                Assert.Throws<AuthenticationException>(() => Session.GetSession());
+                Assert.Throws<AuthenticationException>(() => Session.GetSession());
+            }
+            finally
+            {
+                config.KMServerURL = "";
+                config.SendDocToKM = false;
+            }
         }
     }
 }
