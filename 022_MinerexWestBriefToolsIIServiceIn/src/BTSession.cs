@@ -160,12 +160,12 @@ namespace Minerex.West.BriefToolsII.ServiceIntegration
                 //if we don't yet have a session
                 if (_session == null)
                 {
-                    // create a new session and give it the token
-                    _session = new BTSession();
                     if (String.IsNullOrEmpty(newtoken))
                     {
                         throw new AuthenticationException();
                     }
+                    // create a new session and give it the token
+                    _session = new BTSession();
                     _session._authenticationToken = newtoken;
                     //Now keep refreshing the token
                     _session.KeepSessionAlive();

@@ -124,6 +124,9 @@ namespace BriefTools.Tests
                 config.KMServerURL = "";
                 config.SendDocToKM = false;
             }
+            Assert.False(config.UsingKMCiteRec);
+            Assert.Throws<AuthenticationException>(() => Session.GetSession());
+            Assert.Throws<AuthenticationException>(() => Session.GetSession());
         }
     }
 }
