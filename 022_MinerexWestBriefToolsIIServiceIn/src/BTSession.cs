@@ -147,7 +147,7 @@ namespace Minerex.West.BriefToolsII.ServiceIntegration
                 string newtoken = "";
 
                 // See if the token has been passed in command line for testing purposes.
-                if (ServiceHelper.SessionToken != "")
+                if (!String.IsNullOrEmpty(ServiceHelper.SessionToken))
                 {
                     newtoken = ServiceHelper.SessionToken;
                 }

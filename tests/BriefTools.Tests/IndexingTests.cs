@@ -9,6 +9,7 @@ using Minerex.West.BriefToolsII.ServiceIntegration.ServiceExceptions;
 using Minerex.West.Welvolia.BriefToolsII.CiteRecognition;
 using Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing;
 using Minerex.West.Welvolia.BriefToolsII.Utilities.Common;
+using Minerex.West.Welvolia.Configuration;
 using Xunit;
 
 namespace BriefTools.Tests
@@ -127,6 +128,8 @@ namespace BriefTools.Tests
             Assert.False(config.UsingKMCiteRec);
             Assert.Throws<AuthenticationException>(() => Session.GetSession());
             Assert.Throws<AuthenticationException>(() => Session.GetSession());
+            new DataCache().Set("welvolia_da_sessionToken", "alice-token");
+            Assert.Equal("alice-token", Session.GetSession().AuthenticationToken);
         }
     }
 }
