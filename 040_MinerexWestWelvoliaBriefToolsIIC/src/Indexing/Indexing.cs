@@ -142,6 +142,9 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
                 psfi.szTypeName = Shell32.Shell.TypeName(pszPath);
                 return IntPtr.Zero;
             }
+
+            [DllImport("User32")]
+            public static extern bool DestroyIcon(IntPtr hIcon);
         }
 
         /// <summary>
@@ -175,7 +178,8 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
             
             try
             {
-                myIcon = Icon.FromHandle(shfileinfo.hIcon);
+                myIcon = (Icon)Icon.FromHandle(shfileinfo.hIcon).Clone();
+                FileBrowserHelper.Win32.DestroyIcon(shfileinfo.hIcon);
             }
             catch
             {
