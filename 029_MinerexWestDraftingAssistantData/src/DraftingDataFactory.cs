@@ -497,7 +497,7 @@ namespace Minerex.West.DraftingAssistant.DataAccess
         }
         public string GetFullTemplateTree(string treeName)
         {
-            return DAServiceImplementer.GetFullTree();
+            return DAServiceImplementer.GetTemplateTree(int.MaxValue, treeName);
         }
 
         public string GetTree(int levels)

@@ -180,6 +180,7 @@ namespace DraftingAssistant.Tests
                 UpdateImplementer.DeleteJurisdiction("NY");
                 UpdateImplementer.ProcessZipStream(DraftingTestEnvironment.Package("FE-template.xml", federal), "NY");
                 Assert.Contains("Notice of Motion", factory.GetTemplateTree(9, "Templates"));
+                Assert.Equal(factory.GetTemplateTree(int.MaxValue, "Templates"), factory.GetFullTemplateTree("Templates"));
             }
             finally
             {
