@@ -484,7 +484,7 @@ namespace Minerex.West.DraftingAssistant.Utilities
             }
             set
             {
-                SetOption(OptionKey.DA_Preferences, "AutoRefresh", value);
+                SetOption(OptionKey.DA, "AutoRefresh", value);
             }
         }
 

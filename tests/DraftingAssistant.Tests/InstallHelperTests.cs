@@ -84,6 +84,8 @@ namespace DraftingAssistant.Tests
             var store = PreferencesXmlStore.GetXmlStore("DraftingAssistant");
             Assert.Equal("true", store.OpenProductKey(PreferenceCategory.Machine, "Product_Settings/DraftingAssistant").GetValue("AutoRefresh"));
             Assert.Equal("true", new Minerex.West.DraftingAssistant.Utilities.Config().AutoRefresh);
+            var config = new Minerex.West.DraftingAssistant.Utilities.Config { AutoRefresh = "false" }; // the user's own value
+            Assert.Equal("false", config.AutoRefresh);
             Assert.Contains("Marker", store.OpenProductKey(PreferenceCategory.Personal, "Product_Settings/DraftingAssistant").GetValueNames());
             using (var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Minerex West\WELVOLIA\DraftingAssistant")) key.SetValue("Legacy", "v1");
             Run("/migrate", "DraftingAssistant", "Personal", @"Software\Minerex West\WELVOLIA");
