@@ -218,5 +218,31 @@ namespace DraftingAssistant.Tests
         {
             Assert.Throws<ZipException>(() => UpdateImplementer.ProcessZipStream(new MemoryStream(Encoding.UTF8.GetBytes("not a zip")), LawType.State));
         }
+
+        [Fact]
+        public void SavedUpdaterConfigKeepsTheEncryptedConnectionString()
+        {
+            const System.Reflection.BindingFlags Static = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+            const System.Reflection.BindingFlags Instance = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            Type type = typeof(UpdateImplementer).Assembly.GetType("Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects.DUConfig");
+            var loaded = type.GetField("_this", Static);
+            object before = loaded.GetValue(null);
+            string file = Path.Combine(Dir, "DUConfig.json"), json = File.ReadAllText(file);
+            string stored = new Crypto.Crypto(Crypto.CryptoType.Des, Encoding.UTF8).Encrypt(Cs);
+            try
+            {
+                File.WriteAllText(file, json.Replace(Cs.Replace("\\", "\\\\"), stored));
+                loaded.SetValue(null, null);
+                object config = type.GetProperty("Instance", Static).GetValue(null);
+                Assert.Equal(Cs, type.GetProperty("LocalConnectionString", Instance).GetValue(config));
+                type.GetMethod("Save", Instance).Invoke(config, null);
+                Assert.Contains(stored, File.ReadAllText(file).Replace("\\/", "/"));
+            }
+            finally
+            {
+                File.WriteAllText(file, json);
+                loaded.SetValue(null, before);
+            }
+        }
     }
 }

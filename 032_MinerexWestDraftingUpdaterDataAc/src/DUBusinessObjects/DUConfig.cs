@@ -43,6 +43,7 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
                     //Set the local singleton variable
                     DUConfig._this = new DUConfig().ToJsonObject(configFilePath);
                     _this.ConfigFilePath = configFilePath;
+                    _this.StoredConnectionString = _this.LocalConnectionString;
 
                     Config config = new Config();
                     _this.LocalFileRoot = config.DocAccess;
@@ -88,6 +89,13 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
 
         // We don't really want to serialize this property
         private String ConfigFilePath
+        {
+            get;
+            set;
+        }
+
+        // The connection string as the file holds it (encrypted, with its placeholder); Save writes it back
+        private String StoredConnectionString
         {
             get;
             set;
@@ -157,9 +165,11 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
 
         internal Boolean Save()
         {
-            // This writes back to the path it was loaded from. When the stored string was
-            // decrypted, the plain or formatted value is what gets saved.
-            return _this.ToJsonFile(_this.ConfigFilePath);
+            // This writes back to the path it was loaded from. The connection string is saved as
+            // the file held it, not as it was decrypted and formatted.
+            DUConfig saved = (DUConfig)_this.MemberwiseClone();
+            saved.LocalConnectionString = _this.StoredConnectionString;
+            return saved.ToJsonFile(_this.ConfigFilePath);
         }
 
     }//end: class - DUConfig
