@@ -126,6 +126,31 @@ namespace DraftingAssistant.Tests
             Assert.DoesNotContain(UpdateImplementer.GetJurisdictions(), j => j.JurisdictionName == "NY");
             using (var rows = Connection().GetDataTable(courts.Key, names, new object[] { "NY" }.ToList()))
                 Assert.Equal(0, rows.Rows.Count);
+
+            // Two rulesets of a new court; SQL Server Compact refuses the first one's doc type (over nvarchar(255)),
+            // so that ruleset is rolled back with the court it inserted, and the second one inserts the court again.
+            string rules = File.ReadAllText(Path.Combine(TestDir, "Data", "NY-rules.xml")).Replace("1234", "5678").Replace(">Supreme Court<", ">Appellate Division<");
+            string package = Path.Combine(Dir, "NY-two-rules.xml");
+            File.WriteAllText(package, "<metadata>" + rules.Replace("Motion to Dismiss", new string('x', 300))
+                + rules.Replace("I0A1B2C3D4E5F", "I0A1B2C3D4E60") + "</metadata>");
+            using (var ce = new System.Data.SqlServerCe.SqlCeConnection(Cs))
+            using (var trigger = new System.Data.SqlServerCe.SqlCeCommand("CREATE TRIGGER DocTypeSize BEFORE INSERT ON DocumentType WHEN length(NEW.DocType) > 255 BEGIN SELECT RAISE(ABORT, 'data truncated'); END", ce))
+            {
+                ce.Open();
+                trigger.ExecuteNonQuery();
+                try
+                {
+                    UpdateImplementer.ProcessZipStream(DraftingTestEnvironment.Package("NY-two-rules.xml", package), LawType.State);
+                    using (var rows = Connection().GetDataTable(courts.Key, names, new object[] { "NY" }.ToList()))
+                        Assert.Equal("Appellate Division", rows.Rows.Cast<System.Data.DataRow>().Single()["GeneralCourt"]);
+                }
+                finally
+                {
+                    trigger.CommandText = "DROP TRIGGER DocTypeSize";
+                    trigger.ExecuteNonQuery();
+                    UpdateImplementer.DeleteJurisdiction("NY");
+                }
+            }
         }
 
         [Fact]

@@ -202,6 +202,8 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
                     List<object> sqlVals = GetRulesetParamValues(sqlParams, aRuleset);
                     // Each ruleset runs in its own transaction on the shared connection. A failure
                     // rolls back only that ruleset and the loop goes on to the next one.
+                    // The cached courts as they were before it are put back with the rollback.
+                    DataSet dsCourtBefore = dsCourt.Copy();
                     IDbTransaction trans = co.GetTransaction();
                     try
                     {
@@ -225,6 +227,7 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
                         // The exception is swallowed after rollback. A failed ruleset is skipped
                         // without any signal to the caller.
                         trans.Rollback();
+                        dsCourt = dsCourtBefore;
                     }
                     finally
                     {
