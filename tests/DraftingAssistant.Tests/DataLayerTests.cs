@@ -151,6 +151,22 @@ namespace DraftingAssistant.Tests
                     UpdateImplementer.DeleteJurisdiction("NY");
                 }
             }
+
+            // A court's one ruleset deleted and a new ruleset of that court in the same package: the court is inserted again.
+            UpdateImplementer.ProcessZipStream(DraftingTestEnvironment.Package("NY-rules.xml", Path.Combine(TestDir, "Data", "NY-rules.xml")), LawType.State);
+            rules = File.ReadAllText(Path.Combine(TestDir, "Data", "NY-rules.xml"));
+            File.WriteAllText(package, "<metadata>" + rules.Replace("</md.publications>", "</md.publications><md.descriptions><md.westlawdescrip><md.document.statuses>"
+                + "<md.document.status>Deleted</md.document.status></md.document.statuses></md.westlawdescrip></md.descriptions>") + rules.Replace("I0A1B2C3D4E5F", "I0A1B2C3D4E61") + "</metadata>");
+            try
+            {
+                UpdateImplementer.ProcessZipStream(DraftingTestEnvironment.Package("NY-two-rules.xml", package), LawType.State);
+                using (var rows = Connection().GetDataTable(courts.Key, names, new object[] { "NY" }.ToList()))
+                    Assert.Equal("Supreme Court", rows.Rows.Cast<System.Data.DataRow>().Single()["GeneralCourt"]);
+            }
+            finally
+            {
+                UpdateImplementer.DeleteJurisdiction("NY");
+            }
         }
 
         [Fact]

@@ -1282,8 +1282,8 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
                     co.ExecuteKnownCommand(sql.Key, sqlParams, sqlVals);
 
                     //to properly update the cache, need to remove the court from the DataSet
-                    string courtFilter = string.Format("CourtID = '{0}'", ruleset.Court.ID.ToString());
-                    DataRow[] courtFound = dt.Select(courtFilter);
+                    string courtFilter = string.Format("ID = '{0}'", ruleset.Court.ID.ToString());
+                    DataRow[] courtFound = dsCourt.Tables[0].Select(courtFilter);
 
                     if (courtFound.Length > 0)
                     {
