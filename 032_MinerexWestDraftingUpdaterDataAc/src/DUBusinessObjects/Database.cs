@@ -184,7 +184,7 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
             WestConnectionFactory connectionFactory = new WestConnectionFactory();
             IWestConnectionObject co = connectionFactory.GetConnectionObject(DUConfig.Instance.LocalDBType, DUConfig.Instance.LocalConnectionString);
             // All courts are loaded once and kept as an in-memory cache for the whole batch. Court
-            // lookups in PutCourt never query the database again.
+            // lookups in PutCourt query the database again only to reload it after a rollback.
             DataSet dsCourt = co.GetDataSet(DraftingUpdaterSQLCommands.SelectAllCourtsCmd.Key);
 
             try
@@ -202,8 +202,6 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
                     List<object> sqlVals = GetRulesetParamValues(sqlParams, aRuleset);
                     // Each ruleset runs in its own transaction on the shared connection. A failure
                     // rolls back only that ruleset and the loop goes on to the next one.
-                    // The cached courts as they were before it are put back with the rollback.
-                    DataSet dsCourtBefore = dsCourt.Copy();
                     IDbTransaction trans = co.GetTransaction();
                     try
                     {
@@ -227,7 +225,9 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
                         // The exception is swallowed after rollback. A failed ruleset is skipped
                         // without any signal to the caller.
                         trans.Rollback();
-                        dsCourt = dsCourtBefore;
+                        // The cache is read again, so a court the ruleset inserted leaves it.
+                        dsCourt.Dispose();
+                        dsCourt = co.GetDataSet(DraftingUpdaterSQLCommands.SelectAllCourtsCmd.Key);
                     }
                     finally
                     {
