@@ -405,10 +405,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
                 theSecRefNodeLink.page = new string[] { page };
                 theSecRefNodeLink.doc = new string[] { sectionName };
                 theSecRefNodeLink.section = new string[] { bmPage };
-                theSecRefNodeLink.ParaNum = selectedSection.Location.Start.OffsetParagraph.ToString();
+                theSecRefNodeLink.ParaNum = selectedSection != null ? selectedSection.Location.Start.OffsetParagraph.ToString() : string.Empty;
                 var instanceCount = this.FindHighlightingTextInstanceIndex(selectedSection, false);
                 theSecRefNodeLink.TextInstanceCount = instanceCount > -1 ? instanceCount.ToString() : "0";
-                theSecRefNodeLink.refTitle = selectedSection.GetElementText();
+                theSecRefNodeLink.refTitle = selectedSection != null ? selectedSection.GetElementText() : string.Empty;
                 if (sourceElement != null && sourceElement.Provision != null && sourceElement.Provision.isIncludeTemplateProvision)
                 {
                     var includedTemplate = IncludedTemplateDetailList.Where(a => a.IncludedTemplateId == sourceElement.Provision.IncludedTemplateId).FirstOrDefault();
@@ -444,7 +444,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
 
                 }
 
-                var getFirstMatchedTablePart = this.GetElementOutlinePath(selectedSection);
+                var getFirstMatchedTablePart = selectedSection != null ? this.GetElementOutlinePath(selectedSection) : string.Empty;
                 theSecRefNodeLink.path = getFirstMatchedTablePart;
 
                 listSecRefLinkList.Add(theSecRefNodeLink);
