@@ -158,7 +158,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
             List<dt_instance> definedTermInstances      = new List<dt_instance>();
 
             string[] flaggedWordRefs = null;
-            string linkText, linkPage, linkSect, linkBmark, linkRef;
+            string linkText, linkPage, linkSect = string.Empty, linkBmark, linkRef;
 
             var linkElementList = new List<Document.Element>();
 
@@ -167,15 +167,18 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
 
             foreach (var linkElement in linkElementList)
             {
-                linkPage = linkElement.Page.ToString();
-                linkSect = GetSectionText(linkElement);
-                linkBmark = linkElement.Bookmark;
-                linkStart = this.GetAbsoluteCharOffsetToPoint(linkElement.Location.Start);
-                linkEnd = this.GetAbsoluteCharOffsetToPoint(linkElement.Location.End);
+                if (linkElement != null)
+                {
+                    linkPage = linkElement.Page.ToString();
+                    linkSect = GetSectionText(linkElement);
+                    linkBmark = linkElement.Bookmark;
+                    linkStart = this.GetAbsoluteCharOffsetToPoint(linkElement.Location.Start);
+                    linkEnd = this.GetAbsoluteCharOffsetToPoint(linkElement.Location.End);
+                }
                 linkRef = String.Empty;
 
-                // linkElement has already been dereferenced above, so the else branch never runs
-                // for a null entry. The loop relies on GetLinks returning no nulls.
+                // A null entry from GetLinks takes the else branch and gives an instance with
+                // empty texts.
                 if (linkElement != null)
                 {
                     linkElement.GetElementText(out linkText);
@@ -196,7 +199,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
 
                 dt_instance definedTermInstanceNode = new dt_instance();
 
-                definedTermInstanceNode.title = linkElement.GetElementText();
+                definedTermInstanceNode.title = linkElement != null ? linkElement.GetElementText() : string.Empty;
                 definedTermInstanceNode.bm1 = linkBmark;
                 // dt_RefId is always empty here.
                 definedTermInstanceNode.dt_RefId = linkRef;
@@ -206,7 +209,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers.Dealproof
                 definedTermInstanceNode.page = linkPage;
                 definedTermInstanceNode.section = linkSect;
                 definedTermInstanceNode.refDocName = m_originalDocName;
-                definedTermInstanceNode.ParaNum = linkElement.Location.Start.OffsetParagraph.ToString();
+                definedTermInstanceNode.ParaNum = linkElement != null ? linkElement.Location.Start.OffsetParagraph.ToString() : string.Empty;
 
                 int highlightingInstanceIndex = FindHighlightingTextInstanceIndex(linkElement);
                 // An index of -1 (not found) is written as "0", the same value as a first-instance
