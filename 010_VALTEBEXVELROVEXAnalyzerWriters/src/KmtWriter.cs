@@ -493,7 +493,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Writers
                 }
                 else if (parentNode != null && tempTreeClause != null)
                 {
-                    if (tempTreeClause.clauseList != null && tempTreeClauseList.Count > 0)
+                    if (tempTreeClauseList.Count > 0)
                     {
                         tempTreeClause.clauseList = tempTreeClauseList.ToArray();
                     }
