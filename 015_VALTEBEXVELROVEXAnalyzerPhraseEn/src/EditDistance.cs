@@ -51,10 +51,12 @@ namespace VALTEBEX.VELROVEX.Analyzer.PhraseEngine
         /// Checks whether the phrase occurs from firstPos onward within the mismatch threshold and
         /// spans at least 60% of the phrase length.
         /// </summary>
-        public bool IsAMatch(UIntArray sequence, MasterPhrase masterPhrase, uint firstPos)
+        public bool IsAMatch(UIntArray sequence, UIntArray groupSeq, MasterPhrase masterPhrase, uint firstPos)
         {
             UIntArray conformWords = sequence;
             UIntArray masterWords = masterPhrase.Sequence;
+            this.conformGroupSeq = groupSeq;
+            this.masterGroupSeq = masterPhrase.GroupSequence;
             this.foundInColumn = false;
 
             uint fixedFirstWord = firstPos;
