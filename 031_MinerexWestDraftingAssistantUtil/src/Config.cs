@@ -1140,7 +1140,7 @@ namespace Minerex.West.DraftingAssistant.Utilities
                 try
                 {
                     string result = (string)GetOption(DaName.WLN);
-                    return (WLUserType)Convert.ToInt32(result);
+                    return (WLUserType)Enum.Parse(typeof(WLUserType), result);
                 }
                 catch {
                     return WLUserType.Unknown;
