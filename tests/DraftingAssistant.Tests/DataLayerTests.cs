@@ -202,6 +202,31 @@ namespace DraftingAssistant.Tests
         }
 
         [Fact]
+        public void SameNamedTemplatesOfTwoCourtsGoWithTheirJurisdiction()
+        {
+            var factory = Minerex.West.DraftingAssistant.DataAccess.DraftingDataFactory.CreateDuringInstall();
+            Assert.True(factory.CreateDatabase());
+            string template = File.ReadAllText(Path.Combine(TestDir, "Data", "NY-template.xml")), package = Path.Combine(Dir, "NY-templates.xml");
+            File.WriteAllText(package, "<metadata>" + template + template.Replace("I1111aaaa2222bbbb", "I1111aaaa2222cccc").Replace("Kings", "Queens") + "</metadata>");
+            UpdateImplementer.ProcessZipStream(DraftingTestEnvironment.Package("NY-templates.xml", package), "NY");
+            try
+            {
+                var files = new[] { factory.GetDocumentPath("I1111aaaa2222bbbb", 3), factory.GetDocumentPath("I1111aaaa2222cccc", 3) };
+                foreach (string file in files)
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(file));
+                    File.WriteAllText(file, "{\\rtf1 Notice}");
+                }
+                UpdateImplementer.DeleteJurisdiction("NY");
+                Assert.DoesNotContain(files, File.Exists);
+            }
+            finally
+            {
+                UpdateImplementer.DeleteJurisdiction("NY");
+            }
+        }
+
+        [Fact]
         public void FederalTemplateOfAStateAndTransactionalSampleAreFiledUnderTheirTopFolders()
         {
             var factory = Minerex.West.DraftingAssistant.DataAccess.DraftingDataFactory.CreateDuringInstall();

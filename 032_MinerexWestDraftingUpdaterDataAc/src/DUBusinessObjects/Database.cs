@@ -948,7 +948,7 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
 
             if (docIDs.Count > 0)
             {
-                Dictionary<string, string> fileNamesPaths = new Dictionary<string, string>();
+                List<KeyValuePair<string, string>> fileNamesPaths = new List<KeyValuePair<string, string>>();
 
                 //now, see other Juris docs are tied to this doc
                 List<string> foundIDs = new List<string>();
@@ -989,9 +989,9 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
                         {
                             for (int i = 0; i < dt.Rows.Count; i++)
                             {
-                                // Name and path are keyed by name. Two documents with the same
-                                // file name in different folders make Add throw.
-                                fileNamesPaths.Add(dt.Rows[i]["DocName"].ToString(), dt.Rows[i]["Path"].ToString());
+                                // Name and path are kept as pairs, so two documents with the same
+                                // file name in different folders each keep their own path.
+                                fileNamesPaths.Add(new KeyValuePair<string, string>(dt.Rows[i]["DocName"].ToString(), dt.Rows[i]["Path"].ToString()));
                             }
                         }
                     }
