@@ -207,7 +207,8 @@ namespace DraftingAssistant.Tests
             var factory = Minerex.West.DraftingAssistant.DataAccess.DraftingDataFactory.CreateDuringInstall();
             Assert.True(factory.CreateDatabase());
             string template = File.ReadAllText(Path.Combine(TestDir, "Data", "NY-template.xml")), package = Path.Combine(Dir, "NY-templates.xml");
-            File.WriteAllText(package, "<metadata>" + template + template.Replace("I1111aaaa2222bbbb", "I1111aaaa2222cccc").Replace("Kings", "Queens") + "</metadata>");
+            File.WriteAllText(package, "<metadata>" + template + template.Replace("I1111aaaa2222bbbb", "I1111aaaa2222cccc").Replace("Kings", "Queens")
+                + template.Replace("I1111aaaa2222bbbb", "I1111aaaa2222dddd") + "</metadata>");
             UpdateImplementer.ProcessZipStream(DraftingTestEnvironment.Package("NY-templates.xml", package), "NY");
             try
             {
@@ -217,6 +218,11 @@ namespace DraftingAssistant.Tests
                     Directory.CreateDirectory(Path.GetDirectoryName(file));
                     File.WriteAllText(file, "{\\rtf1 Notice}");
                 }
+                // One of the two Kings County templates deleted: the file the other one names stays.
+                File.WriteAllText(package, "<metadata>" + template.Replace("</md.descriptions>", "<md.westlawdescrip><md.document.statuses>"
+                    + "<md.document.status>Deleted</md.document.status></md.document.statuses></md.westlawdescrip></md.descriptions>") + "</metadata>");
+                UpdateImplementer.ProcessZipStream(DraftingTestEnvironment.Package("NY-templates.xml", package), "NY");
+                Assert.True(File.Exists(files[0]));
                 UpdateImplementer.DeleteJurisdiction("NY");
                 Assert.DoesNotContain(files, File.Exists);
             }

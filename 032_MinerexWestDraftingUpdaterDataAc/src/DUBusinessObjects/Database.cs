@@ -1150,9 +1150,20 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
 
             co.ExecuteKnownCommand(sql.Key, sqlParams, sqlVals);
 
-            // The file is removed without checking whether another document refers to the same
-            // name and path.
-            FileSystem.DeleteDoc(doc.Name, doc.Path);
+            // The file is removed only if no other document still names the same name and path.
+            sql = DraftingUpdaterSQLCommands.SelectDocumentsByNameAndPathCmd;
+            sqlParams = WestDataUtils.ParseOutSqlParameters(sql.Value);
+            sqlVals.Clear();
+            sqlVals.Add(doc.Name);
+            sqlVals.Add(doc.Path);
+
+            using (DataTable dt = co.GetDataTable(sql.Key, sqlParams, sqlVals))
+            {
+                if (dt.Rows.Count == 0)
+                {
+                    FileSystem.DeleteDoc(doc.Name, doc.Path);
+                }
+            }
 
             //ok, clean up it's hierachy
             //need to get parent folder
