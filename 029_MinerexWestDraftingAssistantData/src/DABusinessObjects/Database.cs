@@ -93,10 +93,10 @@ namespace Minerex.West.DraftingAssistant.DataAccess.DABusinessObjects
                     if (RunLatestScripts(dbo, 0))
                     {
                         // The seed data scripts are skipped for SQL Compact databases and run for
-                        // every other database type.
-                        if (dbType != WestDatabaseType.SQLCompact)
+                        // every other database type; a failed seed script fails the creation.
+                        if (dbType != WestDatabaseType.SQLCompact && !RunDataScripts(dbo))
                         {
-                            RunDataScripts(dbo);
+                            return false;
                         }
 
                         InsertInitialFolders(dbType, connectionString);
