@@ -271,9 +271,10 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
             if (strict && bytesRead != len)
                 throw new Exception(string.Format("Can't read {0} bytes from {1}-- End of file.", len, WpFile.WPFileName));
 
-            // The first four bytes are decoded as a length here, but the value is not used later.
+            // The first four bytes (fewer in a shorter record) are decoded as a length here, but the
+            // value is not used later.
             var result = new byte[4];
-            Array.Copy(rawDataArray, result, result.Length);
+            Array.Copy(rawDataArray, result, Math.Min(result.Length, rawDataArray.Length));
             var recLength = BitConverter.ToInt32(result, 0);
 
             //looks through properties to split up bytes that were just read in, so they can be set individually.

@@ -67,5 +67,23 @@ namespace FileConverter.Tests
             e = Assert.Throws<Exception>(() => new WordPerfectHandle(cut, dir).ConvertToSgm(Path.Combine(dir, "cut.sgm")));
             Assert.Contains("Can't read 14 bytes", e.Message);
         }
+
+        class TwoByteRecord : DocObject
+        {
+            [Read(FieldOrder = 1, FieldLength = 2)]
+            public ushort Value { get; set; }
+            public TwoByteRecord() { SetObjLen(2); }
+        }
+
+        [Fact]
+        public void ReadsARecordShorterThanFourBytes()
+        {
+            string file = WpSample.Write(Path.Combine(Dir("shortrec"), "sample.wpd"), WpSample.Text("x"));
+            var stream = new WPFileStream(file);
+            var record = new TwoByteRecord();
+            record.FillUp(stream);
+            Assert.Equal(0x57FF, record.Value);   // the file's first two bytes
+            stream.Close();
+        }
     }
 }
