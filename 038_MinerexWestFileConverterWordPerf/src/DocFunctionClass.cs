@@ -241,9 +241,8 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
             m_InfoLenNonDel = other.m_InfoLenNonDel;
 			m_FncType = other.m_FncType;
             m_NoPrefIds = other.m_NoPrefIds;
-            // The flags object is shared with the source, not cloned, so changing one changes
-            // both.
-            m_fl = other.m_fl;
+            // The flags are cloned, so changing the copy's leaves the source's as they are.
+            m_fl = other.m_fl.Clone();
             			
 			//	Copy Contents...
 			m_Content = null; m_prefIds = null;

@@ -29,6 +29,7 @@ namespace Minerex.West.FileConverter.WordPerfectConverter
 			// reports recognition as in progress.
 			fActive = true;
 		}
+		public FNC_FLAGS Clone() { return (FNC_FLAGS)MemberwiseClone(); }
 		public override string ToString()
 		{
 			// Only the flags that are set are listed after the active state: active with only

@@ -43,6 +43,18 @@ namespace FileConverter.Tests
         }
 
         [Fact]
+        public void ACopiedFunctionHasFlagsOfItsOwn()
+        {
+            var fnc = new DocFunction(0xD4);
+            DocFunction copy = fnc.MakeCopy();
+            copy.IsActive = false;
+            Assert.True(fnc.IsActive);
+            fnc.IsActive = false;
+            copy.Init();   // reinitialising the copy resets its flags only
+            Assert.False(fnc.IsActive);
+        }
+
+        [Fact]
         public void KeepsATabInALeftAlignedParagraph()
         {
             // 0xE0 left tab (sub-code 0x11, 12 bytes: length, flags, non-deleted length, position 1440 twips)
