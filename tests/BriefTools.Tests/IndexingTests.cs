@@ -45,6 +45,13 @@ namespace BriefTools.Tests
         }
 
         [Fact]
+        public void FileInfoHasTheShellsLayout()
+        {
+            // SHFILEINFO: HICON hIcon; int iIcon; DWORD dwAttributes; then the names
+            Assert.Equal(IntPtr.Size + 8, (int)System.Runtime.InteropServices.Marshal.OffsetOf(typeof(FileBrowserHelper.SHFILEINFO), "szDisplayName"));
+        }
+
+        [Fact]
         public void DocumentAndCollectionAreRemovedAndRestored()
         {
             string folder = Service.NewFolder("memos", "memo.txt", "Cf. 347 U.S. 483.");

@@ -96,7 +96,7 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
         public struct SHFILEINFO
         {
             public IntPtr hIcon;
-            public IntPtr iIcon;
+            public int iIcon;
             public uint dwAttributes;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
             public string szDisplayName;
