@@ -138,9 +138,9 @@ namespace Minerex.West.Welvolia.BriefToolsII.CiteRecognition.Indexing
             if (root == null)
                 return "";
 
-            // Keeps only the folder part below the root; the file name is dropped from the result.
+            // Keeps the part below the root, file name included, as the share branch does.
             if (dirname != null)
-                dirname = dirname.Substring(root.Length, dirname.Length - root.Length);
+                dirname = path.Substring(root.Length);
 
             if (root != "")
             {
