@@ -231,12 +231,12 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
         // This method does the putting of a sequence in the Trie
         // aNewSequence - Sequence in RCData that we want to put in Trie. It may pass in suffixes
         // nNewStartIndex - Index in RCData to where Sequence that we want to put in Trie starts
-        // nFullStart - Index of beginning of the full sequence in Trie
+        // nFullStart - Index of beginning of the full sequence in Trie; set by the put at index 0 and
+        // passed in by the suffix puts that follow it
         // pData - data stored on the resulting node
-        public TrieNode Put(UIntArray aNewSequence, int nNewStartIndex, out int nFullStart,
+        public TrieNode Put(UIntArray aNewSequence, int nNewStartIndex, ref int nFullStart,
             AnalyzerObject pData)
         {
-            nFullStart = 0;
             int nNodeSeqIndex = -1, nNewSeqIndex = -1;
             TrieNode pNode;
             TrieNodeStatus nStatus = GetBestNode(
@@ -570,8 +570,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
         {
             //0 at beginning of suffixes causes us to return the right
             //end result - return the entire sequence
-            int nFullStart;
-            TrieNode pNode = Put(aSequence, 0, out nFullStart, pData);
+            int nFullStart = 0;
+            TrieNode pNode = Put(aSequence, 0, ref nFullStart, pData);
             if (bSuffixes)
             {
                 //the top of the jargon sequence to test for suffixes
@@ -579,7 +579,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
                 //start at 1 to skip the entire sequence, which is already put
                 for (int i = 1; i <= nMaxSeqIndex; ++i)
                 {
-                    Put(aSequence, i, out nFullStart, pData);
+                    Put(aSequence, i, ref nFullStart, pData);
                 }
             }
             return pNode;

@@ -235,6 +235,16 @@ namespace Analyzer.Tests
         }
 
         [Fact]
+        public void TrieSuffixesOfALaterSequenceAreFound()
+        {
+            var trie = new Trie();
+            trie.PutSequence("xy");
+            trie.PutSuffixes("abc");
+            Assert.NotNull(trie.GetSequence("bc"));
+            Assert.NotNull(trie.GetSequence("c"));
+        }
+
+        [Fact]
         public void WordClassesComeFromTheWordListsOfTheJargonDirectory()
         {
             string dir = WriteJargonFile(NewDir(), new Dictionary<JargonTypes, string[]>());
