@@ -876,6 +876,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
             // and gets no data or code.
             TrieNode pChild = new TrieNode(this);
             pChild.ChildArray = m_childArray;
+            if (m_childArray != null)
+                m_childArray.DoOnChildren(ETrieNodeFunction.TNF_SET_PARENT, pChild);
             m_childArray = null;
             // Transfer end, data, all that stuff to the child
             pChild.Start = nChildStart;

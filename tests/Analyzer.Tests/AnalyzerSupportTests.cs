@@ -218,7 +218,7 @@ namespace Analyzer.Tests
         {
             string dir = WriteJargonFile(NewDir(), new Dictionary<JargonTypes, string[]>
             {
-                { JargonTypes.contract_jargon, new[] { "credit agreement", "lease" } },
+                { JargonTypes.contract_jargon, new[] { "credit agreement", "lease", "credit agreement of the bank", "credit" } },
                 { JargonTypes.MONTH_NAME, new[] { "january" } },
             });
             Jargons.Instance.JargonDirectory = dir;
@@ -230,6 +230,8 @@ namespace Analyzer.Tests
             Assert.Equal(2, Jargons.Instance.FindJargonForward(JargonTypes.contract_jargon, codes, 1));
             Assert.Equal(0, Jargons.Instance.FindJargonForward(JargonTypes.MONTH_NAME, codes, 1));
             Assert.True(Jargons.Instance.FindJargonReverse(JargonTypes.contract_jargon, codes, 2));
+            codes.Add((uint)encoder.Encode("lender"));
+            Assert.Equal(2, Jargons.Instance.FindJargonForward(JargonTypes.contract_jargon, codes, 1));
             Assert.True(Jargons.Instance.FindJargon(JargonTypes.MONTH_NAME, "January"));
             Assert.False(Jargons.Instance.FindJargon(JargonTypes.contract_jargon, "January"));
         }
