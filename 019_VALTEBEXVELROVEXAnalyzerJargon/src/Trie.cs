@@ -496,14 +496,19 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
                         definition = content[i].Substring(definitionTag.Length);
                 }
                 //enconde the jargon setting the appropriate "toggles"
-                JargonType jargon;
-                jargon = (JargonType) node.Data;
-                if (jargon == null)
+                // A term the full trie could not store (PutSequence gave null) gets no jargon data;
+                // its number map entry below is still kept.
+                if (node != null)
                 {
-                    jargon = new JargonType();
-                    node.Data = jargon;
+                    JargonType jargon;
+                    jargon = (JargonType) node.Data;
+                    if (jargon == null)
+                    {
+                        jargon = new JargonType();
+                        node.Data = jargon;
+                    }
+                    jargon.Add((JargonTypes) jargonType, definition, category);
                 }
-                jargon.Add((JargonTypes) jargonType, definition, category);
                 switch ((JargonTypes) jargonType)
                 {
                     case JargonTypes.cardinal_jargon:
@@ -572,7 +577,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Jargon
             //end result - return the entire sequence
             int nFullStart = 0;
             TrieNode pNode = Put(aSequence, 0, ref nFullStart, pData);
-            if (bSuffixes)
+            // The suffixes point into the stored sequence, so none is put when the full trie
+            // could not store it.
+            if (bSuffixes && pNode != null)
             {
                 //the top of the jargon sequence to test for suffixes
                 int nMaxSeqIndex = aSequence.GetUpperBound();

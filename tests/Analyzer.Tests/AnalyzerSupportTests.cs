@@ -244,6 +244,24 @@ namespace Analyzer.Tests
             trie.PutSuffixes("abc");
             Assert.NotNull(trie.GetSequence("bc"));
             Assert.NotNull(trie.GetSequence("c"));
+
+            var full = new Trie();
+            full.PutSequence("x" + new string('c', 31999));
+            Assert.Null(full.PutSuffixes("abc"));
+            Assert.Null(full.GetSequence(new string('c', 31999)));
+        }
+
+        [Fact]
+        public void JargonBeyondTheTrieCapLoadsTheTermsThatFit()
+        {
+            var months = new[] { "january" }.Concat(Enumerable.Range(0, 32).Select(k => "term" + k + string.Concat(Enumerable.Repeat(" of", 999))));
+            Jargons.Instance.JargonDirectory = WriteJargonFile(NewDir(), new Dictionary<JargonTypes, string[]>
+            {
+                { JargonTypes.MONTH_NAME, months.ToArray() },
+                { JargonTypes.contract_jargon, new[] { "lease" } },
+            });
+            Assert.True(Jargons.Instance.FindJargon(JargonTypes.MONTH_NAME, "January"));
+            Assert.True(Jargons.Instance.FindJargon(JargonTypes.contract_jargon, "lease"));
         }
 
         [Fact]
