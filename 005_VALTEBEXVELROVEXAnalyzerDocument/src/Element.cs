@@ -388,7 +388,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             {
                 GetOriginalWordCodes(ref thisWordCodes);
                 elementToCheck.GetOriginalWordCodes(ref otherWordCodes);
-                return thisWordCodes.Equals(otherWordCodes);
+                if (thisWordCodes.Equals(otherWordCodes))
+                    return true;
             }
             return false;
         }

@@ -170,6 +170,39 @@ namespace Analyzer.Tests
             Assert.False(outer.Contains(words(4, 12)));
         }
 
+        /// <summary>A provision of one sentence: the words as they stand in the text (codes of the shipped jargon's encoder).</summary>
+        static Doc.Provision OneSentence(string text, params string[] words)
+        {
+            Configuration.CreateInstance();
+            Jargons.Instance.JargonDirectory = Path.Combine(AnalyzerJobTests.Root, "019_VALTEBEXVELROVEXAnalyzerJargon", "data", "jargon");
+            var sentence = new Doc.Sentence(Jargons.Instance.WordEncoder);
+            int at = 0;
+            foreach (string word in words)
+            {
+                at = text.IndexOf(word, at);
+                uint code = (uint)Jargons.Instance.WordEncoder.Encode(word);
+                sentence.OriginalWordCodes.Add(code);
+                sentence.WordCodes.Add(code);
+                sentence.CharPositions.Add((uint)at);
+                at += word.Length;
+            }
+            return new Doc.Provision { Sentences = new List<Doc.Sentence> { sentence } };
+        }
+
+        /// <summary>Words first to last (0-based, inclusive) of the provision's sentence.</summary>
+        static Doc.MainElement Words(Doc.Provision provision, int first, int last, Doc.LocationType type = Doc.LocationType.UNKNOWN_ELEMENT) =>
+            new Doc.MainElement { Provision = provision, Location = new Doc.Location(new Doc.Point(true, 0, 0, first - 1), new Doc.Point(false, 0, 0, last)) { Type = type } };
+
+        [Fact]
+        public void TextMatchesInElementListFindsAMatchAfterTheFirstElement()
+        {
+            Doc.Provision provision = OneSentence("Acme Inc. and Beta LLC, Beta LLC", "Acme", "Inc.", "and", "Beta", "LLC", ",", "Beta", "LLC");
+            var parties = new Doc.ElementList { Words(provision, 0, 1), Words(provision, 3, 4) };
+
+            Assert.True(Words(provision, 6, 7).TextMatchesInElementList(parties));
+            Assert.False(Words(provision, 2, 3).TextMatchesInElementList(parties));
+        }
+
         [Fact]
         public void SetChildrenMakesTheNodeTheParentOfItsNewChildren()
         {
