@@ -498,6 +498,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                             // Moving nWordIndex forward here moves the caller's loop index,
                             // because it is passed by ref.
                             nWordIndex = nWordIndex + 1;
+                            nSentIndex = nSentIndex + 1;
                             nNum = nNum + 1;
                             wordCode = tempCodes[nWordIndex];
                             wordStr = wordEncoder.Decode((int)wordCode);

@@ -204,6 +204,15 @@ namespace Analyzer.Tests
         }
 
         [Fact]
+        public void CapsOfANumberTakeOnlyThePiecesThatTouchIt()
+        {
+            // "1," is one number; "lease", after a blank, is a lower-case word of its own.
+            Doc.Provision provision = OneSentence("1, lease", "1", ",", "lease");
+
+            Assert.Equal(Doc.ElementCapsType.NoCaps, Words(provision, 0, 2).GetCaps());
+        }
+
+        [Fact]
         public void SetChildrenMakesTheNodeTheParentOfItsNewChildren()
         {
             Doc.TreeNode root = new Doc.TreeNode(), old = new Doc.TreeNode(), first = new Doc.TreeNode(), second = new Doc.TreeNode();
