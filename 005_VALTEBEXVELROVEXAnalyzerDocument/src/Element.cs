@@ -1143,9 +1143,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             // The distance is the difference of word offsets only, so it means something only when
             // both elements are in the same sentence; spans that overlap get 0.
             if ((Location.Start < other.Location.Start) &&
-                (Location.End < other.Location.End))
+                (Location.End < other.Location.Start))
             {
-                nDistance = Location.End.OffsetWord - other.Location.Start.OffsetWord;
+                nDistance = other.Location.Start.OffsetWord - Location.End.OffsetWord;
             }
 
             if ((other.Location.Start < Location.Start) &&

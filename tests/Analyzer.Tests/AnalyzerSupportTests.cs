@@ -170,6 +170,16 @@ namespace Analyzer.Tests
             Assert.False(outer.Contains(words(4, 12)));
         }
 
+        [Fact]
+        public void WordDistanceIsTheGapBetweenTheElementsInEitherOrder_OverlappingSpansHaveNone()
+        {
+            Func<int, int, Doc.Element> words = (start, end) => new Doc.Element { Location = new Doc.Location(new Doc.Point(true, 0, 0, start), new Doc.Point(false, 0, 0, end)) };
+
+            Assert.Equal(2, words(1, 4).WordDistanceBetween(words(6, 9)));
+            Assert.Equal(2, words(6, 9).WordDistanceBetween(words(1, 4)));
+            Assert.Equal(0, words(1, 6).WordDistanceBetween(words(4, 9)));
+        }
+
         /// <summary>A provision of one sentence: the words as they stand in the text (codes of the shipped jargon's encoder).</summary>
         static Doc.Provision OneSentence(string text, params string[] words)
         {
