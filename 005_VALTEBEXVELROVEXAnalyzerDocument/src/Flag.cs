@@ -255,7 +255,7 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             }
 
             // This resolves to Equals(Flag), which also compares the flag type, the StillHere
-            // value and both dictionaries. It does not resolve to the object overload.
+            // value and both dictionaries (by their entries). It does not resolve to the object overload.
             return a.Equals(b);
         }
 
@@ -1029,13 +1029,13 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
         {
             if (ReferenceEquals(null, other)) return false;
             if (ReferenceEquals(this, other)) return true;
-            // The dictionaries are compared by reference. Each flag creates its own instances, so
-            // two distinct Flag objects compare equal only if they share them.
+            // The dictionaries are compared by their entries: every flag creates its own instances
+            // of the same texts.
             return Equals(other.m_errorType, m_errorType) && Equals(other.m_flagType, m_flagType) 
                     && Equals(other.m_errorList, m_errorList) 
                     && other.m_stillHere.Equals(m_stillHere) && 
-                     Equals(other.FlagDescription, FlagDescription) 
-                        && Equals(other.ErrorAttribute, ErrorAttribute);
+                     other.FlagDescription.SequenceEqual(FlagDescription) 
+                        && other.ErrorAttribute.SequenceEqual(ErrorAttribute);
         }
 
         /// <summary>
@@ -1053,8 +1053,8 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 result = (result * 397) ^ m_flagType.GetHashCode();
                 result = (result * 397) ^ (m_errorList != null ? m_errorList.GetHashCode() : 0);
                 result = (result * 397) ^ m_stillHere.GetHashCode();
-                result = (result * 397) ^ (FlagDescription != null ? FlagDescription.GetHashCode() : 0);
-                result = (result * 397) ^ (ErrorAttribute != null ? ErrorAttribute.GetHashCode() : 0);
+                result = (result * 397) ^ (FlagDescription != null ? FlagDescription.Count : 0);
+                result = (result * 397) ^ (ErrorAttribute != null ? ErrorAttribute.Count : 0);
                 return result;
             }
         }

@@ -223,6 +223,17 @@ namespace Analyzer.Tests
         }
 
         [Fact]
+        public void FlagsOfTheSameTypeOnTheSameErrorListAreEqual()
+        {
+            var first = new Doc.Flag();
+            var second = new Doc.Flag { ErrorList = first.ErrorList };
+
+            Assert.True(first == second);
+            Assert.Equal(first.GetHashCode(), second.GetHashCode());
+            Assert.False(first == new Doc.Flag { ErrorList = first.ErrorList, ErrorType = Doc.ErrorType.DANGLING_QUOTES });
+        }
+
+        [Fact]
         public void SetChildrenMakesTheNodeTheParentOfItsNewChildren()
         {
             Doc.TreeNode root = new Doc.TreeNode(), old = new Doc.TreeNode(), first = new Doc.TreeNode(), second = new Doc.TreeNode();
