@@ -1619,9 +1619,9 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
                 ElementCapsType capType = isQuotedCappedTerm.GetCaps();
                 i = isQuotedCappedTerm.Location.Start.OffsetWord;
                 int endIndex = isQuotedCappedTerm.Location.End.OffsetWord;
-                // The parentheses must wrap a quote that starts one word inside them. nEnd is
-                // compared with i + 1, which is the quote's start, not its end.
-                if (nStart == i - 1 && nEnd == i + 1)
+                // The parentheses must wrap the quote exactly: they open one word before it and
+                // close one word after it.
+                if (nStart == i - 1 && nEnd == endIndex + 1)
                 {
                     if (capType == ElementCapsType.NoCaps || capType == ElementCapsType.InitialCaps)
                     {

@@ -223,6 +223,19 @@ namespace Analyzer.Tests
         }
 
         [Fact]
+        public void ParenthesesWrappingAQuotedTermOfTwoWordsAreATextualReference()
+        {
+            Doc.Provision provision = OneSentence("(\"Payment Terms\")", "(", "\"", "Payment", "Terms", "\"", ")");
+            Doc.MainElement parentheses = Words(provision, 0, 5, Doc.LocationType.PARENTHESIS);
+            provision.ParentheticalTerms.Add(parentheses);
+            provision.QuotedTerms.Add(Words(provision, 1, 4, Doc.LocationType.QUOTES));
+            bool isQuotedTerm = false;
+
+            Assert.True(parentheses.IsParentheticalTextSecReference(ref isQuotedTerm));
+            Assert.True(isQuotedTerm);
+        }
+
+        [Fact]
         public void FlagsOfTheSameTypeOnTheSameErrorListAreEqual()
         {
             var first = new Doc.Flag();
