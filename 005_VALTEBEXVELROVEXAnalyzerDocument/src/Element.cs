@@ -1521,12 +1521,12 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             }
 
             // Only word offsets are used, so the scan is meaningful inside one sentence; distance
-            // 1 from the start anchor is the first element's second word, and the scan runs up to
-            // the start of the second element.
+            // 1 from the end anchor is the word just after the first element, and the scan runs up
+            // to the start of the second element.
             nWordDistance = end.Location.Start.OffsetWord - start.Location.End.OffsetWord;
             for (int i = 1; i <= nWordDistance; i++)
             {
-                if (start.HasWordAtDistance(sWord, i, LocPointType.locPointStart))
+                if (start.HasWordAtDistance(sWord, i, LocPointType.locPointEnd))
                 {
                     bRet = true;
                     break;

@@ -214,6 +214,17 @@ namespace Analyzer.Tests
         }
 
         [Fact]
+        public void ContainsWordLooksBetweenTheTwoElements()
+        {
+            Doc.Provision provision = OneSentence("Acme Corp, and Beta", "Acme", "Corp", ",", "and", "Beta");
+            Doc.MainElement acme = Words(provision, 0, 1), beta = Words(provision, 4, 4);
+
+            Assert.True(acme.ContainsWord("and", beta));
+            Assert.True(beta.ContainsWord(",", acme));
+            Assert.False(acme.ContainsWord("Corp", beta));
+        }
+
+        [Fact]
         public void CapsOfANumberTakeOnlyThePiecesThatTouchIt()
         {
             // "1," is one number; "lease", after a blank, is a lower-case word of its own.
