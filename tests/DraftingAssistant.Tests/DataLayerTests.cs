@@ -233,6 +233,38 @@ namespace DraftingAssistant.Tests
         }
 
         [Fact]
+        public void MovedTemplateWhoseUpdateIsRefusedKeepsItsOldFile()
+        {
+            var factory = Minerex.West.DraftingAssistant.DataAccess.DraftingDataFactory.CreateDuringInstall();
+            Assert.True(factory.CreateDatabase());
+            string template = File.ReadAllText(Path.Combine(TestDir, "Data", "NY-template.xml")), package = Path.Combine(Dir, "NY-moved.xml");
+            UpdateImplementer.ProcessZipStream(DraftingTestEnvironment.Package("NY-template.xml", Path.Combine(TestDir, "Data", "NY-template.xml")), "NY");
+            string file = factory.GetDocumentPath("I1111aaaa2222bbbb", 3);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "{\\rtf1 Notice}");
+            // Moved to another court with a title SQL Server Compact refuses (over nvarchar(255)): the update is rolled back.
+            File.WriteAllText(package, template.Replace("Kings", "Queens").Replace("Notice of Motion", new string('x', 300)));
+            using (var ce = new System.Data.SqlServerCe.SqlCeConnection(Cs))
+            using (var trigger = new System.Data.SqlServerCe.SqlCeCommand("CREATE TRIGGER DocNameSize BEFORE UPDATE ON Documents WHEN length(NEW.DocName) > 255 BEGIN SELECT RAISE(ABORT, 'data truncated'); END", ce))
+            {
+                ce.Open();
+                trigger.ExecuteNonQuery();
+                try
+                {
+                    UpdateImplementer.ProcessZipStream(DraftingTestEnvironment.Package("NY-moved.xml", package), "NY");
+                    Assert.Equal(file, factory.GetDocumentPath("I1111aaaa2222bbbb", 3));
+                    Assert.True(File.Exists(file));
+                }
+                finally
+                {
+                    trigger.CommandText = "DROP TRIGGER DocNameSize";
+                    trigger.ExecuteNonQuery();
+                    UpdateImplementer.DeleteJurisdiction("NY");
+                }
+            }
+        }
+
+        [Fact]
         public void FederalTemplateOfAStateAndTransactionalSampleAreFiledUnderTheirTopFolders()
         {
             var factory = Minerex.West.DraftingAssistant.DataAccess.DraftingDataFactory.CreateDuringInstall();

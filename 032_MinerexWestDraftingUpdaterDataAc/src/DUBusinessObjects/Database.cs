@@ -473,7 +473,7 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
 
                                     // A document is moved when its stored folder differs from the
                                     // folder just resolved. The old folder is then checked for
-                                    // clean-up after the transaction.
+                                    // clean-up once the transaction has committed.
                                     if (ogFolderID != doc.ParentFolderID)
                                     {
                                         moved = true;
@@ -504,8 +504,10 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
                         catch (Exception)
                         {
                             // Failures are rolled back and swallowed. The loop continues, and any
-                            // file deleted above stays deleted.
+                            // file deleted above stays deleted. The rolled-back row still names the
+                            // old folder, so it is not cleaned up.
                             trans.Rollback();
+                            moved = false;
                         }
                     }
                     finally
