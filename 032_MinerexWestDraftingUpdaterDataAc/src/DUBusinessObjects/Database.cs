@@ -117,10 +117,20 @@ namespace Minerex.West.DraftingUpdater.DataAccess.DUBusinessObjects
             List<string> sqlParams = WestDataUtils.ParseOutSqlParameters(sql.Value);
             List<object> sqlVals = new List<object>() { jurisName };
             Guid juris1ID = Guid.Empty;
-            // This connection is never closed here.
             IWestConnectionObject co = GetConnection();
+            object oJurisID;
 
-            object oJurisID = co.ExecuteScalar(sql.Key, sqlParams, sqlVals);
+            try
+            {
+                oJurisID = co.ExecuteScalar(sql.Key, sqlParams, sqlVals);
+            }
+            finally
+            {
+                if (co != null)
+                {
+                    co.CloseConnection();
+                }
+            }
 
             // A null result means no matching jurisdiction. An empty Guid is returned in that
             // case.
