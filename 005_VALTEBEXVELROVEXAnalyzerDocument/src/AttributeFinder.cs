@@ -1799,11 +1799,10 @@ namespace VALTEBEX.VELROVEX.Analyzer.Document
             
             foreach (BuiltTerm buildTerm in provision.BuiltTerms)
             {
-                // A built term whose text matches a party already listed is added again, and
-                // isAdded is set.
+                // A built term whose text matches a party already listed is not added again, but
+                // isAdded is set, so the callers' fallbacks do not list it once more.
                 if (instrument.PartyInstrumentAttributesInCurrentInstr.ContainsText(buildTerm))
                 {
-                    instrument.PartyInstrumentAttributesInCurrentInstr.Add(buildTerm);
                     isAdded = true;
                 }
                 

@@ -225,6 +225,21 @@ namespace Analyzer.Tests
         }
 
         [Fact]
+        public void CoverPagePartyNamedTwiceIsListedOnce()
+        {
+            Doc.Provision provision = OneSentence("Acme Inc. and Beta LLC, Acme Inc.", "Acme", "Inc.", "and", "Beta", "LLC", ",", "Acme", "Inc.");
+            provision.Provision = provision;
+            foreach (Doc.MainElement company in new[] { Words(provision, 0, 1), Words(provision, 3, 4), Words(provision, 6, 7) })
+                provision.BuiltTerms.Add(new Doc.BuiltTerm(company) { Type = Doc.BuiltTermType.Company });
+            AnalyzerParameters.CreateInstance();
+            var coverPage = new Doc.Instrument();
+
+            new Doc.AttributeFinder(coverPage).FindCoverPageParties(new Doc.ProvisionList { provision }, coverPage);
+
+            Assert.Equal(new[] { "Acme Inc.", "Beta LLC" }, coverPage.PartyInstrumentAttributesInCurrentInstr.Select(p => p.GetElementText()));
+        }
+
+        [Fact]
         public void CapsOfANumberTakeOnlyThePiecesThatTouchIt()
         {
             // "1," is one number; "lease", after a blank, is a lower-case word of its own.
